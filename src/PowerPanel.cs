@@ -1,0 +1,63 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+
+public class PowerPanel : MonoBehaviour
+{
+    public Sprite imgPowerBack_center;
+    public Sprite imgPowerBack_last;
+    public static PowerPanel instance;
+    public List<Transform> powersList = new List<Transform>();
+    void Awake()
+    {
+        if (instance == null)
+        {
+            instance = this;
+        }
+        else
+        {
+            Destroy(gameObject);
+        }
+    }
+    void OnEnable()
+    {
+        UpdatePowerBackImages();
+    }
+    void OnDisable()
+    {
+        // The list collects each active child only once and is rebuilt on the next enable.
+        powersList.Clear();
+    }
+    /// <summary>
+    /// There must be at least one active child, and its first child holds the background Image.
+    /// </summary>
+    public void UpdatePowerBackImages()
+    {
+        List<Image> tempImageList = new List<Image>();
+        foreach (Transform item in transform)
+        {
+            if (item.gameObject.activeInHierarchy)
+            {
+                if (!powersList.Contains(item))
+                {
+                    powersList.Add(item);
+                }
+                tempImageList.Add(item.GetChild(0).GetComponent<Image>());
+            }
+        }
+
+        for (int i = 1; i < tempImageList.Count-1; i++)
+        { 
+            tempImageList[i].sprite = imgPowerBack_center;
+        }
+        // Both ends use the "last" sprite, with the first one mirrored by a -1 x scale. With a
+        // single item, the later assignment wins, so it ends at scale 1.
+        tempImageList[0].sprite = imgPowerBack_last;
+        tempImageList[0].transform.localScale = new Vector3(-1f, 1f, 1f);
+        tempImageList[tempImageList.Count - 1].sprite = imgPowerBack_last;
+        tempImageList[tempImageList.Count - 1].transform.localScale = new Vector3(1f, 1f, 1f);
+    }
+
+
+  
+}
