@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class SlerpTest5_1 : MonoBehaviour
+public class SlerpTest5 : MonoBehaviour
 {
     private float oldX, oldY;
     private Vector3 startPos, endPos;
@@ -101,7 +101,6 @@ public class SlerpTest5_1 : MonoBehaviour
 
     void OnDisable()
     {
-        // Removes a SlerpTest5 component, not this one.
         Destroy(gameObject.GetComponent<SlerpTest5>());
     }
 }

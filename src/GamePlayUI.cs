@@ -1,0 +1,340 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+using LannoLin.Controllers;
+
+/// <summary>
+/// The level's screen around the board: the objectives, the moves and the score, the characters,
+/// the power and settings panels, and the pause and rescue state that the popups share. Sits on the
+/// game play screen; the board's components are added to GamePlayRootPanel when a level starts.
+/// </summary>
+public class GamePlayUI : MonoBehaviour
+{
+	public static GamePlayUI instance;
+
+	[Header("Panels")]
+	public GameObject GamePlayRootPanel;
+	public GameObject TopPanel;
+	public GameObject Cart;
+	public GameObject Table;
+	public GameObject PowerPanelBottom;
+	public GameObject SettingsPanel;
+	public FadeAlpha BlackBG;
+
+	[Header("Objectives")]
+	public Transform ObjectiveRoot;
+	public Transform TableObjectiveContainer;
+	public Transform BossObjectiveContainer;
+	public Transform dustbinContainer;
+	public Transform StarPanel;
+	public Text txtMoves;
+
+	[Header("Characters")]
+	public Transform GirlCharacter;
+	public Transform MoleCharacter;
+	public Transform YetiCharacter;
+	public Transform CatAndPandaCharacter;
+
+	[Header("Sound")]
+	public AudioSource gameplayBG;
+	public AudioClip moveAddSound;
+
+	/// <summary>Moves the level gives (-1 on a timed level) and moves left.</summary>
+	public int totalMoves;
+	public int moveCount;
+
+	/// <summary>Set while a popup or the settings panel holds the level.</summary>
+	public bool isGamePaused;
+	/// <summary>Set while this screen is shown.</summary>
+	public bool isGamePlay;
+	public bool isHelpOnScreen;
+	/// <summary>Set while a booster is being used, and from the level's end on.</summary>
+	public bool isPowerInUse;
+	public bool isRescueDone;
+	public bool HasWatchedVideoInRescue;
+	public bool doShowTournamentRescue;
+
+	/// <summary>"Mole" or "Yeti" on a boss level.</summary>
+	public string CharacterName = string.Empty;
+	/// <summary>"cat" or "panda": which table character the level shows.</summary>
+	public string lastCharacter = string.Empty;
+	/// <summary>The level's kind, as stored with the player's level data.</summary>
+	public string levelType = "Regular";
+	public int scrumptiousCount;
+
+	/// <summary>Moves a coin rescue and a video rescue give.</summary>
+	public int rescueMoves = 5;
+	public int videoRescueMoves = 3;
+
+	void Awake()
+	{
+		instance = this;
+		// Anything the screen's prefab has not wired is taken from its place in the screen.
+		GamePlayRootPanel = Resolve(GamePlayRootPanel, "GamePlayRoot");
+		TopPanel = Resolve(TopPanel, "Top-Panel");
+		Cart = Resolve(Cart, "Top-Panel/Cart");
+		Table = Resolve(Table, "Top-Panel/Table");
+		PowerPanelBottom = Resolve(PowerPanelBottom, "Power-Panel-Bottom");
+		SettingsPanel = Resolve(SettingsPanel, "Settings-Panel");
+		ObjectiveRoot = Resolve(ObjectiveRoot, "Top-Panel/Objective-Root/ObjectiveContainer");
+		TableObjectiveContainer = Resolve(TableObjectiveContainer, "Top-Panel/Table/TableObjectiveContainer");
+		BossObjectiveContainer = Resolve(BossObjectiveContainer, "Top-Panel/Cart/BossObjectiveContainer");
+		dustbinContainer = Resolve(dustbinContainer, "Top-Panel/Objective-Root/dustbinContainer");
+		StarPanel = Resolve(StarPanel, "Top-Panel/Cart/Stars-Panel");
+		GirlCharacter = Resolve(GirlCharacter, "Characters/Girl");
+		MoleCharacter = Resolve(MoleCharacter, "Characters/MoleRoot/Mole");
+		YetiCharacter = Resolve(YetiCharacter, "Characters/YetiRoot/Yeti");
+		CatAndPandaCharacter = Resolve(CatAndPandaCharacter, "Characters/CatAndPanda");
+		if (txtMoves == null || !IsInScreen(txtMoves.transform))
+			txtMoves = transform.Find("Top-Panel/Cart/Moves-Panel/txt-Moves").GetComponent<Text>();
+		if (gameplayBG == null || !IsInScreen(gameplayBG.transform))
+		{
+			gameplayBG = GetComponent<AudioSource>();
+			if (gameplayBG == null)
+				gameplayBG = gameObject.AddComponent<AudioSource>();
+			gameplayBG.loop = true;
+		}
+		if (BlackBG == null || !IsInScreen(BlackBG.transform))
+			BlackBG = transform.Find("Background/BlackBG").GetComponent<FadeAlpha>();
+	}
+
+	void OnEnable()
+	{
+		isGamePlay = true;
+	}
+
+	void OnDisable()
+	{
+		isGamePlay = false;
+	}
+
+	void OnDestroy()
+	{
+		if (instance == this)
+			instance = null;
+	}
+
+	GameObject Resolve(GameObject current, string path)
+	{
+		if (current != null && IsInScreen(current.transform))
+			return current;
+		return transform.Find(path).gameObject;
+	}
+
+	Transform Resolve(Transform current, string path)
+	{
+		if (current != null && IsInScreen(current))
+			return current;
+		return transform.Find(path);
+	}
+
+	bool IsInScreen(Transform t)
+	{
+		for (Transform p = t; p != null; p = p.parent)
+		{
+			if (p == transform)
+				return true;
+		}
+		return false;
+	}
+
+	#region Moves
+
+	/// <summary>
+	/// Writes the moves left into the moves text; with animate the text gives a short punch.
+	/// </summary>
+	public void updateMovesCountText(bool animate)
+	{
+		if (totalMoves == -1)
+			return;
+		updateMovesCountText(moveCount, animate);
+	}
+
+	/// <summary>
+	/// Writes the value (the moves left, or the seconds left on a timed level) into the moves text.
+	/// </summary>
+	public void updateMovesCountText(int value, bool animate)
+	{
+		txtMoves.text = Mathf.Max(0, value).ToString();
+		if (animate)
+		{
+			StopCoroutine("PunchMovesText");
+			StartCoroutine("PunchMovesText");
+		}
+	}
+
+	IEnumerator PunchMovesText()
+	{
+		Transform t = txtMoves.transform;
+		float time = 0f;
+		while (time < 0.3f)
+		{
+			time += Time.deltaTime;
+			t.localScale = Vector3.one * (1f + 0.3f * Mathf.Sin(Mathf.Clamp01(time / 0.3f) * Mathf.PI));
+			yield return null;
+		}
+		t.localScale = Vector3.one;
+	}
+
+	/// <summary>
+	/// Adds moves one at a time, counting the text up. With addToTotal the level's total grows
+	/// too, so the count of moves made stays the same (rewards); without it only the moves left
+	/// grow (rescues).
+	/// </summary>
+	public IEnumerator MovesAddAnimation(bool withSound, bool addToTotal, int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			moveCount++;
+			if (addToTotal && totalMoves != -1)
+				totalMoves++;
+			updateMovesCountText(moveCount, true);
+			if (withSound && moveAddSound != null && AudioManager.isSoundEnabled)
+				transform.audio_playOneShot(moveAddSound);
+			yield return new WaitForSeconds(0.15f);
+		}
+	}
+
+	#endregion
+
+	#region Panels
+
+	public void HidePowerPanel()
+	{
+		PowerPanelBottom.SetActive(false);
+	}
+
+	public void ShowPowerPanel()
+	{
+		PowerPanelBottom.SetActive(true);
+		SetPowerCounts();
+	}
+
+	public void HideSettingPanel()
+	{
+		SettingsPanel.SetActive(false);
+	}
+
+	public void ShowSettingPanel()
+	{
+		SettingsPanel.SetActive(true);
+	}
+
+	/// <summary>
+	/// Shows the player's count of one power on its button in the power panel.
+	/// </summary>
+	public void setGamePowerTextCount(int powerId)
+	{
+		foreach (Transform power in PowerPanelBottom.transform)
+		{
+			if (power.name == "Power-" + powerId)
+			{
+				power.Find("count-button/txt-count").GetComponent<Text>().text = UserProfile.instance.GetPowerCount(powerId).ToString();
+				return;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Refreshes the counts on every power button ("Power-N") of the power panel.
+	/// </summary>
+	public void SetPowerCounts()
+	{
+		if (UserProfile.instance == null)
+			return;
+		foreach (Transform power in PowerPanelBottom.transform)
+		{
+			int id;
+			if (power.name.StartsWith("Power-") && int.TryParse(power.name.Substring(6), out id))
+				power.Find("count-button/txt-count").GetComponent<Text>().text = UserProfile.instance.GetPowerCount(id).ToString();
+		}
+	}
+
+	public void SetGhostCandyProgressContainerStatus(bool status)
+	{
+		TopPanel.transform.Find("GhostCandyProgressContainer").gameObject.SetActive(status);
+	}
+
+	#endregion
+
+	#region Characters and objectives
+
+	/// <summary>
+	/// Called at the end of the mole's tornado animation: the mole's hole mask goes back on, so
+	/// the mole is hidden again behind the board's edge.
+	/// </summary>
+	public void setMoleMask()
+	{
+		if (MoleCharacter.parent != null)
+			MoleCharacter.parent.Find("mask").gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// Gives the boss objective back its normal look after a tutorial has enlarged it.
+	/// </summary>
+	public void MoleObjectiveAnimcall()
+	{
+		GameObject bossObj = TopPanel.transform.Find("bossObj").gameObject;
+		iTween.Stop(bossObj);
+		bossObj.transform.localScale = Vector3.one;
+	}
+
+	/// <summary>
+	/// Invoked by name a second after a replayed level's screen opens: fades the objectives in.
+	/// </summary>
+	public void ShowGameObjective()
+	{
+		ObjectiveRoot.gameObject.SetActive(true);
+		if (GamePlaySounds.instance != null && GamePlaySounds.instance.objectiveInst != null && AudioManager.isSoundEnabled)
+			transform.audio_playOneShot(GamePlaySounds.instance.objectiveInst);
+	}
+
+	#endregion
+
+	#region Rescue
+
+	/// <summary>
+	/// Opens the rescue offer when the moves have run out. The level holds until it is answered.
+	/// </summary>
+	public void OpenRescueScreen()
+	{
+		isGamePaused = true;
+		isRescueDone = false;
+		HidePowerPanel();
+		HideSettingPanel();
+		StackManager.instance.SpawnUIScreen("Rescue", false, 0.7f);
+	}
+
+	/// <summary>
+	/// The answer to the rescue offer. Rescued: the moves it gives are added (unless the caller
+	/// already added them, or a spin reward brings them itself) and the level goes on. Declined:
+	/// the level is lost and the fail screen opens.
+	/// </summary>
+	public void OnGameRescueFinished(bool isRescued, bool isFromVideo = false, bool isFromSpin = false)
+	{
+		isRescueDone = true;
+		if (isRescued)
+		{
+			if (!isFromSpin && totalMoves != -1 && moveCount <= 0)
+			{
+				moveCount += isFromVideo ? videoRescueMoves : rescueMoves;
+				updateMovesCountText(moveCount, true);
+			}
+			isPowerInUse = false;
+			isGamePaused = false;
+			InputController.instance.EnableInput();
+		}
+		else
+		{
+			isPowerInUse = true;
+			isGamePaused = true;
+			if (GamePlay.instance != null)
+				GamePlay.instance.gameOver = true;
+			if (GirlCharacter.gameObject.activeInHierarchy)
+				GirlCharacter.GetComponent<GirlAnimationController>().PlayGirlAnimation("Girl_Sad", false);
+			StackManager.instance.SpawnUIScreen("LevelFail", false, 0.7f);
+		}
+	}
+
+	#endregion
+}

@@ -1,0 +1,121 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using LannoLin.Controllers;
+
+/// <summary>
+/// The level's process around the board: the boosters chosen before the level, the board and its
+/// camera, the rescues used, and the level's result. The result is decided once: when the sugar
+/// rush after a won level has finished, the level complete screen opens; when the moves have run
+/// out and the board has settled, the rescue offer opens. A rescue clears levelResultCalled so the
+/// level can end again.
+/// </summary>
+public class GameProcess : MonoBehaviour
+{
+	public static GameProcess instance;
+
+	/// <summary>Boosters picked on the boost screen for this level.</summary>
+	public List<PowerDetails> powerDetails = new List<PowerDetails>();
+	/// <summary>Powers won in the trophy tournament, placed on the board during the level.</summary>
+	public List<PowerDetails> TrophyPowerDetails = new List<PowerDetails>();
+	/// <summary>The candy colours this level uses; new candies pick from it.</summary>
+	public List<int> ColorComb = new List<int>();
+
+	public GameObject gameBoard;
+	public Transform _CandyRoot;
+	public Camera boardCam;
+
+	/// <summary>Set by GamePlay when the level's intro has played.</summary>
+	public bool introDone;
+	public bool levelResultCalled;
+	public bool isRescueUsed;
+	public int isRescueUsedCount;
+
+	/// <summary>Score of the won level, and whether it beat the best score kept for the level.</summary>
+	public int TotalLevelScore;
+	public bool isHighScore;
+
+	/// <summary>Pause between the end of the board's last move and the result screen.</summary>
+	public float resultDelay = 1f;
+
+	void Awake()
+	{
+		instance = this;
+		// The board lives under the game play root, beside this component: Board/_BlockRoot holds
+		// the cells and Board/_CandyRoot the candies.
+		gameBoard = transform.Find("Board").gameObject;
+		_CandyRoot = gameBoard.transform.Find("_CandyRoot");
+		boardCam = Camera.main;
+		if (boardCam == null)
+			boardCam = gameBoard.transform.Find("BoardCamera").GetComponent<Camera>();
+	}
+
+	void OnDestroy()
+	{
+		if (instance == this)
+			instance = null;
+	}
+
+	void Update()
+	{
+		if (levelResultCalled || GamePlay.instance == null || GamePlayUI.instance == null)
+			return;
+
+		if (GamePlay.instance.sugerCrushComplete)
+		{
+			levelResultCalled = true;
+			StartCoroutine(OnLevelComplete());
+		}
+		else if (GamePlay.instance.gameOver && !GamePlay.instance.gameComplete && InputController.canInput)
+		{
+			// The board gives input back only once its last move has settled, so the offer does
+			// not open over falling candies.
+			levelResultCalled = true;
+			StartCoroutine(OnLevelFailed());
+		}
+	}
+
+	IEnumerator OnLevelComplete()
+	{
+		TotalLevelScore = GamePlay.instance.levelScore;
+		LevelData best = FindLevelData();
+		isHighScore = best == null || TotalLevelScore > best.LevelScore;
+
+		MatchIndicator.instance.StopHint();
+		GamePlayUI.instance.HidePowerPanel();
+		GamePlayUI.instance.HideSettingPanel();
+		yield return new WaitForSeconds(resultDelay);
+
+		GamePlayUI.instance.isGamePaused = true;
+		StackManager.instance.SpawnUIScreen("LevelComplete", false, 0.7f);
+	}
+
+	IEnumerator OnLevelFailed()
+	{
+		MatchIndicator.instance.StopHint();
+		if (GamePlayUI.instance.GirlCharacter.gameObject.activeInHierarchy)
+			GamePlayUI.instance.GirlCharacter.GetComponent<GirlAnimationController>().PlayGirlAnimation("Girl_Afraid", false);
+		yield return new WaitForSeconds(resultDelay);
+
+		// A rescue may have been bought while waiting (a spin reward or a popup), which clears
+		// the game over.
+		if (GamePlay.instance != null && GamePlay.instance.gameOver)
+			GamePlayUI.instance.OpenRescueScreen();
+		else
+			levelResultCalled = false;
+	}
+
+	/// <summary>
+	/// The saved record of the current level: from the theme's list in a special episode, else from
+	/// the main list. Null before the level was ever finished.
+	/// </summary>
+	LevelData FindLevelData()
+	{
+		List<LevelData> details = UserProfile.LevelDetails;
+		if (EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode)
+			details = UserProfile.ThemelevelDetails;
+		if (details == null)
+			return null;
+		return details.Find(o => o.LevelNo == UserProfile.CurrentLevel);
+	}
+}
