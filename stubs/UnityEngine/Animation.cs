@@ -1,0 +1,359 @@
+// Stands in for Unity's animation types: Animator, AnimatorStateInfo, RuntimeAnimatorController, StateMachineBehaviour, the legacy Animation with AnimationState and AnimationClip. They keep their parameters and states; nothing is animated.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+
+	public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
+
+	public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
+
+	public class AnimationClip : Object
+	{
+		public float length = 1f;
+		public float frameRate = 60f;
+		public WrapMode wrapMode;
+		public bool legacy;
+	}
+
+	public class RuntimeAnimatorController : Object
+	{
+		public AnimationClip[] animationClips = new AnimationClip[0];
+	}
+
+	public class AnimatorOverrideController : RuntimeAnimatorController
+	{
+		public RuntimeAnimatorController runtimeAnimatorController;
+	}
+
+	public struct AnimatorStateInfo
+	{
+		internal string m_name;
+		internal float m_normalizedTime;
+		internal float m_length;
+		internal float m_speed;
+		internal bool m_loop;
+
+		public bool IsName(string name)
+		{
+			if (m_name == null || name == null) return false;
+			if (name == m_name) return true;
+			// "Layer.State" full paths name the same state.
+			int dot = name.LastIndexOf('.');
+			return dot >= 0 && name.Substring(dot + 1) == m_name;
+		}
+
+		public bool IsTag(string tag) { return false; }
+		public int shortNameHash { get { return Animator.StringToHash(m_name ?? ""); } }
+		public int fullPathHash { get { return Animator.StringToHash("Base Layer." + (m_name ?? "")); } }
+		public int nameHash { get { return fullPathHash; } }
+		public float normalizedTime { get { return m_normalizedTime; } }
+		public float length { get { return m_length; } }
+		public float speed { get { return m_speed; } }
+		public float speedMultiplier { get { return 1f; } }
+		public bool loop { get { return m_loop; } }
+	}
+
+	public abstract class StateMachineBehaviour : ScriptableObject
+	{
+		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+	}
+
+	/// <summary>Keeps the parameters and the state last played. A state runs for one second of
+	/// animation time (scaled by speed), which is what normalizedTime reports.</summary>
+	public class Animator : Behaviour
+	{
+		readonly Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
+		readonly Dictionary<string, int> m_ints = new Dictionary<string, int>();
+		readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
+		readonly HashSet<string> m_triggers = new HashSet<string>();
+		readonly List<StateMachineBehaviour> m_behaviours = new List<StateMachineBehaviour>();
+		string m_state;
+		float m_stateStart;
+		float m_stateOffset;
+
+		public RuntimeAnimatorController runtimeAnimatorController;
+		public float speed = 1f;
+		public bool applyRootMotion;
+		public bool keepAnimatorControllerStateOnDisable;
+		public AnimatorUpdateMode updateMode;
+		public AnimatorCullingMode cullingMode;
+		public Avatar avatar;
+
+		public static int StringToHash(string name)
+		{
+			// A stable hash of the name (FNV-1a), standing in for Unity's.
+			unchecked
+			{
+				uint h = 2166136261;
+				foreach (char c in name ?? "") { h ^= c; h *= 16777619; }
+				return (int)h;
+			}
+		}
+
+		public bool isInitialized { get { return gameObject != null && gameObject.activeInHierarchy; } }
+		public bool hasBoundPlayables { get { return runtimeAnimatorController != null; } }
+		public int layerCount { get { return 1; } }
+
+		public void SetBool(string name, bool value) { m_bools[name] = value; }
+		public bool GetBool(string name) { bool v; return m_bools.TryGetValue(name, out v) && v; }
+		public void SetInteger(string name, int value) { m_ints[name] = value; }
+		public int GetInteger(string name) { int v; return m_ints.TryGetValue(name, out v) ? v : 0; }
+		public void SetFloat(string name, float value) { m_floats[name] = value; }
+		public void SetFloat(string name, float value, float dampTime, float deltaTime) { m_floats[name] = value; }
+		public float GetFloat(string name) { float v; return m_floats.TryGetValue(name, out v) ? v : 0f; }
+		public void SetTrigger(string name) { m_triggers.Add(name); }
+		public void ResetTrigger(string name) { m_triggers.Remove(name); }
+
+		/// <summary>Stand-in only: whether a trigger was set and not yet reset.</summary>
+		public bool IsTriggerSet(string name) { return m_triggers.Contains(name); }
+
+		/// <summary>The name of the state last played (stand-in only).</summary>
+		public string CurrentStateName { get { return m_state; } }
+
+		public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
+		public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
+
+		public void Play(string stateName, int layer, float normalizedTime)
+		{
+			string prev = m_state;
+			if (prev == stateName && float.IsNegativeInfinity(normalizedTime))
+				return; // the state already playing goes on
+			if (prev != null)
+				foreach (StateMachineBehaviour b in m_behaviours.ToArray())
+					b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0);
+			m_state = stateName;
+			m_stateStart = Time.time;
+			m_stateOffset = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+			foreach (StateMachineBehaviour b in m_behaviours.ToArray())
+				b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
+		}
+
+		public void Play(int stateNameHash) { Play(stateNameHash.ToString(), -1, float.NegativeInfinity); }
+		public void Play(int stateNameHash, int layer, float normalizedTime) { Play(stateNameHash.ToString(), layer, normalizedTime); }
+		public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) { Play(stateName, layer, fixedTime); }
+		public void CrossFade(string stateName, float normalizedTransitionDuration) { Play(stateName, -1, 0f); }
+		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) { Play(stateName, layer, 0f); }
+		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
+		public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration) { Play(stateName, -1, 0f); }
+
+		float CurrentNormalizedTime()
+		{
+			if (m_state == null) return 0f;
+			return m_stateOffset + (Time.time - m_stateStart) * speed;
+		}
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			AnimatorStateInfo info = new AnimatorStateInfo();
+			info.m_name = m_state;
+			info.m_normalizedTime = CurrentNormalizedTime();
+			info.m_length = 1f;
+			info.m_speed = speed;
+			return info;
+		}
+
+		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+		public bool IsInTransition(int layerIndex) { return false; }
+		public bool HasState(int layerIndex, int stateID) { return true; }
+		public int GetLayerIndex(string layerName) { return layerName == "Base Layer" ? 0 : -1; }
+		public float GetLayerWeight(int layerIndex) { return layerIndex == 0 ? 1f : 0f; }
+		public void SetLayerWeight(int layerIndex, float weight) { }
+
+		public void Rebind()
+		{
+			m_bools.Clear();
+			m_ints.Clear();
+			m_floats.Clear();
+			m_triggers.Clear();
+			m_state = null;
+			m_stateStart = Time.time;
+			m_stateOffset = 0f;
+		}
+
+		public void StopPlayback() { }
+		public void StartPlayback() { }
+		public void Update(float deltaTime) { m_stateOffset += deltaTime * speed; }
+
+		public T GetBehaviour<T>() where T : StateMachineBehaviour
+		{
+			foreach (StateMachineBehaviour b in m_behaviours)
+				if (b is T) return (T)b;
+			return null;
+		}
+
+		/// <summary>Stand-in only: attaches a state behaviour, told of every state the animator enters and leaves.</summary>
+		public void AddStateBehaviour(StateMachineBehaviour behaviour)
+		{
+			if (behaviour != null && !m_behaviours.Contains(behaviour)) m_behaviours.Add(behaviour);
+		}
+	}
+
+	public class Avatar : Object
+	{
+	}
+
+	public class AnimationState
+	{
+		internal AnimationClip m_clip;
+		internal Animation m_owner;
+		internal bool m_enabled;
+		internal float m_start;
+
+		public string name;
+		public float speed = 1f;
+		public float weight = 1f;
+		public WrapMode wrapMode;
+		public int layer;
+
+		public AnimationClip clip { get { return m_clip; } }
+		public float length { get { return m_clip != null ? m_clip.length : 0f; } }
+		public bool enabled { get { return m_enabled; } set { m_enabled = value; if (value) m_start = Time.time; } }
+
+		public float time
+		{
+			get { return m_enabled ? (Time.time - m_start) * speed : 0f; }
+			set { m_start = Time.time - (speed != 0f ? value / speed : 0f); }
+		}
+
+		public float normalizedTime
+		{
+			get { return length > 0f ? time / length : 0f; }
+			set { time = value * length; }
+		}
+	}
+
+	/// <summary>The legacy Animation component: clips by name and the states playing them. A clip
+	/// that does not loop stops when its length has run.</summary>
+	public class Animation : Behaviour, IEnumerable
+	{
+		readonly List<AnimationState> m_states = new List<AnimationState>();
+		AnimationClip m_clip;
+
+		public bool playAutomatically = true;
+		public WrapMode wrapMode;
+		public bool animatePhysics;
+		public AnimationCullingType cullingType;
+
+		public AnimationClip clip
+		{
+			get { return m_clip; }
+			set
+			{
+				m_clip = value;
+				if (value != null && GetState(value.name) == null) AddClip(value, value.name);
+			}
+		}
+
+		AnimationState GetState(string name)
+		{
+			foreach (AnimationState s in m_states)
+				if (s.name == name) return s;
+			return null;
+		}
+
+		public AnimationState this[string name] { get { return GetState(name); } }
+
+		public int GetClipCount() { return m_states.Count; }
+
+		public AnimationClip GetClip(string name)
+		{
+			AnimationState s = GetState(name);
+			return s != null ? s.m_clip : null;
+		}
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			if (clip == null) return;
+			AnimationState s = GetState(newName);
+			if (s == null)
+			{
+				s = new AnimationState();
+				s.name = newName;
+				s.m_owner = this;
+				m_states.Add(s);
+			}
+			s.m_clip = clip;
+		}
+
+		public void RemoveClip(string clipName)
+		{
+			AnimationState s = GetState(clipName);
+			if (s != null) m_states.Remove(s);
+		}
+
+		bool Running(AnimationState s)
+		{
+			if (!s.m_enabled) return false;
+			WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : (wrapMode != WrapMode.Default ? wrapMode : (s.m_clip != null ? s.m_clip.wrapMode : WrapMode.Default));
+			if (mode == WrapMode.Loop || mode == WrapMode.PingPong || mode == WrapMode.ClampForever) return true;
+			if (s.time >= s.length) { s.m_enabled = false; return false; }
+			return true;
+		}
+
+		public bool isPlaying
+		{
+			get
+			{
+				foreach (AnimationState s in m_states)
+					if (Running(s)) return true;
+				return false;
+			}
+		}
+
+		public bool IsPlaying(string name)
+		{
+			AnimationState s = GetState(name);
+			return s != null && Running(s);
+		}
+
+		public bool Play() { return m_clip != null && Play(m_clip.name); }
+		public bool Play(PlayMode mode) { return Play(); }
+		public bool Play(string animation, PlayMode mode) { return Play(animation); }
+
+		public bool Play(string animation)
+		{
+			AnimationState s = GetState(animation);
+			if (s == null) return false;
+			foreach (AnimationState o in m_states)
+				if (o != s) o.m_enabled = false;
+			s.m_enabled = true;
+			s.m_start = Time.time;
+			return true;
+		}
+
+		public AnimationState PlayQueued(string animation) { Play(animation); return GetState(animation); }
+		public void CrossFade(string animation) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength) { Play(animation); }
+
+		public void Stop()
+		{
+			foreach (AnimationState s in m_states) s.m_enabled = false;
+		}
+
+		public void Stop(string name)
+		{
+			AnimationState s = GetState(name);
+			if (s != null) s.m_enabled = false;
+		}
+
+		public void Rewind()
+		{
+			foreach (AnimationState s in m_states) s.m_start = Time.time;
+		}
+
+		public void Sample() { }
+
+		public IEnumerator GetEnumerator() { return m_states.GetEnumerator(); }
+	}
+
+	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
+}
