@@ -389,8 +389,7 @@ namespace UnityEngine
 					return child;
 				if (typeof(Transform).IsAssignableFrom(ft))
 					return child.transform;
-				Component added = child.AddComponentRaw(ft, true);
-				return added;
+				return child.AddComponent(ft);
 			}
 			return Resources.BlankAsset(ft, fieldName);
 		}
