@@ -1,0 +1,86 @@
+// Stands in for UnityEngine.Events: UnityAction delegates and UnityEvent with listeners added in code.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
+
+	/// <summary>The listeners, called in the order added; a listener added or removed while the
+	/// event runs takes effect from the next Invoke.</summary>
+	[Serializable]
+	public abstract class UnityEventBase
+	{
+		internal List<Delegate> m_Calls = new List<Delegate>();
+
+		internal void Add(Delegate d) { if (d != null) m_Calls.Add(d); }
+
+		internal void Remove(Delegate d)
+		{
+			if (d == null) return;
+			for (int i = m_Calls.Count - 1; i >= 0; i--)
+				if (m_Calls[i].Equals(d)) { m_Calls.RemoveAt(i); return; }
+		}
+
+		internal Delegate[] Snapshot() { return m_Calls.ToArray(); }
+
+		public void RemoveAllListeners() { m_Calls.Clear(); }
+		public int GetPersistentEventCount() { return 0; }
+		public string GetPersistentMethodName(int index) { return ""; }
+
+		/// <summary>Stand-in only: the number of listeners now registered.</summary>
+		public int ListenerCount { get { return m_Calls.Count; } }
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) { Add(call); }
+		public void RemoveListener(UnityAction call) { Remove(call); }
+
+		public void Invoke()
+		{
+			foreach (Delegate d in Snapshot()) ((UnityAction)d)();
+		}
+	}
+
+	[Serializable]
+	public abstract class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0);
+		}
+	}
+
+	[Serializable]
+	public abstract class UnityEvent<T0, T1> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1> call) { Add(call); }
+		public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
+
+		public void Invoke(T0 arg0, T1 arg1)
+		{
+			foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1);
+		}
+	}
+
+	[Serializable]
+	public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1, T2> call) { Add(call); }
+		public void RemoveListener(UnityAction<T0, T1, T2> call) { Remove(call); }
+
+		public void Invoke(T0 arg0, T1 arg1, T2 arg2)
+		{
+			foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2);
+		}
+	}
+}
