@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Firebase.Analytics;
 using LannoLin.Controllers;
-using LannoLin.CustomManagers;
 
 /// <summary>
 /// Runs a three-stage guided hint on a fixed board layout. Each stage lifts four blocks and their

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using LannoLin.Controllers;
 using UnityEngine;
 using UnityEngine.UI;
-using IT;
 using LannoLin;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using OrientationChanging;
 using LannoLin.Controllers;
 
 /// <summary>

@@ -3,10 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using LannoLin.Controllers;
 using System.Collections.Generic;
-using LannoLin.Enums;
-using LannoLin.Managers;
 using DG.Tweening;
-using LannoLin.Utils;
 using Facebook.Unity;
 
 public class HelpMatchNewGift : MonoBehaviour {

@@ -1,0 +1,1637 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using LannoLin.Controllers;
+
+/// <summary>
+/// GamePlay's state and the board helpers its other parts call: the board list, the level's
+/// objectives and counters, the match search, clearing, refilling and scoring.
+/// </summary>
+public partial class GamePlay : MonoBehaviour
+{
+	public static GamePlay instance;
+
+	#region Board
+	/// <summary>The cells, _BlockList[row][column]; row 0 is the top row.</summary>
+	public List<List<BlockManager>> _BlockList = new List<List<BlockManager>>();
+	public int TotalRowCount;
+	public int TotalColumnCount;
+	/// <summary>Distance between two cell centres in world units.</summary>
+	public float CellSize = 0.8f;
+	public float BlockMoveTime = 0.2f;
+	public float candyLandTime = 0.1f;
+	public float SwapTime = 0.2f;
+	public float aspectDiff = 1f;
+
+	public List<BlockManager> affectedBlock = new List<BlockManager>();
+	public List<BlockManager> affectedBlockTemp = new List<BlockManager>();
+	public List<int> affectedColumns = new List<int>();
+	public List<int> columnWithUpdate = new List<int>();
+	public List<BlockManager> matchedBlock = new List<BlockManager>();
+	public List<BlockManager> EmptyBlockTopStack = new List<BlockManager>();
+	public List<BlockManager> EmptyBlockTopStackTemp = new List<BlockManager>();
+	public List<BlockManager> GetEntireLineBlockList = new List<BlockManager>();
+	public List<BlockManager> downgradedBlocks = new List<BlockManager>();
+	public List<StickManager> downgradedSticks = new List<StickManager>();
+	public List<GameObject> destroyedObject = new List<GameObject>();
+	public List<int> teleportColumns = new List<int>();
+	public List<int> DoneTeleportForThisCol = new List<int>();
+	public List<int> colsWithRays = new List<int>();
+	public List<int> rowsWithRays = new List<int>();
+	public List<BlockManager> checkedForAdding = new List<BlockManager>();
+	public List<GameObject> collectedDrops = new List<GameObject>();
+	public List<BlockManager> objectDList = new List<BlockManager>();
+
+	// Blocks queued by addToMatchedBlock, with the case each was queued under, until
+	// UpdateMatchBlocks clears them.
+	readonly List<BlockManager> blocksToClear = new List<BlockManager>();
+	readonly List<int> blocksToClearCase = new List<int>();
+	readonly List<bool> blocksToClearByMatch = new List<bool>();
+	// Candies that left the board, kept for reuse by GetNewCandy.
+	readonly List<GameObject> recycledCandies = new List<GameObject>();
+	#endregion
+
+	#region Level and objectives
+	/// <summary>Objective flags by index: 0 score, 1 jelly, 2 orders, 3 stone, 4 princess, 5
+	/// ingredients, 6 flowers, 7 special objects, 8 boss, 9 bear, 10 yeti. A flag goes false when
+	/// its objective is met.</summary>
+	public bool[] objectives = new bool[11];
+	public List<int> orderNo = new List<int>();
+	public List<int> orderCounts = new List<int>();
+	public int targetScore;
+	public int[] starScores = new int[0];
+	public int levelScore;
+	public int starsInLevel;
+	public bool ShouldUpdateScore;
+	/// <summary>"Moves" or "Time".</summary>
+	public string mode = "Moves";
+	public int timeCounter;
+	public bool keepOn;
+	public int MovingMode;
+	public int PowerMultiplier = 1;
+	/// <summary>Power made by a four in a row: 1 for a vertical swipe (up stripe), 2 for a
+	/// horizontal one (side stripe).</summary>
+	public int TouchSwipeDirection = 1;
+	public string ThemedCandyNo = "1";
+	public string extraTime = "5";
+	public int extraMove = 5;
+
+	public bool gameComplete;
+	public bool gameOver;
+	public bool askedOnce;
+	public bool sugerCrushComplete;
+	public bool skipedLevelCompleteProcess;
+	public bool isAutoMatchOn;
+	public bool finishMoveCalled;
+	public bool boardGenerateMove;
+	public bool checkAgainAfterMove;
+	public bool haveMatch;
+	public bool shuffling;
+	public bool noMatchCase;
+	public bool checkColumns;
+	public int matches;
+	public int match3Counts;
+	public int contPowerCount;
+	public int contCandyCount;
+	public int lastCandyBreak;
+	public int RescueUseCountInLevel;
+	public int SeasonTournamentCounter;
+	public int TournamentBlastCounter;
+	public bool ShowTournamentParticle = true;
+	public bool ShowGhostTournamentParticle;
+	public bool changeGirlAnimState;
+	public int moveTimeCounter;
+	public int newCandyCounter;
+
+	public Text jellyTxt, stoneTxt, ingTxt, flowerText, spObjText, princessTxt;
+	public Text candy1Txt, candy2Txt, candy3Txt, candy4Txt, candy5Txt, candy6Txt, candy7Txt;
+	public Text stripeStripeTxt, stripeWrapTxt, stripeChocTxt, stripeSpecTxt, wrapWrapTxt, wrapChocTxt, wrapSpecTxt;
+	public Text chocChocTxt, chocSpecTxt, specSpecTxt, stripeTxt, wrapTxt, chocTxt, surPowTxt, objBreakTxt;
+	public Text colBlastTxt, openCloseTxt, lockTxt, specTxt, bugPosTxt, bugNegTxt, eggPosTxt, eggNegTxt;
+	public Text objBTxt, objATxt, CherryTxt, ringTxt, sixLayerTxt, partypackTxt, colDiamondTxt, coneTxt;
+	public Text parachuteTxt, icecreamTxt, starObjectTxt, candyBagTxt, butterflyObjTxt, movingObjectTxt, jarObjTxt, spreadJamTxt;
+	public Text scoreTextPortrait, scoreTextLandscape;
+
+	public int jellyCounter, stoneCounter, ingCounter, totalFlower, spObjCounter;
+	public int candy1Counter, candy2Counter, candy3Counter, candy4Counter, candy5Counter, candy6Counter, candy7Counter;
+	public int stripeStripe, stripeWrap, stripeChoc, stripeSpec, wrapWrap, wrapChoc, wrapSpec;
+	public int chocChoc, chocSpec, specSpec, stripeCounter, wrapCounter, chocolateCounter, specialCounter, wrapBlast;
+	public int surprisePowerCandyCounter, ObjectBreakCounter, colorBlastCounter, openCloseCounter, lockCounter, keyCounter;
+	public int bugPosCounter, bugNegCounter, eggPosCounter, eggNegCounter, objACounter, objBCounter, CherryCounter;
+	public int ringggCounter, sixLayerCounter, partypackObjCounter, colorDiamondCounter, coneCounter, parachuteCounter;
+	public int icecreamCounter, starObjCounter, candyBagCounter, butterflyObjCounter, movingObjectCounter, jarCounter, spreadJamCounter;
+	public int popsicleLayersBroken;
+	public int smallYetiCounter;
+	public int totalBoss;
+	#endregion
+
+	#region Level features
+	public List<List<BlockManager>> positiveAreas = new List<List<BlockManager>>();
+	public List<List<BlockManager>> princessBlocks = new List<List<BlockManager>>();
+	public List<List<BlockManager>> princessBlocksList = new List<List<BlockManager>>();
+	public List<List<BlockManager>> ringggBlocks = new List<List<BlockManager>>();
+	public List<List<BlockManager>> ringggBlocksList = new List<List<BlockManager>>();
+	public List<List<BlockManager>> coneBlocks = new List<List<BlockManager>>();
+	public List<List<BlockManager>> coneBlocksList = new List<List<BlockManager>>();
+	public List<List<BlockManager>> bearBlocks = new List<List<BlockManager>>();
+	public List<List<BlockManager>> bearBlocksList = new List<List<BlockManager>>();
+	public List<List<BlockManager>> wormsBlocksList = new List<List<BlockManager>>();
+	public List<BlockManager> InfectedBlocks = new List<BlockManager>();
+	public List<BlockManager> sixLayerDowngraded = new List<BlockManager>();
+	public List<BlockManager> colorDiamondExitColumns = new List<BlockManager>();
+	public List<BlockManager> ingExit = new List<BlockManager>();
+	public List<BlockManager> doneForMegaBlast = new List<BlockManager>();
+	public List<BlockManager> incrementedBlocks = new List<BlockManager>();
+	public List<BlockManager> bugsNotToReset = new List<BlockManager>();
+	public List<BlockManager> affectedEggInThisMove = new List<BlockManager>();
+	public BlockManager StarObjExitBlock;
+	public List<StickManager> groupOfStick = new List<StickManager>();
+	public List<RingggManager> groupOfRinggg = new List<RingggManager>();
+	public bool isStickUsed;
+	public bool fillPrincess;
+	public bool infect;
+
+	public List<GameObject> bombContainer = new List<GameObject>();
+	public List<GameObject> allBombCounter = new List<GameObject>();
+	public List<GameObject> colorBlastContainer = new List<GameObject>();
+	public List<GameObject> colorDiamondContainer = new List<GameObject>();
+	public List<GameObject> jarContainer = new List<GameObject>();
+	public List<GameObject> counterObjContainer = new List<GameObject>();
+	public List<GameObject> counterObjContainerFromTop = new List<GameObject>();
+	public List<GameObject> LockContainer = new List<GameObject>();
+	public List<GameObject> locksReadyToBlast = new List<GameObject>();
+	public List<GameObject> partypackContainer = new List<GameObject>();
+	public List<GameObject> generatePartypack = new List<GameObject>();
+	public List<GameObject> generateColorBlast = new List<GameObject>();
+	public List<GameObject> generateSurprisePower = new List<GameObject>();
+	public List<GameObject> surprisePowerCandyContainer = new List<GameObject>();
+	public List<GameObject> completedHoneyComb = new List<GameObject>();
+	public List<GameObject> completedJar = new List<GameObject>();
+	public List<GameObject> destroyJar = new List<GameObject>();
+	public List<GameObject> ingList = new List<GameObject>();
+	public List<GameObject> ingReadyToGet = new List<GameObject>();
+	public List<GameObject> rainbowList = new List<GameObject>();
+	public List<GameObject> StarObjects = new List<GameObject>();
+	public List<GameObject> splashedObject = new List<GameObject>();
+	public List<GameObject> flowerContainer = new List<GameObject>();
+	public List<GameObject> iceCreamFillerContainer = new List<GameObject>();
+	public List<GameObject> CandybagContainer = new List<GameObject>();
+	public List<GameObject> smallYetiContainer = new List<GameObject>();
+	public List<GameObject> movingUpObjectList = new List<GameObject>();
+	public List<GameObject> movingDownObjectList = new List<GameObject>();
+	public List<GameObject> doneRings = new List<GameObject>();
+	public List<int> doneFromTopForMove = new List<int>();
+	public List<int> generateBunchCandyNo = new List<int>();
+	public List<int> ColorToDisplayForBoss = new List<int>();
+	public List<int> IcebagColorsForPlusOne = new List<int>();
+	public List<int> IceBagExitColumns = new List<int>();
+	public List<int> ringggColours = new List<int>();
+	public List<int> candyBagToBringForceFully = new List<int>();
+	public bool bringCandybagForcefully;
+
+	// Pieces that fall from the top: kind, how many, every how many moves ("3" or "3/5/8").
+	public List<int> topNo = new List<int>();
+	public List<int> topCounts = new List<int>();
+	public List<string> topInterval = new List<string>();
+	public List<string> topCounter = new List<string>();
+	public List<int> topCounterId = new List<int>();
+	public List<int> FromToMultipleObjIndexes = new List<int>();
+	public List<int> fromTopIdToFall = new List<int>();
+	public int dropAutoMatchCount, pretzelAutoMatchCount, shellAutoMatchCount, twoLayeredShellAutoMatchCount;
+
+	public List<int> topMovingObjId = new List<int>();
+	public List<int> topMovingObjCount = new List<int>();
+	public List<string> topMovingObjInterval = new List<string>();
+	public List<int> topMovingObjAddMove = new List<int>();
+	public List<int> topMovingObjAddCounter = new List<int>();
+	public List<int> bottomMovingObjId = new List<int>();
+	public List<int> bottomMovingObjCount = new List<int>();
+	public List<string> bottomMovingObjInterval = new List<string>();
+	public List<int> bottomMovingObjAddMove = new List<int>();
+	public List<int> bottomMovingObjAddCounter = new List<int>();
+
+	public List<int> swipeRowId = new List<int>();
+	public List<int> swipeRowInterval = new List<int>();
+	public List<int> swipeRowDirection = new List<int>();
+	public List<int> swipeColId = new List<int>();
+	public List<int> swipeColInterval = new List<int>();
+	public List<int> swipeColDirection = new List<int>();
+
+	public List<int> bossAttackInterval = new List<int>();
+	public List<int> bossAttacksList = new List<int>();
+	public List<int> bossAttacksListProb = new List<int>();
+	public List<int> posAreaPowersList = new List<int>();
+	public List<int> posAreaPowersProb = new List<int>();
+	public List<int> surprisePowersList = new List<int>();
+	public List<int> surprisePowersProb = new List<int>();
+	public List<int> candyProbability = new List<int>();
+	public List<int> iceCreamProbability = new List<int>();
+
+	public int bombMoves, rockInterval, partypackCount;
+	public int normalHcCount, blueHcCount, orangeHcCount, purpleHcCount, yellowHcCount, greenHcCount, redHcCount, pinkHcCount;
+	public int FillerObjectCount, previousFillerNo;
+	public bool StaticIceFillerGenerated;
+	public int YetiAttackMode = -1;
+	public int stunnedMove;
+	public bool isSmallYetiMode;
+	public bool isCreatingAnimStarted;
+	public bool isMoleHitStart;
+	public bool isWarmHit;
+	public float TotalAddedMoleHealth;
+	public float TotalReducedMoleHealth;
+	public GameObject healthBar, healthBarYellow, healthBarRed;
+	public bool checkedYetiAttackForFirstMove;
+	public int destroyedCollectibles, collectedSmallYetis, fishCollectCombo = 1;
+	public float speedCount = 0.6f;
+	public int hitCount;
+	#endregion
+
+	#region Per-turn flags
+	public bool cageOpenDone, cageCloseDone, cageBreakDone, spreadjamDestroyCalled, frogJumpCalled, powerGenerated;
+	public bool shownBlackBg, ping, splashDone, wallnutBreakFullDone, wallnutBreakHalfDone, pretzelDestroyDone;
+	public bool webBlastLowDone, webBlastHighDone, shouldPlayLayerBreakSound = true;
+	public float delayForMixer, delayForIcecubes, delayForRinggg;
+	public int colorblastSoundCounter = 1, waterDropSoundCounter = 1;
+	public bool isCountIncreaseSoundPlayed, isCnadyLandSoundPlayed, isFromTwoRainbow;
+	public bool isCounterLaughed, isCounterCreatedObject, isCounterSplashDone;
+	public bool doneCheckingForStar, generateSquareMatch, shouldGenerateSquareMatch, isJumpDone;
+	public bool isWaterDropAdded, isPretzelAdded, isShellAdded, isTwoLayeredShellAdded, isFromSwipe;
+	public bool shouldShowSatisfaction = true, shouldCallTrophyPowers, shouldCallBoostPowers, isRocketPowerSelectedFromBoost;
+	public bool starReached;
+	#endregion
+
+	#region Screen parts and help stages
+	public Transform ObjectiveRootContainer, TableObjectiveContainer, dustbinContainer;
+	public Transform GirlCharacterContainer, MoleCharacterContainer, YetiCharacterContainer, PandaCharacterContainer;
+	public GameObject BlackBgDynamic;
+	public bool helpLevel;
+	public int helpMatch4Stage, helpMatch5Stage, helpMatchEggStage, helpMatchLTStage, helpBossStage, helpMatchonePlusStage;
+	public int helpCountPowerStage, helpSwapPowerStage, helpMatchDropStage, helpIceCubePowerStage, helpBombPowerStage;
+	public int helpMatchMixtureStage, helpBigBombStage, helpMatchNewGiftStage, helpSurprisePowerStage, helpMatchSixLayerStage;
+	public int helpIceBagStage, helpWormStage, helpPopsticleStage, helpIceFillerStage, helpCounterObjStage, helpYetiStage;
+	public int HelpCandyBagStage, helpStickStage, helpTeleporterStage, helpCollectibleStage, helpSmallYetiStage;
+	public int helpJellyMonsterStage, helpPositiveAreaStage, helpPretzelJarStage, helpSpreadJamStage, helpMysteryObjStage;
+	public int helpOpenCloseStage, helpMatchStripeWrap, helpCookieBreakerPowerStage, helpDecorativeStage, helpDoubleCounter;
+	public int helpMatchoneRemoveStage;
+	#endregion
+
+	// Colour tables for the power-change particle, 0..255 per channel, picked by radmNumm.
+	public int[] r = { 255, 66, 255, 155, 255, 76, 240 };
+	public int[] g = { 60, 134, 152, 89, 222, 187, 90 };
+	public int[] b = { 60, 244, 0, 182, 23, 23, 200 };
+	public int radmNumm;
+
+	void Awake ()
+	{
+		instance = this;
+		objectives = new bool[11];
+	}
+
+	void Start ()
+	{
+		radmNumm = UnityEngine.Random.Range (0, r.Length);
+		if (GameProcess.instance != null && GameProcess.instance.boardCam != null) {
+			// Keeps board-space effects in step with the board camera's size against the default 5.
+			aspectDiff = GameProcess.instance.boardCam.orthographicSize / 5f;
+			if (aspectDiff <= 0f)
+				aspectDiff = 1f;
+		}
+	}
+
+	void OnEnable ()
+	{
+		IT_Gesture.onSwipeE += OnBoardSwipe;
+		AudioManager.OnMusicChangeEvent += OnMusicChangeEvent;
+	}
+
+	void OnDisable ()
+	{
+		IT_Gesture.onSwipeE -= OnBoardSwipe;
+		AudioManager.OnMusicChangeEvent -= OnMusicChangeEvent;
+	}
+
+	void OnDestroy ()
+	{
+		if (instance == this)
+			instance = null;
+	}
+
+	#region Swipe input
+	/// <summary>
+	/// A drag on the board: the cell under the drag's start is swapped with its neighbour in the
+	/// drag's main direction, when play allows a move now.
+	/// </summary>
+	void OnBoardSwipe (SwipeInfo sw)
+	{
+		if (!CanTakeMove ())
+			return;
+		BlockManager first = GetBlockAtScreenPoint (sw.startPoint);
+		if (first == null)
+			return;
+		Vector2 dir = sw.direction;
+		if (dir.sqrMagnitude < 1f)
+			dir = sw.endPoint - sw.startPoint;
+		if (dir.sqrMagnitude < 1f)
+			return;
+		BlockManager second;
+		// Screen y grows upward while row 0 is the top row, so an upward drag goes to the up
+		// neighbour.
+		if (Mathf.Abs (dir.x) >= Mathf.Abs (dir.y)) {
+			second = dir.x > 0 ? first._RightAdjacentBlock : first._LeftAdjacentBlock;
+			TouchSwipeDirection = 2;
+		} else {
+			second = dir.y > 0 ? first._UpAdjacentBlock : first._DownAdjacentBlock;
+			TouchSwipeDirection = 1;
+		}
+		TrySwipe (first, second);
+	}
+
+	bool CanTakeMove ()
+	{
+		if (gameOver || gameComplete || isAutoMatchOn || shuffling)
+			return false;
+		if (!InputController.canInput || !DataBaseManager.allowTouch)
+			return false;
+		if (GamePlayUI.instance != null && (GamePlayUI.instance.isGamePaused || GamePlayUI.instance.isPowerInUse))
+			return false;
+		if (GamePlayUI.instance != null && GamePlayUI.instance.totalMoves != -1 && GamePlayUI.instance.moveCount <= 0 && !mode.Equals ("Time"))
+			return false;
+		return _BlockList.Count > 0;
+	}
+
+	/// <summary>Starts the swap of two neighbouring cells if both hold a movable candy.</summary>
+	public bool TrySwipe (BlockManager first, BlockManager second)
+	{
+		if (first == null || second == null || first._Candy == null || second._Candy == null)
+			return false;
+		if (!first.IsCandyBlock || !second.IsCandyBlock)
+			return false;
+		if (!first._AdjacentBlocks.Contains (second))
+			return false;
+		if (!IsSwappable (first._Candy) || !IsSwappable (second._Candy))
+			return false;
+		InputController.instance.DisableInput ();
+		if (MatchIndicator.instance != null)
+			MatchIndicator.instance.StopHint ();
+		StartCoroutine (SwipeThisCandys (first, second, true, true));
+		return true;
+	}
+
+	// Candies fixed in place by a layer on them (the tags DowngradeBlockEnergy leaves standing)
+	// cannot be swapped.
+	static readonly string[] fixedCandyTags = { "10", "15", "26", "30", "21", "23", "33", "34", "38", "39" };
+
+	bool IsSwappable (GameObject candy)
+	{
+		int tag;
+		if (!int.TryParse (candy.tag, out tag))
+			return false;
+		return !fixedCandyTags.Contains (candy.tag);
+	}
+
+	/// <summary>
+	/// The cell under a screen point: a ray from the board camera against the cells'
+	/// BoxCollider2D on layer 8, as the help screens pick cells; failing a hit, the cell whose
+	/// centre is within half a cell of the point.
+	/// </summary>
+	public BlockManager GetBlockAtScreenPoint (Vector2 screenPos)
+	{
+		Camera cam = (GameProcess.instance != null && GameProcess.instance.boardCam != null) ? GameProcess.instance.boardCam : Camera.main;
+		if (cam == null)
+			return null;
+		Ray ray = cam.ScreenPointToRay (screenPos);
+		RaycastHit2D hit = Physics2D.Raycast (ray.origin, ray.direction, 10, 1 << 8);
+		if (hit.collider != null) {
+			BlockManager hitBlock = GetBlockFromTransform (hit.transform);
+			if (hitBlock != null)
+				return hitBlock;
+		}
+		Vector3 world = cam.ScreenToWorldPoint (new Vector3 (screenPos.x, screenPos.y, 0f));
+		BlockManager best = null;
+		float bestDistance = CellSize * 0.5f;
+		foreach (List<BlockManager> row in _BlockList) {
+			foreach (BlockManager bm in row) {
+				if (bm == null || bm._BlockType == (int)BlockType.None || bm._Block == null)
+					continue;
+				float d = Vector2.Distance (new Vector2 (world.x, world.y), new Vector2 (bm._Block.position.x, bm._Block.position.y));
+				if (d <= bestDistance) {
+					bestDistance = d;
+					best = bm;
+				}
+			}
+		}
+		return best;
+	}
+
+	BlockManager GetBlockFromTransform (Transform t)
+	{
+		foreach (List<BlockManager> row in _BlockList) {
+			foreach (BlockManager bm in row) {
+				if (bm != null && bm._Block == t)
+					return bm;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Swaps the candies of two cells. With checkMatch the swap is a player move: matches are
+	/// looked for and the swap goes back when none is made (doReSwipe). Without it the candies
+	/// only return and input comes back.
+	/// </summary>
+	public IEnumerator SwipeThisCandys (BlockManager first, BlockManager second, bool checkMatch = true, bool doReSwipe = true)
+	{
+		GameObject firstCandy = first._Candy;
+		GameObject secondCandy = second._Candy;
+		first._Candy = secondCandy;
+		second._Candy = firstCandy;
+		if (checkMatch) {
+			finishMoveCalled = false;
+			isAutoMatchOn = true;
+			affectedBlock.Clear ();
+		}
+		MoveCandyTo (firstCandy, second, SwapTime);
+		MoveCandyTo (secondCandy, first, SwapTime);
+		yield return new WaitForSeconds (SwapTime);
+		SnapCandy (first);
+		SnapCandy (second);
+		if (checkMatch) {
+			yield return StartCoroutine (CheckMatchingForSwipedBlocks (new List<BlockManager> { first, second }, doReSwipe));
+		} else {
+			isAutoMatchOn = false;
+			InputController.instance.EnableInput ();
+			if (MatchIndicator.instance != null)
+				MatchIndicator.instance.StartHint ();
+		}
+	}
+	#endregion
+
+	#region Candies
+	/// <summary>Prefab path of a candy colour, "Prefabs/GamePlay/Candy_3".</summary>
+	public static string CandyPrefabPath (int colour)
+	{
+		return "Prefabs/GamePlay/Candy_" + colour;
+	}
+
+	/// <summary>
+	/// A plain candy of a random level colour. The given candy (or one recycled earlier) is reused
+	/// when there is one; otherwise a new one is made from the candy prefab.
+	/// </summary>
+	public GameObject GetNewCandy (GameObject candy)
+	{
+		int colour = RandomColour ();
+		if (candy == null && recycledCandies.Count > 0) {
+			candy = recycledCandies [recycledCandies.Count - 1];
+			recycledCandies.RemoveAt (recycledCandies.Count - 1);
+		}
+		if (candy == null) {
+			candy = CreateCandy (colour);
+		} else {
+			ResetCandy (candy);
+			changeCandyColor (candy, colour, false);
+		}
+		candy.SetActive (true);
+		return candy;
+	}
+
+	/// <summary>Makes a plain candy of the given colour under the candy root.</summary>
+	public GameObject CreateCandy (int colour)
+	{
+		UnityEngine.Object prefab = Resources.Load (CandyPrefabPath (colour));
+		GameObject candy = prefab != null ? (GameObject)Instantiate (prefab) : new GameObject ();
+		ResetCandy (candy);
+		changeCandyColor (candy, colour, false);
+		return candy;
+	}
+
+	void ResetCandy (GameObject candy)
+	{
+		Transform root = (GameProcess.instance != null && GameProcess.instance._CandyRoot != null) ? GameProcess.instance._CandyRoot : transform;
+		candy.transform.SetParent (root, true);
+		candy.tag = "0";
+		candy.transform.localScale = Vector3.one;
+		candy.layer = 8;
+		Renderer rend = candy.GetComponent<Renderer> ();
+		if (rend != null)
+			rend.enabled = true;
+	}
+
+	int RandomColour ()
+	{
+		List<int> colours = (GameProcess.instance != null && GameProcess.instance.ColorComb != null && GameProcess.instance.ColorComb.Count > 0) ? GameProcess.instance.ColorComb : new List<int> { 1, 2, 3, 4, 5 };
+		return colours [UnityEngine.Random.Range (0, colours.Count)];
+	}
+
+	/// <summary>
+	/// Gives a candy another colour: its name becomes "Candy_N" (anything after a comma is kept,
+	/// as powers read it) and its sprite that colour's sprite, keeping a power suffix.
+	/// </summary>
+	public void changeCandyColor (GameObject candy, int colour, bool withEffect = true)
+	{
+		if (candy == null)
+			return;
+		string suffix = string.Empty;
+		if (candy.name.Contains (","))
+			suffix = candy.name.Substring (candy.name.IndexOf (','));
+		candy.name = "Candy_" + colour + suffix;
+		tk2dSprite sprite = candy.GetComponent<tk2dSprite> ();
+		if (sprite != null) {
+			string spriteName = "Candy_" + colour;
+			if (sprite.CurrentSprite != null && sprite.CurrentSprite.name != null && sprite.CurrentSprite.name.StartsWith ("Candy_") && sprite.CurrentSprite.name.Length > 7)
+				spriteName += sprite.CurrentSprite.name.Substring (7);
+			sprite.SetSprite (spriteName);
+		}
+		if (withEffect && ParticleSpawner.ParticlePool != null) {
+			Transform effect = ParticleSpawner.ParticlePool.Spawn ("power change 1");
+			if (effect != null)
+				effect.position = new Vector3 (candy.transform.position.x, candy.transform.position.y, candy.transform.position.z - 1f);
+		}
+	}
+
+	/// <summary>
+	/// Takes a candy off the board for good: with anim it shrinks first, then it is hidden and
+	/// kept for GetNewCandy.
+	/// </summary>
+	public IEnumerator RecycleThisCandy (GameObject candy, bool anim = true)
+	{
+		if (candy == null)
+			yield break;
+		if (anim && candy.activeInHierarchy) {
+			iTween.ScaleTo (candy, iTween.Hash ("x", 0f, "y", 0f, "time", 0.15f, "easeType", iTween.EaseType.easeInBack));
+			yield return new WaitForSeconds (0.15f);
+		}
+		if (candy == null)
+			yield break;
+		// A candy that went back onto a cell in the meantime stays where it is.
+		if (GetBlockFromCandy (candy) != null)
+			yield break;
+		candy.SetActive (false);
+		candy.transform.localScale = Vector3.one;
+		if (candy.name.Contains (","))
+			candy.name = candy.name.Remove (candy.name.IndexOf (','));
+		destroyedObject.Remove (candy);
+		bombContainer.Remove (candy);
+		rainbowList.Remove (candy);
+		if (!recycledCandies.Contains (candy))
+			recycledCandies.Add (candy);
+	}
+
+	public BlockManager GetBlockFromCandy (GameObject candy)
+	{
+		if (candy == null)
+			return null;
+		foreach (List<BlockManager> row in _BlockList) {
+			foreach (BlockManager bm in row) {
+				if (bm != null && bm._Candy == candy)
+					return bm;
+			}
+		}
+		return null;
+	}
+
+	public BlockManager returnBlockForCandy (GameObject candy)
+	{
+		BlockManager bm = GetBlockFromCandy (candy);
+		if (bm != null || candy == null)
+			return bm;
+		// A candy not on any cell belongs to the cell nearest to it.
+		float best = float.MaxValue;
+		foreach (List<BlockManager> row in _BlockList) {
+			foreach (BlockManager cell in row) {
+				if (cell == null || cell._BlockType == (int)BlockType.None)
+					continue;
+				float d = Vector3.Distance (cell._Block.position, candy.transform.position);
+				if (d < best) {
+					best = d;
+					bm = cell;
+				}
+			}
+		}
+		return bm;
+	}
+
+	/// <summary>Candy colour number from its name ("Candy_3..." gives 3), 0 if none.</summary>
+	public static int CandyColour (GameObject candy)
+	{
+		if (candy == null || candy.name.Length < 7 || !candy.name.StartsWith ("Candy_"))
+			return 0;
+		int colour;
+		return int.TryParse (candy.name.Substring (6, 1), out colour) ? colour : 0;
+	}
+
+	public void setCandyScale (GameObject candy)
+	{
+		if (candy != null)
+			candy.transform.localScale = Vector3.one;
+	}
+
+	public void disableBadge (GameObject candy)
+	{
+		if (candy == null)
+			return;
+		Transform badge = candy.transform.Find ("badge");
+		if (badge != null)
+			badge.gameObject.SetActive (false);
+	}
+
+	public void SetLayerRecursively (GameObject obj, int layer)
+	{
+		if (obj == null)
+			return;
+		obj.layer = layer;
+		foreach (Transform child in obj.transform)
+			SetLayerRecursively (child.gameObject, layer);
+	}
+
+	public void ShuffleGenericList<T> (List<T> list)
+	{
+		for (int i = list.Count - 1; i > 0; i--) {
+			int j = UnityEngine.Random.Range (0, i + 1);
+			T tmp = list [i];
+			list [i] = list [j];
+			list [j] = tmp;
+		}
+	}
+	#endregion
+
+	#region Matching
+	/// <summary>
+	/// True when the cell holds an active candy of the colour in candyName ("Candy_3" or any name
+	/// starting so), the cell is one that holds candies and the candy is not fixed in place.
+	/// </summary>
+	public bool AddToListIfValidAndMatch (BlockManager block, string candyName)
+	{
+		if (block == null || block._Candy == null || string.IsNullOrEmpty (candyName) || candyName.Length < 7)
+			return false;
+		if (!block.IsCandyBlock || !block._Candy.activeSelf)
+			return false;
+		if (block._Candy.name.Length < 7)
+			return false;
+		if (!CanMatch (block._Candy))
+			return false;
+		return block._Candy.name.Substring (0, 7).Equals (candyName.Substring (0, 7));
+	}
+
+	// Tags whose pieces never join a colour line: rainbows (4), blockers and collectable objects.
+	static readonly string[] nonMatchingTags = { "4", "10", "11", "13", "15", "21", "23", "26", "30", "33", "34", "35", "36", "37", "38", "39", "40" };
+
+	bool CanMatch (GameObject candy)
+	{
+		int tag;
+		if (!int.TryParse (candy.tag, out tag))
+			return false;
+		return !nonMatchingTags.Contains (candy.tag);
+	}
+
+	/// <summary>
+	/// The lines of three or more through a cell: at most one horizontal and one vertical list of
+	/// the neighbours with the cell's colour (the cell itself left out), each ordered by column or
+	/// row. A direction is listed only when it has at least two such neighbours.
+	/// </summary>
+	public List<List<BlockManager>> GetAllMatchedAdjacentCandys (BlockManager block)
+	{
+		List<List<BlockManager>> result = new List<List<BlockManager>> ();
+		if (block == null || block._Candy == null || !block.IsCandyBlock || !CanMatch (block._Candy) || block._Candy.name.Length < 7)
+			return result;
+		string candyName = block._Candy.name.Substring (0, 7);
+
+		List<BlockManager> horizontal = new List<BlockManager> ();
+		for (BlockManager bm = block._LeftAdjacentBlock; bm != null && AddToListIfValidAndMatch (bm, candyName); bm = bm._LeftAdjacentBlock)
+			horizontal.Insert (0, bm);
+		for (BlockManager bm = block._RightAdjacentBlock; bm != null && AddToListIfValidAndMatch (bm, candyName); bm = bm._RightAdjacentBlock)
+			horizontal.Add (bm);
+
+		List<BlockManager> vertical = new List<BlockManager> ();
+		for (BlockManager bm = block._UpAdjacentBlock; bm != null && AddToListIfValidAndMatch (bm, candyName); bm = bm._UpAdjacentBlock)
+			vertical.Insert (0, bm);
+		for (BlockManager bm = block._DownAdjacentBlock; bm != null && AddToListIfValidAndMatch (bm, candyName); bm = bm._DownAdjacentBlock)
+			vertical.Add (bm);
+
+		if (horizontal.Count >= 2)
+			result.Add (horizontal);
+		if (vertical.Count >= 2)
+			result.Add (vertical);
+		return result;
+	}
+
+	/// <summary>Every cell whose candy has the colour in candyName ("Candy_3").</summary>
+	public List<BlockManager> GetAllSameTypedObject (string candyName)
+	{
+		List<BlockManager> list = new List<BlockManager> ();
+		foreach (List<BlockManager> row in _BlockList) {
+			foreach (BlockManager bm in row) {
+				if (AddToListIfValidAndMatch (bm, candyName))
+					list.Add (bm);
+			}
+		}
+		return list;
+	}
+
+	/// <summary>Every cell with a candy of the same colour as this cell's candy.</summary>
+	public List<BlockManager> GetAllSameTypedObject (BlockManager block)
+	{
+		if (block == null || block._Candy == null || block._Candy.name.Length < 7)
+			return new List<BlockManager> ();
+		List<BlockManager> list = GetAllSameTypedObject (block._Candy.name.Substring (0, 7));
+		list.Remove (block);
+		return list;
+	}
+
+	bool IsBoardCell (int row, int column)
+	{
+		return row >= 0 && row < TotalRowCount && column >= 0 && column < TotalColumnCount && _BlockList [row] [column] != null && _BlockList [row] [column]._BlockType != (int)BlockType.None;
+	}
+
+	/// <summary>
+	/// The cells a line power reaches from a cell. mode 1: its column (an up stripe), 2: its row
+	/// (a side stripe), 3: row and column, 4: three columns, 5: three rows, 6: both diagonals.
+	/// With skipDestroyed, cells whose candy is already being cleared are left out, which also
+	/// leaves out the firing cell itself while it resolves. The cells are also kept in
+	/// GetEntireLineBlockList for the stick checks.
+	/// </summary>
+	public List<BlockManager> GetEntireLineByBlock (BlockManager block, int mode, bool skipDestroyed)
+	{
+		List<BlockManager> list = new List<BlockManager> ();
+		if (block == null)
+			return list;
+		int row = block._RowID, col = block._ColumnID;
+		List<int> columns = new List<int> (), rows = new List<int> ();
+		if (mode == 1 || mode == 3)
+			columns.Add (col);
+		if (mode == 2 || mode == 3)
+			rows.Add (row);
+		if (mode == 4) {
+			columns.Add (col - 1);
+			columns.Add (col);
+			columns.Add (col + 1);
+		}
+		if (mode == 5) {
+			rows.Add (row - 1);
+			rows.Add (row);
+			rows.Add (row + 1);
+		}
+		foreach (int c in columns) {
+			for (int i = 0; i < TotalRowCount; i++) {
+				if (IsBoardCell (i, c) && !list.Contains (_BlockList [i] [c]))
+					list.Add (_BlockList [i] [c]);
+			}
+		}
+		foreach (int rw in rows) {
+			for (int j = 0; j < TotalColumnCount; j++) {
+				if (IsBoardCell (rw, j) && !list.Contains (_BlockList [rw] [j]))
+					list.Add (_BlockList [rw] [j]);
+			}
+		}
+		if (mode == 6) {
+			for (int d = -Mathf.Max (TotalRowCount, TotalColumnCount); d <= Mathf.Max (TotalRowCount, TotalColumnCount); d++) {
+				if (IsBoardCell (row + d, col + d) && !list.Contains (_BlockList [row + d] [col + d]))
+					list.Add (_BlockList [row + d] [col + d]);
+				if (IsBoardCell (row + d, col - d) && !list.Contains (_BlockList [row + d] [col - d]))
+					list.Add (_BlockList [row + d] [col - d]);
+			}
+		}
+		if (skipDestroyed)
+			list.RemoveAll (bm => bm._Candy != null && destroyedObject.Contains (bm._Candy));
+		foreach (BlockManager bm in list) {
+			if (!GetEntireLineBlockList.Contains (bm))
+				GetEntireLineBlockList.Add (bm);
+		}
+		return list;
+	}
+
+	/// <summary>
+	/// The size x size square of cells centred on a cell. includeCentre keeps the centre cell;
+	/// skipDestroyed leaves out cells whose candy is already being cleared.
+	/// </summary>
+	public List<BlockManager> GetSquareMatrix (BlockManager block, int size, bool includeCentre, bool skipDestroyed)
+	{
+		List<BlockManager> list = new List<BlockManager> ();
+		if (block == null)
+			return list;
+		int half = size / 2;
+		for (int i = block._RowID - half; i <= block._RowID + half; i++) {
+			for (int j = block._ColumnID - half; j <= block._ColumnID + half; j++) {
+				if (!IsBoardCell (i, j))
+					continue;
+				BlockManager bm = _BlockList [i] [j];
+				if (bm == block && !includeCentre)
+					continue;
+				if (skipDestroyed && bm._Candy != null && destroyedObject.Contains (bm._Candy))
+					continue;
+				list.Add (bm);
+			}
+		}
+		return list;
+	}
+
+	/// <summary>The neighbours of a cell; with diagonals, the eight around it.</summary>
+	public List<BlockManager> getAdjecentBlockList (BlockManager block, bool withDiagonals)
+	{
+		if (block == null)
+			return new List<BlockManager> ();
+		if (!withDiagonals)
+			return new List<BlockManager> (block._AdjacentBlocks);
+		return GetSquareMatrix (block, 3, false, false);
+	}
+
+	/// <summary>
+	/// Queues cells for clearing by the next UpdateMatchBlocks. isMatch marks a colour match,
+	/// whose cells also hit their neighbours' layers; specialCase is handed to DestroyThisCandy.
+	/// </summary>
+	public void addToMatchedBlock (List<BlockManager> blocks, bool isMatch = true, int specialCase = 0)
+	{
+		if (blocks == null)
+			return;
+		foreach (BlockManager bm in blocks) {
+			if (bm == null || blocksToClear.Contains (bm))
+				continue;
+			blocksToClear.Add (bm);
+			blocksToClearCase.Add (specialCase);
+			blocksToClearByMatch.Add (isMatch);
+			haveMatch = true;
+		}
+	}
+
+	// Line and area powers leave their own candy on the cell while they fire; it goes once the
+	// blast is over.
+	static readonly string[] selfLeavingTags = { "1", "2", "3", "20", "27" };
+
+	/// <summary>
+	/// Clears every queued cell: its layers are hit, its candy destroyed (powers fire and chain),
+	/// and its column is marked for refilling. Runs until nothing more is queued.
+	/// </summary>
+	public IEnumerator UpdateMatchBlocks (int delay = 0, bool fromBoardBlast = false, int mode = 0)
+	{
+		if (delay > 0)
+			yield return new WaitForSeconds (delay * 0.1f);
+		int guard = 0;
+		while (blocksToClear.Count > 0 && guard++ < 50) {
+			List<BlockManager> list = new List<BlockManager> (blocksToClear);
+			List<int> cases = new List<int> (blocksToClearCase);
+			List<bool> byMatch = new List<bool> (blocksToClearByMatch);
+			blocksToClear.Clear ();
+			blocksToClearCase.Clear ();
+			blocksToClearByMatch.Clear ();
+			for (int i = 0; i < list.Count; i++) {
+				BlockManager bm = list [i];
+				if (bm == null)
+					continue;
+				DowngradeBlockEnergy (bm, byMatch [i] && !fromBoardBlast, true);
+				GameObject candy = bm._Candy;
+				if (candy != null) {
+					yield return StartCoroutine (DestroyThisCandy (bm, cases [i]));
+					// A power that fired stays on its cell until here.
+					if (bm._Candy != null && bm._Candy == candy && selfLeavingTags.Contains (candy.tag) && destroyedObject.Contains (candy))
+						RemoveCandyFromBlock (bm, true);
+				}
+				if (!affectedColumns.Contains (bm._ColumnID))
+					affectedColumns.Add (bm._ColumnID);
+				if (!matchedBlock.Contains (bm))
+					matchedBlock.Add (bm);
+			}
+		}
+		// Anything a chain left half-cleared goes now.
+		foreach (List<BlockManager> row in _BlockList) {
+			foreach (BlockManager bm in row) {
+				if (bm != null && bm._Candy != null && destroyedObject.Contains (bm._Candy) && selfLeavingTags.Contains (bm._Candy.tag))
+					RemoveCandyFromBlock (bm, true);
+			}
+		}
+	}
+
+	/// <summary>Empties a cell: its candy is recycled and the cell type moves to its empty form.</summary>
+	void RemoveCandyFromBlock (BlockManager bm, bool anim)
+	{
+		GameObject candy = bm._Candy;
+		bm._Candy = null;
+		if (bm._BlockType == 42)
+			bm._BlockType = 44;
+		else if (bm._BlockType == 43)
+			bm._BlockType = 45;
+		else if (bm._BlockType == 46)
+			bm._BlockType = 47;
+		if (candy != null)
+			StartCoroutine (RecycleThisCandy (candy, anim));
+		if (!affectedColumns.Contains (bm._ColumnID))
+			affectedColumns.Add (bm._ColumnID);
+	}
+
+	/// <summary>Matched candies fly into the cell that becomes the power piece.</summary>
+	public void CollectCandiesToOneBlock (List<BlockManager> blocks, BlockManager target)
+	{
+		if (blocks == null || target == null || target._Block == null)
+			return;
+		foreach (BlockManager bm in blocks) {
+			if (bm == null || bm == target || bm._Candy == null)
+				continue;
+			iTween.MoveTo (bm._Candy, iTween.Hash ("x", target._Block.position.x, "y", target._Block.position.y, "time", 0.15f, "easeType", iTween.EaseType.easeInQuad));
+		}
+	}
+
+	/// <summary>
+	/// Turns a candy of a match into the power the match earned. The given cell is used when its
+	/// candy is plain; otherwise the first plain candy of the match takes the power and the given
+	/// cell is cleared with the rest.
+	/// </summary>
+	public IEnumerator AddPowerEffectToProperCandy (BlockManager block, int powerType, bool downgrade, bool generatedByMove, List<List<BlockManager>> matchList, string wrapperShape, bool isFromAnim = false)
+	{
+		BlockManager target = block;
+		if (target == null || target._Candy == null || target._Candy.tag != "0") {
+			target = null;
+			if (matchList != null) {
+				foreach (List<BlockManager> line in matchList) {
+					foreach (BlockManager bm in line) {
+						if (bm != null && bm._Candy != null && bm._Candy.tag == "0") {
+							target = bm;
+							break;
+						}
+					}
+					if (target != null) {
+						line.Remove (target);
+						if (block != null && !line.Contains (block))
+							line.Add (block);
+						break;
+					}
+				}
+			}
+		}
+		if (target == null)
+			yield break;
+		if (matchList != null) {
+			foreach (List<BlockManager> line in matchList)
+				line.Remove (target);
+		}
+		yield return StartCoroutine (AddPowerEffectToCandy (target, powerType, downgrade, generatedByMove, true, false, 0, wrapperShape, false, isFromAnim));
+	}
+	#endregion
+
+	#region Refilling
+	/// <summary>World position a candy rests at on a cell (just in front of the cell).</summary>
+	Vector3 CandyPosition (BlockManager bm)
+	{
+		return new Vector3 (bm._Block.position.x, bm._Block.position.y, bm._Block.position.z - 0.1f);
+	}
+
+	void MoveCandyTo (GameObject candy, BlockManager to, float time)
+	{
+		if (candy == null || to == null)
+			return;
+		Vector3 target = CandyPosition (to);
+		if (time <= 0f) {
+			candy.transform.position = target;
+			return;
+		}
+		iTween.MoveTo (candy, iTween.Hash ("position", target, "time", time, "easeType", iTween.EaseType.easeOutQuad));
+	}
+
+	void SnapCandy (BlockManager bm)
+	{
+		if (bm != null && bm._Candy != null)
+			bm._Candy.transform.position = CandyPosition (bm);
+	}
+
+	/// <summary>A cell that can take a falling candy now: a candy cell with no candy.</summary>
+	bool IsEmptyCandyCell (BlockManager bm)
+	{
+		return bm != null && bm._Candy == null && bm.IsCandyBlock;
+	}
+
+	/// <summary>A candy on this cell may fall out of it.</summary>
+	bool CanFallFrom (BlockManager bm)
+	{
+		return bm != null && bm._Candy != null && bm.IsCandyBlock && IsSwappable (bm._Candy);
+	}
+
+	/// <summary>Puts a candy on a cell, moving it there, and marks the cell for matching.</summary>
+	public void AddCandyToPosition (GameObject candy, int row, int column, bool instant, float time, int order = -1, BlockManager fromBlock = null)
+	{
+		if (!IsBoardCell (row, column) || candy == null)
+			return;
+		BlockManager bm = _BlockList [row] [column];
+		bm._Candy = candy;
+		if (bm._BlockType == 44)
+			bm._BlockType = 42;
+		else if (bm._BlockType == 45)
+			bm._BlockType = 43;
+		else if (bm._BlockType == 47)
+			bm._BlockType = 46;
+		if (fromBlock != null && fromBlock._Candy == candy)
+			fromBlock._Candy = null;
+		MoveCandyTo (candy, bm, instant ? 0f : time * (order > 0 ? 1f + 0.2f * order : 1f));
+		if (!affectedBlock.Contains (bm))
+			affectedBlock.Add (bm);
+	}
+
+	/// <summary>Moves the candy of one cell onto another (empty) cell.</summary>
+	public void MoveCandyToPosition (BlockManager from, BlockManager to, float time)
+	{
+		if (from == null || to == null || from._Candy == null)
+			return;
+		GameObject candy = from._Candy;
+		from._Candy = null;
+		if (from._BlockType == 42)
+			from._BlockType = 44;
+		else if (from._BlockType == 43)
+			from._BlockType = 45;
+		else if (from._BlockType == 46)
+			from._BlockType = 47;
+		AddCandyToPosition (candy, to._RowID, to._ColumnID, false, time);
+	}
+
+	/// <summary>Moves the candy in a row from one column to another.</summary>
+	public void MoveCandyHorizontalToPosition (int row, int fromColumn, int toColumn, float time)
+	{
+		if (!IsBoardCell (row, fromColumn) || !IsBoardCell (row, toColumn))
+			return;
+		MoveCandyToPosition (_BlockList [row] [fromColumn], _BlockList [row] [toColumn], time);
+	}
+
+	public void MoveObjectToPosition (GameObject obj, Vector3 position, float time, int delay)
+	{
+		if (obj == null)
+			return;
+		iTween.MoveTo (obj, iTween.Hash ("position", position, "time", time, "delay", delay * 0.05f, "easeType", iTween.EaseType.easeOutQuad));
+	}
+
+	public void MoveObjectToPosition (GameObject obj, BlockManager block, float time, int delay)
+	{
+		if (obj == null || block == null)
+			return;
+		MoveObjectToPosition (obj, CandyPosition (block), time, delay);
+	}
+
+	/// <summary>True when the column has an empty candy cell that a fall or a new candy can fill.</summary>
+	public bool ColumnHaveUpdate (int column)
+	{
+		if (column < 0 || column >= TotalColumnCount)
+			return false;
+		for (int i = 0; i < TotalRowCount; i++) {
+			if (IsEmptyCandyCell (_BlockList [i] [column]))
+				return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Lets the candies of a column fall into its empty cells. Above the topmost blocker the column
+	/// is topped up with new candies dropping in from above the board; an empty cell under a
+	/// blocker is queued in EmptyBlockTopStack for a side fill. Columns from 100 on are the
+	/// teleport columns, which refill like their board column.
+	/// </summary>
+	public void UpdateThisColumn (int column)
+	{
+		if (column >= 100) {
+			int index = column - 100;
+			if (index < teleportColumns.Count)
+				column = teleportColumns [index];
+			else
+				return;
+		}
+		if (column < 0 || column >= TotalColumnCount)
+			return;
+		// Empty cells waiting for a candy, lowest first.
+		List<BlockManager> empty = new List<BlockManager> ();
+		for (int i = TotalRowCount - 1; i >= 0; i--) {
+			BlockManager bm = _BlockList [i] [column];
+			if (bm == null || bm._BlockType == (int)BlockType.None)
+				continue;
+			if (IsEmptyCandyCell (bm)) {
+				empty.Add (bm);
+			} else if (bm.IsCandyBlock && bm._Candy != null) {
+				if (empty.Count > 0 && CanFallFrom (bm)) {
+					BlockManager to = empty [0];
+					empty.RemoveAt (0);
+					MoveCandyToPosition (bm, to, BlockMoveTime);
+					empty.Add (bm);
+				} else if (!CanFallFrom (bm)) {
+					QueueSideFill (empty);
+					empty.Clear ();
+				}
+			} else {
+				// A blocker: nothing falls through it.
+				QueueSideFill (empty);
+				empty.Clear ();
+			}
+		}
+		// Top segment: new candies come in from above the top cell.
+		BlockManager top = null;
+		for (int i = 0; i < TotalRowCount && top == null; i++) {
+			if (IsBoardCell (i, column))
+				top = _BlockList [i] [column];
+		}
+		for (int k = 0; k < empty.Count; k++) {
+			BlockManager to = empty [k];
+			GameObject candy = GetNewCandy (null);
+			Vector3 start = top != null ? CandyPosition (top) : CandyPosition (to);
+			candy.transform.position = new Vector3 (start.x, start.y + CellSize * (k + 1), start.z);
+			AddCandyToPosition (candy, to._RowID, to._ColumnID, false, BlockMoveTime, k);
+			if (!affectedBlockTemp.Contains (to))
+				affectedBlockTemp.Add (to);
+		}
+	}
+
+	void QueueSideFill (List<BlockManager> empty)
+	{
+		if (empty.Count == 0)
+			return;
+		// The highest empty cell of the segment takes the side fill; cells under it are fed
+		// once it holds a candy again.
+		BlockManager topEmpty = empty [empty.Count - 1];
+		if (!EmptyBlockTopStack.Contains (topEmpty))
+			EmptyBlockTopStack.Add (topEmpty);
+	}
+
+	/// <summary>
+	/// Settles the column of a cell after a side fill: candies above fall in and, with refill,
+	/// new candies top it up.
+	/// </summary>
+	public IEnumerator ArrangeThisColumn (BlockManager block, bool refill, bool checkMatch)
+	{
+		if (block == null)
+			yield break;
+		if (refill)
+			UpdateThisColumn (block._ColumnID);
+		yield return new WaitForSeconds (BlockMoveTime);
+		// Cells under the filled cell may still be empty: they wait for the next side fill.
+		for (int i = block._RowID + 1; i < TotalRowCount; i++) {
+			BlockManager bm = _BlockList [i] [block._ColumnID];
+			if (IsEmptyCandyCell (bm)) {
+				if (!EmptyBlockTopStackTemp.Contains (bm))
+					EmptyBlockTopStackTemp.Add (bm);
+				break;
+			}
+		}
+		if (checkMatch && !affectedBlock.Contains (block))
+			affectedBlock.Add (block);
+	}
+	#endregion
+
+	#region Score, moves and objectives
+	/// <summary>
+	/// Adds to the level score (times PowerMultiplier), shows it and works out the stars reached.
+	/// A position other than zero shows the amount there in the candy's colour.
+	/// </summary>
+	public void AddScore (int score, Vector3 position, string candyNo, int delay = 0)
+	{
+		if (score == 0)
+			return;
+		levelScore += score * Mathf.Max (1, PowerMultiplier);
+		ShouldUpdateScore = true;
+		if (GameProcess.instance != null)
+			GameProcess.instance.TotalLevelScore = levelScore;
+		int stars = 0;
+		for (int i = 0; i < starScores.Length; i++) {
+			if (levelScore >= starScores [i])
+				stars = i + 1;
+		}
+		starsInLevel = Mathf.Max (starsInLevel, stars);
+		string text = levelScore.ToString ("##,#", System.Globalization.CultureInfo.InvariantCulture);
+		if (scoreTextPortrait != null)
+			scoreTextPortrait.text = text;
+		if (scoreTextLandscape != null)
+			scoreTextLandscape.text = text;
+		if (position != Vector3.zero && ParticleSpawner.ParticlePool != null) {
+			Transform scoreObj = ParticleSpawner.ParticlePool.Spawn ("score_" + (candyNo == "-1" ? "0" : candyNo));
+			if (scoreObj != null) {
+				scoreObj.position = new Vector3 (position.x, position.y, position.z - 3f);
+				TextMesh mesh = scoreObj.GetComponent<TextMesh> ();
+				if (mesh != null)
+					mesh.text = (score * Mathf.Max (1, PowerMultiplier)).ToString ();
+			}
+		}
+	}
+
+	/// <summary>One move is used up.</summary>
+	public void reduceMoveCounter ()
+	{
+		if (GamePlayUI.instance.moveCount > 0)
+			GamePlayUI.instance.moveCount--;
+		GamePlayUI.instance.updateMovesCountText (GamePlayUI.instance.moveCount, true);
+	}
+
+	/// <summary>
+	/// Counts a cleared candy toward the colour orders: plain candies when isCandy is set, power
+	/// pieces when it is not, so each candy counts once.
+	/// </summary>
+	public void UpdateCandyCounter (BlockManager block, bool isCandy)
+	{
+		if (block == null || block._Candy == null)
+			return;
+		bool plain = block._Candy.tag == "0";
+		if (plain != isCandy)
+			return;
+		AddToColourCounter (CandyColour (block._Candy), 1);
+	}
+
+	/// <summary>
+	/// Adds the number a candy carries on its "candyCount" badge ("x3") to its colour's order
+	/// count, on top of the candy itself.
+	/// </summary>
+	public void UpdateNewCandyCounter (BlockManager block, bool isCandy)
+	{
+		if (block == null || block._Candy == null)
+			return;
+		Transform badge = block._Candy.transform.Find ("candyCount");
+		if (badge == null)
+			return;
+		EasyFontTextMesh text = badge.GetComponent<EasyFontTextMesh> ();
+		int extra;
+		if (text != null && !string.IsNullOrEmpty (text.text) && text.text.Length > 1 && int.TryParse (text.text.Substring (1), out extra))
+			AddToColourCounter (CandyColour (block._Candy), extra);
+	}
+
+	void AddToColourCounter (int colour, int amount)
+	{
+		switch (colour) {
+		case 1: candy1Counter += amount; break;
+		case 2: candy2Counter += amount; break;
+		case 3: candy3Counter += amount; break;
+		case 4: candy4Counter += amount; break;
+		case 5: candy5Counter += amount; break;
+		case 6: candy6Counter += amount; break;
+		case 7: candy7Counter += amount; break;
+		}
+	}
+
+	/// <summary>
+	/// Shows what is left of order i and, once counter reaches its count, ticks it and queues its
+	/// index in checkArray for removal.
+	/// </summary>
+	public void UpdateOrderStatus (int i, int counter, Text txt, List<int> checkArray, bool isObject = false)
+	{
+		if (i < 0 || i >= orderCounts.Count)
+			return;
+		int left = orderCounts [i] - counter;
+		if (left <= 0) {
+			if (txt != null && txt.gameObject.activeSelf) {
+				txt.text = "0";
+				txt.gameObject.SetActive (false);
+				Transform status = txt.transform.parent != null ? txt.transform.parent.Find ("img-status") : null;
+				if (status != null)
+					StartCoroutine (rightMarkAnim (status.gameObject));
+			}
+			if (!checkArray.Contains (i))
+				checkArray.Add (i);
+		} else if (txt != null) {
+			txt.text = left.ToString ();
+		}
+	}
+
+	public void updateJellyTxt ()
+	{
+		if (jellyTxt != null)
+			jellyTxt.text = Mathf.Max (0, jellyCounter).ToString ();
+	}
+
+	public void updateStoneTxt ()
+	{
+		if (stoneTxt != null)
+			stoneTxt.text = Mathf.Max (0, stoneCounter).ToString ();
+	}
+
+	/// <summary>The flower objective is met once no flower is left to fill.</summary>
+	public void updateFlowerTxt ()
+	{
+		if (flowerText != null)
+			flowerText.text = Mathf.Max (0, totalFlower).ToString ();
+		if (totalFlower <= 0 && objectives.Length > 6 && objectives [6]) {
+			objectives [6] = false;
+			if (flowerText != null) {
+				flowerText.gameObject.SetActive (false);
+				Transform status = flowerText.transform.parent != null ? flowerText.transform.parent.Find ("img-status") : null;
+				if (status != null)
+					StartCoroutine (rightMarkAnim (status.gameObject));
+			}
+		}
+	}
+
+	/// <summary>Shows an objective's tick with a small pop.</summary>
+	public IEnumerator rightMarkAnim (GameObject status)
+	{
+		if (status == null)
+			yield break;
+		status.SetActive (true);
+		status.transform.localScale = Vector3.zero;
+		iTween.ScaleTo (status, iTween.Hash ("x", 1f, "y", 1f, "time", 0.3f, "easeType", iTween.EaseType.easeOutBack));
+		yield return new WaitForSeconds (0.3f);
+	}
+
+	/// <summary>The princess objective is met once no princess block is left.</summary>
+	public IEnumerator checkForPrincessObjectiveCompletion ()
+	{
+		if (objectives.Length > 4 && objectives [4]) {
+			int left = 0;
+			foreach (List<BlockManager> group in princessBlocks)
+				left += group.Count;
+			if (princessTxt != null)
+				princessTxt.text = left.ToString ();
+			if (left <= 0)
+				objectives [4] = false;
+		}
+		yield break;
+	}
+
+	/// <summary>
+	/// The boss objectives (8, 10) are met once the boss has no health left (TotalReducedMoleHealth
+	/// has reached the added health) or, in small-yeti mode, all small yetis are collected.
+	/// </summary>
+	public IEnumerator checkForBossObjectiveCompletion ()
+	{
+		bool bossLevel = (objectives.Length > 8 && objectives [8]) || (objectives.Length > 10 && objectives [10]);
+		if (!bossLevel)
+			yield break;
+		bool done;
+		if (isSmallYetiMode)
+			done = smallYetiCounter <= 0;
+		else
+			done = totalBoss <= 0 || (healthBar != null && healthBar.GetComponent<RectTransform> ().sizeDelta.x <= 0f);
+		if (done) {
+			if (objectives.Length > 8)
+				objectives [8] = false;
+			if (objectives.Length > 10)
+				objectives [10] = false;
+		}
+	}
+
+	/// <summary>A mole's health bar loses amount; at zero the boss is beaten.</summary>
+	public IEnumerator reduceMoleHealth (int amount, int delay, bool animate)
+	{
+		if (delay > 0)
+			yield return new WaitForSeconds (delay);
+		if (healthBar != null) {
+			RectTransform rt = healthBar.GetComponent<RectTransform> ();
+			float newWidth = Mathf.Max (0f, rt.sizeDelta.x - amount);
+			rt.sizeDelta = new Vector2 (newWidth, rt.sizeDelta.y);
+			if (newWidth <= 0f)
+				totalBoss = 0;
+		} else {
+			totalBoss = Mathf.Max (0, totalBoss - 1);
+		}
+		yield return StartCoroutine (checkForBossObjectiveCompletion ());
+	}
+	#endregion
+
+	#region End of level
+	/// <summary>
+	/// The win sequence: each move left turns a plain candy into a stripe, then every power on the
+	/// board fires and the board refills, until none is left. sugerCrushComplete tells the screens
+	/// the level is done.
+	/// </summary>
+	public IEnumerator SugerCrush ()
+	{
+		gameComplete = true;
+		isAutoMatchOn = true;
+		InputController.instance.DisableInput ();
+		if (MatchIndicator.instance != null)
+			MatchIndicator.instance.StopHint ();
+		yield return new WaitForSeconds (0.5f);
+		if (GamePlayUI.instance.totalMoves != -1 && !mode.Equals ("Time")) {
+			while (GamePlayUI.instance.moveCount > 0) {
+				List<BlockManager> plain = GetNormalBlocks ().Where (bm => bm._Candy != null && bm._Candy.tag == "0").ToList ();
+				if (plain.Count == 0)
+					break;
+				BlockManager bm = plain [UnityEngine.Random.Range (0, plain.Count)];
+				GamePlayUI.instance.moveCount--;
+				GamePlayUI.instance.updateMovesCountText (GamePlayUI.instance.moveCount, true);
+				yield return StartCoroutine (AddPowerEffectToCandy (bm, UnityEngine.Random.Range (1, 3), false, false, true, false, 0, "R", true));
+				AddScore (3000, bm._Block.position, "-1");
+				yield return new WaitForSeconds (0.1f);
+			}
+		}
+		for (int round = 0; round < 20; round++) {
+			List<BlockManager> powers = new List<BlockManager> ();
+			foreach (List<BlockManager> row in _BlockList) {
+				foreach (BlockManager bm in row) {
+					if (bm != null && bm._Candy != null && bm.IsCandyBlock && (bm._Candy.tag == "1" || bm._Candy.tag == "2" || bm._Candy.tag == "3"))
+						powers.Add (bm);
+				}
+			}
+			if (powers.Count == 0)
+				break;
+			addToMatchedBlock (powers, false, 2);
+			yield return StartCoroutine (UpdateMatchBlocks (0, false, 0));
+			yield return StartCoroutine (RefillWholeBoard ());
+		}
+		affectedColumns.Clear ();
+		affectedBlock.Clear ();
+		affectedBlockTemp.Clear ();
+		GameProcess.instance.TotalLevelScore = levelScore;
+		sugerCrushComplete = true;
+	}
+
+	/// <summary>Refills every column at once and waits for the candies to land.</summary>
+	IEnumerator RefillWholeBoard ()
+	{
+		for (int pass = 0; pass < TotalRowCount; pass++) {
+			bool any = false;
+			for (int c = 0; c < TotalColumnCount; c++) {
+				if (ColumnHaveUpdate (c)) {
+					UpdateThisColumn (c);
+					any = true;
+				}
+			}
+			EmptyBlockTopStack.Clear ();
+			EmptyBlockTopStackTemp.Clear ();
+			if (!any)
+				break;
+			yield return new WaitForSeconds (BlockMoveTime);
+		}
+	}
+
+	/// <summary>
+	/// After a move has settled: a board with no possible move is shuffled. On a lost level
+	/// nothing is done; the screens act on gameOver.
+	/// </summary>
+	public void ResetBoard ()
+	{
+		if (gameOver || gameComplete || shuffling)
+			return;
+		if (!HasPossibleMove ())
+			StartCoroutine (ShuffleBoard ());
+	}
+
+	/// <summary>True when some swap of two neighbouring candies makes a line or uses a power.</summary>
+	public bool HasPossibleMove ()
+	{
+		foreach (List<BlockManager> row in _BlockList) {
+			foreach (BlockManager bm in row) {
+				if (bm == null || bm._Candy == null || !bm.IsCandyBlock || !IsSwappable (bm._Candy))
+					continue;
+				if (bm._Candy.tag == "4")
+					return true;
+				foreach (BlockManager other in new BlockManager[] { bm._RightAdjacentBlock, bm._DownAdjacentBlock }) {
+					if (other == null || other._Candy == null || !other.IsCandyBlock || !IsSwappable (other._Candy))
+						continue;
+					int t1, t2;
+					if (int.TryParse (bm._Candy.tag, out t1) && int.TryParse (other._Candy.tag, out t2) && t1 >= 1 && t1 <= 3 && t2 >= 1 && t2 <= 3)
+						return true;
+					GameObject c1 = bm._Candy, c2 = other._Candy;
+					bm._Candy = c2;
+					other._Candy = c1;
+					bool found = GetAllMatchedAdjacentCandys (bm).Count > 0 || GetAllMatchedAdjacentCandys (other).Count > 0;
+					bm._Candy = c1;
+					other._Candy = c2;
+					if (found)
+						return true;
+				}
+			}
+		}
+		return false;
+	}
+	#endregion
+
+	#region Sound and effects
+	/// <summary>Plays a clip on the play screen after a delay, when sound is on.</summary>
+	public IEnumerator PlayClip (AudioClip clip, float delay = 0f, bool oneShot = true)
+	{
+		if (delay > 0f)
+			yield return new WaitForSeconds (delay);
+		if (clip == null || !AudioManager.isSoundEnabled)
+			yield break;
+		AudioSource source = GetComponent<AudioSource> ();
+		if (source == null)
+			source = gameObject.AddComponent<AudioSource> ();
+		if (oneShot)
+			source.PlayOneShot (clip);
+		else {
+			source.clip = clip;
+			source.Play ();
+		}
+	}
+
+	void OnMusicChangeEvent (bool isOn)
+	{
+		if (GamePlayUI.instance == null || GamePlayUI.instance.gameplayBG == null)
+			return;
+		if (isOn)
+			GamePlayUI.instance.gameplayBG.Play ();
+		else
+			GamePlayUI.instance.gameplayBG.Stop ();
+	}
+
+	public void trophySoundEnabel ()
+	{
+		StartCoroutine (PlayClip (GamePlaySounds.instance.Trophy_appear_1, 0f));
+	}
+
+	/// <summary>The moves won on the spin fly to the move counter and are added.</summary>
+	public void SpinRewardAnim (Transform reward)
+	{
+		int moves;
+		if (reward == null || !int.TryParse (reward.gameObject.tag, out moves))
+			moves = 0;
+		GamePlayUI.instance.moveCount += moves;
+		GamePlayUI.instance.updateMovesCountText (GamePlayUI.instance.moveCount, true);
+		if (reward != null)
+			Destroy (reward.gameObject, 1f);
+	}
+
+	IEnumerator ShowDarkBackground (float time)
+	{
+		if (BlackBgDynamic == null) {
+			UnityEngine.Object prefab = Resources.Load ("Prefabs/GamePlay/BlackBg");
+			BlackBgDynamic = prefab != null ? (GameObject)Instantiate (prefab) : new GameObject ("BlackBg");
+			BlackBgDynamic.transform.SetParent (transform);
+			BlackBgDynamic.transform.localPosition = new Vector3 (0, 0, -1);
+		}
+		BlackBgDynamic.SetActive (true);
+		yield return new WaitForSeconds (time);
+		if (BlackBgDynamic != null)
+			BlackBgDynamic.SetActive (false);
+	}
+
+	public IEnumerator BlackBgAnim () { return ShowDarkBackground (0.6f); }
+	public IEnumerator BlackBgAnimForButterfly () { return ShowDarkBackground (1.2f); }
+	public IEnumerator BlackBgAnimForButterfly1 (float time) { return ShowDarkBackground (time); }
+	public IEnumerator BlackBgAnimForSurprise () { return ShowDarkBackground (0.8f); }
+
+	public IEnumerator showSatisfaction (int level)
+	{
+		string[] names = { "sweet", "tasty", "delicious" };
+		UnityEngine.Object prefab = Resources.Load ("Prefabs/GamePlay/" + names [Mathf.Clamp (level - 1, 0, 2)]);
+		if (prefab == null)
+			yield break;
+		GameObject obj = (GameObject)Instantiate (prefab);
+		obj.transform.SetParent (transform, false);
+		yield return new WaitForSeconds (1.5f);
+		Destroy (obj);
+	}
+
+	/// <summary>Shows how many candies a badge match counted, over the cell.</summary>
+	public void AnimateMatchedCount (Vector3 position, string id, int count)
+	{
+		UnityEngine.Object prefab = Resources.Load ("Prefabs/GamePlay/TextContainer1");
+		if (prefab == null)
+			return;
+		GameObject obj = (GameObject)Instantiate (prefab);
+		obj.transform.position = new Vector3 (position.x, position.y, position.z - 3f);
+		TextMesh mesh = obj.GetComponent<TextMesh> ();
+		if (mesh != null)
+			mesh.text = count.ToString ();
+		Destroy (obj, 1f);
+	}
+
+	public IEnumerator blinkPositiveArea (bool on)
+	{
+		foreach (List<BlockManager> area in positiveAreas) {
+			foreach (BlockManager bm in area) {
+				Transform glow = bm._Block.Find ("positive_glow");
+				if (glow != null)
+					glow.gameObject.SetActive (on);
+			}
+		}
+		yield return new WaitForSeconds (0.3f);
+	}
+
+	public IEnumerator startPositiveAreaAnim ()
+	{
+		yield return StartCoroutine (blinkPositiveArea (true));
+	}
+
+	public float fValue (int value)
+	{
+		return value / 255f;
+	}
+
+	public void ResetPandaCharacter ()
+	{
+		if (PandaCharacterContainer != null)
+			PandaCharacterContainer.GetComponent<Animator> ().SetBool ("veryHappy", false);
+	}
+
+	void ScaleDownCandy (GameObject candy)
+	{
+		if (candy != null)
+			iTween.ScaleTo (candy, iTween.Hash ("x", 0f, "y", 0f, "time", 0.3f));
+	}
+
+	void destroyCollectFish (collectCandyComplete ccc)
+	{
+		if (ccc != null && ccc.candySmall != null)
+			Destroy (ccc.candySmall);
+	}
+
+	void destroyCollectJar (collectCandyComplete ccc)
+	{
+		destroyCollectFish (ccc);
+	}
+
+	void destroyCandiesForLock (collectCandyComplete ccc)
+	{
+		destroyCollectFish (ccc);
+	}
+
+	void destroyCandiesForKey (collectCandyComplete ccc)
+	{
+		destroyCollectFish (ccc);
+	}
+
+	void resetTransforms (Transform t)
+	{
+		if (t != null)
+			t.localScale = Vector3.one;
+	}
+	#endregion
