@@ -65,7 +65,7 @@ public class WebCallBack : MonoBehaviour
 			Debug.LogError("WebCallBack: no credentials to create an identity");
 			return;
 		}
-		db.Credentials.ClearIdentityCache();
+		db.Credentials.ClearCredentials();
 		db.Credentials.GetIdentityIdAsync((result) => {
 			if (result.Exception != null) {
 				Debug.LogError("WebCallBack: Create_CognitoIdentity failed: " + result.Exception.Message);

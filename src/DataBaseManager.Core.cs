@@ -1,0 +1,809 @@
+using Amazon;
+using Amazon.CognitoIdentity;
+using Amazon.DynamoDBv2;
+using Amazon.DynamoDBv2.DataModel;
+using Amazon.DynamoDBv2.Model;
+using Amazon.S3;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The connection to the game's back end: the DynamoDB tables and S3 buckets (through Cognito
+/// credentials) and the PHP services at the server's base address. Also the "common sync"
+/// overlay that holds the player's touches while a request the screen waits on is running.
+/// </summary>
+public partial class DataBaseManager : MonoBehaviour
+{
+	public static DataBaseManager instance;
+
+	public const string IdentityPoolId = "us-east-1:icp-identity-pool";
+	public RegionEndpoint CognitoRegion = RegionEndpoint.USEast1;
+	public RegionEndpoint DynamoRegion = RegionEndpoint.USEast1;
+
+	CognitoAWSCredentials _credentials;
+	AmazonDynamoDBClient _ddbClient;
+	DynamoDBContext _context;
+	AmazonS3Client _s3Client;
+
+	// Table names, as the table classes' [DynamoDBTable] attributes carry them.
+	public string UserProfileTableName = "icecreame_paradise_userprofile";
+	public string AdsTableName = "icp_ads_data";
+	public string AllUsersOfferTableName = "icp_dynamic_offers_all_data";
+	public string IndividualOfferTableName = "icp_dynamic_offers_individuals_data";
+	public string LevelLoadConditionsTableName = "icp_level_conditions_data";
+	public string ThemeSaleConditionTableName = "icp_theme_sale_conditions_data";
+	const string LevelDataTableName = "icecreame_paradise_leveldata";
+	const string GiftEventTableName = "icp_gift_tournament_details";
+	const string TrophyTournamentTableName = "icp_trophy_tournament";
+	const string CandyTournamentTableName = "icp_seasontournaments";
+	const string StarTournamentTableName = "icp_star_l_tournament";
+	const string StarRewardsTableName = "icp_Star_league_rewards";
+
+	/// <summary>The single row of the ads table.</summary>
+	public string adtablehashkey = "AdsData";
+	/// <summary>Today's date (server clock) as the range key of the offer tables.</summary>
+	public string DateForOfferTableRangeKey = string.Empty;
+
+	/// <summary>Base address of the PHP services.</summary>
+	public string FBDatabaseURL {
+		get { return IpAddressManager.BaseURL; }
+	}
+
+	public enum AdResponse
+	{
+		Completed,
+		Failed,
+		Skipped
+	}
+
+	#region Events
+	public static event Action<bool> OnUserGoldDetailFetched;
+	public static event Action OnFriendsLastUnlockedLevelFetched;
+	public static event Action<bool> OnFriendsLevelScoreCompleted;
+	public static event Action OnReferenceUserForLeaderBoardFetched;
+	public static event Action OnUserLevelScoreFetched;
+	#endregion
+
+	#region State
+	/// <summary>False while a request the screen waits on holds the player's touches.</summary>
+	public static bool allowTouch = true;
+	public bool isSyncBefore;
+	public int UserOfferId;
+	public bool isInsertedFirstTime;
+	public bool isFetchingOfferData;
+	public bool doFetchDataForLeaderBoard = true;
+	public bool isFetchingDataOnLaunch;
+	public bool isFetchingDataOnLevelComplete;
+	public int numberOfImagesToDownload;
+	public int totalDownloadedBanners;
+	public int totalSavedBanners;
+	public int totalXMLToBeDownloaded;
+	public int totalFetchedFriendsCounter;
+	public int fetchedFriendsScoreCounter;
+	public int temporaryTimeForQuery;
+	public string currentTournamentID = string.Empty;
+	public string currentTournamentName = string.Empty;
+	public string levelTournamentExcludeVersion = string.Empty;
+	public List<UsersProfileData> lstProfileData = new List<UsersProfileData>();
+	public List<LevelData> lstUserServerLevelsData = new List<LevelData>();
+	public List<string> lstUserInAppTypes = new List<string>();
+	public List<LeaderBoardTournamentDetails> lstTournamentEvents = new List<LeaderBoardTournamentDetails>();
+	public List<LevelTournamentDetails> lstLevelTournamentEvents = new List<LevelTournamentDetails>();
+	public List<OtherGamesBanner> spotAdPriorityList = new List<OtherGamesBanner>();
+
+	int commonSyncRequests;
+	#endregion
+
+	#region AWS clients
+	public CognitoAWSCredentials Credentials {
+		get {
+			if (_credentials == null)
+				_credentials = new CognitoAWSCredentials(IdentityPoolId, CognitoRegion);
+			return _credentials;
+		}
+	}
+
+	public AmazonDynamoDBClient _client {
+		get {
+			if (_ddbClient == null)
+				_ddbClient = new AmazonDynamoDBClient(Credentials, DynamoRegion);
+			return _ddbClient;
+		}
+	}
+
+	public DynamoDBContext Context {
+		get {
+			if (_context == null)
+				_context = new DynamoDBContext(_client);
+			return _context;
+		}
+	}
+
+	public AmazonS3Client S3Client {
+		get {
+			if (_s3Client == null)
+				_s3Client = new AmazonS3Client(Credentials, CognitoRegion);
+			return _s3Client;
+		}
+	}
+	#endregion
+
+	void Awake()
+	{
+		if (instance != null && instance != this) {
+			Destroy(this);
+			return;
+		}
+		instance = this;
+		UnityInitializer.AttachToGameObject(gameObject);
+		DateForOfferTableRangeKey = DateTime.UtcNow.ToString("yyyy-MM-dd");
+	}
+
+	bool CanSync {
+		get { return Constants.AWSSync && UserProfile.instance != null && UserProfile.instance.isInternetAvailable(); }
+	}
+
+	void LogError(string where, Exception e)
+	{
+		if (IpAddressManager.instance.blockLoggingData)
+			Debug.LogError(where + " Exception: " + e.Message);
+	}
+
+	#region Touch lock and common sync
+	public void EnableAllowTouch()
+	{
+		allowTouch = true;
+	}
+
+	public void DisableAllowTouch()
+	{
+		allowTouch = false;
+	}
+
+	/// <summary>
+	/// Starts a request the screen waits on: touches are held until DisableCommonSync; with a
+	/// timeout they come back by themselves after that many seconds.
+	/// </summary>
+	public void EnableCommonSync(bool holdTouches = true, float timeout = 0f)
+	{
+		commonSyncRequests++;
+		if (holdTouches)
+			allowTouch = false;
+		CancelInvoke("CommonSyncTimeout");
+		if (timeout > 0f)
+			Invoke("CommonSyncTimeout", timeout);
+	}
+
+	/// <summary>Ends a request started with EnableCommonSync; touches come back with the last one.</summary>
+	public void DisableCommonSync(bool keepTouchesHeld = false)
+	{
+		DecreaseRequestCounter();
+		if (commonSyncRequests == 0 && !keepTouchesHeld) {
+			allowTouch = true;
+			CancelInvoke("CommonSyncTimeout");
+		}
+	}
+
+	void CommonSyncTimeout()
+	{
+		commonSyncRequests = 0;
+		allowTouch = true;
+	}
+
+	void DecreaseRequestCounter()
+	{
+		if (commonSyncRequests > 0)
+			commonSyncRequests--;
+	}
+	#endregion
+
+	#region Profile and gold
+	/// <summary>
+	/// Fetches the player's profile from the server (gold, counters, progress and level results)
+	/// and replaces the local values with it.
+	/// </summary>
+	public void GetUserProfileData(string uniqueId = null)
+	{
+		if (!CanSync) {
+			if (OnUserGoldDetailFetched != null)
+				OnUserGoldDetailFetched(false);
+			return;
+		}
+		isSyncBefore = true;
+		StartCoroutine(FBGetUserProfileDataHelper(string.IsNullOrEmpty(uniqueId) ? UserProfile.uniqueId : uniqueId, true));
+	}
+
+	/// <summary>Fetches only the player's gold from the server; OnUserGoldDetailFetched tells when.</summary>
+	public void GetUserGold()
+	{
+		if (!CanSync) {
+			if (OnUserGoldDetailFetched != null)
+				OnUserGoldDetailFetched(false);
+			return;
+		}
+		StartCoroutine(FBGetUserProfileDataHelper(UserProfile.uniqueId, false));
+	}
+
+	/// <summary>Sends the player's gold (and the rest of the profile) to the server.</summary>
+	public void UpdateUserGold()
+	{
+		UpdateUserProfileData(false, null, false);
+	}
+
+	/// <summary>
+	/// Sends the profile to the server. waitForIt counts it as a common-sync request; onComplete
+	/// is told whether it went through.
+	/// </summary>
+	public void UpdateUserProfileData(bool waitForIt, Action<bool> onComplete, bool firstInsert)
+	{
+		if (!CanSync) {
+			if (onComplete != null)
+				onComplete(false);
+			return;
+		}
+		isInsertedFirstTime = firstInsert;
+		StartCoroutine(UpdateUserProfileDataHelper(waitForIt, onComplete));
+	}
+
+	IEnumerator UpdateUserProfileDataHelper(bool waitForIt, Action<bool> onComplete)
+	{
+		if (waitForIt)
+			EnableCommonSync(false);
+		yield return StartCoroutine(FBInsertUserProfileData(waitForIt));
+		if (onComplete != null)
+			onComplete(true);
+	}
+
+	/// <summary>Sends a level's results to the level table.</summary>
+	public void UpdateUserLevelData(LevelData levelData)
+	{
+		if (levelData == null || !CanSync)
+			return;
+		StartCoroutine(FBInsertLevelData(levelData));
+	}
+
+	/// <summary>
+	/// After a login, the levels played as a guest are tagged with the Facebook id.
+	/// </summary>
+	void SetLocalLevelsFbId(string fbId)
+	{
+		foreach (LevelData data in UserProfile.LevelDetails) {
+			data.FB_Id = fbId;
+			UserProfile.instance.UpdateXmlData(data, false);
+		}
+		UserProfile.instance.SaveAllXML(UserProfile.XmlToSave.LevelXml);
+	}
+
+	/// <summary>
+	/// Merges the level results fetched from the server into the local ones, keeping the best
+	/// score and stars of each level, and unlocks as far as either side got.
+	/// </summary>
+	void CompareServerLevels()
+	{
+		int furthest = UserProfile.LastUnlokedLevel;
+		foreach (LevelData server in lstUserServerLevelsData) {
+			LevelData local = UserProfile.instance.GetLevelData(server.LevelNo);
+			if (local == null) {
+				server.Unique_Id = UserProfile.uniqueId;
+				UserProfile.instance.SaveLevelData(server, string.Empty, false);
+			}
+			else if (server.LevelScore > local.LevelScore) {
+				local.LevelScore = server.LevelScore;
+				local.LevelStar = Mathf.Max(local.LevelStar, server.LevelStar);
+				local.LevelRetry = Mathf.Max(local.LevelRetry, server.LevelRetry);
+				UserProfile.instance.SaveLevelData(local, string.Empty, false);
+			}
+			if (server.LevelScore > 0)
+				furthest = Mathf.Max(furthest, server.LevelNo + 1);
+		}
+		UserProfile.instance.SaveAllXML(UserProfile.XmlToSave.LevelXml);
+		if (furthest > UserProfile.LastUnlokedLevel)
+			UserProfile.SetLastUnlokedLevel(furthest);
+		lstUserServerLevelsData.Clear();
+		UserProfile.instance.SaveAllXML(UserProfile.XmlToSave.UserXml);
+		if (OnUserGoldDetailFetched != null)
+			OnUserGoldDetailFetched(true);
+	}
+
+	/// <summary>
+	/// Forgets what was fetched for the previous account. With an id, that account becomes the
+	/// player's and its gold the balance.
+	/// </summary>
+	void ClearAllLists(string uniqueId = null, int gold = -1)
+	{
+		lstProfileData.Clear();
+		lstUserServerLevelsData.Clear();
+		lstTournamentEvents.Clear();
+		lstLevelTournamentEvents.Clear();
+		lstUserInAppTypes.Clear();
+		if (FacebookManager.instance != null) {
+			FacebookManager.instance.lstFriendsLevelData.Clear();
+			FacebookManager.instance.lstFetchedLevelNo.Clear();
+		}
+		if (!string.IsNullOrEmpty(uniqueId)) {
+			UserProfile.uniqueId = uniqueId;
+			PlayerPrefs.SetString("UserUniqueId", uniqueId);
+			WebCallBack.instance.Set_StoreData("UserUniqueId", uniqueId);
+		}
+		if (gold >= 0)
+			UserProfile.ResetCurrency(gold, false);
+	}
+
+	/// <summary>Forgets the Cognito identity, so the next request makes a new one.</summary>
+	void RemoveCognitoId()
+	{
+		Credentials.ClearCredentials();
+		PlayerPrefs.DeleteKey("CognitoIdentityId");
+	}
+
+	/// <summary>Stores the avatar and name the player chose with their profile row.</summary>
+	public void SetPlayersAvatarId(string uniqueId, int avatarId)
+	{
+		PlayerPrefs.SetInt("AvatarID", avatarId);
+		if (!CanSync)
+			return;
+		UpdateItemRequest request = new UpdateItemRequest {
+			TableName = UserProfileTableName,
+			Key = new Dictionary<string, AttributeValue>() { { "Unique_Id", new AttributeValue { S = uniqueId } } },
+			UpdateExpression = "SET #a = :a, #n = :n",
+			ExpressionAttributeNames = new Dictionary<string, string>() { { "#a", "AvatarId" }, { "#n", "UserName" } },
+			ExpressionAttributeValues = new Dictionary<string, AttributeValue>() {
+				{ ":a", new AttributeValue { N = avatarId.ToString() } },
+				{ ":n", new AttributeValue { S = UserProfile.instance.GetUserName() } }
+			}
+		};
+		_client.UpdateItemAsync(request, (result) => {
+			if (result.Exception != null)
+				LogError("SetPlayersAvatarId", result.Exception);
+		});
+	}
+
+	/// <summary>
+	/// An avatar for a player who chose none: the same one each time for the same id, a random
+	/// one for an empty id.
+	/// </summary>
+	public int GetUserRandomAvatarId(string uniqueId)
+	{
+		int count = 1;
+		if (UserProfile.instance != null && UserProfile.instance.AvatarDetails != null && UserProfile.instance.AvatarDetails.lst_avatarImages.Count > 0)
+			count = UserProfile.instance.AvatarDetails.lst_avatarImages.Count;
+		if (string.IsNullOrEmpty(uniqueId))
+			return UnityEngine.Random.Range(1, count + 1);
+		int hash = 0;
+		foreach (char c in uniqueId)
+			hash = (hash * 31 + c) & 0x7fffffff;
+		return hash % count + 1;
+	}
+
+	/// <summary>True on a test device (analytics for installs are left out there).</summary>
+	public bool isTestDevice()
+	{
+		return IpAddressManager.instance.blockLoggingData;
+	}
+	#endregion
+
+	#region Purchases and sharing
+	/// <summary>Sends the purchase just made (product in PlayerPrefs "ProductId") to the server.</summary>
+	public void InsertUserPurchaseData()
+	{
+		if (!CanSync)
+			return;
+		string productId = PlayerPrefs.GetString("ProductId", string.Empty);
+		UserPurchaseDetails purchase = new UserPurchaseDetails();
+		purchase.Unique_Id = UserProfile.uniqueId;
+		purchase.Order_Id = PlayerPrefs.GetString("OrderId", Guid.NewGuid().ToString());
+		purchase.InAppType = productId;
+		purchase.Gold = UserProfile.CurrencyBalance;
+		purchase.CurrancyCode = "USD";
+		purchase.Plateform = UserProfile.instance.PlatForm;
+		purchase.PlayingDay = UserProfile.instance.GetPlayingDay();
+		purchase.ProcessComplete = 1;
+		purchase.ProcessType = "Purchase";
+		purchase.PurchaseDate = DateTime.UtcNow.ToString("yyyy-MM-dd HH':'mm':'ss");
+		purchase.SessionCount = SessionManager.instance.SessionCount;
+		purchase.ShopOpenCount = UserProfile.GetShopOpenCount();
+		purchase.LastUnlockedLevel = UserProfile.LastUnlokedLevel;
+		purchase.Amount = PlayerPrefs.GetString("ProductPrice", "0");
+		StartCoroutine(FBInsertUserPurchaseData(purchase));
+	}
+
+	/// <summary>Records that the player shared (or tried to) from a screen to a network.</summary>
+	public void InsertSharingData(string sharingFrom, string sharingTo, bool isRewardGiven, bool isShareDone)
+	{
+		if (!CanSync)
+			return;
+		StartCoroutine(FBInsertSharingData(sharingFrom, sharingTo, isRewardGiven, isShareDone));
+	}
+	#endregion
+
+	#region Rewards
+	/// <summary>
+	/// Reads rewards written as "Type_Value" or "Type_Value_Minutes" (e.g. "Coin_50",
+	/// "InfiniteLife_1_30"); entries that do not name a reward are left out.
+	/// </summary>
+	public List<RewardDetails> GetRewardsList(string[] rewards)
+	{
+		List<RewardDetails> list = new List<RewardDetails>();
+		if (rewards == null)
+			return list;
+		foreach (string reward in rewards) {
+			string[] parts = reward.Trim().Split('_');
+			GameRewardType type;
+			if (parts.Length < 2 || !Enum.TryParse(parts[0], true, out type))
+				continue;
+			list.Add(new RewardDetails(type, parts[1].TryParseInt(0), parts.Length > 2 ? parts[2].TryParseInt(0) : 0));
+		}
+		return list;
+	}
+
+	/// <summary>
+	/// Fetches the star league rewards for the rank reached and hands them to
+	/// StarTournamentController.
+	/// </summary>
+	public void GetStarRewardsData(int userRank, LeagueType currentLeagueType)
+	{
+		if (!CanSync)
+			return;
+		ScanRequest request = new ScanRequest {
+			TableName = StarRewardsTableName,
+			FilterExpression = "#l = :l",
+			ExpressionAttributeNames = new Dictionary<string, string>() { { "#l", "League" } },
+			ExpressionAttributeValues = new Dictionary<string, AttributeValue>() { { ":l", new AttributeValue { S = currentLeagueType.ToString() } } }
+		};
+		_client.ScanAsync(request, (result) => {
+			if (result.Exception != null) {
+				LogError("GetStarRewardsData", result.Exception);
+				return;
+			}
+			foreach (Dictionary<string, AttributeValue> item in result.Response.Items) {
+				int from = GetNumber(item, "RankFrom", 0);
+				int to = GetNumber(item, "RankTo", from);
+				if (userRank >= from && userRank <= to && item.ContainsKey("Rewards")) {
+					List<RewardDetails> rewards = GetRewardsList(item["Rewards"].S.Split(','));
+					if (StarTournamentController.Instance != null)
+						StarTournamentController.Instance.SetRewards(rewards);
+					return;
+				}
+			}
+		});
+	}
+
+	static int GetNumber(Dictionary<string, AttributeValue> item, string name, int defaultValue)
+	{
+		AttributeValue value;
+		if (item.TryGetValue(name, out value) && value.N != null)
+			return value.N.TryParseInt(defaultValue);
+		return defaultValue;
+	}
+	#endregion
+
+	#region Tournament counters
+	/// <summary>Adds one to a counter of a table row (made when missing).</summary>
+	void IncreaseCounter(string tableName, string keyName, AttributeValue key, string counter, Action<RequestStatus> callback = null)
+	{
+		if (!CanSync) {
+			if (callback != null)
+				callback(RequestStatus.Exception);
+			return;
+		}
+		UpdateItemRequest request = new UpdateItemRequest {
+			TableName = tableName,
+			Key = new Dictionary<string, AttributeValue>() { { keyName, key } },
+			UpdateExpression = "ADD #c :one",
+			ExpressionAttributeNames = new Dictionary<string, string>() { { "#c", counter } },
+			ExpressionAttributeValues = new Dictionary<string, AttributeValue>() { { ":one", new AttributeValue { N = "1" } } }
+		};
+		_client.UpdateItemAsync(request, (result) => {
+			if (result.Exception != null)
+				LogError("IncreaseCounter " + tableName + "." + counter, result.Exception);
+			if (callback != null)
+				callback(result.Exception == null ? RequestStatus.Success : RequestStatus.Exception);
+		});
+	}
+
+	static AttributeValue NumberKey(string value)
+	{
+		return new AttributeValue { N = value.TryParseInt(0).ToString() };
+	}
+
+	public void UpdateGiftEventUserCount(string eventId)
+	{
+		IncreaseCounter(GiftEventTableName, "Id", NumberKey(eventId), "TotalUsers");
+	}
+
+	public void UpdateGiftEventUserCount(int eventId)
+	{
+		UpdateGiftEventUserCount(eventId.ToString());
+	}
+
+	public void UpdateGiftButtonClick(string eventId)
+	{
+		IncreaseCounter(GiftEventTableName, "Id", NumberKey(eventId), "ButtonClicks");
+	}
+
+	/// <summary>Counts a player who completed gifts in the event (all three when allGifts).</summary>
+	public void UpdateGiftEventCompleteUser(string eventId, bool allGifts)
+	{
+		int completed = Mathf.Clamp(PlayerPrefs.GetInt("CompletedGifts", 1), 1, 3);
+		IncreaseCounter(GiftEventTableName, "Id", NumberKey(eventId), "Gifts_" + (allGifts ? 3 : completed) + "_Completed");
+	}
+
+	public void UpdateTrophyTournamentUserCount(int tournamentId)
+	{
+		IncreaseCounter(TrophyTournamentTableName, "Id", new AttributeValue { N = tournamentId.ToString() }, "TotalUsers");
+	}
+
+	public void UpdateStarTournamentButtonClick()
+	{
+		string id = PlayerPrefs.GetString("StarTournamentId", PlayerPrefs.GetInt("StarTournamentId", 0).ToString());
+		IncreaseCounter(StarTournamentTableName, "Id", new AttributeValue { S = id }, "ButtonClicks");
+	}
+
+	/// <summary>Counts the player's entries of a kind of tournament on their profile row.</summary>
+	public void UpdateUserTournamentCount(string tournamentKind)
+	{
+		PlayerPrefs.SetInt(tournamentKind + "_Count", PlayerPrefs.GetInt(tournamentKind + "_Count", 0) + 1);
+		IncreaseCounter(UserProfileTableName, "Unique_Id", new AttributeValue { S = UserProfile.uniqueId }, tournamentKind + "_Count");
+	}
+
+	/// <summary>Stores the player's league, and whether they are in a league tournament now.</summary>
+	public void UpdateUserLeagueStatus(bool isPlaying)
+	{
+		if (!CanSync)
+			return;
+		string league = LeagueManager.Instance != null ? LeagueManager.Instance.CurrentLeagueType.ToString() : string.Empty;
+		UpdateItemRequest request = new UpdateItemRequest {
+			TableName = UserProfileTableName,
+			Key = new Dictionary<string, AttributeValue>() { { "Unique_Id", new AttributeValue { S = UserProfile.uniqueId } } },
+			UpdateExpression = "SET #l = :l, #p = :p",
+			ExpressionAttributeNames = new Dictionary<string, string>() { { "#l", "League" }, { "#p", "InLeague" } },
+			ExpressionAttributeValues = new Dictionary<string, AttributeValue>() {
+				{ ":l", new AttributeValue { S = league } },
+				{ ":p", new AttributeValue { N = isPlaying ? "1" : "0" } }
+			}
+		};
+		_client.UpdateItemAsync(request, (result) => {
+			if (result.Exception != null)
+				LogError("UpdateUserLeagueStatus", result.Exception);
+		});
+	}
+	#endregion
+
+	#region Candy (season) tournament
+	public void UpdateCandyTournamentUserCount(string tournamentId)
+	{
+		IncreaseCounter(CandyTournamentTableName, "Tournament_Id", new AttributeValue { S = tournamentId }, "UserCount");
+	}
+
+	/// <summary>Makes sure the player has a slot row in the tournament, making one when not.</summary>
+	public void checkForCandyTournamentSlotEntry(string uniqueId, string tournamentId, Action<RequestStatus> callback)
+	{
+		if (!CanSync) {
+			callback(RequestStatus.Exception);
+			return;
+		}
+		Context.LoadAsync<CandyTournamentSlotDetails>(uniqueId, tournamentId, (result) => {
+			if (result.Exception != null) {
+				LogError("checkForCandyTournamentSlotEntry", result.Exception);
+				callback(RequestStatus.Exception);
+				return;
+			}
+			if (result.Result != null) {
+				callback(RequestStatus.Success);
+				return;
+			}
+			CandyTournamentSlotDetails slot = new CandyTournamentSlotDetails();
+			slot.Unique_Id = uniqueId;
+			slot.Tournament_Id = tournamentId;
+			slot.UserName = UserProfile.instance.GetUserName() == "Guest User" ? UserProfile.instance.GetShortUniqueId() : UserProfile.instance.GetUserName();
+			slot.StartTime = IpAddressManager.instance.GetCurrentServerTime().ToString("yyyy-MM-dd HH':'mm':'ss");
+			slot.EndTime = string.Empty;
+			Context.SaveAsync(slot, (saved) => {
+				if (saved.Exception != null)
+					LogError("checkForCandyTournamentSlotEntry SaveAsync", saved.Exception);
+				callback(saved.Exception == null ? RequestStatus.Success : RequestStatus.Exception);
+			});
+		});
+	}
+
+	public void UpdateCandyTournamentScore(int score, string tournamentId)
+	{
+		UpdateCandyTournamentSlot(tournamentId, "Score", score, null);
+	}
+
+	public void UpdateCandyTournamentClaimStatus(string tournamentId, Action<RequestStatus> callback)
+	{
+		UpdateCandyTournamentSlot(tournamentId, "isClaim", 1, callback);
+	}
+
+	void UpdateCandyTournamentSlot(string tournamentId, string field, int value, Action<RequestStatus> callback)
+	{
+		if (!CanSync) {
+			if (callback != null)
+				callback(RequestStatus.Exception);
+			return;
+		}
+		Context.LoadAsync<CandyTournamentSlotDetails>(UserProfile.uniqueId, tournamentId, (result) => {
+			if (result.Exception != null || result.Result == null) {
+				if (result.Exception != null)
+					LogError("UpdateCandyTournamentSlot", result.Exception);
+				if (callback != null)
+					callback(RequestStatus.Exception);
+				return;
+			}
+			CandyTournamentSlotDetails slot = result.Result;
+			if (field == "Score")
+				slot.Score = value;
+			else
+				slot.isClaim = value;
+			Context.SaveAsync(slot, (saved) => {
+				if (callback != null)
+					callback(saved.Exception == null ? RequestStatus.Success : RequestStatus.Exception);
+			});
+		});
+	}
+
+	/// <summary>
+	/// Fetches the players of the player's slot of a season tournament, best score first, and
+	/// hands them to CandyTournamentController.
+	/// </summary>
+	public void GetCandyTournamentUserList(string tournamentStartTime, string slotId)
+	{
+		if (!CanSync)
+			return;
+		string tournamentId = PlayerPrefs.GetString("CandyTournamentId", string.Empty);
+		QueryRequest request = new QueryRequest {
+			TableName = "icp_seasontournament_slots",
+			IndexName = "Tournament_Id-index",
+			KeyConditionExpression = "#t = :t",
+			FilterExpression = "#s = :s",
+			ExpressionAttributeNames = new Dictionary<string, string>() { { "#t", "Tournament_Id" }, { "#s", "SlotNo" } },
+			ExpressionAttributeValues = new Dictionary<string, AttributeValue>() {
+				{ ":t", new AttributeValue { S = tournamentId } },
+				{ ":s", new AttributeValue { N = slotId.TryParseInt(0).ToString() } }
+			}
+		};
+		_client.QueryAsync(request, (result) => {
+			if (result.Exception != null) {
+				LogError("GetCandyTournamentUserList", result.Exception);
+				return;
+			}
+			List<CandyTournamentSlotDetails> players = result.Response.Items.Select(item => new CandyTournamentSlotDetails {
+				Unique_Id = item.ContainsKey("Unique_Id") ? item["Unique_Id"].S : string.Empty,
+				Tournament_Id = tournamentId,
+				UserName = item.ContainsKey("UserName") ? item["UserName"].S : string.Empty,
+				Score = GetNumber(item, "Score", 0),
+				SlotNo = GetNumber(item, "SlotNo", 0),
+				isClaim = GetNumber(item, "isClaim", 0)
+			}).OrderByDescending(o => o.Score).ToList();
+			if (CandyTournamentController.instance != null)
+				CandyTournamentController.instance.SetTournamentPlayers(players);
+		});
+	}
+	#endregion
+
+	#region Level leaderboard
+	/// <summary>
+	/// Finds players around the player's furthest level (as reference rivals for the level
+	/// leaderboard) and raises OnReferenceUserForLeaderBoardFetched.
+	/// </summary>
+	public void CheckExistingUserLastUnlockedLevel()
+	{
+		if (!CanSync || LeaderBoardManager_LC.Instance == null)
+			return;
+		int level = UserProfile.LastUnlokedLevel;
+		ScanRequest request = new ScanRequest {
+			TableName = UserProfileTableName,
+			FilterExpression = "#l BETWEEN :min AND :max",
+			ExpressionAttributeNames = new Dictionary<string, string>() { { "#l", "LastUnlockedLevel" } },
+			ExpressionAttributeValues = new Dictionary<string, AttributeValue>() {
+				{ ":min", new AttributeValue { N = level.ToString() } },
+				{ ":max", new AttributeValue { N = (level + LeaderBoardManager_LC.Instance.levelSlotLimit).ToString() } }
+			}
+		};
+		_client.ScanAsync(request, (result) => {
+			if (result.Exception != null) {
+				LogError("CheckExistingUserLastUnlockedLevel", result.Exception);
+				return;
+			}
+			LeaderBoardManager_LC.Instance.ReferenceUserList.Clear();
+			foreach (Dictionary<string, AttributeValue> item in result.Response.Items) {
+				string uid = item.ContainsKey("Unique_Id") ? item["Unique_Id"].S : string.Empty;
+				if (uid == string.Empty || uid == UserProfile.uniqueId)
+					continue;
+				ReferenceUserClassForLeaderBoard user = new ReferenceUserClassForLeaderBoard();
+				user.UniqueId = uid;
+				user.userName = item.ContainsKey("UserName") ? item["UserName"].S : string.Empty;
+				user.avatarId = GetNumber(item, "AvatarId", 0);
+				user.lastUnlockedLevel = GetNumber(item, "LastUnlockedLevel", level);
+				LeaderBoardManager_LC.Instance.ReferenceUserList.Add(user);
+			}
+			PlayerPrefs.SetInt("LeaderBoard_LastLevelFetched", level + LeaderBoardManager_LC.Instance.levelSlotLimit);
+			if (OnReferenceUserForLeaderBoardFetched != null)
+				OnReferenceUserForLeaderBoardFetched();
+		});
+	}
+
+	/// <summary>
+	/// Fetches the level scores of the chosen rivals (LeaderBoardManager_LC.FinalUserList) into
+	/// LeaderBoardManager_LC.LeaderBoardDetails and raises OnUserLevelScoreFetched.
+	/// </summary>
+	public void GetLevelScoreFronUID()
+	{
+		if (!CanSync || LeaderBoardManager_LC.Instance == null)
+			return;
+		List<ReferenceUserClassForLeaderBoard> users = LeaderBoardManager_LC.Instance.FinalUserList.ToList();
+		FetchLevelScores(users.Select(o => o.UniqueId).ToList(), 0, () => {
+			if (OnUserLevelScoreFetched != null)
+				OnUserLevelScoreFetched();
+		});
+	}
+
+	/// <summary>Fetches the given players' scores on one level into the leaderboard data.</summary>
+	public void GetPreviousLevelScoreForLeaderBoard(List<string> userList, int levelNumber)
+	{
+		if (!CanSync || userList == null)
+			return;
+		FetchLevelScores(userList, levelNumber, () => {
+			if (OnUserLevelScoreFetched != null)
+				OnUserLevelScoreFetched();
+		});
+	}
+
+	/// <summary>
+	/// Queries the level table for each player (only levelNumber when above 0) and adds the
+	/// scores to LeaderBoardManager_LC.LeaderBoardDetails; done runs after the last answer.
+	/// </summary>
+	void FetchLevelScores(List<string> uids, int levelNumber, Action done)
+	{
+		if (uids.Count == 0) {
+			done();
+			return;
+		}
+		int pending = uids.Count;
+		foreach (string uid in uids) {
+			QueryRequest request = new QueryRequest {
+				TableName = LevelDataTableName,
+				KeyConditionExpression = levelNumber > 0 ? "#u = :u AND #l = :l" : "#u = :u",
+				ExpressionAttributeNames = levelNumber > 0
+					? new Dictionary<string, string>() { { "#u", "Unique_Id" }, { "#l", "LevelNo" } }
+					: new Dictionary<string, string>() { { "#u", "Unique_Id" } },
+				ExpressionAttributeValues = levelNumber > 0
+					? new Dictionary<string, AttributeValue>() { { ":u", new AttributeValue { S = uid } }, { ":l", new AttributeValue { N = levelNumber.ToString() } } }
+					: new Dictionary<string, AttributeValue>() { { ":u", new AttributeValue { S = uid } } }
+			};
+			string userId = uid;
+			_client.QueryAsync(request, (result) => {
+				if (result.Exception != null)
+					LogError("FetchLevelScores", result.Exception);
+				else
+					AddLevelScores(userId, result.Response.Items);
+				pending--;
+				if (pending == 0)
+					done();
+			});
+		}
+	}
+
+	void AddLevelScores(string uid, List<Dictionary<string, AttributeValue>> items)
+	{
+		List<LeaderBoard> board = LeaderBoardManager_LC.LeaderBoardDetails;
+		LeaderBoard entry = board.Find(o => o.uId == uid);
+		if (entry == null) {
+			ReferenceUserClassForLeaderBoard user = LeaderBoardManager_LC.Instance.FinalUserList.Find(o => o.UniqueId == uid);
+			entry = new LeaderBoard(uid, user != null ? user.userName : string.Empty, new Dictionary<int, int>(), user != null ? user.avatarId : GetUserRandomAvatarId(uid));
+			board.Add(entry);
+		}
+		foreach (Dictionary<string, AttributeValue> item in items) {
+			int levelNo = GetNumber(item, "LevelNo", 0);
+			int score = GetNumber(item, "LevelScore", 0);
+			if (levelNo > 0 && score > 0)
+				entry.levelDetails[levelNo] = score;
+		}
+	}
+	#endregion
+}
