@@ -5,8 +5,6 @@ using UnityEngine;
 using System;
 using UnityEngine.UI;
 using LannoLin.Controllers;
-using LannoLin.InAppPurchase;
-using LannoLin.GamePlay;
 using LannoLin;
 
 public partial class GamePlay : MonoBehaviour

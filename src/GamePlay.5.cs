@@ -1,14 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
-using STDParser;
 using UnityEngine;
 using DG.Tweening;
 using I2.Loc;
 using System.Linq;
 using System;
 using LannoLin.Controllers;
-using Candy;
-using STD;
 
 public partial class GamePlay : MonoBehaviour
 {

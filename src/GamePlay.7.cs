@@ -1,17 +1,10 @@
 using DG.Tweening;
-using LannoLin.Levels;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Evergreen.Specials;
-using De.Mivalix.Firebase.EventManagment;
-using LannoLin.SugarCrushPath;
 using LannoLin;
 using LannoLin.Controllers;
 using System;
-using SweetSugar.Scripts.Helper;
-using SweetSugar.Scripts.SugarCrushPath;
 using System.Linq;
 
 public partial class GamePlay : MonoBehaviour

@@ -1502,16 +1502,6 @@ public partial class GamePlay : MonoBehaviour
 		}
 	}
 
-	void OnMusicChangeEvent (bool isOn)
-	{
-		if (GamePlayUI.instance == null || GamePlayUI.instance.gameplayBG == null)
-			return;
-		if (isOn)
-			GamePlayUI.instance.gameplayBG.Play ();
-		else
-			GamePlayUI.instance.gameplayBG.Stop ();
-	}
-
 	public void trophySoundEnabel ()
 	{
 		StartCoroutine (PlayClip (GamePlaySounds.instance.Trophy_appear_1, 0f));
@@ -1635,3 +1625,4 @@ public partial class GamePlay : MonoBehaviour
 			t.localScale = Vector3.one;
 	}
 	#endregion
+}

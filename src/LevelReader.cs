@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Xml.XPath;
 using System.Collections.Generic;
 using LannoLin.Controllers;
-using LannoLin.Utils.ProceduralImage;
 
 
 public partial class LevelReader : MonoBehaviour
