@@ -30,15 +30,15 @@ namespace UnityEngine
 
 		public Transform transform
 		{
-			get { return m_gameObject == null ? null : m_gameObject.transform; }
+			get { return (object)m_gameObject == null ? null : m_gameObject.transform; }
 		}
 
 		public override string name
 		{
-			get { return m_gameObject == null ? base.name : m_gameObject.name; }
+			get { return (object)m_gameObject == null ? base.name : m_gameObject.name; }
 			set
 			{
-				if (m_gameObject == null)
+				if ((object)m_gameObject == null)
 					base.name = value;
 				else
 					m_gameObject.name = value;
@@ -99,14 +99,14 @@ namespace UnityEngine
 				if (m_enabled == value)
 					return;
 				m_enabled = value;
-				if (!m_destroyed && m_gameObject != null && m_awoken)
+				if (!m_destroyed && (object)m_gameObject != null && m_awoken)
 					Player.Refresh(this);
 			}
 		}
 
 		public bool isActiveAndEnabled
 		{
-			get { return m_enabled && !m_destroyed && m_gameObject != null && m_gameObject.activeInHierarchy; }
+			get { return m_enabled && !m_destroyed && (object)m_gameObject != null && m_gameObject.activeInHierarchy; }
 		}
 	}
 
@@ -125,7 +125,7 @@ namespace UnityEngine
 		{
 			if (routine == null)
 				throw new NullReferenceException("routine is null");
-			if (m_destroyed || m_gameObject == null || !m_gameObject.activeInHierarchy)
+			if (m_destroyed || (object)m_gameObject == null || !m_gameObject.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
@@ -148,7 +148,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			if (m_destroyed || m_gameObject == null || !m_gameObject.activeInHierarchy)
+			if (m_destroyed || (object)m_gameObject == null || !m_gameObject.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;

@@ -78,7 +78,7 @@ namespace UnityEngine
 			get
 			{
 				Transform t = m_transform;
-				while (t.parent != null)
+				while ((object)t.parent != null)
 					t = t.parent;
 				return !t.gameObject.m_isAsset;
 			}
@@ -113,7 +113,7 @@ namespace UnityEngine
 				if (!m_activeSelf)
 					return false;
 				Transform p = m_transform.parent;
-				if (p == null)
+				if ((object)p == null)
 					return !m_isAsset;
 				return p.gameObject.activeInHierarchy;
 			}
@@ -148,7 +148,7 @@ namespace UnityEngine
 		internal Component AddComponentRaw(Type type, bool fillPlaceholders)
 		{
 			Component c;
-			if (typeof(Transform).IsAssignableFrom(type) && m_transform != null)
+			if (typeof(Transform).IsAssignableFrom(type) && (object)m_transform != null)
 				return m_transform;
 			GameObject saved = Component.s_constructingOwner;
 			Component.s_constructingOwner = this;
@@ -240,7 +240,7 @@ namespace UnityEngine
 					return c;
 			}
 			Type t = Serialization.FindType(type);
-			return t != null && CanPlaceholder(t) ? AddComponent(t) : null;
+			return (object)t != null && CanPlaceholder(t) ? AddComponent(t) : null;
 		}
 
 		public bool TryGetComponent<T>(out T component)
@@ -357,7 +357,7 @@ namespace UnityEngine
 
 		public Component GetComponentInParent(Type type)
 		{
-			for (Transform t = m_transform; t != null; t = t.parent)
+			for (Transform t = m_transform; (object)t != null; t = t.parent)
 			{
 				Component c = t.gameObject.FindComponent(type);
 				if (c != null)
@@ -377,7 +377,7 @@ namespace UnityEngine
 		public T[] GetComponentsInParent<T>(bool includeInactive = false)
 		{
 			List<T> list = new List<T>();
-			for (Transform t = m_transform; t != null; t = t.parent)
+			for (Transform t = m_transform; (object)t != null; t = t.parent)
 			{
 				if (!includeInactive && !t.gameObject.activeInHierarchy)
 					continue;
@@ -421,7 +421,7 @@ namespace UnityEngine
 
 		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
-			for (Transform t = m_transform; t != null; t = t.parent)
+			for (Transform t = m_transform; (object)t != null; t = t.parent)
 				t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
 		}
 
@@ -470,9 +470,9 @@ namespace UnityEngine
 					for (int i = parts.Length - 2; i >= 0 && ok; i--)
 					{
 						t = t.parent;
-						ok = t != null && t.name == parts[i];
+						ok = (object)t != null && t.name == parts[i];
 					}
-					if (ok && (!fromRoot || t.parent == null))
+					if (ok && (!fromRoot || (object)t.parent == null))
 						return g;
 				}
 				return null;
@@ -553,7 +553,7 @@ namespace UnityEngine
 				return;
 			Player.Retire(c);
 			c.m_destroyed = true;
-			ComponentList.Remove(c);
+			RemoveRef(ComponentList, c);
 		}
 	}
 }

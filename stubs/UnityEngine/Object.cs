@@ -41,10 +41,29 @@ namespace UnityEngine
 
 		public override bool Equals(object other)
 		{
+			if (ReferenceEquals(this, other))
+				return true;
 			Object o = other as Object;
-			if (o == null && other != null)
+			if ((object)o == null && other != null)
 				return false;
 			return this == o;
+		}
+
+		internal static void RemoveRef<T>(List<T> list, T item) where T : class
+		{
+			int i = IndexOfRef(list, item);
+			if (i >= 0)
+				list.RemoveAt(i);
+		}
+
+		internal static int IndexOfRef<T>(List<T> list, T item) where T : class
+		{
+			for (int i = 0; i < list.Count; i++)
+			{
+				if (ReferenceEquals(list[i], item))
+					return i;
+			}
+			return -1;
 		}
 
 		public override int GetHashCode()
@@ -124,7 +143,7 @@ namespace UnityEngine
 					Debug.LogError("Can't destroy Transform component of '" + c.gameObject.name + "'. Destroy the GameObject instead.");
 					return;
 				}
-				if (c.gameObject != null)
+				if ((object)c.gameObject != null)
 					c.gameObject.DestroyComponent(c);
 				else
 					c.m_destroyed = true;

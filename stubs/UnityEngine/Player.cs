@@ -70,7 +70,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 			{
-				if (!mb.m_destroyed && mb.m_gameObject != null && mb.m_gameObject.activeInHierarchy)
+				if (!mb.m_destroyed && (object)mb.m_gameObject != null && mb.m_gameObject.activeInHierarchy)
 					CallMethod(mb, methodName, argument);
 			}
 		}
@@ -80,7 +80,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in GameObject.SceneObjects())
 			{
-				if (g.transform.parent == null)
+				if ((object)g.transform.parent == null)
 					Object.DestroyImmediate(g);
 			}
 			lock (s_next)
@@ -174,7 +174,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 			{
-				if (mb.m_started || mb.m_destroyed || !mb.m_enabled || mb.m_gameObject == null || !mb.m_gameObject.activeInHierarchy)
+				if (mb.m_started || mb.m_destroyed || !mb.m_enabled || (object)mb.m_gameObject == null || !mb.m_gameObject.activeInHierarchy)
 					continue;
 				mb.m_started = true;
 				CallMessage(mb, "Start");
@@ -185,7 +185,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 			{
-				if (!mb.m_started || mb.m_destroyed || !mb.m_enabled || mb.m_gameObject == null || !mb.m_gameObject.activeInHierarchy)
+				if (!mb.m_started || mb.m_destroyed || !mb.m_enabled || (object)mb.m_gameObject == null || !mb.m_gameObject.activeInHierarchy)
 					continue;
 				if (FindMethod(mb.GetType(), message, 0) != null)
 					CallMessage(mb, message);
@@ -237,7 +237,7 @@ namespace UnityEngine
 		/// <summary>Brings a component's Awake/OnEnable/OnDisable state in line with its object.</summary>
 		internal static void Refresh(Component c)
 		{
-			if (c.m_destroyed || c.m_gameObject == null)
+			if (c.m_destroyed || (object)c.m_gameObject == null)
 				return;
 			GameObject go = c.m_gameObject;
 			bool active = !go.m_destroying && go.activeInHierarchy;
@@ -363,7 +363,7 @@ namespace UnityEngine
 			}
 			IEnumerator routine = result as IEnumerator;
 			MonoBehaviour mb = target as MonoBehaviour;
-			if (routine != null && mb != null && !mb.m_destroyed && mb.m_gameObject != null && mb.m_gameObject.activeInHierarchy)
+			if (routine != null && mb != null && !mb.m_destroyed && (object)mb.m_gameObject != null && mb.m_gameObject.activeInHierarchy)
 				StartCoroutine(mb, routine, m.Name);
 		}
 
@@ -437,7 +437,7 @@ namespace UnityEngine
 		static bool OwnerAlive(Coroutine c)
 		{
 			MonoBehaviour o = c.m_owner;
-			return !o.m_destroyed && o.m_gameObject != null && !o.m_gameObject.m_destroyed && o.m_gameObject.activeInHierarchy;
+			return !o.m_destroyed && (object)o.m_gameObject != null && !o.m_gameObject.m_destroyed && o.m_gameObject.activeInHierarchy;
 		}
 
 		static void RunCoroutines(bool endOfFrame)
@@ -645,7 +645,7 @@ namespace UnityEngine
 			{
 				for (int n = 0; n < 10 && !e.cancelled && e.time <= Time.time + 1e-5f; n++)
 				{
-					if (e.owner.m_destroyed || e.owner.m_gameObject == null || e.owner.m_gameObject.m_destroyed)
+					if (e.owner.m_destroyed || (object)e.owner.m_gameObject == null || e.owner.m_gameObject.m_destroyed)
 					{
 						e.cancelled = true;
 						break;

@@ -51,7 +51,7 @@ namespace UnityEngine
 
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
-			if (p == m_parent && (object)p == (object)m_parent)
+			if ((object)p == (object)m_parent)
 				return;
 			if ((object)p != null && p.IsChildOf(this))
 			{
@@ -76,15 +76,15 @@ namespace UnityEngine
 				ws = lossyScale;
 			}
 			if ((object)m_parent != null)
-				m_parent.ChildList.Remove(this);
+				RemoveRef(m_parent.ChildList, this);
 			m_parent = (object)p == null ? null : p;
-			if (m_parent != null)
+			if ((object)m_parent != null)
 				m_parent.ChildList.Add(this);
 			if (worldPositionStays)
 			{
 				position = wp;
 				rotation = wr;
-				Vector3 ps = m_parent == null ? Vector3.one : m_parent.lossyScale;
+				Vector3 ps = (object)m_parent == null ? Vector3.one : m_parent.lossyScale;
 				m_localScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
 			}
 		}
@@ -92,7 +92,7 @@ namespace UnityEngine
 		internal void DetachFromParent()
 		{
 			if ((object)m_parent != null)
-				m_parent.ChildList.Remove(this);
+				RemoveRef(m_parent.ChildList, this);
 			m_parent = null;
 		}
 
@@ -106,7 +106,7 @@ namespace UnityEngine
 			get
 			{
 				Transform t = this;
-				while (t.m_parent != null)
+				while ((object)t.m_parent != null)
 					t = t.m_parent;
 				return t;
 			}
@@ -132,7 +132,7 @@ namespace UnityEngine
 
 		public bool IsChildOf(Transform p)
 		{
-			for (Transform t = this; t != null; t = t.m_parent)
+			for (Transform t = this; (object)t != null; t = t.m_parent)
 			{
 				if ((object)t == (object)p)
 					return true;
@@ -206,15 +206,15 @@ namespace UnityEngine
 
 		public int GetSiblingIndex()
 		{
-			return m_parent == null ? 0 : m_parent.ChildList.IndexOf(this);
+			return (object)m_parent == null ? 0 : IndexOfRef(m_parent.ChildList, this);
 		}
 
 		public void SetSiblingIndex(int index)
 		{
-			if (m_parent == null)
+			if ((object)m_parent == null)
 				return;
 			List<Transform> l = m_parent.ChildList;
-			l.Remove(this);
+			RemoveRef(l, this);
 			if (index < 0)
 				index = 0;
 			if (index > l.Count)
@@ -271,14 +271,14 @@ namespace UnityEngine
 
 		public Vector3 position
 		{
-			get { return m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
-			set { m_localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); }
+			get { return (object)m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
+			set { m_localPosition = (object)m_parent == null ? value : m_parent.InverseTransformPoint(value); }
 		}
 
 		public Quaternion rotation
 		{
-			get { return m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation; }
-			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
+			get { return (object)m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation; }
+			set { m_localRotation = (object)m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
 
 		public Vector3 eulerAngles
@@ -289,7 +289,7 @@ namespace UnityEngine
 
 		public Vector3 lossyScale
 		{
-			get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
+			get { return (object)m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
 		}
 
 		public Vector3 right
@@ -548,7 +548,7 @@ namespace UnityEngine
 			get
 			{
 				RectTransform p = parent as RectTransform;
-				if (p == null)
+				if ((object)p == null)
 					return Vector2.zero;
 				Rect r = p.rect;
 				return new Vector2(r.width, r.height);
