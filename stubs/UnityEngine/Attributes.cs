@@ -187,3 +187,22 @@ namespace UnityEngine
 		}
 	}
 }
+
+namespace UnityEngine.Serialization
+{
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public class FormerlySerializedAsAttribute : Attribute
+	{
+		readonly string m_oldName;
+
+		public FormerlySerializedAsAttribute(string oldName)
+		{
+			m_oldName = oldName;
+		}
+
+		public string oldName
+		{
+			get { return m_oldName; }
+		}
+	}
+}

@@ -229,7 +229,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Which fields Unity would serialize, and the blank placeholders for empty ones.</summary>
-	internal static class Serialization
+	internal static class FieldRules
 	{
 		static readonly Dictionary<Type, List<FieldInfo>> s_serialized = new Dictionary<Type, List<FieldInfo>>();
 		static readonly Dictionary<Type, List<FieldInfo>> s_copyable = new Dictionary<Type, List<FieldInfo>>();

@@ -167,7 +167,7 @@ namespace UnityEngine
 			c.m_gameObject = this;
 			ComponentList.Add(c);
 			if (fillPlaceholders)
-				Serialization.FillPlaceholders(c);
+				FieldRules.FillPlaceholders(c);
 			return c;
 		}
 
@@ -195,7 +195,7 @@ namespace UnityEngine
 
 		public Component AddComponent(string className)
 		{
-			return AddComponent(Serialization.FindType(className));
+			return AddComponent(FieldRules.FindType(className));
 		}
 
 		internal Component FindComponent(Type type)
@@ -239,7 +239,7 @@ namespace UnityEngine
 				if (!c.m_destroyed && (c.GetType().Name == type || c.GetType().FullName == type))
 					return c;
 			}
-			Type t = Serialization.FindType(type);
+			Type t = FieldRules.FindType(type);
 			return (object)t != null && CanPlaceholder(t) ? AddComponent(t) : null;
 		}
 

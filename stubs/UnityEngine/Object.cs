@@ -360,7 +360,7 @@ namespace UnityEngine
 				if (src == null || src is Transform)
 					continue;
 				Component dst = (Component)kv.Value;
-				foreach (FieldInfo f in Serialization.CopyableFields(src.GetType()))
+				foreach (FieldInfo f in FieldRules.CopyableFields(src.GetType()))
 					f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
 			}
 		}

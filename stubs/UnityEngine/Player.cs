@@ -24,7 +24,7 @@ namespace UnityEngine
 		static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
 		static readonly List<KeyValuePair<Object, float>> s_destroyLater = new List<KeyValuePair<Object, float>>();
 		static readonly List<GameObject> s_detach = new List<GameObject>();
-		static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
 		static bool s_inFrame;
 		static bool s_inEndOfFrame;
 		static float s_fixedAccum;
@@ -308,7 +308,7 @@ namespace UnityEngine
 
 		internal static MethodInfo FindMethod(Type type, string name, int paramCount)
 		{
-			string key = type.AssemblyQualifiedName + "|" + name + "|" + paramCount;
+			var key = (type, name, paramCount);
 			MethodInfo found;
 			lock (s_methods)
 			{

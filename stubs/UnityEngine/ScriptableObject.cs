@@ -17,7 +17,7 @@ namespace UnityEngine
 				return null;
 			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
 			so.name = "";
-			Serialization.FillPlaceholders(so);
+			FieldRules.FillPlaceholders(so);
 			Player.CallMessage(so, "Awake");
 			Player.CallMessage(so, "OnEnable");
 			return so;
@@ -25,7 +25,7 @@ namespace UnityEngine
 
 		public static ScriptableObject CreateInstance(string className)
 		{
-			return CreateInstance(Serialization.FindType(className));
+			return CreateInstance(FieldRules.FindType(className));
 		}
 
 		public void SetDirty()
