@@ -42,11 +42,6 @@ namespace Amazon.CognitoIdentity
 			this.region = region;
 		}
 
-		public string IdentityPoolId
-		{
-			get { return identityPoolId; }
-		}
-
 		/// <summary>The local identity id, made on first use.</summary>
 		public string GetIdentityId()
 		{

@@ -3,7 +3,8 @@
 // process-wide and static; nothing is written to disk, so a new process starts with empty tables.
 //
 // Stand-in-only members (no AWS counterpart), for hosts and tests:
-//   LocalTables.Reset()              empties every table and forgets keys learned from requests.
+//   LocalTables.Reset()              empties every table, forgets keys learned from requests and
+//                                    sets PageSize back to 0.
 //   LocalTables.PageSize             most items one Scan/Query page reads (0, the default: no limit);
 //                                    a larger table then answers with a LastEvaluatedKey, as DynamoDB
 //                                    does past its page size.
@@ -32,7 +33,7 @@ namespace Amazon.DynamoDBv2
 		/// <summary>Stand-in only: the most items one Scan or Query page reads; 0 means no limit.</summary>
 		public static int PageSize { get; set; }
 
-		/// <summary>Stand-in only: empties every table.</summary>
+		/// <summary>Stand-in only: empties every table and sets PageSize back to 0.</summary>
 		public static void Reset()
 		{
 			lock (gate)

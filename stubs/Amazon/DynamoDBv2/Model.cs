@@ -38,11 +38,6 @@ namespace Amazon.DynamoDBv2.Model
 			M = new Dictionary<string, AttributeValue>();
 		}
 
-		public AttributeValue(string s) : this()
-		{
-			S = s;
-		}
-
 		internal bool IsLSet { get; set; }
 		internal bool IsMSet { get; set; }
 
