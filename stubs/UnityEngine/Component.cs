@@ -127,7 +127,7 @@ namespace UnityEngine
 				throw new NullReferenceException("routine is null");
 			if (m_destroyed || (object)m_gameObject == null || !m_gameObject.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
 			return Player.StartCoroutine(this, routine, null);
@@ -150,7 +150,7 @@ namespace UnityEngine
 			}
 			if (m_destroyed || (object)m_gameObject == null || !m_gameObject.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
 			IEnumerator e;

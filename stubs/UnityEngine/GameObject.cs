@@ -182,6 +182,14 @@ namespace UnityEngine
 			}
 			if (typeof(Transform).IsAssignableFrom(componentType))
 				return m_transform;
+			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+			{
+				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+				{
+					if (req != null && FindComponent(req) == null && CanPlaceholder(req))
+						AddComponent(req);
+				}
+			}
 			Component c = AddComponentRaw(componentType, true);
 			if (!m_destroyed && activeInHierarchy)
 				Player.Refresh(c);

@@ -260,6 +260,14 @@ namespace UnityEngine
 				rt.position = position;
 				rt.rotation = rotation;
 			}
+			else if ((object)srcGo.transform.parent != null)
+			{
+				// A copy of a child goes to the scene root where the original is in the world.
+				Transform st = srcGo.transform;
+				rt.position = st.position;
+				rt.rotation = st.rotation;
+				rt.localScale = st.lossyScale;
+			}
 			root.m_isAsset = false;
 			Cloner.CopyFields(map);
 			Player.ActivateTree(root);
