@@ -331,9 +331,16 @@ namespace UnityEngine
 				{
 					if (f.GetValue(c) != null)
 						continue;
-					object v = Placeholder(f.FieldType, f.Name, c.gameObject);
-					if (v != null)
-						f.SetValue(c, v);
+					try
+					{
+						object v = Placeholder(f.FieldType, f.Name, c.gameObject);
+						if (v != null)
+							f.SetValue(c, v);
+					}
+					catch (Exception e)
+					{
+						Debug.LogWarning("No placeholder for " + c.GetType().Name + "." + f.Name + ": " + Player.Unwrap(e).Message);
+					}
 				}
 			}
 			finally
