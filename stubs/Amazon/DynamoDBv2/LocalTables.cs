@@ -51,6 +51,8 @@ namespace Amazon.DynamoDBv2
 			lock (gate)
 			{
 				var table = Find(tableName, item, true);
+				if (table == null)
+					throw new InvalidOperationException("No class names the table " + tableName + " and no request has touched it, so its key is unknown");
 				table.Replace(item);
 			}
 		}
@@ -78,9 +80,9 @@ namespace Amazon.DynamoDBv2
 		}
 
 		/// <summary>
-		/// The table of that name, made on first use. <paramref name="keyHint"/> gives the key for a
-		/// table no class describes; with <paramref name="keyIsWholeItem"/> only the first one or two
-		/// attributes of it are taken as hash and range key.
+		/// The table of that name, made on first use. <paramref name="keyHint"/> (a request's Key)
+		/// gives the key of a table no class describes; a whole item (<paramref name="keyIsWholeItem"/>)
+		/// cannot, and such a table is then not made (null).
 		/// </summary>
 		internal static Table Find(string tableName, Dictionary<string, AttributeValue> keyHint, bool keyIsWholeItem = false)
 		{
