@@ -41,10 +41,29 @@ namespace UnityEngine
 
 		public override bool Equals(object other)
 		{
+			if (ReferenceEquals(this, other))
+				return true;
 			Object o = other as Object;
-			if (o == null && other != null)
+			if ((object)o == null && other != null)
 				return false;
 			return this == o;
+		}
+
+		internal static void RemoveRef<T>(List<T> list, T item) where T : class
+		{
+			int i = IndexOfRef(list, item);
+			if (i >= 0)
+				list.RemoveAt(i);
+		}
+
+		internal static int IndexOfRef<T>(List<T> list, T item) where T : class
+		{
+			for (int i = 0; i < list.Count; i++)
+			{
+				if (ReferenceEquals(list[i], item))
+					return i;
+			}
+			return -1;
 		}
 
 		public override int GetHashCode()
@@ -124,7 +143,7 @@ namespace UnityEngine
 					Debug.LogError("Can't destroy Transform component of '" + c.gameObject.name + "'. Destroy the GameObject instead.");
 					return;
 				}
-				if (c.gameObject != null)
+				if ((object)c.gameObject != null)
 					c.gameObject.DestroyComponent(c);
 				else
 					c.m_destroyed = true;
@@ -241,6 +260,14 @@ namespace UnityEngine
 				rt.position = position;
 				rt.rotation = rotation;
 			}
+			else if ((object)srcGo.transform.parent != null)
+			{
+				// A copy of a child goes to the scene root where the original is in the world.
+				Transform st = srcGo.transform;
+				rt.position = st.position;
+				rt.rotation = st.rotation;
+				rt.localScale = st.lossyScale;
+			}
 			root.m_isAsset = false;
 			Cloner.CopyFields(map);
 			Player.ActivateTree(root);
@@ -341,7 +368,7 @@ namespace UnityEngine
 				if (src == null || src is Transform)
 					continue;
 				Component dst = (Component)kv.Value;
-				foreach (FieldInfo f in Serialization.CopyableFields(src.GetType()))
+				foreach (FieldInfo f in FieldRules.CopyableFields(src.GetType()))
 					f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
 			}
 		}

@@ -3,7 +3,8 @@
 // process-wide and static; nothing is written to disk, so a new process starts with empty tables.
 //
 // Stand-in-only members (no AWS counterpart), for hosts and tests:
-//   LocalTables.Reset()              empties every table and forgets keys learned from requests.
+//   LocalTables.Reset()              empties every table, forgets keys learned from requests and
+//                                    sets PageSize back to 0.
 //   LocalTables.PageSize             most items one Scan/Query page reads (0, the default: no limit);
 //                                    a larger table then answers with a LastEvaluatedKey, as DynamoDB
 //                                    does past its page size.
@@ -32,7 +33,7 @@ namespace Amazon.DynamoDBv2
 		/// <summary>Stand-in only: the most items one Scan or Query page reads; 0 means no limit.</summary>
 		public static int PageSize { get; set; }
 
-		/// <summary>Stand-in only: empties every table.</summary>
+		/// <summary>Stand-in only: empties every table and sets PageSize back to 0.</summary>
 		public static void Reset()
 		{
 			lock (gate)
@@ -50,6 +51,8 @@ namespace Amazon.DynamoDBv2
 			lock (gate)
 			{
 				var table = Find(tableName, item, true);
+				if (table == null)
+					throw new InvalidOperationException("No class names the table " + tableName + " and no request has touched it, so its key is unknown");
 				table.Replace(item);
 			}
 		}
@@ -77,9 +80,9 @@ namespace Amazon.DynamoDBv2
 		}
 
 		/// <summary>
-		/// The table of that name, made on first use. <paramref name="keyHint"/> gives the key for a
-		/// table no class describes; with <paramref name="keyIsWholeItem"/> only the first one or two
-		/// attributes of it are taken as hash and range key.
+		/// The table of that name, made on first use. <paramref name="keyHint"/> (a request's Key)
+		/// gives the key of a table no class describes; a whole item (<paramref name="keyIsWholeItem"/>)
+		/// cannot, and such a table is then not made (null).
 		/// </summary>
 		internal static Table Find(string tableName, Dictionary<string, AttributeValue> keyHint, bool keyIsWholeItem = false)
 		{
