@@ -1,0 +1,249 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Reads the current level's XML and builds the board: one BlockManager per cell in
+/// GamePlay._BlockList, the cells' types and layers from the BlockTag rows, the candies from the
+/// candy1..candy7 cell lists and the RandomCandySeed colours, the level's objectives, orders and
+/// moves; then starts GamePlay.SetGamePlay.
+/// </summary>
+public partial class LevelReader : MonoBehaviour
+{
+	XDocument levelDoc;
+
+	void Start ()
+	{
+		if (instance != this)
+			return;
+		levelDoc = LoadLevelXML ();
+		if (levelDoc == null) {
+			Debug.LogError ("Level " + UserProfile.CurrentLevel + " has no level file");
+			return;
+		}
+		ReadLevel (levelDoc.Root);
+		BuildBoard (levelDoc.Root);
+		StartCoroutine (GamePlay.instance.SetGamePlay ());
+	}
+
+	/// <summary>The level file: Resources "Xmls/Levels/Level-N", else a creator file Level-N.xml
+	/// in the persistent folder.</summary>
+	XDocument LoadLevelXML ()
+	{
+		TextAsset asset = Resources.Load ("Xmls/Levels/Level-" + UserProfile.CurrentLevel) as TextAsset;
+		if (asset != null)
+			return XDocument.Parse (asset.text);
+		string path = Application.persistentDataPath + "/Level-" + UserProfile.CurrentLevel + ".xml";
+		if (System.IO.File.Exists (path))
+			return XDocument.Load (path);
+		return null;
+	}
+
+	static List<int> IntList (XElement e)
+	{
+		if (e == null || string.IsNullOrEmpty (e.Value.Trim ()))
+			return new List<int> ();
+		return e.Value.Split (',').Select (s => int.Parse (s.Trim ())).ToList ();
+	}
+
+	static int IntValue (XElement root, string name, int fallback)
+	{
+		XElement e = root.Element (name);
+		int v;
+		return (e != null && int.TryParse (e.Value.Trim (), out v)) ? v : fallback;
+	}
+
+	void ReadLevel (XElement root)
+	{
+		GamePlay gp = GamePlay.instance;
+		bool[] read = root.Element ("Objectives").Value.Split (',').Select (s => bool.Parse (s.Trim ())).ToArray ();
+		// The play code reads indexes up to 10; missing ones are objectives the level does not have.
+		gp.objectives = new bool[Mathf.Max (11, read.Length)];
+		read.CopyTo (gp.objectives, 0);
+		if (gp.objectives [2] && root.Element ("Orders") != null) {
+			gp.orderNo = IntList (root.Element ("Orders").Element ("No"));
+			gp.orderCounts = IntList (root.Element ("Orders").Element ("Counts"));
+		}
+		gp.targetScore = IntValue (root, "TargetScore", 0);
+		gp.starScores = IntList (root.Element ("Stars")).ToArray ();
+		if (gp.starScores.Length == 0 && gp.targetScore > 0)
+			gp.starScores = new int[] { gp.targetScore, gp.targetScore * 2, gp.targetScore * 3 };
+		gp.mode = root.Element ("Mode") != null ? root.Element ("Mode").Value.Trim () : "Moves";
+		int moves = IntValue (root, "Moves", 20);
+		if (gp.mode.Equals ("Time")) {
+			gp.timeCounter = IntValue (root, "Time", 60);
+			moves = -1;
+		}
+		GamePlayUI.instance.totalMoves = moves;
+		GamePlayUI.instance.moveCount = moves;
+		GamePlayUI.instance.updateMovesCountText (moves == -1 ? gp.timeCounter : moves, false);
+
+		RandomCandySeed = IntList (root.Element ("RandomCandySeed")).ToArray ();
+		if (RandomCandySeed.Length == 0)
+			RandomCandySeed = new int[] { 1, 2, 3, 4, 5 };
+		GameProcess.instance.ColorComb = RandomCandySeed.ToList ();
+		XElement candies = root.Element ("Candies") ?? root;
+		candy1 = IntList (candies.Element ("candy1"));
+		candy2 = IntList (candies.Element ("candy2"));
+		candy3 = IntList (candies.Element ("candy3"));
+		candy4 = IntList (candies.Element ("candy4"));
+		candy5 = IntList (candies.Element ("candy5"));
+		candy6 = IntList (candies.Element ("candy6"));
+		candy7 = IntList (candies.Element ("candy7"));
+	}
+
+	void BuildBoard (XElement root)
+	{
+		GamePlay gp = GamePlay.instance;
+		List<List<int>> rows = root.Descendants ("BlockTag").Select (e => IntList (e)).ToList ();
+		gp.TotalRowCount = rows.Count;
+		gp.TotalColumnCount = rows.Count > 0 ? rows.Max (r => r.Count) : 0;
+		gp._BlockList = new List<List<BlockManager>> ();
+
+		Transform board = GameProcess.instance.gameBoard.transform;
+		Transform blockRoot = board.Find ("_BlockRoot");
+		float size = gp.CellSize;
+		float left = -(gp.TotalColumnCount - 1) * size / 2f;
+		float top = (gp.TotalRowCount - 1) * size / 2f;
+		int jellyLayers = 0, stoneLayers = 0;
+
+		for (int r = 0; r < gp.TotalRowCount; r++) {
+			List<BlockManager> row = new List<BlockManager> ();
+			for (int c = 0; c < gp.TotalColumnCount; c++) {
+				int type = c < rows [r].Count ? rows [r] [c] : 0;
+				Transform cell = MakeCell (blockRoot, r, c, type, new Vector3 (left + c * size, top - r * size, 0f));
+				BlockManager bm = new BlockManager (cell, r, c, type);
+				bm._BlockOuterSprite = cell.Find ("Outer").GetComponent<tk2dSprite> ();
+				bm._BlockInnerSprite = cell.Find ("Inner").GetComponent<tk2dSprite> ();
+				SetLayerSprites (bm);
+				jellyLayers += JellyLayers (type);
+				stoneLayers += StoneLayers (type);
+				row.Add (bm);
+			}
+			gp._BlockList.Add (row);
+		}
+		foreach (List<BlockManager> row in gp._BlockList) {
+			foreach (BlockManager bm in row)
+				bm.SetAdjacentBlocks (gp._BlockList);
+		}
+		gp.jellyCounter = gp.objectives [1] ? IntValue (root, "JellyObjectiveCount", jellyLayers) : jellyLayers;
+		gp.stoneCounter = (gp.objectives.Length > 3 && gp.objectives [3]) ? IntValue (root, "StoneObjectiveCount", stoneLayers) : stoneLayers;
+		PlaceCandies (gp);
+	}
+
+	/// <summary>One cell: its object with a collider on layer 8 (holes have none), a background, an
+	/// outer (stone) and inner (jelly) sprite.</summary>
+	Transform MakeCell (Transform parent, int r, int c, int type, Vector3 position)
+	{
+		UnityEngine.Object prefab = Resources.Load ("Prefabs/GamePlay/Block");
+		GameObject cell = prefab != null ? (GameObject)Instantiate (prefab) : new GameObject ();
+		cell.name = "Block_" + r + "_" + c;
+		cell.transform.SetParent (parent, false);
+		cell.transform.localPosition = position;
+		cell.layer = 8;
+		foreach (string child in new string[] { "root", "BgBox(Clone)", "Outer", "Inner" }) {
+			if (cell.transform.Find (child) == null) {
+				GameObject go = new GameObject (child);
+				go.transform.SetParent (cell.transform, false);
+			}
+		}
+		cell.transform.Find ("BgBox(Clone)").GetComponent<tk2dSprite> ().SetSprite ("BgBox");
+		if (type == (int)BlockType.None) {
+			cell.SetActive (false);
+		} else {
+			BoxCollider2D box = cell.GetComponent<BoxCollider2D> ();
+			if (box == null)
+				box = cell.AddComponent<BoxCollider2D> ();
+			box.size = new Vector2 (0.75f, 0.75f);
+		}
+		return cell.transform;
+	}
+
+	static int JellyLayers (int type)
+	{
+		switch (type) {
+		case 42: case 44: case 3: case 6: case 9: case 12: case 27: case 30: return 2;
+		case 43: case 45: case 4: case 7: case 10: case 13: case 28: case 31: return 1;
+		}
+		return 0;
+	}
+
+	static int StoneLayers (int type)
+	{
+		if (type >= 3 && type <= 5) return 4;
+		if (type >= 6 && type <= 8) return 3;
+		if (type >= 9 && type <= 11) return 2;
+		if (type >= 12 && type <= 14) return 1;
+		if (type >= 27 && type <= 29) return 2;
+		if (type >= 30 && type <= 32) return 1;
+		return 0;
+	}
+
+	/// <summary>Shows the stone and jelly sprites a cell type starts with.</summary>
+	void SetLayerSprites (BlockManager bm)
+	{
+		int stones = StoneLayers (bm._BlockType);
+		int jelly = JellyLayers (bm._BlockType);
+		string[] stoneNames = { "", "SingleStoneBlock", "DoubleStoneBlock", "TrippleStoneBlock", "FourStoneBlock" };
+		bm._BlockOuterSprite.gameObject.SetActive (stones > 0);
+		if (stones > 0)
+			bm._BlockOuterSprite.spriteId = bm._BlockOuterSprite.GetSpriteIdByName (stoneNames [stones]);
+		bm._BlockInnerSprite.gameObject.SetActive (jelly > 0);
+		if (jelly > 0) {
+			bm._BlockInnerSprite.spriteId = bm._BlockInnerSprite.GetSpriteIdByName (jelly == 2 ? "DoubleJelly" : "Jelly");
+			SetJellyHighlightAnimation (bm._BlockInnerSprite.gameObject);
+		}
+	}
+
+	/// <summary>
+	/// A candy on every candy cell: the colour the level's candyN list gives the cell (cells are
+	/// numbered row by row from 0), else a random seed colour that makes no line of three.
+	/// </summary>
+	void PlaceCandies (GamePlay gp)
+	{
+		List<int>[] fixedColours = { candy1, candy2, candy3, candy4, candy5, candy6, candy7 };
+		foreach (List<BlockManager> row in gp._BlockList) {
+			foreach (BlockManager bm in row) {
+				if (!bm.IsCandyBlock)
+					continue;
+				int cellIndex = bm._RowID * gp.TotalColumnCount + bm._ColumnID;
+				int colour = 0;
+				for (int k = 0; k < fixedColours.Length; k++) {
+					if (fixedColours [k].Contains (cellIndex))
+						colour = k + 1;
+				}
+				if (colour == 0)
+					colour = RandomColourFor (gp, bm);
+				GameObject candy = gp.CreateCandy (colour);
+				bm._Candy = candy;
+				candy.transform.position = new Vector3 (bm._Block.position.x, bm._Block.position.y, bm._Block.position.z - 0.1f);
+				candy.SetActive (true);
+				if (bm._BlockType == 44)
+					bm._BlockType = 42;
+				else if (bm._BlockType == 45)
+					bm._BlockType = 43;
+				else if (bm._BlockType == 47)
+					bm._BlockType = 46;
+			}
+		}
+	}
+
+	int RandomColourFor (GamePlay gp, BlockManager bm)
+	{
+		// sameCandy collects the colours that would complete a line with the two cells to the left
+		// or the two above.
+		sameCandy.Clear ();
+		BlockManager l1 = bm._LeftAdjacentBlock, u1 = bm._UpAdjacentBlock;
+		if (l1 != null && l1._Candy != null && l1._LeftAdjacentBlock != null && l1._LeftAdjacentBlock._Candy != null && GamePlay.CandyColour (l1._Candy) == GamePlay.CandyColour (l1._LeftAdjacentBlock._Candy))
+			sameCandy.Add (GamePlay.CandyColour (l1._Candy));
+		if (u1 != null && u1._Candy != null && u1._UpAdjacentBlock != null && u1._UpAdjacentBlock._Candy != null && GamePlay.CandyColour (u1._Candy) == GamePlay.CandyColour (u1._UpAdjacentBlock._Candy))
+			sameCandy.Add (GamePlay.CandyColour (u1._Candy));
+		List<int> choices = RandomCandySeed.Where (c => !sameCandy.Contains (c)).ToList ();
+		if (choices.Count == 0)
+			choices = RandomCandySeed.ToList ();
+		index = UnityEngine.Random.Range (0, choices.Count);
+		return choices [index];
+	}
+}
