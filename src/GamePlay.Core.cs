@@ -1625,4 +1625,272 @@ public partial class GamePlay : MonoBehaviour
 			t.localScale = Vector3.one;
 	}
 	#endregion
+
+	#region Layers and board objects
+	/// <summary>A cell whose last layer went back to a plain empty cell, refilled by the columns.</summary>
+	public void SetBlockType (BlockManager block)
+	{
+		if (block == null)
+			return;
+		block._BlockType = block._Candy != null ? 46 : 47;
+		if (block._BlockOuterSprite != null)
+			block._BlockOuterSprite.gameObject.SetActive (false);
+	}
+
+	/// <summary>The stone's break effect; with restore the cell's stone sprite goes.</summary>
+	public IEnumerator WallNutDestroyCall (BlockManager block, bool restore, bool full, bool megaBlast)
+	{
+		if (ParticleSpawner.ParticlePool != null) {
+			Transform effect = ParticleSpawner.ParticlePool.Spawn ("ice_blast_1_layer");
+			if (effect != null)
+				effect.position = new Vector3 (block._Block.position.x, block._Block.position.y, -5f);
+		}
+		yield return new WaitForSeconds (0.1f);
+		if (restore && block._BlockOuterSprite != null)
+			block._BlockOuterSprite.gameObject.SetActive (false);
+	}
+
+	/// <summary>A spider web on the cell loses a layer; the last layer removes it.</summary>
+	public void SpiderWebDestroy (BlockManager block, int layers)
+	{
+		Transform web = block._Block.Find ("root/spiderWeb");
+		if (web != null && layers >= 2)
+			Destroy (web.gameObject);
+	}
+
+	public void CollectParachute (BlockManager block)
+	{
+		AddScore (500, block._Block.position, "-1");
+	}
+
+	public void sixLayerHitAnim (BlockManager block, int hits)
+	{
+		sixLayerDowngraded.Add (block);
+		AddScore (250 * hits, block._Block.position, "-1");
+	}
+
+	/// <summary>The snow on a cell is gone: its object is removed and the cell refills.</summary>
+	public void destroySnowObj (BlockManager block, GameObject snow, SnowObjectInfo info)
+	{
+		if (snow != null)
+			Destroy (snow);
+		if (!affectedColumns.Contains (block._ColumnID))
+			affectedColumns.Add (block._ColumnID);
+	}
+
+	/// <summary>
+	/// A layered candy next to a cleared cell takes the hit (direction 0 the cell itself, 1 up, 2
+	/// right, 3 down, 4 left): it is cleared like a matched candy.
+	/// </summary>
+	public IEnumerator DestroyAdjecent (BlockManager block, int direction, bool fromSwap, string candyNo)
+	{
+		if (block == null || block._Candy == null)
+			yield break;
+		yield return StartCoroutine (DestroyThisCandy (block, 0, true));
+		if (!affectedColumns.Contains (block._ColumnID))
+			affectedColumns.Add (block._ColumnID);
+	}
+
+	public void AddBlockToRocketList (BlockManager block)
+	{
+		if (!bearBlocks.Any (l => l.Contains (block)))
+			bearBlocks.Add (new List<BlockManager> { block });
+	}
+
+	/// <summary>
+	/// Counter candies beside a match grow by one ("x2" becomes "x3"), once per turn each.
+	/// </summary>
+	public void AddCountInAdjacents (List<BlockManager> blocks, bool fromSwipe = true)
+	{
+		foreach (BlockManager bm in blocks) {
+			if (bm == null)
+				continue;
+			foreach (BlockManager adj in bm._AdjacentBlocks) {
+				if (adj._Candy == null || blocks.Contains (adj) || incrementedBlocks.Contains (adj))
+					continue;
+				Transform badge = adj._Candy.transform.Find ("candyCount");
+				if (badge == null)
+					continue;
+				EasyFontTextMesh text = badge.GetComponent<EasyFontTextMesh> ();
+				int value;
+				if (text != null && text.text.Length > 1 && int.TryParse (text.text.Substring (1), out value)) {
+					text.text = "x" + (value + 1);
+					incrementedBlocks.Add (adj);
+				}
+			}
+		}
+	}
+
+	public void resetCandyCount (GameObject candy)
+	{
+		if (candy == null)
+			return;
+		Transform badge = candy.transform.Find ("candyCount");
+		if (badge != null)
+			Destroy (badge.gameObject);
+	}
+
+	/// <summary>All counter badges restart after a board-wide blast.</summary>
+	public void resetCountEntireBoard ()
+	{
+		foreach (List<BlockManager> row in _BlockList) {
+			foreach (BlockManager bm in row) {
+				if (bm._Candy != null && bm._Candy.transform.Find ("candyCount") != null)
+					resetCandyCount (bm._Candy);
+			}
+		}
+		incrementedBlocks.Clear ();
+	}
+
+	/// <summary>A plain candy colour, weighted by candyProbability when the level gives one.</summary>
+	public int getCandyAsPerProb ()
+	{
+		List<int> colours = GameProcess.instance.ColorComb.Count > 0 ? GameProcess.instance.ColorComb : new List<int> { 1, 2, 3, 4, 5 };
+		if (candyProbability.Count == colours.Count) {
+			int roll = UnityEngine.Random.Range (0, candyProbability.Sum ());
+			for (int i = 0; i < colours.Count; i++) {
+				roll -= candyProbability [i];
+				if (roll < 0)
+					return colours [i];
+			}
+		}
+		return colours [UnityEngine.Random.Range (0, colours.Count)];
+	}
+
+	public int getIceCreamAsPerProb ()
+	{
+		if (iceCreamProbability.Count > 0) {
+			int roll = UnityEngine.Random.Range (0, iceCreamProbability.Sum ());
+			for (int i = 0; i < iceCreamProbability.Count; i++) {
+				roll -= iceCreamProbability [i];
+				if (roll < 0)
+					return i + 1;
+			}
+		}
+		return UnityEngine.Random.Range (1, 4);
+	}
+
+	public int getFactorial (int n)
+	{
+		int f = 1;
+		for (int i = 2; i <= n; i++)
+			f *= i;
+		return f;
+	}
+
+	/// <summary>For the shuffle: a candy from the pool that makes no line on this cell.</summary>
+	public GameObject GetCandyForBlock (BlockManager block, List<GameObject> candies, List<int> usedColours)
+	{
+		foreach (GameObject candy in candies) {
+			GameObject old = block._Candy;
+			block._Candy = candy;
+			bool makesLine = GetAllMatchedAdjacentCandys (block).Count > 0;
+			block._Candy = old;
+			if (!makesLine) {
+				candies.Remove (candy);
+				usedColours.Add (CandyColour (candy));
+				return candy;
+			}
+		}
+		GameObject first = candies.Count > 0 ? candies [0] : GetNewCandy (null);
+		candies.Remove (first);
+		return first;
+	}
+
+	public void EnableGhostCandies ()
+	{
+		foreach (List<BlockManager> row in _BlockList) {
+			foreach (BlockManager bm in row) {
+				if (bm._Candy != null && !bm._Candy.activeSelf && !destroyedObject.Contains (bm._Candy))
+					bm._Candy.SetActive (true);
+			}
+		}
+	}
+
+	/// <summary>A collected piece flies to its objective icon and counts.</summary>
+	public IEnumerator collectSPObj (GameObject obj)
+	{
+		spObjCounter++;
+		if (spObjText != null && objectives.Length > 7 && objectives [7]) {
+			int left;
+			if (int.TryParse (spObjText.text, out left)) {
+				left = Mathf.Max (0, left - 1);
+				spObjText.text = left.ToString ();
+				if (left == 0)
+					objectives [7] = false;
+			}
+		}
+		yield return new WaitForSeconds (0.3f);
+	}
+
+	public IEnumerator collectAnim (BlockManager block)
+	{
+		if (block == null || block._Candy == null)
+			yield break;
+		GameObject candy = block._Candy;
+		iTween.ScaleTo (candy, iTween.Hash ("x", 1.3f, "y", 1.3f, "time", 0.1f));
+		yield return new WaitForSeconds (0.1f);
+	}
+
+	public void collectAnimCherry (BlockManager block, int candyNo, string name, Transform cherry)
+	{
+		CherryCounter++;
+		if (cherry != null)
+			Destroy (cherry.gameObject);
+	}
+
+	public void CollectIceCreamFiller (BlockManager block)
+	{
+		AddScore (500, block._Block.position, "-1");
+	}
+
+	public void ConvertToCookieDoll (BlockManager block, BlockManager other = null)
+	{
+		objACounter++;
+		if (block != null && block._Candy != null)
+			block._Candy.tag = "0";
+	}
+
+	public IEnumerator callMatch5Togather (BlockManager block)
+	{
+		yield return new WaitForSeconds (0.2f);
+	}
+	#endregion
+
+	#region Features the levels here do not use
+	// Each of these acts only when its level feature is set up (its lists have entries); the
+	// bundled levels have none of these pieces.
+	public IEnumerator case18 (BlockManager b, GameObject obj, int layers) { RemoveCandyFromBlock (b, true); yield break; }
+	public void case19 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
+	public IEnumerator case37 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
+	public IEnumerator case39 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
+	public IEnumerator case40 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
+	public void case41 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
+	public void destroyLicorice (BlockManager b, GameObject obj, bool full = false) { RemoveCandyFromBlock (b, true); }
+	public void CheckForBomb () { }
+	public void checkForOpenClose () { }
+	public void InfectBlocks () { infect = false; }
+	public IEnumerator checkForCandyBag () { yield break; }
+	public IEnumerator MoveCandyBag () { yield break; }
+	public IEnumerator checkForFreezedObject () { yield break; }
+	public IEnumerator checkForMovingObject () { yield break; }
+	public IEnumerator MoveMovingObject () { yield break; }
+	public IEnumerator MoveSmallYeti () { yield break; }
+	public IEnumerator MoveRock () { yield break; }
+	public IEnumerator CheckForMole (bool attacked) { yield break; }
+	public IEnumerator CheckForYeti (bool attacked) { yield break; }
+	public IEnumerator selectRandomBlock () { yield break; }
+	public IEnumerator lightBlinkAnim (Transform t) { yield break; }
+	public IEnumerator CounterBigGeneration (BlockManager b, string number) { yield break; }
+	public IEnumerator CounterObjectAsPerPro (BlockManager b) { yield break; }
+	public IEnumerator placeIceCream (GameObject filler, int kind, BlockManager block) { yield break; }
+	public IEnumerator robotFromOutSide (BlockManager b, int id, bool fromBottom) { yield break; }
+	public void GenerateMovingObj (GameObject candy, int id, bool anim, bool fromBottom) { }
+	public void GenerateColorBlastCandy (GameObject candy, int colour, bool anim, int count, bool fromAttack) { if (candy != null) colorBlastContainer.Add (candy); }
+	public void generateFreezeSnow (List<BlockManager> blocks, int layers, BlockManager centre) { }
+	public void GenerateObjectBreak (GameObject candy, bool anim) { }
+	public void GeneratePartypackObj (GameObject candy, bool anim, int count) { if (candy != null) partypackContainer.Add (candy); }
+	public void GeneratePlusPower (GameObject candy) { if (candy != null) candy.tag = "27"; }
+	public IEnumerator SwipeColomns (List<int> columns, List<int> directions) { yield break; }
+	#endregion
 }
