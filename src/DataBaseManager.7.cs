@@ -5,7 +5,6 @@ using Amazon.CognitoIdentity;
 using Amazon.DynamoDBv2;
 using Amazon.DynamoDBv2.DataModel;
 using Amazon.DynamoDBv2.Model;
-using Amazon.CognitoIdentityProvider;
 using System.Linq;
 using UnityEngine;
 

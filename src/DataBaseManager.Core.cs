@@ -36,6 +36,7 @@ public partial class DataBaseManager : MonoBehaviour
 	public string IndividualOfferTableName = "icp_dynamic_offers_individuals_data";
 	public string LevelLoadConditionsTableName = "icp_level_conditions_data";
 	public string ThemeSaleConditionTableName = "icp_theme_sale_conditions_data";
+	public string spotAdIndividualDataTableName = "icp_spot_ad_individual_data";
 	const string LevelDataTableName = "icecreame_paradise_leveldata";
 	const string GiftEventTableName = "icp_gift_tournament_details";
 	const string TrophyTournamentTableName = "icp_trophy_tournament";
@@ -94,6 +95,7 @@ public partial class DataBaseManager : MonoBehaviour
 	public List<LeaderBoardTournamentDetails> lstTournamentEvents = new List<LeaderBoardTournamentDetails>();
 	public List<LevelTournamentDetails> lstLevelTournamentEvents = new List<LevelTournamentDetails>();
 	public List<OtherGamesBanner> spotAdPriorityList = new List<OtherGamesBanner>();
+	public List<OtherGamesBanner> tempSpotAdPriorityList = new List<OtherGamesBanner>();
 
 	int commonSyncRequests;
 	#endregion
@@ -149,8 +151,14 @@ public partial class DataBaseManager : MonoBehaviour
 
 	void LogError(string where, Exception e)
 	{
+		DebugLogs(where + " Exception", e.Message);
+	}
+
+	/// <summary>Logs a back-end problem, on test devices only.</summary>
+	void DebugLogs(string where, string message)
+	{
 		if (IpAddressManager.instance.blockLoggingData)
-			Debug.LogError(where + " Exception: " + e.Message);
+			Debug.LogError(where + ": " + message);
 	}
 
 	#region Touch lock and common sync
@@ -238,7 +246,7 @@ public partial class DataBaseManager : MonoBehaviour
 	/// Sends the profile to the server. waitForIt counts it as a common-sync request; onComplete
 	/// is told whether it went through.
 	/// </summary>
-	public void UpdateUserProfileData(bool waitForIt, Action<bool> onComplete, bool firstInsert)
+	public void UpdateUserProfileData(bool waitForIt, Action<bool> onComplete = null, bool firstInsert = false)
 	{
 		if (!CanSync) {
 			if (onComplete != null)
@@ -548,6 +556,35 @@ public partial class DataBaseManager : MonoBehaviour
 	{
 		PlayerPrefs.SetInt(tournamentKind + "_Count", PlayerPrefs.GetInt(tournamentKind + "_Count", 0) + 1);
 		IncreaseCounter(UserProfileTableName, "Unique_Id", new AttributeValue { S = UserProfile.uniqueId }, tournamentKind + "_Count");
+	}
+
+	/// <summary>
+	/// Sends the retries of the level tournament just finished (PlayerPrefs
+	/// "LevelTournament_Retries") to the profile row and starts counting again.
+	/// </summary>
+	void UpdateUserTournamentRetries()
+	{
+		int retries = PlayerPrefs.GetInt("LevelTournament_Retries", 0);
+		PlayerPrefs.SetInt("LevelTournament_Retries", 0);
+		if (!CanSync)
+			return;
+		UpdateItemRequest request = new UpdateItemRequest {
+			TableName = UserProfileTableName,
+			Key = new Dictionary<string, AttributeValue>() { { "Unique_Id", new AttributeValue { S = UserProfile.uniqueId } } },
+			UpdateExpression = "SET #r = :r",
+			ExpressionAttributeNames = new Dictionary<string, string>() { { "#r", "TournamentRetries" } },
+			ExpressionAttributeValues = new Dictionary<string, AttributeValue>() { { ":r", new AttributeValue { N = retries.ToString() } } }
+		};
+		_client.UpdateItemAsync(request, (result) => {
+			if (result.Exception != null)
+				LogError("UpdateUserTournamentRetries", result.Exception);
+		});
+	}
+
+	/// <summary>Counts one more finished level tournament on the profile row.</summary>
+	void UpdateUserTournamentTotalRetries()
+	{
+		IncreaseCounter(UserProfileTableName, "Unique_Id", new AttributeValue { S = UserProfile.uniqueId }, "TournamentsCompleted");
 	}
 
 	/// <summary>Stores the player's league, and whether they are in a league tournament now.</summary>
