@@ -1,0 +1,114 @@
+using LannoLin.Controllers;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The episode map screen: the level buttons, the play button (the newest level), the paging
+/// between episodes and the tournament buttons. What happens when the map shows is
+/// EpisodeScreenManager's (on the same object).
+/// </summary>
+public class EpisodeScreen : MonoBehaviour, INavigationController
+{
+	public static EpisodeScreen instance;
+
+	public Transform btn_tournament;
+	public Transform btn_startournament;
+	/// <summary>Set while the trophy tournament button opened its screen.</summary>
+	public bool isTrophyBtnPressed = false;
+	/// <summary>Set while a reward animation plays over the map; popups wait for it.</summary>
+	public bool shouldWaitTillAnimationCompletion = false;
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	void OnDestroy()
+	{
+		if (instance == this)
+			instance = null;
+	}
+
+	public bool OnBackButton()
+	{
+		return !shouldWaitTillAnimationCompletion;
+	}
+
+	/// <summary>Shows the given episode's map.</summary>
+	public void onPagingButton(int mapNumber)
+	{
+		if (EpisodeScreenManager.instance == null)
+			return;
+		EpisodeScreenManager.instance.EpisodeData._currentEpisodeNumber = mapNumber;
+		EpisodeScreenManager.instance.RestartStateManager();
+	}
+
+	/// <summary>Plays the newest unlocked level.</summary>
+	public void OnPlayButtonPressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.Green_button_type_1, true);
+		UserProfile.SetCurrentLevel(UserProfile.LastUnlokedLevel);
+		EpisodeScreenManager.instance.CallOpenBoostScreen(true);
+	}
+
+	/// <summary>A level button of the map ("Level-N"); locked levels do nothing.</summary>
+	public void OnLevelButtonPressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		int level = ExtentionMenthods.TryParseInt(clickedButton.name.Replace("Level-", string.Empty), 0);
+		if (level <= 0 || level > UserProfile.LastUnlokedLevel)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		UserProfile.SetCurrentLevel(level);
+		EpisodeScreenManager.instance.CallOpenBoostScreen(true);
+	}
+
+	public void OnNextEpisodePressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		onPagingButton(EpisodeScreenManager.instance.EpisodeData._currentEpisodeNumber + 1);
+	}
+
+	public void OnPreviousEpisodePressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		int current = EpisodeScreenManager.instance.EpisodeData._currentEpisodeNumber;
+		if (current <= 1)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		onPagingButton(current - 1);
+	}
+
+	public void OnShopButtonPressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		StackManager.instance.OpenShopScreen("EpisodeScreen");
+	}
+
+	public void OnCloseButtonPressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.close_button, true);
+		Invoke("OnClose", GameUIController.instance.OnButtonClickMethodInvokeDelay);
+	}
+
+	void OnClose()
+	{
+		StackManager.instance.OnBackButtonPressed(true);
+	}
+}

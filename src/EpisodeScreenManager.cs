@@ -1,0 +1,308 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using LannoLin.Controllers;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// What the episode map does each time it shows (the StateManager coroutine): place the level
+/// frame (moving it to a newly unlocked level), open the episode-unlock popup, reopen the
+/// pre-level screen after a failed or replayed level, else show the queued popups one by one by
+/// priority. It lives on the map screen with EpisodeScreen; EpisodeData says what the map is to
+/// do next and which episode it shows.
+/// </summary>
+public class EpisodeScreenManager : MonoBehaviour
+{
+	public static EpisodeScreenManager instance;
+
+	/// <summary>True while the first-launch intro runs; the map waits for it.</summary>
+	public static bool IntroAnimationRunning = false;
+	/// <summary>Raised with true when the special (theme) episode shows, false for the normal ones.</summary>
+	public static event Action<bool> OnThemeChanged;
+
+	// Popups waiting for the map, shown one at a time by priority.
+	static readonly List<PopupQueue> popupQueue = new List<PopupQueue>();
+
+	public EpisodeLevelData EpisodeData = new EpisodeLevelData(0);
+
+	public Transform _container_episodeLevel;
+	public Transform episodeZoom;
+	public Transform p_currentLevel;
+	public Transform p_currentLevelTheme;
+	public Transform p_levelUnlock;
+	public Transform btn_5LevelTournament;
+	public Transform btn_10LevelTournament;
+	public Transform btn_TrophyTournament;
+	public GameObject btnCandyTournament;
+	public Transform btn_nextEpisode;
+	public Transform btn_previousEpisode;
+
+	/// <summary>Set when the map is reached from a won level (daily rewards wait for the map then).</summary>
+	public bool isFromLevelComplete = false;
+	/// <summary>The level whose event progress was reset by a failed tournament level.</summary>
+	public int ResetEventProgress = 0;
+
+	GameObject shownPopup;
+
+	void Awake()
+	{
+		instance = this;
+		if (_container_episodeLevel == null)
+			_container_episodeLevel = transform.Find("EpisodeZoom/Container");
+		if (episodeZoom == null)
+			episodeZoom = transform.Find("EpisodeZoom");
+	}
+
+	void OnDestroy()
+	{
+		if (instance == this)
+			instance = null;
+	}
+
+	void OnEnable()
+	{
+		RestartStateManager();
+	}
+
+	/// <summary>Queues a popup for the map; it shows when the map is on top and nothing else is pending.</summary>
+	public static void AddDetailsInPopupList(PopupQueue popup)
+	{
+		if (popup == null || popupQueue.Any(item => item.name == popup.name))
+			return;
+		popupQueue.Add(popup);
+	}
+
+	public void RestartStateManager()
+	{
+		if (!gameObject.activeInHierarchy)
+			return;
+		StopCoroutine("StateManager");
+		StartCoroutine("StateManager");
+	}
+
+	bool MapOnTop()
+	{
+		GameObject top = StackManager.instance != null ? StackManager.instance.PeekScreen() : null;
+		return top != null && top == gameObject;
+	}
+
+	IEnumerator StateManager()
+	{
+		yield return null;
+		while (IntroAnimationRunning)
+			yield return null;
+
+		if (EpisodeData._currentEpisodeNumber <= 0)
+			EpisodeData._currentEpisodeNumber = Math.Max(1, UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.LastUnlokedLevel, string.Empty));
+		if (OnThemeChanged != null)
+			OnThemeChanged(EpisodeData._isSpecialEpisode);
+		EnableNavigationbutton();
+		SetStatusForSaleButton();
+
+		// The level frame: moved to the newly unlocked level, else placed on the newest one.
+		EpisodeScreenFrameMove frame = FindFrame();
+		if (frame != null)
+		{
+			if (EpisodeData._unlockLevel)
+			{
+				frame.StartCoroutine("MoveToPath", LevelInEpisode(UserProfile.LastUnlokedLevel));
+				yield return new WaitForSeconds(2.5f);
+				EpisodeData._unlockLevel = false;
+			}
+			else
+			{
+				frame.StartCoroutine("SetPositionForFrame", UserProfile.LastUnlokedLevel);
+			}
+		}
+		EpisodeData._unlockLevel = false;
+
+		if (EpisodeData._unlockEpisode)
+		{
+			yield return StartCoroutine(ShowAndWait("EpisodeUnlockPopup", true));
+			EpisodeData._unlockEpisode = false;
+		}
+
+		if (EpisodeData._callBoostScreen)
+		{
+			EpisodeData._callBoostScreen = false;
+			EpisodeData._isFromlevelFailed = false;
+			CallOpenBoostScreen(true);
+			yield break;
+		}
+
+		CheckForTournamentPopup();
+	}
+
+	int LevelInEpisode(int level)
+	{
+		if (UserProfile.instance.AllEpisodeLastLevelDetails == null)
+			return level;
+		int previousLevels = UserProfile.instance.AllEpisodeLastLevelDetails
+			.Where(details => details._episodeNumber < EpisodeData._currentEpisodeNumber)
+			.Sum(details => details._totalLevelsInEpisode);
+		return level - previousLevels;
+	}
+
+	EpisodeScreenFrameMove FindFrame()
+	{
+		if (_container_episodeLevel == null)
+			return null;
+		foreach (Transform child in _container_episodeLevel)
+		{
+			EpisodeScreenFrameMove frame;
+			if (child.TryGetComponent<EpisodeScreenFrameMove>(out frame))
+				return frame;
+		}
+		return null;
+	}
+
+	IEnumerator ShowAndWait(string screenName, bool isPopup)
+	{
+		while (!MapOnTop())
+			yield return null;
+		GameObject screen = StackManager.instance.SpawnUIScreen(screenName, !isPopup, 0.5f);
+		while (screen != null && StackManager.instance.IsInStack(screen))
+			yield return null;
+	}
+
+	/// <summary>Shows the next queued popup (highest priority first) when the map is on top.</summary>
+	public void CheckForTournamentPopup()
+	{
+		if (shownPopup != null && StackManager.instance.IsInStack(shownPopup))
+			return;
+		shownPopup = null;
+		if (popupQueue.Count == 0 || !MapOnTop())
+			return;
+		if (EpisodeScreen.instance != null && EpisodeScreen.instance.shouldWaitTillAnimationCompletion)
+			return;
+		PopupQueue next = popupQueue.OrderBy(item => (int)item.priority).First();
+		popupQueue.Remove(next);
+		if (next.name == "BoostScreen")
+		{
+			CallOpenBoostScreen(false);
+			return;
+		}
+		shownPopup = StackManager.instance.SpawnUIScreen(next.name, !next.isPopup, 0.5f);
+	}
+
+	/// <summary>Goes on with the queued popups after one closed.</summary>
+	public void callOtherPopupcode()
+	{
+		shownPopup = null;
+		Invoke("CheckForTournamentPopup", 0.5f);
+	}
+
+	/// <summary>Opens the pre-level screen for the current level; afterPopup waits for the calling popup to close first.</summary>
+	public void CallOpenBoostScreen(bool afterPopup)
+	{
+		if (afterPopup)
+			Invoke("OpenBoostScreen", 0.5f);
+		else
+			OpenBoostScreen();
+	}
+
+	void OpenBoostScreen()
+	{
+		GameObject top = StackManager.instance.PeekScreen();
+		if (top != null && top.name == "BoostScreen")
+			return;
+		StackManager.instance.SpawnUIScreen("BoostScreen", false, 0.5f);
+	}
+
+	/// <summary>Shows the special (theme) episode.</summary>
+	public void callThemeEpisode()
+	{
+		EpisodeData._isSpecialEpisode = true;
+		RestartStateManager();
+	}
+
+	/// <summary>The paging arrows: back from the second episode on, forward up to the last episode in the game.</summary>
+	public void EnableNavigationbutton()
+	{
+		int episode = EpisodeData._currentEpisodeNumber;
+		int lastEpisode = UserProfile.instance != null ? UserProfile.instance.InGameEpisodes : 1;
+		if (btn_previousEpisode != null)
+			btn_previousEpisode.gameObject.SetActive(!EpisodeData._isSpecialEpisode && episode > 1);
+		if (btn_nextEpisode != null)
+			btn_nextEpisode.gameObject.SetActive(!EpisodeData._isSpecialEpisode && episode < lastEpisode + 1);
+	}
+
+	/// <summary>Pages to the "coming soon" map after the last episode.</summary>
+	public void PagingForComingSoon()
+	{
+		int lastEpisode = UserProfile.instance != null ? UserProfile.instance.InGameEpisodes : 1;
+		EpisodeData._isSpecialEpisode = false;
+		EpisodeData._currentEpisodeNumber = lastEpisode + 1;
+		RestartStateManager();
+	}
+
+	/// <summary>Shows or hides the gift boxes on the map's levels after the delay.</summary>
+	public void SetLevelGiftboxes(float delay, bool show)
+	{
+		StartCoroutine(SetGiftboxes(delay, show));
+	}
+
+	IEnumerator SetGiftboxes(float delay, bool show)
+	{
+		if (delay > 0f)
+			yield return new WaitForSeconds(delay);
+		if (_container_episodeLevel == null)
+			yield break;
+		foreach (Transform level in _container_episodeLevel)
+		{
+			if (!level.name.StartsWith("Level-"))
+				continue;
+			int levelNo = ExtentionMenthods.TryParseInt(level.name.Replace("Level-", string.Empty), 0);
+			foreach (Transform child in level)
+			{
+				if (child.name == "giftbox")
+					child.gameObject.SetActive(show && levelNo >= UserProfile.LastUnlokedLevel);
+			}
+		}
+	}
+
+	/// <summary>The sale button shows until the sale offer was bought.</summary>
+	public void SetStatusForSaleButton()
+	{
+		Transform sale = transform.Find("left-side-panel/sale-container");
+		sale.gameObject.SetActive(PlayerPrefs.GetInt("offerFinishedFor", 0) == 0);
+	}
+
+	/// <summary>Opens the league leaderboard over the map; fromButton locks taps while it opens.</summary>
+	public void ShowTournametLeaderboardScreen(bool fromButton)
+	{
+		if (!MapOnTop())
+			return;
+		if (fromButton && InputController.instance != null)
+			InputController.instance.DisableInputForDelay(0.5f);
+		StackManager.instance.SpawnUIScreen("TournamentScreen", false, 0.5f);
+	}
+
+	public void TrophyTournamentManager_TrophyEvent(bool isRunning)
+	{
+		if (btn_TrophyTournament != null)
+			btn_TrophyTournament.gameObject.SetActive(isRunning);
+	}
+
+	/// <summary>After the episode-unlock popup: the new episode's map shows.</summary>
+	public void AfterUnlockAnimation()
+	{
+		EpisodeData._unlockEpisode = false;
+		EpisodeData._currentEpisodeNumber = Math.Max(EpisodeData._currentEpisodeNumber, UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.LastUnlokedLevel, string.Empty));
+		RestartStateManager();
+	}
+
+	/// <summary>The mole story step closed: the map goes on with its popups.</summary>
+	public void CalledFromStoryStep6()
+	{
+		callOtherPopupcode();
+	}
+
+	/// <summary>The yeti story step closed: the map goes on with its popups.</summary>
+	public void CalledFromStoryStep7()
+	{
+		callOtherPopupcode();
+	}
+}
