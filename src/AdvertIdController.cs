@@ -1,4 +1,3 @@
-using SDkUtility;
 using UnityEngine;
 
 public class AdvertIdController : Singleton<AdvertIdController>

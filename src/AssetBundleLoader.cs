@@ -1,5 +1,4 @@
 using System.Xml.Linq;
-using SDkUtility;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LannoLin.Screen;
 using LannoLin.Controllers;
 
 public class CandyTournamentClosed : MonoBehaviour 

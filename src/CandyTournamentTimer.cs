@@ -1,7 +1,5 @@
 using System;
 using UnityEngine.UI;
-using Candy;
-using Candy.Tournament;
 public class CandyTournamentTimer : UnityEngine.MonoBehaviour
 {
 	public Text txtTimer;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LannoLin.Screen;
-using LannoLin.Utilities;
 using System.Collections.Generic;
 using LannoLin.Controllers;
 using System.Collections;

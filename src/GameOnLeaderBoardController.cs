@@ -1,5 +1,4 @@
 using Firebase.Analytics;
-using MetaGame.Sections;
 using Newtonsoft.Json.Linq;
 using RESTClient;
 using System;
@@ -7,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using LannoLin.BakeryGames;
 using LannoLin.Controllers;
 using DG.Tweening;
 

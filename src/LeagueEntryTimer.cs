@@ -1,7 +1,5 @@
 using System;
 using UnityEngine.UI;
-using Candy;
-using Candy.Tournament;
 public class LeagueEntryTimer : UnityEngine.MonoBehaviour
 {
 	public Text txtTimer;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using LannoLin.Controllers;
-using LannoLin.Audio;
 
 /// <summary>
 /// Singleton owning league entry state; most values persist in PlayerPrefs under "League_" keys,

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using LannoLin.Controllers;
-using RenvoDex.Events;
 
 public class LeagueUnlockNotification : MonoBehaviour
 {

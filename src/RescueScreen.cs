@@ -1,6 +1,5 @@
 using DG.Tweening;
 using LannoLin.Controllers;
-using LannoLin.Shop;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using I2.Loc;
-using LannoLin.Jigsaw;
 
 /// <summary>
 /// Shows a gift box, then plays a coin, life, power-up or extra moves reward; the game stays paused

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Common;
 using LannoLin.Controllers;
-using LannoLin.Popups;
-using LannoLin.Defines;
 using I2.Loc;
 
 

@@ -1,4 +1,3 @@
-using LannoLin.Ads;
 using LannoLin.Controllers;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using LannoLin.Screens;
 using UnityEngine;
 using UnityEngine.UI;
 using LannoLin.Controllers;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using Facebook.Unity;
-using Components;
 using System.Collections.Generic;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using UnityEngine;
-using LannoLin.Utilities;
 using LannoLin.Controllers;
 using DG.Tweening;
 using System;
