@@ -59,6 +59,15 @@ namespace UnityEngine
 		public bool loop { get { return m_loop; } }
 	}
 
+	public struct AnimatorClipInfo
+	{
+		internal AnimationClip m_clip;
+		internal float m_weight;
+
+		public AnimationClip clip { get { return m_clip; } }
+		public float weight { get { return m_weight; } }
+	}
+
 	public abstract class StateMachineBehaviour : ScriptableObject
 	{
 		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
@@ -160,6 +169,31 @@ namespace UnityEngine
 			info.m_speed = speed;
 			return info;
 		}
+
+		/// <summary>The clip of the state playing: the controller's clip of the state's name, else its
+		/// first clip, else a one-second clip named after the state.</summary>
+		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+		{
+			AnimationClip clip = null;
+			if (runtimeAnimatorController != null && runtimeAnimatorController.animationClips != null)
+			{
+				foreach (AnimationClip c in runtimeAnimatorController.animationClips)
+					if (c != null && c.name == m_state) { clip = c; break; }
+				if (clip == null && runtimeAnimatorController.animationClips.Length > 0)
+					clip = runtimeAnimatorController.animationClips[0];
+			}
+			if (clip == null)
+			{
+				clip = new AnimationClip();
+				clip.name = m_state ?? "";
+			}
+			AnimatorClipInfo info = new AnimatorClipInfo();
+			info.m_clip = clip;
+			info.m_weight = 1f;
+			return new AnimatorClipInfo[] { info };
+		}
+
+		public int GetCurrentAnimatorClipInfoCount(int layerIndex) { return 1; }
 
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 		public bool IsInTransition(int layerIndex) { return false; }

@@ -200,7 +200,7 @@ namespace UnityEngine
 					for (int i = 0; i < m_Fields.Count; i++)
 					{
 						if (i > 0) sb.Append('&');
-						sb.Append(Uri.EscapeDataString(m_Fields[i].Key)).Append('=').Append(Uri.EscapeDataString(Encoding.UTF8.GetString(m_Fields[i].Value)));
+						sb.Append(WebUtility.UrlEncode(m_Fields[i].Key)).Append('=').Append(WebUtility.UrlEncode(Encoding.UTF8.GetString(m_Fields[i].Value)));
 					}
 					return Encoding.UTF8.GetBytes(sb.ToString());
 				}

@@ -541,7 +541,7 @@ namespace UnityEngine.UI
 		}
 
 		public void ActivateInputField() { m_Focused = true; }
-		public void Select() { m_Focused = true; }
+		public override void Select() { m_Focused = true; base.Select(); }
 
 		/// <summary>Ends editing: the field loses focus and onEndEdit gets the text.</summary>
 		public void DeactivateInputField()
