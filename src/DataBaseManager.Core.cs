@@ -449,34 +449,23 @@ public partial class DataBaseManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fetches the star league rewards for the rank reached and hands them to
-	/// StarTournamentController.
+	/// Fetches the star league rewards for the rank reached in the player's league, keeps them
+	/// (PlayerPrefs "League_Star_Rewards") and opens the tournament-complete popup.
 	/// </summary>
 	public void GetStarRewardsData(int userRank, LeagueType currentLeagueType)
 	{
 		if (!CanSync)
 			return;
-		ScanRequest request = new ScanRequest {
-			TableName = StarRewardsTableName,
-			FilterExpression = "#l = :l",
-			ExpressionAttributeNames = new Dictionary<string, string>() { { "#l", "League" } },
-			ExpressionAttributeValues = new Dictionary<string, AttributeValue>() { { ":l", new AttributeValue { S = currentLeagueType.ToString() } } }
-		};
-		_client.ScanAsync(request, (result) => {
+		Context.LoadAsync<StarLeagueRewards>(currentLeagueType.ToString(), userRank, (result) => {
 			if (result.Exception != null) {
 				LogError("GetStarRewardsData", result.Exception);
 				return;
 			}
-			foreach (Dictionary<string, AttributeValue> item in result.Response.Items) {
-				int from = GetNumber(item, "RankFrom", 0);
-				int to = GetNumber(item, "RankTo", from);
-				if (userRank >= from && userRank <= to && item.ContainsKey("Rewards")) {
-					List<RewardDetails> rewards = GetRewardsList(item["Rewards"].S.Split(','));
-					if (StarTournamentController.Instance != null)
-						StarTournamentController.Instance.SetRewards(rewards);
-					return;
-				}
-			}
+			if (result.Result == null)
+				return;
+			PlayerPrefs.SetString("League_Star_Rewards", result.Result.Rewards);
+			if (StarTournamentController.Instance != null)
+				StarTournamentController.Instance.CallTournamentCompletePopup();
 		});
 	}
 
@@ -709,16 +698,21 @@ public partial class DataBaseManager : MonoBehaviour
 				LogError("GetCandyTournamentUserList", result.Exception);
 				return;
 			}
-			List<CandyTournamentSlotDetails> players = result.Response.Items.Select(item => new CandyTournamentSlotDetails {
-				Unique_Id = item.ContainsKey("Unique_Id") ? item["Unique_Id"].S : string.Empty,
-				Tournament_Id = tournamentId,
-				UserName = item.ContainsKey("UserName") ? item["UserName"].S : string.Empty,
-				Score = GetNumber(item, "Score", 0),
-				SlotNo = GetNumber(item, "SlotNo", 0),
-				isClaim = GetNumber(item, "isClaim", 0)
-			}).OrderByDescending(o => o.Score).ToList();
-			if (CandyTournamentController.instance != null)
-				CandyTournamentController.instance.SetTournamentPlayers(players);
+			CandyTournamentController controller = CandyTournamentController.instance;
+			if (controller == null)
+				return;
+			controller.lstTournamentPlayersDetails.Clear();
+			foreach (Dictionary<string, AttributeValue> item in result.Response.Items) {
+				TournamentPlayersDetails player = new TournamentPlayersDetails();
+				player.Unique_Id = item.ContainsKey("Unique_Id") ? item["Unique_Id"].S : string.Empty;
+				player.Tournament_Id = tournamentId.TryParseInt(0);
+				player.Name = item.ContainsKey("UserName") && !string.IsNullOrEmpty(item["UserName"].S) ? item["UserName"].S : "Guest User";
+				player.Score = GetNumber(item, "Score", 0);
+				player.SlotNo = GetNumber(item, "SlotNo", 0);
+				controller.lstTournamentPlayersDetails.Add(player);
+			}
+			controller.lstTournamentPlayersDetails = controller.lstTournamentPlayersDetails.OrderByDescending(o => o.Score).ToList();
+			controller.AfterUsersListFetched();
 		});
 	}
 	#endregion
