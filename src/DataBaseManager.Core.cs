@@ -698,7 +698,7 @@ public partial class DataBaseManager : MonoBehaviour
 				LogError("GetCandyTournamentUserList", result.Exception);
 				return;
 			}
-			CandyTournamentController controller = CandyTournamentController.instance;
+			CandyTournamentController controller = FindObjectOfType<CandyTournamentController>();
 			if (controller == null)
 				return;
 			controller.lstTournamentPlayersDetails.Clear();
