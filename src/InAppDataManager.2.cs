@@ -508,9 +508,9 @@ public class InAppDataManager_Quanovex : MonoBehaviour
     #endregion
 }
 
-public class SkuData_Quanovex
+public class SkuData
 {
-    public SkuData_Quanovex(string _sku, string _currencycode, string _price, int _isconsumable, int _id, string _rewardtext, string _inappdescription,
+    public SkuData(string _sku, string _currencycode, string _price, int _isconsumable, int _id, string _rewardtext, string _inappdescription,
             List<PurchaseRewards> _purchaserewardsdata, string _baseprice, float _priceamountmicros, int _discount, string _actualprice)
     {
         sku = _sku;
@@ -552,9 +552,9 @@ public class SkuData_Quanovex
     public string actualprice { get; set; }
 }
 
-public class PurchaseRewards_Quanovex
+public class PurchaseRewards
 {
-    public PurchaseRewards_Quanovex(string _rewardtype, int _rewardvalue)
+    public PurchaseRewards(string _rewardtype, int _rewardvalue)
     {
         rewardtype = _rewardtype;
         rewardvalue = _rewardvalue;

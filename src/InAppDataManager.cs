@@ -170,18 +170,18 @@ public class InAppDataManager : MonoBehaviour
 				}
 			}
 
-			return new SkuData(title: skuTitle,
-							currancyCode: currancyCode,
-							price: skuPrice,
-							isConsumable: _isConsumable,
-							iconID: _id,
-							description: description,
-							inappDescription: inappdescrition,
-							rewards: rewards,
-							offerPrice: basePrice,
-							DPrice: _baseprice,
-							discountPercentage: discount,
-							_actualPrice: actualInappPrice);
+			return new SkuData(skuTitle,
+							currancyCode,
+							skuPrice,
+							_isConsumable,
+							_id,
+							description,
+							inappdescrition,
+							rewards,
+							basePrice,
+							_baseprice,
+							discount,
+							actualInappPrice);
 		}
 		return null;
 	}

@@ -2,9 +2,9 @@ using Firebase.Messaging;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class appsFlyerManager : MonoBehaviour
+public partial class AppsFlyerManager : MonoBehaviour
 {
-    public static appsFlyerManager instance = null;
+    public static AppsFlyerManager instance = null;
     string AppsFlyerUID = string.Empty;
 
     public bool EnableAppsflyer
