@@ -591,7 +591,7 @@ public partial class GamePlay : MonoBehaviour
 						// matches.
 						if (affectedBlockTemp.Count > 0) {
 							yield return new WaitForSeconds (BlockMoveTime);
-							yield return StartCoroutine (CheckMatchingAutoUpdatedBlocks ());
+							yield return StartCoroutine (CheckMatchingAutoUpdatedBlocks (false));
 						}
 
                     }

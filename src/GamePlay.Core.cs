@@ -927,7 +927,7 @@ public partial class GamePlay : MonoBehaviour
 		foreach (BlockManager bm in blocks) {
 			if (bm == null || bm == target || bm._Candy == null)
 				continue;
-			iTween.MoveTo (bm._Candy, iTween.Hash ("x", target._Block.position.x, "y", target._Block.position.y, "time", 0.15f, "easeType", iTween.EaseType.easeInQuad));
+			iTween.MoveTo (bm._Candy, iTween.Hash ("x", target._Block.position.x, "y", target._Block.position.y, "time", 0.15f, "easeType", iTween.EaseType.easeInSine));
 		}
 	}
 
@@ -984,7 +984,7 @@ public partial class GamePlay : MonoBehaviour
 			candy.transform.position = target;
 			return;
 		}
-		iTween.MoveTo (candy, iTween.Hash ("position", target, "time", time, "easeType", iTween.EaseType.easeOutQuad));
+		iTween.MoveTo (candy, iTween.Hash ("position", target, "time", time, "easeType", iTween.EaseType.easeOutSine));
 	}
 
 	void SnapCandy (BlockManager bm)
@@ -1053,7 +1053,7 @@ public partial class GamePlay : MonoBehaviour
 	{
 		if (obj == null)
 			return;
-		iTween.MoveTo (obj, iTween.Hash ("position", position, "time", time, "delay", delay * 0.05f, "easeType", iTween.EaseType.easeOutQuad));
+		iTween.MoveTo (obj, iTween.Hash ("position", position, "time", time, "delay", delay * 0.05f, "easeType", iTween.EaseType.easeOutSine));
 	}
 
 	public void MoveObjectToPosition (GameObject obj, BlockManager block, float time, int delay)
@@ -1174,7 +1174,7 @@ public partial class GamePlay : MonoBehaviour
 	/// Adds to the level score (times PowerMultiplier), shows it and works out the stars reached.
 	/// A position other than zero shows the amount there in the candy's colour.
 	/// </summary>
-	public void AddScore (int score, Vector3 position, string candyNo, int delay = 0)
+	public void AddScore (int score, Vector3 position, string candyNo = "-1", int delay = 0)
 	{
 		if (score == 0)
 			return;

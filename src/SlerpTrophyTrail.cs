@@ -72,7 +72,7 @@ public class SlerpTrophyTrail : MonoBehaviour
     IEnumerator OnCompleteAnim()
     {
         // do stuffs on reach end 
-        StartCoroutine(GamePlay.instance.AddPowerEffectToCandy(BM, candyTag, mPower_IsAnimate: false, isAddSameCoin: true, mPower_IsDestroyImediate: false, mPower_IsDestroyManually: false, candyNo: candyNO, normalBlastType: "R", isBombInstant: false, is_boosterVideo: false, isFromTrail: false));
+        StartCoroutine(GamePlay.instance.AddPowerEffectToCandy(BM, candyTag, false, true, false, false, candyNO, "R", false, false, false));
 
         // Deactivating triggers OnDisable, which removes this component so a pooled object does
         // not keep it.
