@@ -12,6 +12,8 @@ public class StarTournamentController : Singleton<StarTournamentController>{
     public static event Action OnTournamentUserListFetched;
     public static event Action OnTournamentRankUpdate;
     public static event Action OnTournamentScoreUpdate;
+    public static event Action<int> OnTournamentScoreUpdateGameplay;
+    public void onLeagueScoreUpdateInGameplay(int score) { if (OnTournamentScoreUpdateGameplay != null) OnTournamentScoreUpdateGameplay(score); }
     public static event Action<TournamentScreen> OnTournamentScreenStatus;
 
 

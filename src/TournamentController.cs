@@ -18,6 +18,8 @@ public class TournamentController : MonoBehaviour
     public static event Action<int> OnTournamentScreenStatus;
     public static event Action OnTournamentRankUpdate;
     public static event Action OnTournamentScoreUpdate;
+    public static event Action<int> OnTournamentScoreUpdateGameplay;
+    public void onLeagueScoreUpdateInGameplay(int score) { if (OnTournamentScoreUpdateGameplay != null) OnTournamentScoreUpdateGameplay(score); }
 
     [HideInInspector] public int TournamentId;
     [HideInInspector] public int TournamentSlotId;

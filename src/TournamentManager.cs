@@ -13,6 +13,7 @@ public class TournamentManager : Singleton<TournamentManager>
     public List<TournamentTypes> CurrentActiveTournaments = new List<TournamentTypes>();
     public string RunningTournamentName = string.Empty;
     public bool IsTournamentLevelRunning = false;
+    public List<int> HardLevels = new List<int>();
 
     /// <summary>
     /// Maps play position (1-based) to level number; rebuilt by GetNewLevelSlotId on each pick that
