@@ -59,7 +59,9 @@ public partial class DataBaseManager : MonoBehaviour
     {
         None = 0,
         Coins = 1,
-        Bundle = 2
+        Bundle = 2,
+        // The shop's offer purchases keep the unset value.
+        Offer = None
     }
 
     /// <summary>

@@ -26,12 +26,17 @@ public static class ExtentionMenthods
 		return defaultValue;
 	}
 
-	/// <summary>Shows the text of the current language for the id.</summary>
-	public static void setTextWithID(this Text text, string id)
+	/// <summary>
+	/// Shows the text of the current language for the id. With followLanguage, the Text's
+	/// LocaleText_uGUI keeps the id too, so the text changes with the language.
+	/// </summary>
+	public static void setTextWithID(this Text text, string id, bool followLanguage = false)
 	{
 		if (text == null)
 			return;
-		if (LocaleManager.instance != null)
+		if (followLanguage)
+			LocalizationExtention.setTextWithID(text, id);
+		else if (LocaleManager.instance != null)
 			text.text = LocaleManager.instance.GetTextFromID(id);
 		else
 			text.text = id;

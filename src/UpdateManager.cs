@@ -406,6 +406,7 @@ public class RuntimeEpisodeDetails
     public AlternateLevelData AlternateLevelsDetails = new AlternateLevelData();
     public List<LoadingTip> HintDetails = new List<LoadingTip>();
     public List<int> ReviewLevels = new List<int>();
+    public List<LevelDifficultiesData> LevelDifficultiesData = new List<LevelDifficultiesData>();
 
     public class UnlockReward
     {

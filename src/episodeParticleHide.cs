@@ -9,6 +9,11 @@ public class episodeParticleHide : MonoBehaviour
     public string PopupToCheck = "EpisodeScreen";
 
     /// <summary>
+    /// Setting it true syncs the particles with the screen stack at once.
+    /// </summary>
+    public bool ActiveStatus { set { if (value) SetPaticleStatus(); } }
+
+    /// <summary>
     /// The first check is delayed by 1 s. From then on, screen stack changes keep the particles in
     /// sync.
     /// </summary>
