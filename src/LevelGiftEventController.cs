@@ -14,7 +14,8 @@ public class LevelGiftEventController : Singleton<LevelGiftEventController>
     {
         Wood = 0,
         Silver = 1,
-        Gold = 2
+        Gold = 2,
+        None = -1
     }
 
     /// <summary>
@@ -417,6 +418,8 @@ public class LevelGiftEventController : Singleton<LevelGiftEventController>
             DataBaseManager.instance.UpdateGiftEventCompleteUser(PlayerPrefs.GetString("GiftEventId", "0"), false);
         }
     }
+
+    public GiftboxType GetNextGiftBoxType(int levelNo) { int index = lstLevelGiftDetails.FindIndex(f => f.Level == levelNo); return index > -1 ? lstLevelGiftDetails[index].GiftType : GiftboxType.None; }
 
     public bool CheckIfGiftLevel(int levelNo)
     {

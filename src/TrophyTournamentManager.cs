@@ -286,6 +286,8 @@ public class TrophyTournamentManager : Singleton<TrophyTournamentManager>
         }
         return false;
     }
+    public bool isTrophyProgressStart() { return isTrophyStart && GetCurrentTrophyNO(true) > 0; }
+
     public void TrophyProgressRemoveScreen()
     {
         // Closes after a one-second delay, called by name through Invoke, so renaming OnClose
