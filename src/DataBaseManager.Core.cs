@@ -89,6 +89,8 @@ public partial class DataBaseManager : MonoBehaviour
 	public string currentTournamentID = string.Empty;
 	public string currentTournamentName = string.Empty;
 	public string levelTournamentExcludeVersion = string.Empty;
+	/// <summary>App versions left out of the league tournament (GoogleExcludeVersions of its row).</summary>
+	public string TournamentExcludeVersions = string.Empty;
 	public List<UsersProfileData> lstProfileData = new List<UsersProfileData>();
 	public List<LevelData> lstUserServerLevelsData = new List<LevelData>();
 	public List<string> lstUserInAppTypes = new List<string>();
@@ -835,6 +837,22 @@ public partial class DataBaseManager : MonoBehaviour
 			if (levelNo > 0 && score > 0)
 				entry.levelDetails[levelNo] = score;
 		}
+	}
+	#endregion
+
+	#region Facebook friends
+	/// <summary>
+	/// Fetches each playing friend's furthest level (and unique id) into
+	/// FacebookManager.lstPlayingFriendsData; OnFriendsLastUnlockedLevelFetched is raised when the
+	/// last answer is in.
+	/// </summary>
+	public void GetFriendsLastUnlockedLevels(List<string> friendIds)
+	{
+		if (friendIds == null || friendIds.Count == 0)
+			return;
+		totalFetchedFriendsCounter = 0;
+		foreach (string id in friendIds)
+			StartCoroutine(FBGetFriendsLastUnlockedLevelsHelper(id, friendIds.Count));
 	}
 	#endregion
 }
