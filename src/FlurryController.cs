@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// Sends the game's named events (an event with one parameter and its value) to the analytics
-/// platforms that each call picks. Flurry's own service is not in this build: its events go to
-/// Firebase Analytics, as the Google ones do; the Amazon and Facebook ones to AmazonAnalyticsManager.
+/// platforms that each call picks. Flurry's own service and Facebook's app events are not in this
+/// build: Flurry events go to Firebase Analytics, as the Google ones do, and the Amazon ones to
+/// AmazonAnalyticsManager.
 /// </summary>
 public class FlurryController : MonoBehaviour
 {
