@@ -797,11 +797,12 @@ public partial class UserProfile : MonoBehaviour {
 			string type = (reward.rewardtype ?? string.Empty).Trim().ToLowerInvariant();
 			if (type == "coins" || type == "coin" || type == "gold")
 				AddCurrency(reward.rewardvalue, false, "Purchased");
-			else if (type == "infinitelife" || type == "life")
-				instance.InFinteLife(reward.rewardvalue * 3600);
 			else {
-				int powerId = type.Replace("power_", string.Empty).Replace("power", string.Empty).TryParseInt(0);
-				if (powerId >= 1 && powerId <= TotalPowers) {
+				// "power-N" is power N; "power-20" is infinite life, in hours.
+				int powerId = type.StartsWith("power") ? type.Substring(5).TrimStart('-', '_').TryParseInt(0) : 0;
+				if (powerId == 20 || type == "infinitelife" || type == "life")
+					instance.InFinteLife(reward.rewardvalue * 3600);
+				else if (powerId >= 1 && powerId <= TotalPowers) {
 					instance.SetPowerCount(powerId, instance.GetPowerCount(powerId) + reward.rewardvalue, false);
 					instance.HasPurchasedPowerBundle = true;
 				}

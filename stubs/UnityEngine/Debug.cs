@@ -20,9 +20,10 @@ namespace UnityEngine
 		/// <summary>Raised for every line logged, with its level and text.</summary>
 		public static event Action<LogType, string> Logged;
 
+		/// <summary>The player is a release build.</summary>
 		public static bool isDebugBuild
 		{
-			get { return true; }
+			get { return false; }
 		}
 
 		public static bool developerConsoleVisible { get; set; }
