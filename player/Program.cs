@@ -1,10 +1,98 @@
 using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
 
-// The start: the engine's part of the boot scene, and no more.
+/// <summary>
+/// The start: the engine's part of the boot scene, and no more. It sets the persistent data folder
+/// (GAME_DATA_PATH, else a folder in the user's local data), loads the boot scene, runs the frame loop
+/// and takes the host's input from standard input, one command a line:
+///   wait &lt;seconds&gt;               run the game for that long
+///   tap &lt;object path&gt;            tap the UI button at that path ("MainMenu/MainMenu-Content/btn-play")
+///   swipe &lt;x&gt; &lt;y&gt; &lt;dx&gt; &lt;dy&gt;      drag on the screen from (x, y) by (dx, dy) pixels
+///   quit                         end
+/// It ends on quit or at the end of its input. The game's log goes to standard error.
+/// </summary>
 public static class Program
 {
+	/// <summary>How long the boot may take to reach the main menu.</summary>
+	const float BootSeconds = 10f;
+
 	public static int Main(string[] args)
 	{
+		string dataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+		if (string.IsNullOrEmpty(dataPath))
+			dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "match3");
+		Directory.CreateDirectory(dataPath);
+		Application.persistentDataPath = dataPath;
+
+		GameObject menu = BootScene.Load();
+		// The main menu pushes itself on the screen stack once the game has loaded.
+		for (float t = 0f; t < BootSeconds && LannoLin.Controllers.StackManager.instance.PeekScreen() != menu; t += 0.1f)
+			Player.Step(0.1f);
+		Console.WriteLine("top screen: " + TopScreen());
+
+		string line;
+		while (!Application.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+				continue;
+			try
+			{
+				if (!Run(words))
+					break;
+			}
+			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+			{
+				Console.WriteLine("? " + line);
+			}
+		}
 		return 0;
+	}
+
+	/// <summary>Runs one host command; false ends the program.</summary>
+	static bool Run(string[] words)
+	{
+		switch (words[0])
+		{
+			case "wait":
+				Player.Step(Number(words[1]));
+				break;
+			case "tap":
+				GameObject target = GameObject.Find(string.Join(" ", words, 1, words.Length - 1));
+				Button button = target != null ? target.GetComponent<Button>() : null;
+				if (button == null)
+				{
+					Console.WriteLine("no button at " + words[1]);
+					break;
+				}
+				button.onClick.Invoke();
+				Player.Step(0.1f);
+				Console.WriteLine("tapped " + target.name + ", top screen: " + TopScreen());
+				break;
+			case "swipe":
+				Input.HostSwipe(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])));
+				Player.Step(0.1f);
+				break;
+			case "quit":
+				return false;
+			default:
+				Console.WriteLine("? " + words[0]);
+				break;
+		}
+		return true;
+	}
+
+	static float Number(string text)
+	{
+		return float.Parse(text, CultureInfo.InvariantCulture);
+	}
+
+	static string TopScreen()
+	{
+		GameObject top = LannoLin.Controllers.StackManager.instance.PeekScreen();
+		return top != null ? top.name : "none";
 	}
 }

@@ -1,0 +1,61 @@
+using System;
+using UnityEngine;
+using LannoLin.Controllers;
+
+/// <summary>
+/// The boot scene's objects, made as Unity would load the scene: the managers first, each on its own
+/// GameObject, then the main menu under the UI canvas. Awake and OnEnable run as each is added.
+/// </summary>
+public static class BootScene
+{
+	/// <summary>The managers, in the order the scene wakes them.</summary>
+	static readonly Type[] Managers =
+	{
+		typeof(IpAddressManager),
+		typeof(UserProfile),
+		typeof(DataBaseManager),
+		typeof(UpdateManager),
+		typeof(LevelDifficultiesGetter),
+		typeof(LocaleManager),
+		typeof(LocaleManager_Balloon),
+		typeof(AudioManager),
+		typeof(OrientationDetector),
+		typeof(ScreenTest),
+		typeof(InputController),
+		typeof(FrequencyManager),
+		typeof(GameUIController),
+		typeof(StackManager),
+		typeof(FacebookManager),
+		typeof(FirebaseController),
+		typeof(GameAnalyticsController),
+		typeof(FlurryController),
+		typeof(AmazonAnalyticsManager),
+		typeof(InAppDataManager),
+		typeof(OfferController),
+		typeof(InAppoffersManager),
+		typeof(Paying_NonPayingMangaer),
+		typeof(StartupOfferController),
+		typeof(AdMobController),
+		typeof(LifeController),
+		typeof(MegaBonusManager),
+		typeof(TournamentController),
+		typeof(ParticleSpawner),
+	};
+
+	/// <summary>Makes the scene's objects and returns the main menu.</summary>
+	public static GameObject Load()
+	{
+		foreach (Type manager in Managers)
+		{
+			// The in-app manager is found by this name (MainScene.InitStartStuff).
+			string name = manager == typeof(InAppDataManager) ? "Inappdatamanager" : manager.Name;
+			GameObject go = new GameObject(name);
+			if (manager == typeof(ParticleSpawner))
+				go.AddComponent<PathologicalGames.SpawnPool>();
+			go.AddComponent(manager);
+		}
+		GameObject menu = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Screens/MainMenu"), GameUIController.instance.UICanvas.transform);
+		menu.name = "MainMenu";
+		return menu;
+	}
+}
