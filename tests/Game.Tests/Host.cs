@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using LannoLin.Controllers;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The game keeps its state in statics, as Unity games do: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the player does, on a new persistent folder unless one is given, with every
+/// stand-in back at its defaults, and drives it as the player's host does.
+/// </summary>
+public static class Host
+{
+	public static string NewDataFolder()
+	{
+		string path = Path.Combine(Path.GetTempPath(), "match3-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(path);
+		return path;
+	}
+
+	/// <summary>Loads the boot scene and runs it to the main menu; returns the menu.</summary>
+	public static GameObject Boot(string dataPath = null)
+	{
+		Player.Reset();
+		Amazon.DynamoDBv2.LocalTables.Reset();
+		Billing.BillingService.Reset();
+		Ads.AdNetwork.Reset();
+		GameOn.GameOnService.Reset();
+		Facebook.Unity.FB.ClearTestUser();
+		Application.persistentDataPath = dataPath ?? NewDataFolder();
+		GameObject menu = BootScene.Load();
+		RunUntil(() => StackManager.instance.PeekScreen() == menu, 10f);
+		return menu;
+	}
+
+	/// <summary>Runs the frame loop until the condition holds; fails after the given game seconds.</summary>
+	public static void RunUntil(Func<bool> condition, float seconds)
+	{
+		for (float t = 0f; !condition(); t += 0.1f)
+		{
+			Assert.True(t < seconds, "timed out after " + seconds + " s; top screen: " + TopName);
+			Player.Step(0.1f);
+		}
+	}
+
+	public static string TopName
+	{
+		get
+		{
+			GameObject top = StackManager.instance != null ? StackManager.instance.PeekScreen() : null;
+			return top != null ? top.name : "none";
+		}
+	}
+
+	/// <summary>Taps the UI button at the path, as the player's host does.</summary>
+	public static void Tap(string path)
+	{
+		GameObject target = GameObject.Find(path);
+		Assert.True(target != null, "no object at " + path);
+		target.GetComponent<Button>().onClick.Invoke();
+		Player.Step(0.1f);
+	}
+}
