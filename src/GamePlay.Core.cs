@@ -37,6 +37,8 @@ public partial class GamePlay : MonoBehaviour
 	public List<BlockManager> downgradedBlocks = new List<BlockManager>();
 	public List<StickManager> downgradedSticks = new List<StickManager>();
 	public List<GameObject> destroyedObject = new List<GameObject>();
+	/// <summary>Power candies whose blast has gone off; a candy leaves it when it is reused.</summary>
+	readonly HashSet<GameObject> firedPowers = new HashSet<GameObject>();
 	public List<int> teleportColumns = new List<int>();
 	public List<int> DoneTeleportForThisCol = new List<int>();
 	public List<int> colsWithRays = new List<int>();
@@ -86,7 +88,8 @@ public partial class GamePlay : MonoBehaviour
 	public bool skipedLevelCompleteProcess;
 	public bool isAutoMatchOn;
 	public bool finishMoveCalled;
-	public bool boardGenerateMove;
+	/// <summary>Set until the end of the move that settles the new board, which uses no move.</summary>
+	public bool boardGenerateMove = true;
 	public bool checkAgainAfterMove;
 	public bool haveMatch;
 	public bool shuffling;
@@ -509,6 +512,7 @@ public partial class GamePlay : MonoBehaviour
 
 	void ResetCandy (GameObject candy)
 	{
+		firedPowers.Remove (candy);
 		Transform root = (GameProcess.instance != null && GameProcess.instance._CandyRoot != null) ? GameProcess.instance._CandyRoot : transform;
 		candy.transform.SetParent (root, true);
 		candy.tag = "0";
@@ -793,8 +797,14 @@ public partial class GamePlay : MonoBehaviour
 					list.Add (_BlockList [row + d] [col - d]);
 			}
 		}
-		if (skipDestroyed)
-			list.RemoveAll (bm => bm._Candy != null && destroyedObject.Contains (bm._Candy));
+		if (skipDestroyed) {
+			// A power that has fired is not fired again by a blast it set off: the clear takes
+			// the firing candy out of destroyedObject while its line resolves, so two stripes
+			// whose lines cross would otherwise keep setting each other off.
+			if (block._Candy != null)
+				firedPowers.Add (block._Candy);
+			list.RemoveAll (bm => bm._Candy != null && (destroyedObject.Contains (bm._Candy) || firedPowers.Contains (bm._Candy)));
+		}
 		foreach (BlockManager bm in list) {
 			if (!GetEntireLineBlockList.Contains (bm))
 				GetEntireLineBlockList.Add (bm);
@@ -819,11 +829,13 @@ public partial class GamePlay : MonoBehaviour
 				BlockManager bm = _BlockList [i] [j];
 				if (bm == block && !includeCentre)
 					continue;
-				if (skipDestroyed && bm._Candy != null && destroyedObject.Contains (bm._Candy))
+				if (skipDestroyed && bm._Candy != null && (destroyedObject.Contains (bm._Candy) || firedPowers.Contains (bm._Candy)))
 					continue;
 				list.Add (bm);
 			}
 		}
+		if (skipDestroyed && block._Candy != null)
+			firedPowers.Add (block._Candy);
 		return list;
 	}
 
@@ -1422,6 +1434,28 @@ public partial class GamePlay : MonoBehaviour
 		sugerCrushComplete = true;
 	}
 
+	/// <summary>
+	/// The idle shake of the wrapped candies' sodas, one after another every few seconds, while
+	/// any wrapped candy is on the board. Started by name when the first one is made.
+	/// </summary>
+	IEnumerator CallSodaBombAnimation ()
+	{
+		while (bombContainer.Count > 0) {
+			yield return new WaitForSeconds (2.5f);
+			bombContainer.RemoveAll (c => c == null || !c.activeInHierarchy || c.tag != "3");
+			foreach (GameObject candy in bombContainer.ToList ()) {
+				foreach (Transform child in candy.transform) {
+					if (!child.name.StartsWith ("soda idle_"))
+						continue;
+					soda_sound soda = child.GetComponent<soda_sound> ();
+					if (soda != null)
+						soda.playShakeSound ();
+				}
+				yield return new WaitForSeconds (0.3f);
+			}
+		}
+	}
+
 	/// <summary>Refills every column at once and waits for the candies to land.</summary>
 	IEnumerator RefillWholeBoard ()
 	{
@@ -1725,9 +1759,15 @@ public partial class GamePlay : MonoBehaviour
 	{
 		if (candy == null)
 			return;
+		// The badge stays on the candy, hidden and with no number, as on a plain candy: the match
+		// code reads it from every candy.
 		Transform badge = candy.transform.Find ("candyCount");
-		if (badge != null)
-			Destroy (badge.gameObject);
+		if (badge != null) {
+			EasyFontTextMesh text = badge.GetComponent<EasyFontTextMesh> ();
+			if (text != null)
+				text.text = "x";
+			badge.gameObject.SetActive (false);
+		}
 	}
 
 	/// <summary>All counter badges restart after a board-wide blast.</summary>
