@@ -376,10 +376,40 @@ public partial class GamePlay : MonoBehaviour
 			return false;
 		if (!IsSwappable (first._Candy) || !IsSwappable (second._Candy))
 			return false;
+		if (!HelpAllowsSwipe (first, second))
+			return false;
 		InputController.instance.DisableInput ();
 		if (MatchIndicator.instance != null)
 			MatchIndicator.instance.StopHint ();
 		StartCoroutine (SwipeThisCandys (first, second, true, true));
+		return true;
+	}
+
+	/// <summary>
+	/// On the first level's tutorial only the taught swipes are taken: first the candy above row
+	/// 3's gap down into it (a line of four), then the stripe it makes. Each taught swipe moves
+	/// the tutorial on to its next step.
+	/// </summary>
+	bool HelpAllowsSwipe (BlockManager first, BlockManager second)
+	{
+		// The stage is read first: the tutorial component is only asked for while it runs.
+		if ((helpMatch4Stage != 1 && helpMatch4Stage != 2) || _BlockList.Count < 4 || _BlockList [3].Count < 5)
+			return true;
+		HelpMatch4 help = GetComponent<HelpMatch4> ();
+		if (help == null)
+			return true;
+		BlockManager above = _BlockList [2] [4], gap = _BlockList [3] [4];
+		if (helpMatch4Stage == 1) {
+			if (!((first == above && second == gap) || (first == gap && second == above)))
+				return false;
+			helpMatch4Stage = 2;
+			help.finish1Start2 ();
+		} else if (helpMatch4Stage == 2) {
+			if (first != gap && second != gap)
+				return false;
+			helpMatch4Stage = 0;
+			help.finish2Start3 ();
+		}
 		return true;
 	}
 

@@ -199,23 +199,31 @@ public partial class LevelReader : MonoBehaviour
 
 	/// <summary>
 	/// A candy on every candy cell: the colour the level's candyN list gives the cell (cells are
-	/// numbered row by row from 0), else a random seed colour that makes no line of three.
+	/// numbered row by row from 0), else a random seed colour that makes no line of three with the
+	/// cells around it.
 	/// </summary>
 	void PlaceCandies (GamePlay gp)
 	{
 		List<int>[] fixedColours = { candy1, candy2, candy3, candy4, candy5, candy6, candy7 };
+		int[,] colours = new int[gp.TotalRowCount, gp.TotalColumnCount];
+		foreach (List<BlockManager> row in gp._BlockList) {
+			foreach (BlockManager bm in row) {
+				int cellIndex = bm._RowID * gp.TotalColumnCount + bm._ColumnID;
+				for (int k = 0; k < fixedColours.Length; k++) {
+					if (fixedColours [k].Contains (cellIndex))
+						colours [bm._RowID, bm._ColumnID] = k + 1;
+				}
+			}
+		}
 		foreach (List<BlockManager> row in gp._BlockList) {
 			foreach (BlockManager bm in row) {
 				if (!bm.IsCandyBlock)
 					continue;
-				int cellIndex = bm._RowID * gp.TotalColumnCount + bm._ColumnID;
-				int colour = 0;
-				for (int k = 0; k < fixedColours.Length; k++) {
-					if (fixedColours [k].Contains (cellIndex))
-						colour = k + 1;
+				int colour = colours [bm._RowID, bm._ColumnID];
+				if (colour == 0) {
+					colour = RandomColourFor (colours, bm._RowID, bm._ColumnID);
+					colours [bm._RowID, bm._ColumnID] = colour;
 				}
-				if (colour == 0)
-					colour = RandomColourFor (gp, bm);
 				GameObject candy = gp.CreateCandy (colour);
 				bm._Candy = candy;
 				candy.transform.position = new Vector3 (bm._Block.position.x, bm._Block.position.y, bm._Block.position.z - 0.1f);
@@ -230,17 +238,23 @@ public partial class LevelReader : MonoBehaviour
 		}
 	}
 
-	int RandomColourFor (GamePlay gp, BlockManager bm)
+	int RandomColourFor (int[,] colours, int r, int c)
 	{
-		// sameCandy collects the colours that would complete a line with the two cells to the left
-		// or the two above.
+		// sameCandy collects the colours that would complete a line of three with the cells
+		// already coloured on either side, along the row and along the column.
 		sameCandy.Clear ();
-		BlockManager l1 = bm._LeftAdjacentBlock, u1 = bm._UpAdjacentBlock;
-		if (l1 != null && l1._Candy != null && l1._LeftAdjacentBlock != null && l1._LeftAdjacentBlock._Candy != null && GamePlay.CandyColour (l1._Candy) == GamePlay.CandyColour (l1._LeftAdjacentBlock._Candy))
-			sameCandy.Add (GamePlay.CandyColour (l1._Candy));
-		if (u1 != null && u1._Candy != null && u1._UpAdjacentBlock != null && u1._UpAdjacentBlock._Candy != null && GamePlay.CandyColour (u1._Candy) == GamePlay.CandyColour (u1._UpAdjacentBlock._Candy))
-			sameCandy.Add (GamePlay.CandyColour (u1._Candy));
-		List<int> choices = RandomCandySeed.Where (c => !sameCandy.Contains (c)).ToList ();
+		int rows = colours.GetLength (0), cols = colours.GetLength (1);
+		System.Func<int, int, int> at = (i, j) => (i >= 0 && i < rows && j >= 0 && j < cols) ? colours [i, j] : 0;
+		int[][] pairs = {
+			new[] { 0, -1, 0, -2 }, new[] { 0, 1, 0, 2 }, new[] { 0, -1, 0, 1 },
+			new[] { -1, 0, -2, 0 }, new[] { 1, 0, 2, 0 }, new[] { -1, 0, 1, 0 }
+		};
+		foreach (int[] p in pairs) {
+			int a = at (r + p [0], c + p [1]);
+			if (a != 0 && a == at (r + p [2], c + p [3]) && !sameCandy.Contains (a))
+				sameCandy.Add (a);
+		}
+		List<int> choices = RandomCandySeed.Where (x => !sameCandy.Contains (x)).ToList ();
 		if (choices.Count == 0)
 			choices = RandomCandySeed.ToList ();
 		index = UnityEngine.Random.Range (0, choices.Count);
