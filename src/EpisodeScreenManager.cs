@@ -124,6 +124,10 @@ public class EpisodeScreenManager : MonoBehaviour
 			EpisodeData._unlockEpisode = false;
 		}
 
+		// The map is settled: the lock the screen that opened it holds while it spawns is lifted.
+		if (MapOnTop() && InputController.instance != null)
+			InputController.instance.EnableInput();
+
 		if (EpisodeData._callBoostScreen)
 		{
 			EpisodeData._callBoostScreen = false;
