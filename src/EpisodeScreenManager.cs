@@ -212,6 +212,13 @@ public class EpisodeScreenManager : MonoBehaviour
 		GameObject top = StackManager.instance.PeekScreen();
 		if (top != null && top.name == "BoostScreen")
 			return;
+		// A level needs a life: with none left (and no unlimited lives) the player is told instead.
+		LifeController lives = LifeController.instance;
+		if (lives != null && lives.livesCount <= 0 && lives.CheckForInfiniteEnergyTimer() <= 0f)
+		{
+			StackManager.instance.ShowMessage("txt_sory", "msg_nolives");
+			return;
+		}
 		StackManager.instance.SpawnUIScreen("BoostScreen", false, 0.5f);
 	}
 
