@@ -37,6 +37,8 @@ public partial class GamePlay : MonoBehaviour
 	public List<BlockManager> downgradedBlocks = new List<BlockManager>();
 	public List<StickManager> downgradedSticks = new List<StickManager>();
 	public List<GameObject> destroyedObject = new List<GameObject>();
+	/// <summary>Power candies whose blast has gone off; a candy leaves it when it is reused.</summary>
+	readonly HashSet<GameObject> firedPowers = new HashSet<GameObject>();
 	public List<int> teleportColumns = new List<int>();
 	public List<int> DoneTeleportForThisCol = new List<int>();
 	public List<int> colsWithRays = new List<int>();
@@ -86,7 +88,8 @@ public partial class GamePlay : MonoBehaviour
 	public bool skipedLevelCompleteProcess;
 	public bool isAutoMatchOn;
 	public bool finishMoveCalled;
-	public bool boardGenerateMove;
+	/// <summary>Set until the end of the move that settles the new board, which uses no move.</summary>
+	public bool boardGenerateMove = true;
 	public bool checkAgainAfterMove;
 	public bool haveMatch;
 	public bool shuffling;
@@ -373,10 +376,40 @@ public partial class GamePlay : MonoBehaviour
 			return false;
 		if (!IsSwappable (first._Candy) || !IsSwappable (second._Candy))
 			return false;
+		if (!HelpAllowsSwipe (first, second))
+			return false;
 		InputController.instance.DisableInput ();
 		if (MatchIndicator.instance != null)
 			MatchIndicator.instance.StopHint ();
 		StartCoroutine (SwipeThisCandys (first, second, true, true));
+		return true;
+	}
+
+	/// <summary>
+	/// On the first level's tutorial only the taught swipes are taken: first the candy above row
+	/// 3's gap down into it (a line of four), then the stripe it makes. Each taught swipe moves
+	/// the tutorial on to its next step.
+	/// </summary>
+	bool HelpAllowsSwipe (BlockManager first, BlockManager second)
+	{
+		// The stage is read first: the tutorial component is only asked for while it runs.
+		if ((helpMatch4Stage != 1 && helpMatch4Stage != 2) || _BlockList.Count < 4 || _BlockList [3].Count < 5)
+			return true;
+		HelpMatch4 help = GetComponent<HelpMatch4> ();
+		if (help == null)
+			return true;
+		BlockManager above = _BlockList [2] [4], gap = _BlockList [3] [4];
+		if (helpMatch4Stage == 1) {
+			if (!((first == above && second == gap) || (first == gap && second == above)))
+				return false;
+			helpMatch4Stage = 2;
+			help.finish1Start2 ();
+		} else if (helpMatch4Stage == 2) {
+			if (first != gap && second != gap)
+				return false;
+			helpMatch4Stage = 0;
+			help.finish2Start3 ();
+		}
 		return true;
 	}
 
@@ -509,6 +542,7 @@ public partial class GamePlay : MonoBehaviour
 
 	void ResetCandy (GameObject candy)
 	{
+		firedPowers.Remove (candy);
 		Transform root = (GameProcess.instance != null && GameProcess.instance._CandyRoot != null) ? GameProcess.instance._CandyRoot : transform;
 		candy.transform.SetParent (root, true);
 		candy.tag = "0";
@@ -793,8 +827,14 @@ public partial class GamePlay : MonoBehaviour
 					list.Add (_BlockList [row + d] [col - d]);
 			}
 		}
-		if (skipDestroyed)
-			list.RemoveAll (bm => bm._Candy != null && destroyedObject.Contains (bm._Candy));
+		if (skipDestroyed) {
+			// A power that has fired is not fired again by a blast it set off: the clear takes
+			// the firing candy out of destroyedObject while its line resolves, so two stripes
+			// whose lines cross would otherwise keep setting each other off.
+			if (block._Candy != null)
+				firedPowers.Add (block._Candy);
+			list.RemoveAll (bm => bm._Candy != null && (destroyedObject.Contains (bm._Candy) || firedPowers.Contains (bm._Candy)));
+		}
 		foreach (BlockManager bm in list) {
 			if (!GetEntireLineBlockList.Contains (bm))
 				GetEntireLineBlockList.Add (bm);
@@ -819,11 +859,13 @@ public partial class GamePlay : MonoBehaviour
 				BlockManager bm = _BlockList [i] [j];
 				if (bm == block && !includeCentre)
 					continue;
-				if (skipDestroyed && bm._Candy != null && destroyedObject.Contains (bm._Candy))
+				if (skipDestroyed && bm._Candy != null && (destroyedObject.Contains (bm._Candy) || firedPowers.Contains (bm._Candy)))
 					continue;
 				list.Add (bm);
 			}
 		}
+		if (skipDestroyed && block._Candy != null)
+			firedPowers.Add (block._Candy);
 		return list;
 	}
 
@@ -1422,6 +1464,28 @@ public partial class GamePlay : MonoBehaviour
 		sugerCrushComplete = true;
 	}
 
+	/// <summary>
+	/// The idle shake of the wrapped candies' sodas, one after another every few seconds, while
+	/// any wrapped candy is on the board. Started by name when the first one is made.
+	/// </summary>
+	IEnumerator CallSodaBombAnimation ()
+	{
+		while (bombContainer.Count > 0) {
+			yield return new WaitForSeconds (2.5f);
+			bombContainer.RemoveAll (c => c == null || !c.activeInHierarchy || c.tag != "3");
+			foreach (GameObject candy in bombContainer.ToList ()) {
+				foreach (Transform child in candy.transform) {
+					if (!child.name.StartsWith ("soda idle_"))
+						continue;
+					soda_sound soda = child.GetComponent<soda_sound> ();
+					if (soda != null)
+						soda.playShakeSound ();
+				}
+				yield return new WaitForSeconds (0.3f);
+			}
+		}
+	}
+
 	/// <summary>Refills every column at once and waits for the candies to land.</summary>
 	IEnumerator RefillWholeBoard ()
 	{
@@ -1725,9 +1789,15 @@ public partial class GamePlay : MonoBehaviour
 	{
 		if (candy == null)
 			return;
+		// The badge stays on the candy, hidden and with no number, as on a plain candy: the match
+		// code reads it from every candy.
 		Transform badge = candy.transform.Find ("candyCount");
-		if (badge != null)
-			Destroy (badge.gameObject);
+		if (badge != null) {
+			EasyFontTextMesh text = badge.GetComponent<EasyFontTextMesh> ();
+			if (text != null)
+				text.text = "x";
+			badge.gameObject.SetActive (false);
+		}
 	}
 
 	/// <summary>All counter badges restart after a board-wide blast.</summary>
