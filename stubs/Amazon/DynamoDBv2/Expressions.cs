@@ -2,7 +2,7 @@
 // parser and evaluator for the update, condition, filter and key-condition expressions the game
 // builds. Supported: update clauses "SET path = operand", "SET path = operand + operand",
 // "SET path = operand - operand", "ADD path :number", several clauses in one expression;
-// conditions with = <> < <= > >=, AND, OR, NOT and parentheses; #name and :value placeholders.
+// conditions with = <> < <= > >=, BETWEEN, AND, OR, NOT and parentheses; #name and :value placeholders.
 // Anything else is answered with a ValidationException naming what is not supported.
 using System;
 using System.Collections.Generic;
@@ -267,7 +267,20 @@ namespace Amazon.DynamoDBv2.Model
 			}
 			var left = Operand.Read(r, scope);
 			var op = r.Next();
-			if (op.IsWord("BETWEEN") || op.IsWord("IN"))
+			if (op.IsWord("BETWEEN"))
+			{
+				// "a BETWEEN low AND high" holds when low <= a <= high.
+				var low = Operand.Read(r, scope);
+				if (!r.Next().IsWord("AND"))
+					throw r.Error("Syntax error; BETWEEN takes \"low AND high\"");
+				var high = Operand.Read(r, scope);
+				return new Logical {
+					Left = new Comparison { Left = left, Op = ">=", Right = low },
+					Right = new Comparison { Left = left, Op = "<=", Right = high },
+					IsAnd = true
+				};
+			}
+			if (op.IsWord("IN"))
 				throw r.Error("the operator " + op.Text.ToUpperInvariant() + " is not supported by the local stand-in");
 			if (op.Kind != TokenKind.Operator || op.Text == "+" || op.Text == "-")
 				throw r.Error("Syntax error; expected a comparison, found " + op + " at position " + op.Position);
