@@ -246,7 +246,7 @@ public partial class DataBaseManager : MonoBehaviour
 
 	/// <summary>
 	/// Sends the profile to the server. waitForIt counts it as a common-sync request; onComplete
-	/// is told whether it went through.
+	/// runs when the request has ended (true), or at once with false when there is no sync.
 	/// </summary>
 	public void UpdateUserProfileData(bool waitForIt, Action<bool> onComplete = null, bool firstInsert = false)
 	{

@@ -122,6 +122,33 @@ public class ProfileTests
 	}
 
 	[Fact]
+	public void LeaderBoardRivalsAreOtherPlayersWithinReachOfTheFurthestLevel()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			Host.Boot();
+			int reach = LeaderBoardManager_LC.Instance.levelSlotLimit;
+			server.PutProfile(UserProfile.uniqueId, 0, 1);
+			server.PutProfile("rival-near", 0, 1 + reach);
+			server.PutProfile("rival-far", 0, 2 + reach);
+
+			bool fetched = false;
+			Action onFetched = () => fetched = true;
+			DataBaseManager.OnReferenceUserForLeaderBoardFetched += onFetched;
+			try
+			{
+				DataBaseManager.instance.CheckExistingUserLastUnlockedLevel();
+				Host.RunUntil(() => fetched, 5f);
+			}
+			finally
+			{
+				DataBaseManager.OnReferenceUserForLeaderBoardFetched -= onFetched;
+			}
+			Assert.Equal(new[] { "rival-near" }, LeaderBoardManager_LC.Instance.ReferenceUserList.Select(o => o.UniqueId));
+		}
+	}
+
+	[Fact]
 	public void WithoutAServerTheGoldCheckAnswersAtOnceAndLeavesTheBalance()
 	{
 		Host.Boot();
