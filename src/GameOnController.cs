@@ -371,7 +371,8 @@ public class GameOnController : Singleton<GameOnController>
 			JArray list = JObject.Parse(r.Content)["awardedPrizes"] as JArray;
 			awardedPricesList = list != null ? list.ToObject<List<AwardedPrizes>>().FindAll(p => p.status != "CLAIMED") : new List<AwardedPrizes>();
 		});
-		if (!answered)
+		// Prizes are settled by the service at the end time; an early answer is asked again later.
+		if (!answered || (awardedPricesList.Count == 0 && DateTime.UtcNow < tournamentEnd))
 			yield break;
 		isRealWorldPrizesAwarded = awardedPricesList.Exists(p => p.prizeInfoType == "VENDOR");
 		RewardListData = new List<RewardDetails>();

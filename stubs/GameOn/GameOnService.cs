@@ -16,6 +16,7 @@
 // There is no tournament unless a test (or the host) sets one with the stand-in-only calls:
 //   GameOnService.SetTournament(id, title, startUtc, endUtc, params GameOnService.Prize[] prizes)
 //   GameOnService.AddRival(playerName, score)   another player on the tournament's leaderboard
+//   GameOnService.EndTournament()               the tournament ends now (the service's clock is the machine's)
 //   GameOnService.Reset()                       no tournament, no players
 // An error answer (IsError, StatusCode 404/401) comes for an unknown tournament or match and before
 // AuthenticatePlayer.
@@ -92,6 +93,13 @@ namespace GameOn
 			string id = "rival-" + (nextId++);
 			tournament.Names[id] = playerName;
 			tournament.Scores[id] = score;
+		}
+
+		/// <summary>Stand-in only: ends the tournament now (its prizes can then be fetched and claimed).</summary>
+		public static void EndTournament()
+		{
+			if (tournament != null && tournament.End > DateTime.UtcNow)
+				tournament.End = DateTime.UtcNow;
 		}
 
 		/// <summary>Stand-in only: no tournament, no players, no session.</summary>
