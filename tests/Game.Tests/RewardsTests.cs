@@ -4,6 +4,22 @@ using Xunit;
 
 public class RewardsTests
 {
+	/// <summary>A returning player (today's daily reward taken) starts level 1 from the map; the spin wheel is the rescue's.</summary>
+	static void StartLevel()
+	{
+		Host.Boot();
+		MegaBonusManager.instance.ShowDailyBonus = false;
+		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
+		UserProfile.SetLastUnlokedLevel(2);
+		Host.RunUntil(() => InputController.canInput, 5f);
+		Host.Tap("MainMenu/MainMenu-Content/btn-play");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-1");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => Host.TopName == "GamePlay" && InputController.canInput, 10f);
+	}
+
 	[Fact]
 	public void TheDailyRewardPopupGivesItsRewardWhenABoxIsOpened()
 	{
@@ -21,17 +37,7 @@ public class RewardsTests
 	[Fact]
 	public void TheSpinWheelGivesExtraMoves()
 	{
-		Host.Boot();
-		MegaBonusManager.instance.ShowDailyBonus = false;
-		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
-		UserProfile.SetLastUnlokedLevel(2);
-		Host.RunUntil(() => InputController.canInput, 5f);
-		Host.Tap("MainMenu/MainMenu-Content/btn-play");
-		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
-		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-1");
-		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
-		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
-		Host.RunUntil(() => Host.TopName == "GamePlay" && InputController.canInput, 10f);
+		StartLevel();
 		int moves = GamePlayUI.instance.moveCount;
 
 		// As the rescue screen's spin button does.
@@ -44,5 +50,46 @@ public class RewardsTests
 
 		// The first spin ever lands on segment 6, five moves.
 		Assert.Equal(moves + 5, GamePlayUI.instance.moveCount);
+		// The next free spin waits: the wheel is paid until then.
+		Assert.True(PlayerPrefs.HasKey("PaidSpinEndTime"));
+	}
+
+	[Fact]
+	public void TheDailyRewardIsOfferedOnceADay()
+	{
+		string folder = Host.NewDataFolder();
+		Host.Boot(folder);
+		Host.RunUntil(() => Host.TopName == "DailyRewards", 5f);
+
+		Host.Boot(folder);
+		Player.Step(3f);
+		Assert.Equal("MainMenu", Host.TopName);
+	}
+
+	[Fact]
+	public void AfterTheFreeSpinTheWheelCostsCoinsAndWithoutThemOpensTheShop()
+	{
+		StartLevel();
+		// What the free spin leaves behind: the next free one is a while away.
+		PlayerPrefs.SetString("PaidSpinEndTime", System.DateTime.UtcNow.AddHours(1).ToString());
+		int price = FirebaseController.remoteConfig.spin_purchase_coin;
+
+		UserProfile.ResetCurrency(price - 1, false);
+		GameObject spin = StackManager.instance.SpawnUIScreen("SpinScreen");
+		Host.RunUntil(() => spin.transform.Find("Wheel/btn-PaidStop/Green-Stop").gameObject.activeSelf && InputController.canInput, 10f);
+		Host.Tap("SpinScreen/Wheel/btn-PaidStop");
+		Host.RunUntil(() => Host.TopName == "ShopScreen", 5f);
+		Assert.Equal(price - 1, UserProfile.CurrencyBalance);
+		Assert.True(spin == null);
+
+		StackManager.instance.OnBackButtonPressed();
+		UserProfile.ResetCurrency(price, false);
+		spin = StackManager.instance.SpawnUIScreen("SpinScreen");
+		Host.RunUntil(() => spin.transform.Find("Wheel/btn-PaidStop/Green-Stop").gameObject.activeSelf && InputController.canInput, 10f);
+		Host.Tap("SpinScreen/Wheel/btn-PaidStop");
+		Host.RunUntil(() => Host.TopName == "Spin_Reward" && InputController.canInput, 15f);
+		Assert.Equal(0, UserProfile.CurrencyBalance);
+		Host.Tap("Spin_Reward/MainContent/btn-playon");
+		Host.RunUntil(() => Host.TopName == "GamePlay" && InputController.canInput, 5f);
 	}
 }
