@@ -36,7 +36,7 @@ public class LoginToFacebook : MonoBehaviour
 		btnRetry.SetActive(false);
 		// Callers set the flag after SpawnUIScreen returns, so it is read here rather than in
 		// OnEnable.
-		if (!isConnectionCalled || !UserProfile.instance.isInternetAvailable())
+		if (!isConnectionCalled || (UserProfile.instance != null && !UserProfile.instance.isInternetAvailable()))
 		{
 			txtMessage.setTextWithID("msg_internet");
 			return;
