@@ -60,6 +60,7 @@ public class RewardsTests
 		string folder = Host.NewDataFolder();
 		Host.Boot(folder);
 		Host.RunUntil(() => Host.TopName == "DailyRewards", 5f);
+		Player.Step(0.5f);
 
 		Host.Boot(folder);
 		Player.Step(3f);
