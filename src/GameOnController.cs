@@ -82,6 +82,7 @@ public class GameOnController : Singleton<GameOnController>
 
 	bool isSessionOpen;
 	bool isEntering;
+	readonly HashSet<string> queuedPopups = new HashSet<string>();
 	DateTime tournamentStart;
 	DateTime tournamentEnd;
 
@@ -197,6 +198,7 @@ public class GameOnController : Singleton<GameOnController>
 			isGameOnTournamentRunning = false;
 			Singleton<GameOnUpcomingTimerController>.Instance.TournamentUpcomingTime = (tournamentStart - now).TotalSeconds;
 			Singleton<GameOnUpcomingTimerController>.Instance.StartTimer();
+			QueuePopup("GameOnBlastTournament");
 			if (OnGameOnTournamentAvailable != null)
 				OnGameOnTournamentAvailable(GameOnTournamentScreen.GhostUpcomingOnBlast);
 		}
@@ -208,6 +210,8 @@ public class GameOnController : Singleton<GameOnController>
 			doShowStartScreen = !entered;
 			Singleton<GameOnTimerController>.Instance.TournamentRemainingTime = (tournamentEnd - now).TotalSeconds;
 			Singleton<GameOnTimerController>.Instance.StartTimer();
+			if (doShowStartScreen)
+				QueuePopup("GameOnBlastTournament");
 			if (OnGameOnTournamentAvailable != null)
 				OnGameOnTournamentAvailable(GameOnTournamentScreen.GhostStartedOnBlast);
 		}
@@ -384,9 +388,23 @@ public class GameOnController : Singleton<GameOnController>
 		}
 		PlayerPrefs.SetString("GameOnTournamentSettled", TournamentId);
 		if (awardedPricesList.Count > 0)
+		{
 			doShowRewardScreen = true;
+			QueuePopup("GameOnTournament_WinnerNew");
+		}
 		else
+		{
 			doShowCloseScreen = true;
+			QueuePopup("GameOnTournamentClosed");
+		}
+	}
+
+	/// <summary>Queues a tournament popup on the map once per run of the game.</summary>
+	void QueuePopup(string screenName)
+	{
+		if (!queuedPopups.Add(screenName + ":" + TournamentId))
+			return;
+		EpisodeScreenManager.AddDetailsInPopupList(new PopupQueue(screenName, true, PopupPriority.Ghost));
 	}
 
 	/// <summary>Claims the prizes won and gives their in-game rewards.</summary>
