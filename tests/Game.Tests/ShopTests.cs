@@ -47,4 +47,132 @@ public class ShopTests
 		Assert.Equal("$4.99", TilePrice("Coin-2"));
 		Assert.Equal("14,000", GameObject.Find("ShopScreen/ShopContent/Coin-6/Text").GetComponent<Text>().text);
 	}
+
+	/// <summary>Unpaid at the store, or paid there with a receipt the game's server refuses.</summary>
+	[Theory]
+	[InlineData(false, true)]
+	[InlineData(true, false)]
+	public void AFailedPurchaseShowsTheFailureAndGivesNoCoins(bool paidAtStore, bool receiptAccepted)
+	{
+		using (ReceiptServer server = new ReceiptServer(receiptAccepted))
+		{
+			Host.Boot();
+			ShopScreen shop = OpenShopFromMap();
+			int coins = UserProfile.CurrencyBalance;
+			Billing.BillingService.PurchasesPaid = paidAtStore;
+
+			Host.Tap("ShopScreen/ShopContent/Coin-1/btn-buy");
+			RunRealTime(() => Host.TopName == "CommonPopup", 10f);
+
+			Assert.Equal(LocaleManager.instance.GetTextFromID("txt_inapp_fail"), StackManager.instance.PeekScreen().GetComponent<CommonPopup>().txtContent.text);
+			Assert.Equal(coins, UserProfile.CurrencyBalance);
+			Assert.Equal(0, UserProfile.GetTotalInAppCount());
+		}
+	}
+
+	[Fact]
+	public void APaidPurchaseCheckedByTheReceiptServerCreditsTheCoins()
+	{
+		using (ReceiptServer server = new ReceiptServer())
+		{
+			Host.Boot();
+			ShopScreen shop = OpenShopFromMap();
+			int coins = UserProfile.CurrencyBalance;
+			Billing.BillingService.PurchasesPaid = true;
+
+			Host.Tap("ShopScreen/ShopContent/Coin-2/btn-buy");
+			RunRealTime(() => UserProfile.CurrencyBalance != coins, 10f);
+
+			Assert.Equal(coins + 550, UserProfile.CurrencyBalance);
+			Assert.Equal(1, UserProfile.GetTotalInAppCount());
+			Assert.Contains("verify_google.php", server.Asked);
+		}
+	}
+
+	[Fact]
+	public void TheStartupOfferBundleBoughtFromTheShopCreditsCoinsBoostersAndLives()
+	{
+		using (ReceiptServer server = new ReceiptServer())
+		{
+			// A player of several sessions who has not bought yet and has seen the offer's two coin
+			// packs comes back.
+			string folder = Host.NewDataFolder();
+			Host.Boot(folder);
+			PlayerPrefs.SetInt("SessionCount", 4);
+			PlayerPrefs.SetInt("StartupOfferShowCount", 2);
+			Host.Boot(folder);
+			ShopScreen shop = OpenShopFromMap();
+			Host.RunUntil(() => Host.TopName == "StartupScreen", 5f);
+			Host.RunUntil(() => InputController.canInput, 5f);
+			int coins = UserProfile.CurrencyBalance;
+			int rainbows = UserProfile.instance.GetPowerCount(7);
+			Billing.BillingService.PurchasesPaid = true;
+
+			Host.Tap("StartupScreen/Content/btn-buy");
+			RunRealTime(() => Host.TopName == "ShopScreen", 10f);
+
+			Assert.Equal(coins + 500, UserProfile.CurrencyBalance);
+			Assert.Equal(rainbows + 1, UserProfile.instance.GetPowerCount(7));
+			Assert.InRange(UserProfile.instance.GetInfiniteLifeSecondsLeft(), 7000, 7200);
+		}
+	}
+
+	/// <summary>Runs the frame loop in step with the clock, so answers from a local server arrive in game time.</summary>
+	static void RunRealTime(Func<bool> condition, float seconds)
+	{
+		for (float t = 0f; !condition(); t += 0.05f)
+		{
+			Assert.True(t < seconds, "timed out after " + seconds + " s; top screen: " + Host.TopName);
+			Thread.Sleep(20);
+			Player.Step(0.05f);
+		}
+	}
+
+	/// <summary>
+	/// The game's receipt check on this machine: GAME_BASE_URL points at it while it runs, and it
+	/// answers "true" (or "false") to verify_google.php, nothing to the rest.
+	/// </summary>
+	sealed class ReceiptServer : IDisposable
+	{
+		readonly HttpListener listener = new HttpListener();
+		readonly string verdict;
+		public string Asked = string.Empty;
+
+		public ReceiptServer(bool accepts = true)
+		{
+			verdict = accepts ? "true" : "false";
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			string address = "http://127.0.0.1:" + port + "/";
+			listener.Prefixes.Add(address);
+			listener.Start();
+			new Thread(Serve) { IsBackground = true }.Start();
+			Environment.SetEnvironmentVariable("GAME_BASE_URL", address);
+		}
+
+		void Serve()
+		{
+			while (listener.IsListening)
+			{
+				HttpListenerContext context;
+				try { context = listener.GetContext(); }
+				catch (Exception) { return; }
+				string path = context.Request.Url.AbsolutePath;
+				lock (this)
+					Asked += path + ";";
+				byte[] body = Encoding.UTF8.GetBytes(path.EndsWith("verify_google.php") ? verdict : string.Empty);
+				context.Response.StatusCode = path.EndsWith("verify_google.php") ? 200 : 404;
+				context.Response.OutputStream.Write(body, 0, body.Length);
+				context.Response.Close();
+			}
+		}
+
+		public void Dispose()
+		{
+			Environment.SetEnvironmentVariable("GAME_BASE_URL", null);
+			listener.Stop();
+		}
+	}
 }
