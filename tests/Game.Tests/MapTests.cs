@@ -36,6 +36,8 @@ public class MapTests
 		OpenMap();
 		LifeController lives = LifeController.instance;
 		Assert.Equal(lives.maxLives, lives.livesCount);
+		// A short refill time (a scene setting), so the level need not run for half an hour.
+		lives.refillSeconds = 60f;
 
 		Host.Tap("EpisodeScreen/btn-play");
 		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);

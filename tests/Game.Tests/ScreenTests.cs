@@ -65,6 +65,7 @@ public class ScreenTests
 		Host.Tap("EpisodeScreen/btn-play");
 		Player.Step(2f);
 		Assert.Equal("EpisodeScreen", Host.TopName);
+		Assert.False(InputController.canInput);
 
 		InputController.instance.EnableInput();
 		Host.Tap("EpisodeScreen/btn-play");
