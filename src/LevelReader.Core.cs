@@ -150,6 +150,13 @@ public partial class LevelReader : MonoBehaviour
 			}
 		}
 		cell.transform.Find ("BgBox(Clone)").GetComponent<tk2dSprite> ().SetSprite ("BgBox");
+		if (IsPlainStone (type)) {
+			// DowngradeBlockEnergy takes the last stone layer off through this child: its tag
+			// is the type the cell goes back to, an empty cell that the column refills.
+			GameObject under = new GameObject ("megaBlastObject");
+			under.transform.SetParent (cell.transform, false);
+			under.tag = ((int)BlockType.EMPTY_NO_CANDY).ToString ();
+		}
 		if (type == (int)BlockType.None) {
 			cell.SetActive (false);
 		} else {
@@ -159,6 +166,14 @@ public partial class LevelReader : MonoBehaviour
 			box.size = new Vector2 (0.75f, 0.75f);
 		}
 		return cell.transform;
+	}
+
+	/// <summary>Stone over a plain cell (no jelly under it): the types whose last layer restores the
+	/// cell from its megaBlastObject.</summary>
+	static bool IsPlainStone (int type)
+	{
+		return type == (int)BlockType.DOUBLE_GLASS_BLOCK || type == (int)BlockType.SINGLE_GLASS_BLOCK
+			|| type == (int)BlockType.DOUBLE_GLASS_BLOCK_2 || type == (int)BlockType.SINGLE_GLASS_BLOCK_2;
 	}
 
 	static int JellyLayers (int type)
