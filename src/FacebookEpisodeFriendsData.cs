@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
@@ -32,6 +33,11 @@ public class FacebookEpisodeFriendsData : MonoBehaviour {
 				Destroy (gm);
 			}
 		}
+	}
+	IEnumerator Start(){
+		// The map settles its episode a frame after it opens; friends already fetched are shown then.
+		yield return new WaitUntil (() => EpisodeScreenManager.instance.EpisodeData._currentEpisodeNumber > 0);
+		ShowFriendsData ();
 	}
 	public void ShowFriendsData(){
 		HandleOnFriendsLastUnlockedLevelFetched ();
