@@ -84,4 +84,85 @@ public class BoosterTests
 		Assert.Equal(50, UserProfile.CurrencyBalance);
 		Assert.Equal(3, UserProfile.instance.GetPowerCount(1));
 	}
+
+	[Fact]
+	public void APowerTheCoinsDoNotCoverInGameOpensTheShopAndTheOfferComesBackAfter()
+	{
+		OpenPowerOfferInGame(10);
+
+		Host.Tap("PowerPurchase_Gameplay/Content/PowerContainer/layer-1/btn-buy");
+		Host.RunUntil(() => Host.TopName == "ShopScreen" && InputController.canInput, 3f);
+		Assert.Equal(10, UserProfile.CurrencyBalance);
+		Host.Tap("ShopScreen/ShopContent/btn-close");
+		Host.RunUntil(() => Host.TopName == "PowerPurchase_Gameplay", 3f);
+
+		Assert.Equal(1, StackManager.instance.PeekScreen().GetComponent<PowerPurchase_Gameplay>().Power_Id);
+	}
+
+	/// <summary>In the level, the moves run out and the rescue offer opens; returns the path of its shown layout.</summary>
+	static string OpenRescue(int coins)
+	{
+		OpenBoostScreen(coins);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => Host.TopName == "GamePlay" && InputController.canInput, 10f);
+		GamePlayUI.instance.OpenRescueScreen();
+		Host.RunUntil(() => Host.TopName == "Rescue", 3f);
+		Player.Step(1.1f);
+		Rescue rescue = StackManager.instance.PeekScreen().GetComponent<Rescue>();
+		return "Rescue/MainContent/" + (rescue.NormalContainer.activeSelf ? "NormalContainer" : "SoCloseContainer");
+	}
+
+	[Fact]
+	public void ARescueBoughtWithCoinsGivesFiveMoves()
+	{
+		string layout = OpenRescue(100);
+		int moves = GamePlayUI.instance.moveCount;
+
+		Host.Tap(layout + "/btn-playon");
+		Host.RunUntil(() => Host.TopName == "GamePlay", 3f);
+
+		Assert.Equal(88, UserProfile.CurrencyBalance);
+		Assert.Equal(moves + 5, GamePlayUI.instance.moveCount);
+	}
+
+	[Fact]
+	public void ARescueTheCoinsDoNotCoverOpensTheShopAndTakesNothing()
+	{
+		string layout = OpenRescue(5);
+		int moves = GamePlayUI.instance.moveCount;
+
+		Host.Tap(layout + "/btn-playon");
+		Host.RunUntil(() => Host.TopName == "ShopScreen", 3f);
+
+		Assert.Equal("Rescue", ShopScreen.lastScreen);
+		Assert.Equal(5, UserProfile.CurrencyBalance);
+		Assert.Equal(moves, GamePlayUI.instance.moveCount);
+	}
+
+	[Fact]
+	public void ARescueVideoThatIsNotReadyIsReportedAndGivesNoMoves()
+	{
+		string layout = OpenRescue(100);
+		int moves = GamePlayUI.instance.moveCount;
+		bool reported = false;
+		Action onFailed = () => reported = true;
+		AdMobController.OnAdVideoFailed += onFailed;
+		// Online (a server address is set; nothing needs to answer), but no video is loaded.
+		Environment.SetEnvironmentVariable("GAME_BASE_URL", "http://localhost:1/");
+		try
+		{
+			Host.Tap(layout + "/btn-video");
+			Player.Step(1f);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_BASE_URL", null);
+			AdMobController.OnAdVideoFailed -= onFailed;
+		}
+
+		Assert.True(reported);
+		Assert.Equal("Rescue", Host.TopName);
+		Assert.Equal(moves, GamePlayUI.instance.moveCount);
+		Assert.Equal(100, UserProfile.CurrencyBalance);
+	}
 }
