@@ -13,14 +13,6 @@ namespace Amazon
 		static readonly Dictionary<string, RegionEndpoint> known = new Dictionary<string, RegionEndpoint>(StringComparer.OrdinalIgnoreCase);
 
 		public static readonly RegionEndpoint USEast1 = Make("us-east-1", "US East (Virginia)");
-		public static readonly RegionEndpoint USEast2 = Make("us-east-2", "US East (Ohio)");
-		public static readonly RegionEndpoint USWest1 = Make("us-west-1", "US West (N. California)");
-		public static readonly RegionEndpoint USWest2 = Make("us-west-2", "US West (Oregon)");
-		public static readonly RegionEndpoint EUWest1 = Make("eu-west-1", "EU (Ireland)");
-		public static readonly RegionEndpoint EUCentral1 = Make("eu-central-1", "EU (Frankfurt)");
-		public static readonly RegionEndpoint APSouth1 = Make("ap-south-1", "Asia Pacific (Mumbai)");
-		public static readonly RegionEndpoint APSoutheast1 = Make("ap-southeast-1", "Asia Pacific (Singapore)");
-		public static readonly RegionEndpoint APNortheast1 = Make("ap-northeast-1", "Asia Pacific (Tokyo)");
 
 		public string SystemName { get; private set; }
 		public string DisplayName { get; private set; }
@@ -36,20 +28,6 @@ namespace Amazon
 			var r = new RegionEndpoint(systemName, displayName);
 			known[systemName] = r;
 			return r;
-		}
-
-		/// <summary>The region of that name; a name not listed above gets a region of its own.</summary>
-		public static RegionEndpoint GetBySystemName(string systemName)
-		{
-			if (string.IsNullOrEmpty(systemName))
-				throw new ArgumentNullException("systemName");
-			lock (known)
-			{
-				RegionEndpoint r;
-				if (!known.TryGetValue(systemName, out r))
-					r = Make(systemName, "Unknown");
-				return r;
-			}
 		}
 
 		public override string ToString()
@@ -72,19 +50,6 @@ namespace Amazon
 				throw new ArgumentNullException("gameObject");
 			IsInitialized = true;
 		}
-	}
-
-	/// <summary>SDK-wide settings. They are kept but change nothing in the local replacement.</summary>
-	public static class AWSConfigs
-	{
-		public enum HttpClientOption
-		{
-			UnityWWW,
-			UnityWebRequest
-		}
-
-		public static HttpClientOption HttpClient { get; set; }
-		public static string AWSRegion { get; set; }
 	}
 }
 

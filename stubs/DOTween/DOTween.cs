@@ -61,11 +61,6 @@ namespace DG.Tweening
 		{
 			return TweenRunner.Kill(targetOrId, complete);
 		}
-
-		public static int KillAll(bool complete = false)
-		{
-			return TweenRunner.Kill(null, complete);
-		}
 	}
 
 	/// <summary>Holds the live tweens and advances them once a frame.</summary>
@@ -156,5 +151,4 @@ namespace DG.Tweening
 namespace DG.Tweening.Core
 {
 	public delegate void DOSetter<in T>(T pNewValue);
-	public delegate T DOGetter<out T>();
 }

@@ -78,16 +78,6 @@ namespace DG.Tweening
 			return Tweener.Create(target, () => target.eulerAngles, v => target.eulerAngles = v, endValue, duration, LerpV3, false, adjust);
 		}
 
-		public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-		{
-			Func<Vector3, Vector3, Vector3> adjust = null;
-			if (mode == RotateMode.Fast)
-			{
-				adjust = (s, e) => new Vector3(s.x + Shortest(e.x - s.x), s.y + Shortest(e.y - s.y), s.z + Shortest(e.z - s.z));
-			}
-			return Tweener.Create(target, () => target.localEulerAngles, v => target.localEulerAngles = v, endValue, duration, LerpV3, false, adjust);
-		}
-
 		static float Shortest(float delta)
 		{
 			delta %= 360f;

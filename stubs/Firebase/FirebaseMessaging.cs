@@ -7,7 +7,6 @@ namespace Firebase.Messaging
 	public sealed class FirebaseMessage
 	{
 		public string From;
-		public string MessageId;
 	}
 
 	public sealed class MessageReceivedEventArgs : EventArgs

@@ -4,11 +4,5 @@ namespace I2.Loc
 {
 	public static class LocalizationManager
 	{
-		public static string CurrentLanguage = "English";
-
-		public static string GetTranslation(string Term)
-		{
-			return Term;
-		}
 	}
 }

@@ -59,19 +59,6 @@ namespace RESTClient
 			this.method = method;
 		}
 
-		public void AddHeader(string key, string value)
-		{
-			headers[key] = value;
-		}
-
-		public void AddHeaders(Dictionary<string, string> values)
-		{
-			foreach (KeyValuePair<string, string> kv in values)
-			{
-				headers[kv.Key] = kv.Value;
-			}
-		}
-
 		public void AddBody(string text, string contentType = "application/json")
 		{
 			body = Encoding.UTF8.GetBytes(text ?? "");

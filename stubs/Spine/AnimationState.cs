@@ -76,11 +76,6 @@ namespace Spine
 			return entry;
 		}
 
-		public TrackEntry GetCurrent(int trackIndex)
-		{
-			return trackIndex < tracks.Count ? tracks[trackIndex] : null;
-		}
-
 		public void ClearTracks()
 		{
 			tracks.Clear();

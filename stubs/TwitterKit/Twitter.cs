@@ -5,17 +5,10 @@ using UnityEngine;
 
 namespace TwitterKit.Unity
 {
-	public class TwitterAuthToken
-	{
-		public string token;
-		public string secret;
-	}
-
 	public class TwitterSession
 	{
 		public long id;
 		public string userName;
-		public TwitterAuthToken authToken;
 	}
 
 	public class ApiError

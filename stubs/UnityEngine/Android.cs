@@ -11,9 +11,6 @@ namespace UnityEngine
 
 		public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
 
-		/// <summary>The Java class this stands for.</summary>
-		public string ClassName { get { return m_ClassName; } }
-
 		internal static T NoAnswer<T>()
 		{
 			if (typeof(T) == typeof(string)) return (T)(object)"";
@@ -28,8 +25,6 @@ namespace UnityEngine
 		public void Set<T>(string fieldName, T val) { }
 		public T GetStatic<T>(string fieldName) { return NoAnswer<T>(); }
 		public void SetStatic<T>(string fieldName, T val) { }
-		public IntPtr GetRawObject() { return IntPtr.Zero; }
-		public IntPtr GetRawClass() { return IntPtr.Zero; }
 		public void Dispose() { }
 	}
 

@@ -9,14 +9,9 @@ namespace UnityEngine
 
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
-	public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
-
-	public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
-
 	public class AnimationClip : Object
 	{
 		public float length = 1f;
-		public float frameRate = 60f;
 		public WrapMode wrapMode;
 		public bool legacy;
 	}
@@ -24,11 +19,6 @@ namespace UnityEngine
 	public class RuntimeAnimatorController : Object
 	{
 		public AnimationClip[] animationClips = new AnimationClip[0];
-	}
-
-	public class AnimatorOverrideController : RuntimeAnimatorController
-	{
-		public RuntimeAnimatorController runtimeAnimatorController;
 	}
 
 	public struct AnimatorStateInfo
@@ -48,14 +38,9 @@ namespace UnityEngine
 			return dot >= 0 && name.Substring(dot + 1) == m_name;
 		}
 
-		public bool IsTag(string tag) { return false; }
-		public int shortNameHash { get { return Animator.StringToHash(m_name ?? ""); } }
-		public int fullPathHash { get { return Animator.StringToHash("Base Layer." + (m_name ?? "")); } }
-		public int nameHash { get { return fullPathHash; } }
 		public float normalizedTime { get { return m_normalizedTime; } }
 		public float length { get { return m_length; } }
 		public float speed { get { return m_speed; } }
-		public float speedMultiplier { get { return 1f; } }
 		public bool loop { get { return m_loop; } }
 	}
 
@@ -71,9 +56,7 @@ namespace UnityEngine
 	public abstract class StateMachineBehaviour : ScriptableObject
 	{
 		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 	}
 
 	/// <summary>Keeps the parameters and the state last played. A state runs for one second of
@@ -81,7 +64,6 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
-		readonly Dictionary<string, int> m_ints = new Dictionary<string, int>();
 		readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
 		readonly HashSet<string> m_triggers = new HashSet<string>();
 		readonly List<StateMachineBehaviour> m_behaviours = new List<StateMachineBehaviour>();
@@ -91,10 +73,6 @@ namespace UnityEngine
 
 		public RuntimeAnimatorController runtimeAnimatorController;
 		public float speed = 1f;
-		public bool applyRootMotion;
-		public bool keepAnimatorControllerStateOnDisable;
-		public AnimatorUpdateMode updateMode;
-		public AnimatorCullingMode cullingMode;
 		public Avatar avatar;
 
 		public static int StringToHash(string name)
@@ -108,25 +86,12 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isInitialized { get { return gameObject != null && gameObject.activeInHierarchy; } }
-		public bool hasBoundPlayables { get { return runtimeAnimatorController != null; } }
-		public int layerCount { get { return 1; } }
-
 		public void SetBool(string name, bool value) { m_bools[name] = value; }
 		public bool GetBool(string name) { bool v; return m_bools.TryGetValue(name, out v) && v; }
-		public void SetInteger(string name, int value) { m_ints[name] = value; }
-		public int GetInteger(string name) { int v; return m_ints.TryGetValue(name, out v) ? v : 0; }
 		public void SetFloat(string name, float value) { m_floats[name] = value; }
 		public void SetFloat(string name, float value, float dampTime, float deltaTime) { m_floats[name] = value; }
 		public float GetFloat(string name) { float v; return m_floats.TryGetValue(name, out v) ? v : 0f; }
 		public void SetTrigger(string name) { m_triggers.Add(name); }
-		public void ResetTrigger(string name) { m_triggers.Remove(name); }
-
-		/// <summary>Stand-in only: whether a trigger was set and not yet reset.</summary>
-		public bool IsTriggerSet(string name) { return m_triggers.Contains(name); }
-
-		/// <summary>The name of the state last played (stand-in only).</summary>
-		public string CurrentStateName { get { return m_state; } }
 
 		public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
@@ -148,11 +113,9 @@ namespace UnityEngine
 
 		public void Play(int stateNameHash) { Play(stateNameHash.ToString(), -1, float.NegativeInfinity); }
 		public void Play(int stateNameHash, int layer, float normalizedTime) { Play(stateNameHash.ToString(), layer, normalizedTime); }
-		public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) { Play(stateName, layer, fixedTime); }
 		public void CrossFade(string stateName, float normalizedTransitionDuration) { Play(stateName, -1, 0f); }
 		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) { Play(stateName, layer, 0f); }
 		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
-		public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration) { Play(stateName, -1, 0f); }
 
 		float CurrentNormalizedTime()
 		{
@@ -193,28 +156,6 @@ namespace UnityEngine
 			return new AnimatorClipInfo[] { info };
 		}
 
-		public int GetCurrentAnimatorClipInfoCount(int layerIndex) { return 1; }
-
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
-		public bool IsInTransition(int layerIndex) { return false; }
-		public bool HasState(int layerIndex, int stateID) { return true; }
-		public int GetLayerIndex(string layerName) { return layerName == "Base Layer" ? 0 : -1; }
-		public float GetLayerWeight(int layerIndex) { return layerIndex == 0 ? 1f : 0f; }
-		public void SetLayerWeight(int layerIndex, float weight) { }
-
-		public void Rebind()
-		{
-			m_bools.Clear();
-			m_ints.Clear();
-			m_floats.Clear();
-			m_triggers.Clear();
-			m_state = null;
-			m_stateStart = Time.time;
-			m_stateOffset = 0f;
-		}
-
-		public void StopPlayback() { }
-		public void StartPlayback() { }
 		public void Update(float deltaTime) { m_stateOffset += deltaTime * speed; }
 
 		public T GetBehaviour<T>() where T : StateMachineBehaviour
@@ -222,12 +163,6 @@ namespace UnityEngine
 			foreach (StateMachineBehaviour b in m_behaviours)
 				if (b is T) return (T)b;
 			return null;
-		}
-
-		/// <summary>Stand-in only: attaches a state behaviour, told of every state the animator enters and leaves.</summary>
-		public void AddStateBehaviour(StateMachineBehaviour behaviour)
-		{
-			if (behaviour != null && !m_behaviours.Contains(behaviour)) m_behaviours.Add(behaviour);
 		}
 	}
 
@@ -274,8 +209,6 @@ namespace UnityEngine
 
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
-		public bool animatePhysics;
-		public AnimationCullingType cullingType;
 
 		public AnimationClip clip
 		{
@@ -296,8 +229,6 @@ namespace UnityEngine
 
 		public AnimationState this[string name] { get { return GetState(name); } }
 
-		public int GetClipCount() { return m_states.Count; }
-
 		public AnimationClip GetClip(string name)
 		{
 			AnimationState s = GetState(name);
@@ -316,12 +247,6 @@ namespace UnityEngine
 				m_states.Add(s);
 			}
 			s.m_clip = clip;
-		}
-
-		public void RemoveClip(string clipName)
-		{
-			AnimationState s = GetState(clipName);
-			if (s != null) m_states.Remove(s);
 		}
 
 		bool Running(AnimationState s)
@@ -364,7 +289,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public AnimationState PlayQueued(string animation) { Play(animation); return GetState(animation); }
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 
@@ -379,15 +303,6 @@ namespace UnityEngine
 			if (s != null) s.m_enabled = false;
 		}
 
-		public void Rewind()
-		{
-			foreach (AnimationState s in m_states) s.m_start = Time.time;
-		}
-
-		public void Sample() { }
-
 		public IEnumerator GetEnumerator() { return m_states.GetEnumerator(); }
 	}
-
-	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
 }

@@ -18,13 +18,6 @@ namespace UnityEngine
 		WebGLPlayer = 17
 	}
 
-	public enum NetworkReachability
-	{
-		NotReachable = 0,
-		ReachableViaCarrierDataNetwork = 1,
-		ReachableViaLocalAreaNetwork = 2
-	}
-
 	public enum SystemLanguage
 	{
 		Afrikaans = 0,
@@ -107,24 +100,9 @@ namespace UnityEngine
 			get { return Path.Combine(dataPath, "StreamingAssets"); }
 		}
 
-		public static string temporaryCachePath
-		{
-			get { return Path.Combine(Path.GetTempPath(), "unity-standin-cache"); }
-		}
-
 		public static RuntimePlatform platform
 		{
 			get { return RuntimePlatform.Android; }
-		}
-
-		public static bool isEditor
-		{
-			get { return false; }
-		}
-
-		public static bool isMobilePlatform
-		{
-			get { return true; }
 		}
 
 		public static bool isPlaying
@@ -137,22 +115,8 @@ namespace UnityEngine
 			get { return true; }
 		}
 
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-
 		public static string version { get; set; } = "1.0";
 		public static string identifier { get; set; } = "com.example.match3";
-		public static string bundleIdentifier
-		{
-			get { return identifier; }
-		}
-		public static string companyName { get; set; } = "Company";
-		public static string productName { get; set; } = "Match3";
-		public static string unityVersion
-		{
-			get { return "2019.4.0f1"; }
-		}
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 
 		/// <summary>Set by Quit; the host reads it and ends the run.</summary>

@@ -29,13 +29,6 @@ namespace UnityEngine
 		public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path); }
 		public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) { return LoadFromFile(path); }
 
-		public static AssetBundle[] GetAllLoadedAssetBundles() { return s_Loaded.ToArray(); }
-
-		public static void UnloadAllAssetBundles(bool unloadAllObjects)
-		{
-			foreach (AssetBundle b in s_Loaded.ToArray()) b.Unload(unloadAllObjects);
-		}
-
 		/// <summary>The file for an asset name: the exact name, or the name with any extension.</summary>
 		string FileFor(string assetName)
 		{
@@ -52,15 +45,6 @@ namespace UnityEngine
 
 		public bool Contains(string name) { return FileFor(name) != null; }
 
-		public string[] GetAllAssetNames()
-		{
-			if (m_Folder == null) return new string[0];
-			List<string> names = new List<string>();
-			foreach (string f in Directory.GetFiles(m_Folder, "*", SearchOption.AllDirectories))
-				names.Add(Path.GetRelativePath(m_Folder, f).Replace('\\', '/').ToLowerInvariant());
-			return names.ToArray();
-		}
-
 		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
 
@@ -76,26 +60,5 @@ namespace UnityEngine
 			Object blank = Resources.BlankAsset(type == typeof(Object) ? typeof(GameObject) : type, Path.GetFileNameWithoutExtension(file));
 			return blank;
 		}
-
-		public AssetBundleRequest LoadAssetAsync(string name, Type type)
-		{
-			AssetBundleRequest r = new AssetBundleRequest();
-			r.m_Asset = LoadAsset(name, type);
-			r.Finish();
-			return r;
-		}
-
-		public void Unload(bool unloadAllLoadedObjects)
-		{
-			s_Loaded.Remove(this);
-			m_Folder = null;
-		}
-	}
-
-	public class AssetBundleRequest : AsyncOperation
-	{
-		internal Object m_Asset;
-		public Object asset { get { return m_Asset; } }
-		public Object[] allAssets { get { return m_Asset != null ? new Object[] { m_Asset } : new Object[0]; } }
 	}
 }

@@ -7,9 +7,7 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length { get { return 0f; } }
-		public int samples { get { return 0; } }
 		public int channels { get { return 1; } }
-		public int frequency { get { return 44100; } }
 	}
 
 	public class AudioListener : Behaviour
@@ -27,17 +25,10 @@ namespace UnityEngine
 
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		public float time;
-		public float panStereo;
-		public float spatialBlend;
 		public int priority = 128;
-		public bool ignoreListenerPause;
-		public bool ignoreListenerVolume;
-		public bool bypassEffects;
 
 		/// <summary>Stand-in only: the clips this source has started, in order (Play and PlayOneShot).</summary>
 		public readonly List<AudioClip> Played = new List<AudioClip>();
@@ -66,8 +57,6 @@ namespace UnityEngine
 			Played.Add(clip);
 		}
 
-		public void PlayScheduled(double time) { Play(); }
-
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 
 		public void PlayOneShot(AudioClip clip, float volumeScale)
@@ -86,6 +75,5 @@ namespace UnityEngine
 		}
 
 		public void Pause() { if (m_startAt >= 0f) m_paused = true; }
-		public void UnPause() { m_paused = false; }
 	}
 }

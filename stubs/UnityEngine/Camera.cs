@@ -4,20 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
 		public bool orthographic = true;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public float depth;
-		public int cullingMask = -1;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public RenderTexture targetTexture;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		float m_aspect = -1f;
 
@@ -45,32 +38,15 @@ namespace UnityEngine
 
 		public static Camera current { get { return main; } }
 
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> list = new List<Camera>();
-				foreach (Object o in FindAll(typeof(Camera), false))
-					if (((Camera)o).enabled) list.Add((Camera)o);
-				return list.ToArray();
-			}
-		}
-
-		public static int allCamerasCount { get { return allCameras.Length; } }
-
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
 		public int pixelWidth { get { return Math.Max(1, (int)(rect.width * Screen.width)); } }
 		public int pixelHeight { get { return Math.Max(1, (int)(rect.height * Screen.height)); } }
-		public int scaledPixelWidth { get { return pixelWidth; } }
-		public int scaledPixelHeight { get { return pixelHeight; } }
 
 		public float aspect
 		{
 			get { return m_aspect > 0f ? m_aspect : (float)pixelWidth / pixelHeight; }
 			set { m_aspect = value; }
 		}
-
-		public void ResetAspect() { m_aspect = -1f; }
 
 		/// <summary>Half the view's height in world units at depth z from the camera.</summary>
 		float HalfHeight(float z)
@@ -113,12 +89,6 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 pos)
 		{
 			Vector3 origin = ScreenToWorldPoint(new Vector3(pos.x, pos.y, nearClipPlane));
-			return new Ray(origin, Vector3.forward);
-		}
-
-		public Ray ViewportPointToRay(Vector3 pos)
-		{
-			Vector3 origin = ViewportToWorldPoint(new Vector3(pos.x, pos.y, nearClipPlane));
 			return new Ray(origin, Vector3.forward);
 		}
 

@@ -26,8 +26,6 @@ namespace UnityEngine
 			get { return false; }
 		}
 
-		public static bool developerConsoleVisible { get; set; }
-
 		static void Write(LogType type, string text)
 		{
 			string label;
@@ -119,12 +117,6 @@ namespace UnityEngine
 				Write(LogType.Assert, Text(message));
 		}
 
-		public static void AssertFormat(bool condition, string format, params object[] args)
-		{
-			if (!condition)
-				Write(LogType.Assert, Format(format, args));
-		}
-
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
@@ -132,6 +124,5 @@ namespace UnityEngine
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 		public static void Break() { }
-		public static void ClearDeveloperConsole() { }
 	}
 }

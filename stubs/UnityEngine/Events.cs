@@ -27,13 +27,6 @@ namespace UnityEngine.Events
 		}
 
 		internal Delegate[] Snapshot() { return m_Calls.ToArray(); }
-
-		public void RemoveAllListeners() { m_Calls.Clear(); }
-		public int GetPersistentEventCount() { return 0; }
-		public string GetPersistentMethodName(int index) { return ""; }
-
-		/// <summary>Stand-in only: the number of listeners now registered.</summary>
-		public int ListenerCount { get { return m_Calls.Count; } }
 	}
 
 	[Serializable]

@@ -119,8 +119,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isStatic { get; set; }
-
 		public void SetActive(bool value)
 		{
 			if (m_activeSelf == value)
@@ -493,31 +491,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject g in SceneObjects())
-			{
-				if (g.m_tag == tag && g.activeInHierarchy)
-					return g;
-			}
-			return null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject g in SceneObjects())
-			{
-				if (g.m_tag == tag && g.activeInHierarchy)
-					list.Add(g);
-			}
-			return list.ToArray();
-		}
 
 		// ---------------------------------------------------------------- destruction
 

@@ -82,23 +82,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get; private set; }
 		public static Vector2 mouseScrollDelta { get; private set; }
 		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported { get { return true; } }
-		public static bool mousePresent { get { return false; } }
-		public static bool simulateMouseWithTouches { get; set; } = true;
-
-		public static bool anyKey
-		{
-			get { return s_keysHeld.Count > 0 || s_held[0] || s_held[1] || s_held[2]; }
-		}
-
-		public static bool anyKeyDown
-		{
-			get { return s_keysDown.Count > 0 || s_down[0] || s_down[1] || s_down[2]; }
-		}
-
-		public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && s_held[button]; }
-		public static bool GetMouseButtonDown(int button) { return button >= 0 && button < 3 && s_down[button]; }
-		public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && s_up[button]; }
 
 		public static int touchCount
 		{
@@ -133,13 +116,6 @@ namespace UnityEngine
 			}
 			return Enum.TryParse(name, true, out key);
 		}
-
-		public static float GetAxis(string axisName) { return 0f; }
-		public static float GetAxisRaw(string axisName) { return 0f; }
-		public static bool GetButton(string buttonName) { return false; }
-		public static bool GetButtonDown(string buttonName) { return false; }
-		public static bool GetButtonUp(string buttonName) { return false; }
-		public static void ResetInputAxes() { }
 
 		// ---------------------------------------------------------------- host calls
 

@@ -107,7 +107,6 @@ namespace UnityEngine
 		Action<AsyncOperation> m_Completed;
 
 		public int priority;
-		public bool allowSceneActivation = true;
 
 		internal virtual bool Finished { get { return m_Finished; } }
 
@@ -257,11 +256,9 @@ namespace UnityEngine
 		public bool isDone { get { return m_Exchange.Done; } }
 		public float progress { get { return m_Exchange.Done ? 1f : 0f; } }
 		public float uploadProgress { get { return m_Exchange.Done ? 1f : 0f; } }
-		public int bytesDownloaded { get { return m_Exchange.Done ? m_Exchange.Body.Length : 0; } }
 		public string error { get { return m_Exchange.Done ? m_Exchange.Error : null; } }
 		public string text { get { return m_Exchange.Done ? m_Exchange.Text : ""; } }
 		public byte[] bytes { get { return m_Exchange.Done ? m_Exchange.Body : new byte[0]; } }
-		public Dictionary<string, string> responseHeaders { get { return m_Exchange.Done ? new Dictionary<string, string>(m_Exchange.ResponseHeaders) : new Dictionary<string, string>(); } }
 
 		/// <summary>A texture sized from the image data received (8x8 when there is none), no pixels kept.</summary>
 		public Texture2D texture
@@ -276,10 +273,6 @@ namespace UnityEngine
 				return m_Texture;
 			}
 		}
-
-		public Texture2D textureNonReadable { get { return texture; } }
-
-		public void LoadImageIntoTexture(Texture2D tex) { if (tex != null) tex.LoadImage(bytes); }
 
 		public static string EscapeURL(string s) { return s == null ? null : WebUtility.UrlEncode(s); }
 		public static string UnEscapeURL(string s) { return s == null ? null : WebUtility.UrlDecode(s); }
@@ -349,7 +342,6 @@ namespace UnityEngine.Networking
 	{
 		internal UnityWebRequest m_Request;
 
-		public UnityWebRequest webRequest { get { return m_Request; } }
 		internal override bool Finished { get { return m_Request.isDone; } }
 	}
 
@@ -361,7 +353,6 @@ namespace UnityEngine.Networking
 		public const string kHttpVerbPOST = "POST";
 		public const string kHttpVerbPUT = "PUT";
 		public const string kHttpVerbDELETE = "DELETE";
-		public const string kHttpVerbHEAD = "HEAD";
 
 		readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
 		HttpExchange m_Exchange;
@@ -370,9 +361,6 @@ namespace UnityEngine.Networking
 		public string url;
 		public string method = "GET";
 		public int timeout;
-		public bool chunkedTransfer;
-		public bool useHttpContinue = true;
-		public int redirectLimit = 32;
 		public DownloadHandler downloadHandler;
 		public UploadHandler uploadHandler;
 		public bool disposeDownloadHandlerOnDispose = true;
@@ -392,7 +380,6 @@ namespace UnityEngine.Networking
 
 		public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
 		public static UnityWebRequest Delete(string uri) { return new UnityWebRequest(uri, kHttpVerbDELETE); }
-		public static UnityWebRequest Head(string uri) { return new UnityWebRequest(uri, kHttpVerbHEAD); }
 
 		public static UnityWebRequest Post(string uri, WWWForm formData)
 		{
@@ -423,7 +410,6 @@ namespace UnityEngine.Networking
 		public static string UnEscapeURL(string s) { return s == null ? null : WebUtility.UrlDecode(s); }
 
 		public void SetRequestHeader(string name, string value) { m_Headers[name] = value; }
-		public string GetRequestHeader(string name) { string v; return m_Headers.TryGetValue(name, out v) ? v : null; }
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
@@ -465,34 +451,13 @@ namespace UnityEngine.Networking
 			}
 		}
 
-		public bool isNetworkError { get { return result == Result.ConnectionError; } }
-		public bool isHttpError { get { return result == Result.ProtocolError; } }
 		public string error { get { return isDone ? m_Exchange.Error : null; } }
-		public long responseCode { get { return isDone ? m_Exchange.ResponseCode : 0; } }
-		public float downloadProgress { get { return isDone ? 1f : (m_Exchange != null ? 0f : -1f); } }
 		public float uploadProgress { get { return isDone ? 1f : (m_Exchange != null ? 0f : -1f); } }
-		public ulong downloadedBytes { get { return isDone ? (ulong)m_Exchange.Body.Length : 0UL; } }
-
-		public string GetResponseHeader(string name)
-		{
-			string v;
-			return isDone && name != null && m_Exchange.ResponseHeaders.TryGetValue(name.ToUpperInvariant(), out v) ? v : null;
-		}
-
-		public Dictionary<string, string> GetResponseHeaders() { return isDone ? new Dictionary<string, string>(m_Exchange.ResponseHeaders) : null; }
-
-		public void Abort() { }
 
 		public void Dispose()
 		{
 			if (disposeDownloadHandlerOnDispose && downloadHandler != null) downloadHandler.Dispose();
 			if (disposeUploadHandlerOnDispose && uploadHandler != null) uploadHandler.Dispose();
 		}
-	}
-
-	public static class UnityWebRequestTexture
-	{
-		public static UnityWebRequest GetTexture(string uri) { return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(), null); }
-		public static UnityWebRequest GetTexture(string uri, bool nonReadable) { return GetTexture(uri); }
 	}
 }

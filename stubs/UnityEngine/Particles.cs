@@ -5,10 +5,6 @@ namespace UnityEngine
 {
 	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
 
-	public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
-
-	public enum ParticleSystemScalingMode { Hierarchy = 0, Local = 1, Shape = 2 }
-
 	public class ParticleSystem : Component
 	{
 		internal float m_duration = 5f;
@@ -23,9 +19,6 @@ namespace UnityEngine
 		internal float m_simulationSpeed = 1f;
 		internal int m_maxParticles = 1000;
 		internal bool m_emissionEnabled = true;
-		internal float m_rateOverTime = 10f;
-		internal ParticleSystemSimulationSpace m_space;
-		internal ParticleSystemScalingMode m_scalingMode = ParticleSystemScalingMode.Local;
 
 		// -1: not yet started (playOnAwake decides), -2: stopped, else the time Play was called.
 		float m_playedAt = -1f;
@@ -52,10 +45,7 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isStopped { get { return !isPlaying && !m_paused; } }
 		public bool isPaused { get { return m_paused; } }
-		public bool isEmitting { get { return isPlaying && m_emissionEnabled; } }
-		public int particleCount { get { return isEmitting ? Math.Min(m_maxParticles, Math.Max(1, (int)(m_rateOverTime * m_startLifetime))) : 0; } }
 
 		public float time
 		{
@@ -94,7 +84,6 @@ namespace UnityEngine
 		public void Clear(bool withChildren) { if (withChildren) ForChildren(p => p.Clear(false)); }
 		public void Simulate(float t) { Simulate(t, true, true); }
 		public void Simulate(float t, bool withChildren, bool restart) { m_playedAt = Time.time - t; m_paused = true; }
-		public void Emit(int count) { }
 		public bool IsAlive() { return isPlaying; }
 		public bool IsAlive(bool withChildren) { return isPlaying; }
 
@@ -114,9 +103,6 @@ namespace UnityEngine
 		public float startDelay { get { return m_startDelay; } set { m_startDelay = value; } }
 		public float startRotation { get { return m_startRotation; } set { m_startRotation = value; } }
 		public Color startColor { get { return m_startColor; } set { m_startColor = value; } }
-		public float playbackSpeed { get { return m_simulationSpeed; } set { m_simulationSpeed = value; } }
-		public float emissionRate { get { return m_rateOverTime; } set { m_rateOverTime = value; } }
-		public bool enableEmission { get { return m_emissionEnabled; } set { m_emissionEnabled = value; } }
 		public int maxParticles { get { return m_maxParticles; } set { m_maxParticles = value; } }
 
 		public MainModule main { get { return new MainModule(this); } }
@@ -164,10 +150,7 @@ namespace UnityEngine
 			public MinMaxCurve startDelay { get { return new MinMaxCurve(m_ps.m_startDelay); } set { m_ps.m_startDelay = value.constantMax; } }
 			public MinMaxCurve startRotation { get { return new MinMaxCurve(m_ps.m_startRotation); } set { m_ps.m_startRotation = value.constantMax; } }
 			public MinMaxGradient startColor { get { return new MinMaxGradient(m_ps.m_startColor); } set { m_ps.m_startColor = value.color; } }
-			public float simulationSpeed { get { return m_ps.m_simulationSpeed; } set { m_ps.m_simulationSpeed = value; } }
 			public int maxParticles { get { return m_ps.m_maxParticles; } set { m_ps.m_maxParticles = value; } }
-			public ParticleSystemSimulationSpace simulationSpace { get { return m_ps.m_space; } set { m_ps.m_space = value; } }
-			public ParticleSystemScalingMode scalingMode { get { return m_ps.m_scalingMode; } set { m_ps.m_scalingMode = value; } }
 		}
 
 		public struct EmissionModule
@@ -177,8 +160,6 @@ namespace UnityEngine
 			internal EmissionModule(ParticleSystem ps) { m_ps = ps; }
 
 			public bool enabled { get { return m_ps.m_emissionEnabled; } set { m_ps.m_emissionEnabled = value; } }
-			public MinMaxCurve rateOverTime { get { return new MinMaxCurve(m_ps.m_rateOverTime); } set { m_ps.m_rateOverTime = value.constantMax; } }
-			public float rateOverTimeMultiplier { get { return m_ps.m_rateOverTime; } set { m_ps.m_rateOverTime = value; } }
 		}
 	}
 

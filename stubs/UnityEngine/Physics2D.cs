@@ -6,16 +6,12 @@ namespace UnityEngine
 {
 	public class PhysicsMaterial2D : Object
 	{
-		public float friction = 0.4f;
-		public float bounciness;
 	}
 
 	public abstract class Collider2D : Behaviour
 	{
 		public Vector2 offset;
 		public bool isTrigger;
-		public bool usedByEffector;
-		public float density = 1f;
 		public PhysicsMaterial2D sharedMaterial;
 
 		public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
@@ -29,8 +25,6 @@ namespace UnityEngine
 		/// <summary>Whether a world point lies inside the shape (the z of the point is ignored).</summary>
 		public abstract bool OverlapPoint(Vector2 point);
 
-		public bool IsTouching(Collider2D collider) { return collider != null && collider.Live && Live && bounds.Intersects(collider.bounds); }
-
 		internal static Bounds Flat(Bounds b)
 		{
 			Vector3 c = b.center, s = b.size;
@@ -42,7 +36,6 @@ namespace UnityEngine
 	{
 		public Vector2 size = Vector2.one;
 		public float edgeRadius;
-		public bool autoTiling;
 
 		public override Bounds bounds
 		{
@@ -82,67 +75,16 @@ namespace UnityEngine
 		}
 	}
 
-	public class PolygonCollider2D : Collider2D
-	{
-		public Vector2[] points = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
-
-		public override Bounds bounds
-		{
-			get
-			{
-				Bounds b = new Bounds(transform.TransformPoint(points.Length > 0 ? points[0] + offset : offset), Vector3.zero);
-				foreach (Vector2 p in points) b.Encapsulate(transform.TransformPoint(p + offset));
-				return Flat(b);
-			}
-		}
-
-		public override bool OverlapPoint(Vector2 point)
-		{
-			Vector3 l3 = transform.InverseTransformPoint(new Vector3(point.x, point.y, transform.position.z));
-			Vector2 l = new Vector2(l3.x, l3.y) - offset;
-			bool inside = false;
-			for (int i = 0, j = points.Length - 1; i < points.Length; j = i++)
-			{
-				Vector2 a = points[i], b = points[j];
-				if ((a.y > l.y) != (b.y > l.y) && l.x < (b.x - a.x) * (l.y - a.y) / (b.y - a.y) + a.x)
-					inside = !inside;
-			}
-			return inside;
-		}
-	}
-
-	public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-
 	public class Rigidbody2D : Component
 	{
 		public Vector2 velocity;
-		public float angularVelocity;
-		public float gravityScale = 1f;
-		public float mass = 1f;
 		public float drag;
-		public float angularDrag = 0.05f;
-		public bool isKinematic;
 		public bool simulated = true;
-		public bool freezeRotation;
-		public RigidbodyType2D bodyType;
 
 		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
 		public float rotation { get { return transform.eulerAngles.z; } set { Vector3 e = transform.eulerAngles; transform.eulerAngles = new Vector3(e.x, e.y, value); } }
 
-		public void MovePosition(Vector2 position) { this.position = position; }
-		public void MoveRotation(float angle) { rotation = angle; }
-		public void AddForce(Vector2 force) { velocity += force / Math.Max(mass, 0.0001f) * Time.fixedDeltaTime; }
-		public void AddTorque(float torque) { angularVelocity += torque / Math.Max(mass, 0.0001f) * Time.fixedDeltaTime; }
 		public void Sleep() { }
-		public void WakeUp() { }
-	}
-
-	public class ContactPoint2D
-	{
-		public Vector2 point;
-		public Vector2 normal;
-		public Collider2D collider;
-		public Collider2D otherCollider;
 	}
 
 	public class Collision2D
@@ -150,8 +92,6 @@ namespace UnityEngine
 		public Collider2D collider;
 		public Collider2D otherCollider;
 		public Rigidbody2D rigidbody;
-		public Vector2 relativeVelocity;
-		public ContactPoint2D[] contacts = new ContactPoint2D[0];
 
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
@@ -179,7 +119,6 @@ namespace UnityEngine
 		public Rigidbody2D rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 		public Vector2 point { get { return m_Point; } set { m_Point = value; } }
 		public Vector2 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public Vector2 centroid { get { return m_Point; } }
 		public float distance { get { return m_Distance; } set { m_Distance = value; } }
 		public float fraction { get { return m_Fraction; } set { m_Fraction = value; } }
 
@@ -188,12 +127,9 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
 		public static bool queriesHitTriggers = true;
 		public static bool queriesStartInColliders = true;
-		public static Vector2 gravity = new Vector2(0f, -9.81f);
 
 		static IEnumerable<Collider2D> Candidates(int layerMask, float minDepth, float maxDepth)
 		{

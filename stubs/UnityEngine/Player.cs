@@ -38,12 +38,6 @@ namespace UnityEngine
 			public bool cancelled;
 		}
 
-		/// <summary>True while a frame runs.</summary>
-		public static bool InFrame
-		{
-			get { return s_inFrame; }
-		}
-
 		/// <summary>Advances the clock by that many seconds, in frames of at most 1/30 s (at least one frame).</summary>
 		public static void Step(float seconds)
 		{

@@ -153,16 +153,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void DeleteAll()
-		{
-			lock (s_lock)
-			{
-				Sync();
-				s_values.Clear();
-				s_dirty = true;
-			}
-		}
-
 		public static void Save()
 		{
 			lock (s_lock)

@@ -65,7 +65,6 @@ namespace UnityEngine
 			return m_props.TryGetValue(key, out v) && v is T ? (T)v : fallback;
 		}
 
-		public bool HasProperty(string name) { return m_props.ContainsKey(name) || name == "_Color" || name == "_MainTex"; }
 		public void SetColor(string name, Color value) { m_props[name] = value; }
 		public Color GetColor(string name) { return Get(name, Color.white); }
 		public void SetFloat(string name, float value) { m_props[name] = value; }
@@ -74,8 +73,6 @@ namespace UnityEngine
 		public int GetInt(string name) { return Get(name, 0); }
 		public void SetTexture(string name, Texture value) { m_props[name] = value; }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-		public void SetVector(string name, Vector4 value) { m_props[name] = value; }
-		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
 	}
 
 	public class Texture : Object
@@ -87,7 +84,6 @@ namespace UnityEngine
 		public virtual int height { get { return m_height; } set { m_height = value; } }
 		public FilterMode filterMode = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-		public int anisoLevel = 1;
 	}
 
 	public class Texture2D : Texture
@@ -98,9 +94,6 @@ namespace UnityEngine
 		public Texture2D() { }
 		public Texture2D(int width, int height) { m_width = width; m_height = height; }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { m_width = width; m_height = height; format = textureFormat; this.mipChain = mipChain; }
-
-		public static Texture2D whiteTexture { get { return new Texture2D(4, 4); } }
-		public static Texture2D blackTexture { get { return new Texture2D(4, 4); } }
 
 		/// <summary>Reads the size of PNG or JPEG data; pixels are not kept. False when the data is neither.</summary>
 		public bool LoadImage(byte[] data) { return LoadImage(data, false); }
@@ -124,12 +117,6 @@ namespace UnityEngine
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 		public byte[] EncodeToPNG() { return new byte[0]; }
-		public byte[] EncodeToJPG() { return new byte[0]; }
-		public bool Resize(int width, int height) { m_width = width; m_height = height; return true; }
-		public void SetPixel(int x, int y, Color color) { }
-		public Color GetPixel(int x, int y) { return Color.clear; }
-		public void SetPixels(Color[] colors) { }
-		public Color[] GetPixels() { return new Color[m_width * m_height]; }
 
 		internal static bool ImageSize(byte[] d, out int w, out int h)
 		{
@@ -208,11 +195,9 @@ namespace UnityEngine
 		}
 
 		public Rect rect { get { return m_rect; } }
-		public Rect textureRect { get { return m_rect; } }
 		/// <summary>Pivot in pixels from the bottom left of the rect.</summary>
 		public Vector2 pivot { get { return m_pivot; } }
 		public float pixelsPerUnit { get { return m_ppu; } }
-		public Vector4 border { get { return Vector4.zero; } }
 
 		/// <summary>Local bounds in world units, around the pivot.</summary>
 		public Bounds bounds
@@ -235,16 +220,12 @@ namespace UnityEngine
 		public int sortingOrder;
 		public int sortingLayerID;
 		string m_sortingLayerName = "Default";
-		public bool receiveShadows;
-		public int rendererPriority;
 
 		public string sortingLayerName
 		{
 			get { return m_sortingLayerName; }
 			set { m_sortingLayerName = value ?? "Default"; }
 		}
-
-		public bool isVisible { get { return m_rendererEnabled && gameObject.activeInHierarchy; } }
 
 		public Material material
 		{
@@ -261,14 +242,6 @@ namespace UnityEngine
 		}
 
 		public Material sharedMaterial { get { return material; } set { material = value; } }
-
-		public Material[] materials
-		{
-			get { if (m_materials == null) material.ToString(); return m_materials; }
-			set { m_materials = value; }
-		}
-
-		public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
 
 		/// <summary>Size of what the renderer shows, in local units; a unit square by default.</summary>
 		internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, new Vector3(1f, 1f, 0f)); } }
@@ -293,8 +266,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX;
-		public bool flipY;
 		public SpriteDrawMode drawMode = SpriteDrawMode.Simple;
 		Vector2 m_size = Vector2.one;
 		bool m_sizeSet;
@@ -323,13 +294,6 @@ namespace UnityEngine
 
 	public class ParticleSystemRenderer : Renderer
 	{
-		public Material trailMaterial;
-		public float minParticleSize;
-		public float maxParticleSize = 0.5f;
-	}
-
-	public class LineRenderer : Renderer
-	{
 	}
 
 	public class TextMesh : Component
@@ -337,11 +301,7 @@ namespace UnityEngine
 		public string text = "";
 		public Color color = Color.white;
 		public int fontSize;
-		public float characterSize = 1f;
 		public float lineSpacing = 1f;
-		public float tabSize = 4f;
-		public float offsetZ;
-		public bool richText = true;
 		public FontStyle fontStyle;
 		public TextAnchor anchor = TextAnchor.UpperLeft;
 		public TextAlignment alignment = TextAlignment.Left;

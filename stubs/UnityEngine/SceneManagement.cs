@@ -24,27 +24,6 @@ namespace UnityEngine.SceneManagement
 
 		public string name { get; private set; }
 		public int buildIndex { get; private set; }
-
-		public bool isLoaded
-		{
-			get { return true; }
-		}
-
-		public bool IsValid()
-		{
-			return name != null;
-		}
-
-		public GameObject[] GetRootGameObjects()
-		{
-			List<GameObject> roots = new List<GameObject>();
-			foreach (GameObject g in GameObject.SceneObjects())
-			{
-				if (g.transform.parent == null)
-					roots.Add(g);
-			}
-			return roots.ToArray();
-		}
 	}
 
 	public static class SceneManager
@@ -58,21 +37,6 @@ namespace UnityEngine.SceneManagement
 		public static event Action<Scene> SceneLoadRequested;
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-		public static int sceneCountInBuildSettings
-		{
-			get { return BuildScenes.Length; }
-		}
-
-		public static int sceneCount
-		{
-			get { return 1; }
-		}
-
-		public static Scene GetActiveScene()
-		{
-			return s_active;
-		}
 
 		public static void LoadScene(int sceneBuildIndex)
 		{

@@ -27,9 +27,5 @@ namespace UnityEngine
 		{
 			return CreateInstance(FieldRules.FindType(className));
 		}
-
-		public void SetDirty()
-		{
-		}
 	}
 }

@@ -175,11 +175,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform FindChild(string n)
-		{
-			return Find(n);
-		}
-
 		/// <summary>The existing child at that path, or null (no placeholder).</summary>
 		internal Transform FindExisting(string n)
 		{
@@ -230,12 +225,6 @@ namespace UnityEngine
 		public void SetAsLastSibling()
 		{
 			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform c in ChildList.ToArray())
-				c.SetParent(null, true);
 		}
 
 		public IEnumerator GetEnumerator()
@@ -323,12 +312,6 @@ namespace UnityEngine
 			return Quaternion.AngleAxis(angle, axis);
 		}
 
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-		{
-			this.position = position;
-			this.rotation = rotation;
-		}
-
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 local = rotation * Vector3.Scale(lossyScale, p);
@@ -355,23 +338,6 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d)
 		{
 			return rotation * d;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 d)
-		{
-			return Quaternion.Inverse(rotation) * d;
-		}
-
-		public Vector3 TransformVector(Vector3 v)
-		{
-			return rotation * Vector3.Scale(lossyScale, v);
-		}
-
-		public Vector3 InverseTransformVector(Vector3 v)
-		{
-			Vector3 d = Quaternion.Inverse(rotation) * v;
-			Vector3 s = lossyScale;
-			return new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
 		}
 
 		public void Translate(Vector3 translation)
@@ -443,13 +409,6 @@ namespace UnityEngine
 				rotation = q * rotation;
 		}
 
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-
 		public void LookAt(Transform target)
 		{
 			if (target != null)
@@ -473,8 +432,6 @@ namespace UnityEngine
 			if (d.sqrMagnitude > 0f)
 				rotation = Quaternion.LookRotation(d, worldUp);
 		}
-
-		public bool hasChanged { get; set; }
 	}
 
 	public sealed class RectTransform : Transform
@@ -483,14 +440,6 @@ namespace UnityEngine
 		{
 			Horizontal = 0,
 			Vertical = 1
-		}
-
-		public enum Edge
-		{
-			Left = 0,
-			Right = 1,
-			Top = 2,
-			Bottom = 3
 		}
 
 		Vector2 m_anchorMin = new Vector2(0.5f, 0.5f);
@@ -595,47 +544,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			Vector2 ps = ParentSize;
-			if (axis == Axis.Horizontal)
-				m_sizeDelta = new Vector2(size - ps.x * (m_anchorMax.x - m_anchorMin.x), m_sizeDelta.y);
-			else
-				m_sizeDelta = new Vector2(m_sizeDelta.x, size - ps.y * (m_anchorMax.y - m_anchorMin.y));
-		}
-
-		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-		{
-			bool horizontal = edge == Edge.Left || edge == Edge.Right;
-			float end = (edge == Edge.Top || edge == Edge.Right) ? 1f : 0f;
-			Vector2 ap = anchoredPosition;
-			if (horizontal)
-			{
-				m_anchorMin = new Vector2(end, m_anchorMin.y);
-				m_anchorMax = new Vector2(end, m_anchorMax.y);
-				m_sizeDelta = new Vector2(size, m_sizeDelta.y);
-				ap.x = end == 0f ? inset + size * m_pivot.x : -inset - size * (1f - m_pivot.x);
-			}
-			else
-			{
-				m_anchorMin = new Vector2(m_anchorMin.x, end);
-				m_anchorMax = new Vector2(m_anchorMax.x, end);
-				m_sizeDelta = new Vector2(m_sizeDelta.x, size);
-				ap.y = end == 0f ? inset + size * m_pivot.y : -inset - size * (1f - m_pivot.y);
-			}
-			anchoredPosition = ap;
-		}
-
-		/// <summary>Corners in world space: bottom left, top left, top right, bottom right.</summary>
-		public void GetWorldCorners(Vector3[] fourCornersArray)
-		{
-			GetLocalCorners(fourCornersArray);
-			if (fourCornersArray == null || fourCornersArray.Length < 4)
-				return;
-			for (int i = 0; i < 4; i++)
-				fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-		}
-
 		public void GetLocalCorners(Vector3[] fourCornersArray)
 		{
 			if (fourCornersArray == null || fourCornersArray.Length < 4)
@@ -648,10 +556,6 @@ namespace UnityEngine
 			fourCornersArray[1] = new Vector3(r.x, r.y + r.height, 0f);
 			fourCornersArray[2] = new Vector3(r.x + r.width, r.y + r.height, 0f);
 			fourCornersArray[3] = new Vector3(r.x + r.width, r.y, 0f);
-		}
-
-		public void ForceUpdateRectTransforms()
-		{
 		}
 	}
 

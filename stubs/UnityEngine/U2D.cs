@@ -8,20 +8,7 @@ namespace UnityEngine.U2D
 	{
 		readonly List<Sprite> m_Sprites = new List<Sprite>();
 
-		public int spriteCount { get { return m_Sprites.Count; } }
-		public bool isVariant { get { return false; } }
 		public string tag { get { return name; } }
-
-		/// <summary>The sprite of that name; an atlas that does not have it yet gets a blank one of that name.</summary>
-		public Sprite GetSprite(string name)
-		{
-			foreach (Sprite s in m_Sprites)
-				if (s.name == name) return s;
-			Sprite blank = new Sprite();
-			blank.name = name;
-			m_Sprites.Add(blank);
-			return blank;
-		}
 
 		public int GetSprites(Sprite[] sprites)
 		{
@@ -37,8 +24,6 @@ namespace UnityEngine.U2D
 				if (s.name == name && n < sprites.Length) sprites[n++] = s;
 			return n;
 		}
-
-		public bool CanBindTo(Sprite sprite) { return sprite != null && m_Sprites.Contains(sprite); }
 
 		/// <summary>Stand-in only: puts a sprite into the atlas.</summary>
 		public void Add(Sprite sprite) { if (sprite != null && !m_Sprites.Contains(sprite)) m_Sprites.Add(sprite); }

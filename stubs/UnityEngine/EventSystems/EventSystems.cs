@@ -11,10 +11,8 @@ namespace UnityEngine.EventSystems
 		protected virtual void Start() { }
 		protected virtual void OnDisable() { }
 		protected virtual void OnDestroy() { }
-		protected virtual void OnRectTransformDimensionsChange() { }
 
 		public virtual bool IsActive() { return isActiveAndEnabled; }
-		public bool IsDestroyed() { return this == null; }
 	}
 
 	public interface IEventSystemHandler { }
@@ -23,14 +21,10 @@ namespace UnityEngine.EventSystems
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
 	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-	public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
 	public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
-	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
 
 	public class AbstractEventData
@@ -46,12 +40,6 @@ namespace UnityEngine.EventSystems
 		readonly EventSystem m_EventSystem;
 
 		public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-
-		public GameObject selectedObject
-		{
-			get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-			set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value); }
-		}
 	}
 
 	public struct RaycastResult
@@ -60,13 +48,9 @@ namespace UnityEngine.EventSystems
 		public float distance;
 		public int index;
 		public int depth;
-		public int sortingLayer;
 		public int sortingOrder;
 		public Vector3 worldPosition;
-		public Vector3 worldNormal;
-		public Vector2 screenPosition;
 
-		public bool isValid { get { return gameObject != null; } }
 		public void Clear() { this = new RaycastResult(); }
 	}
 
@@ -74,50 +58,19 @@ namespace UnityEngine.EventSystems
 	{
 		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
 
-		public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
-
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-		public GameObject pointerEnter;
-		public GameObject lastPress;
-		public GameObject rawPointerPress;
-		public GameObject pointerDrag;
-		public RaycastResult pointerCurrentRaycast;
-		public RaycastResult pointerPressRaycast;
-		public List<GameObject> hovered = new List<GameObject>();
-		public bool eligibleForClick;
 		public int pointerId;
 		public Vector2 position;
 		public Vector2 delta;
-		public Vector2 pressPosition;
-		public float clickTime;
-		public int clickCount;
-		public Vector2 scrollDelta;
-		public bool useDragThreshold = true;
 		public bool dragging;
 		public InputButton button;
-		GameObject m_PointerPress;
-
-		public GameObject pointerPress
-		{
-			get { return m_PointerPress; }
-			set { if (m_PointerPress != value) { lastPress = m_PointerPress; m_PointerPress = value; } }
-		}
-
-		public Camera enterEventCamera { get { return pointerCurrentRaycast.gameObject != null ? Camera.main : null; } }
-		public Camera pressEventCamera { get { return pointerPressRaycast.gameObject != null ? Camera.main : null; } }
-		public bool IsPointerMoving() { return delta.sqrMagnitude > 0f; }
-		public bool IsScrolling() { return scrollDelta.sqrMagnitude > 0f; }
 	}
 
 	public class EventSystem : UIBehaviour
 	{
 		static readonly List<EventSystem> s_Systems = new List<EventSystem>();
 		GameObject m_Selected;
-
-		public GameObject firstSelectedGameObject;
-		public bool sendNavigationEvents = true;
-		public int pixelDragThreshold = 10;
 
 		/// <summary>The enabled event system, or null when there is none.</summary>
 		public static EventSystem current
@@ -139,9 +92,6 @@ namespace UnityEngine.EventSystems
 		protected override void OnEnable() { if (!s_Systems.Contains(this)) s_Systems.Add(this); }
 		protected override void OnDisable() { s_Systems.Remove(this); }
 
-		public GameObject currentSelectedGameObject { get { return m_Selected; } }
-		public bool alreadySelecting { get { return false; } }
-
 		public void SetSelectedGameObject(GameObject selected) { m_Selected = selected; }
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { m_Selected = selected; }
 
@@ -155,17 +105,6 @@ namespace UnityEngine.EventSystems
 	public static class ExecuteEvents
 	{
 		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
-
-		public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick((PointerEventData)d);
-		public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, d) => h.OnPointerDown((PointerEventData)d);
-		public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp((PointerEventData)d);
-		public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, d) => h.OnPointerEnter((PointerEventData)d);
-		public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, d) => h.OnPointerExit((PointerEventData)d);
-		public static readonly EventFunction<IBeginDragHandler> beginDragHandler = (h, d) => h.OnBeginDrag((PointerEventData)d);
-		public static readonly EventFunction<IDragHandler> dragHandler = (h, d) => h.OnDrag((PointerEventData)d);
-		public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, d) => h.OnEndDrag((PointerEventData)d);
-		public static readonly EventFunction<IDropHandler> dropHandler = (h, d) => h.OnDrop((PointerEventData)d);
-		public static readonly EventFunction<IScrollHandler> scrollHandler = (h, d) => h.OnScroll((PointerEventData)d);
 
 		/// <summary>Calls the handler on every enabled component of the object that has it; true if any did.</summary>
 		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler

@@ -15,7 +15,6 @@ namespace UnityEngine.UI
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 		public virtual Material material { get { return m_Material ?? defaultMaterial; } set { m_Material = value; } }
-		public virtual Material materialForRendering { get { return material; } }
 		public static Material defaultGraphicMaterial { get { return new Material(Shader.Find("UI/Default")); } }
 		public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
 		public virtual Texture mainTexture { get { return null; } }
@@ -32,13 +31,6 @@ namespace UnityEngine.UI
 			}
 		}
 
-		/// <summary>No fade runs here: the target alpha is set at once.</summary>
-		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.SetAlpha(alpha); }
-		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { canvasRenderer.SetColor(targetColor); }
-		public virtual void SetAllDirty() { }
-		public virtual void SetLayoutDirty() { }
-		public virtual void SetVerticesDirty() { }
-		public virtual void SetMaterialDirty() { }
 		public virtual void SetNativeSize() { }
 		public virtual bool Raycast(Vector2 sp, Camera eventCamera) { return raycastTarget && isActiveAndEnabled; }
 	}
@@ -47,14 +39,8 @@ namespace UnityEngine.UI
 
 	public abstract class MaskableGraphic : Graphic, IMaskable
 	{
-		public bool maskable = true;
-		public bool isMaskingGraphic;
 		public virtual void RecalculateMasking() { }
-		public virtual void RecalculateClipping() { }
 	}
-
-	public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
-	public enum VerticalWrapMode { Truncate = 0, Overflow = 1 }
 
 	public class Text : MaskableGraphic
 	{
@@ -64,14 +50,9 @@ namespace UnityEngine.UI
 		public int fontSize = 14;
 		public FontStyle fontStyle;
 		public TextAnchor alignment = TextAnchor.UpperLeft;
-		public bool alignByGeometry;
 		public bool supportRichText = true;
-		public bool resizeTextForBestFit;
-		public int resizeTextMinSize = 10;
 		public int resizeTextMaxSize = 40;
 		public float lineSpacing = 1f;
-		public HorizontalWrapMode horizontalOverflow;
-		public VerticalWrapMode verticalOverflow;
 
 		public virtual string text
 		{
@@ -120,30 +101,16 @@ namespace UnityEngine.UI
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-		public enum FillMethod { Horizontal = 0, Vertical = 1, Radial90 = 2, Radial180 = 3, Radial360 = 4 }
-		public enum OriginHorizontal { Left = 0, Right = 1 }
-		public enum OriginVertical { Bottom = 0, Top = 1 }
-		public enum Origin90 { BottomLeft = 0, TopLeft = 1, TopRight = 2, BottomRight = 3 }
-		public enum Origin180 { Bottom = 0, Left = 1, Top = 2, Right = 3 }
-		public enum Origin360 { Bottom = 0, Right = 1, Top = 2, Left = 3 }
 
 		[SerializeField] Sprite m_Sprite;
 		float m_FillAmount = 1f;
 
 		public Sprite overrideSprite;
 		public Type type = Type.Simple;
-		public FillMethod fillMethod = FillMethod.Radial360;
-		public int fillOrigin;
-		public bool fillClockwise = true;
-		public bool fillCenter = true;
 		public bool preserveAspect;
-		public bool useSpriteMesh;
-		public float pixelsPerUnitMultiplier = 1f;
-		public float alphaHitTestMinimumThreshold;
 
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-		public bool hasBorder { get { return false; } }
 		public override Texture mainTexture { get { Sprite s = overrideSprite ?? m_Sprite; return s != null ? s.texture : null; } }
 
 		Sprite ActiveSprite { get { return overrideSprite != null ? overrideSprite : m_Sprite; } }
@@ -209,15 +176,6 @@ namespace UnityEngine.UI
 	}
 
 	[Serializable]
-	public struct SpriteState
-	{
-		public Sprite highlightedSprite;
-		public Sprite pressedSprite;
-		public Sprite selectedSprite;
-		public Sprite disabledSprite;
-	}
-
-	[Serializable]
 	public struct Navigation
 	{
 		public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
@@ -234,7 +192,6 @@ namespace UnityEngine.UI
 		public Graphic targetGraphic;
 		public Transition transition = Transition.ColorTint;
 		public ColorBlock colors = ColorBlock.defaultColorBlock;
-		public SpriteState spriteState;
 		public Navigation navigation = Navigation.defaultNavigation;
 
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
@@ -292,15 +249,12 @@ namespace UnityEngine.UI
 
 	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
 	{
-		public enum ToggleTransition { None = 0, Fade = 1 }
-
 		[Serializable]
 		public class ToggleEvent : UnityEvent<bool> { }
 
 		[SerializeField] bool m_IsOn;
 		[SerializeField] ToggleGroup m_Group;
 
-		public ToggleTransition toggleTransition = ToggleTransition.Fade;
 		public Graphic graphic;
 		public ToggleEvent onValueChanged = new ToggleEvent();
 
@@ -390,14 +344,6 @@ namespace UnityEngine.UI
 			return true;
 		}
 
-		public bool AnyTogglesOn() { foreach (Toggle t in m_Toggles) if (t.isOn) return true; return false; }
-
-		public IEnumerable<Toggle> ActiveToggles()
-		{
-			foreach (Toggle t in m_Toggles.ToArray())
-				if (t.isOn) yield return t;
-		}
-
 		public void SetAllTogglesOff() { SetAllTogglesOff(true); }
 
 		public void SetAllTogglesOff(bool sendCallback)
@@ -425,7 +371,6 @@ namespace UnityEngine.UI
 
 		public RectTransform handleRect;
 		public Direction direction;
-		public int numberOfSteps;
 		public ScrollEvent onValueChanged = new ScrollEvent();
 
 		public float value
@@ -452,21 +397,11 @@ namespace UnityEngine.UI
 		float m_MaxValue = 1f;
 		bool m_WholeNumbers;
 
-		public RectTransform fillRect;
 		public RectTransform handleRect;
 		public Direction direction;
 		public SliderEvent onValueChanged = new SliderEvent();
 
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
 		public float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value, true); } }
-
-		public float normalizedValue
-		{
-			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-			set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-		}
 
 		public void SetValueWithoutNotify(float input) { Set(input, false); }
 
@@ -485,8 +420,6 @@ namespace UnityEngine.UI
 	public class InputField : Selectable, IPointerClickHandler
 	{
 		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-		public enum InputType { Standard, AutoCorrect, Password }
-		public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
 		public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
 
 		[Serializable]
@@ -495,8 +428,6 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class OnChangeEvent : UnityEvent<string> { }
 
-		public delegate char OnValidateInput(string text, int charIndex, char addedChar);
-
 		[SerializeField] protected string m_Text = "";
 		int m_CharacterLimit;
 		bool m_Focused;
@@ -504,30 +435,14 @@ namespace UnityEngine.UI
 		public Text textComponent;
 		public Graphic placeholder;
 		public ContentType contentType = ContentType.Standard;
-		public InputType inputType;
-		public CharacterValidation characterValidation;
 		public LineType lineType;
-		public bool readOnly;
-		public bool shouldHideMobileInput;
 		public char asteriskChar = '*';
-		public Color caretColor = Color.black;
-		public Color selectionColor = new Color(0.66f, 0.8f, 1f, 0.75f);
-		public int caretPosition;
 		public SubmitEvent onEndEdit = new SubmitEvent();
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
-		public OnValidateInput onValidateInput;
-
-		public int characterLimit
-		{
-			get { return m_CharacterLimit; }
-			set { m_CharacterLimit = Math.Max(0, value); if (m_CharacterLimit > 0 && m_Text.Length > m_CharacterLimit) SetText(m_Text, true); }
-		}
 
 		public string text { get { return m_Text; } set { SetText(value, true); } }
-		public void SetTextWithoutNotify(string input) { SetText(input, false); }
 
 		public bool isFocused { get { return m_Focused; } }
-		public bool multiLine { get { return lineType != LineType.SingleLine; } }
 
 		void SetText(string value, bool notify)
 		{
@@ -540,35 +455,13 @@ namespace UnityEngine.UI
 			if (notify) onValueChanged.Invoke(m_Text);
 		}
 
-		public void ActivateInputField() { m_Focused = true; }
 		public override void Select() { m_Focused = true; base.Select(); }
 
-		/// <summary>Ends editing: the field loses focus and onEndEdit gets the text.</summary>
-		public void DeactivateInputField()
-		{
-			if (!m_Focused) return;
-			m_Focused = false;
-			onEndEdit.Invoke(m_Text);
-		}
-
-		public void ForceLabelUpdate() { if (textComponent != null) textComponent.text = m_Text; }
 		public virtual void OnPointerClick(PointerEventData eventData) { if (IsInteractable()) m_Focused = true; }
-
-		/// <summary>Stand-in only: types the text as the player would, then ends the edit.</summary>
-		public void HostType(string input)
-		{
-			if (!IsInteractable() || readOnly) return;
-			m_Focused = true;
-			text = input;
-			DeactivateInputField();
-		}
 	}
 
 	public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
 	{
-		public enum MovementType { Unrestricted = 0, Elastic = 1, Clamped = 2 }
-		public enum ScrollbarVisibility { Permanent = 0, AutoHide = 1, AutoHideAndExpandViewport = 2 }
-
 		[Serializable]
 		public class ScrollRectEvent : UnityEvent<Vector2> { }
 
@@ -578,34 +471,12 @@ namespace UnityEngine.UI
 		public RectTransform viewport;
 		public bool horizontal = true;
 		public bool vertical = true;
-		public MovementType movementType = MovementType.Elastic;
-		public float elasticity = 0.1f;
-		public bool inertia = true;
-		public float decelerationRate = 0.135f;
-		public float scrollSensitivity = 1f;
 		public Scrollbar horizontalScrollbar;
 		public Scrollbar verticalScrollbar;
-		public ScrollbarVisibility horizontalScrollbarVisibility;
-		public ScrollbarVisibility verticalScrollbarVisibility;
-		public float horizontalScrollbarSpacing;
-		public float verticalScrollbarSpacing;
 		public Vector2 velocity;
 		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 
-		public void StopMovement() { velocity = Vector2.zero; }
-
 		RectTransform ViewRect { get { return viewport != null ? viewport : transform as RectTransform; } }
-
-		/// <summary>0 to 1 across the part of the content that does not fit the view; moving it moves
-		/// the content. Where the content fits, the value is kept and the content stays.</summary>
-		public Vector2 normalizedPosition
-		{
-			get { return m_Normalized; }
-			set { SetNormalized(0, value.x); SetNormalized(1, value.y); }
-		}
-
-		public float horizontalNormalizedPosition { get { return m_Normalized.x; } set { SetNormalized(0, value); } }
-		public float verticalNormalizedPosition { get { return m_Normalized.y; } set { SetNormalized(1, value); } }
 
 		void SetNormalized(int axis, float value)
 		{
@@ -644,11 +515,7 @@ namespace UnityEngine.UI
 
 		public virtual void OnEndDrag(PointerEventData eventData) { }
 		public virtual void OnScroll(PointerEventData eventData) { }
-		public virtual void Rebuild(CanvasUpdate executing) { }
 	}
-
-	public enum CanvasUpdate { Prelayout = 0, Layout = 1, PostLayout = 2, PreRender = 3, LatePreRender = 4, MaxUpdateValue = 5 }
-
 
 	// ------------------------------------------------------------------ layout
 
@@ -668,8 +535,6 @@ namespace UnityEngine.UI
 		public RectOffset padding = new RectOffset();
 		public TextAnchor childAlignment = TextAnchor.UpperLeft;
 
-		public virtual void CalculateLayoutInputHorizontal() { }
-		public virtual void CalculateLayoutInputVertical() { }
 		public virtual void SetLayoutHorizontal() { }
 		public virtual void SetLayoutVertical() { }
 	}
@@ -677,13 +542,6 @@ namespace UnityEngine.UI
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
 	{
 		public float spacing;
-		public bool childForceExpandWidth = true;
-		public bool childForceExpandHeight = true;
-		public bool childControlWidth = true;
-		public bool childControlHeight = true;
-		public bool childScaleWidth;
-		public bool childScaleHeight;
-		public bool reverseArrangement;
 	}
 
 	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
@@ -692,15 +550,11 @@ namespace UnityEngine.UI
 
 	public class GridLayoutGroup : LayoutGroup
 	{
-		public enum Corner { UpperLeft = 0, UpperRight = 1, LowerLeft = 2, LowerRight = 3 }
 		public enum Axis { Horizontal = 0, Vertical = 1 }
 		public enum Constraint { Flexible = 0, FixedColumnCount = 1, FixedRowCount = 2 }
 
 		int m_ConstraintCount = 2;
 
-		public Corner startCorner;
-		public Axis startAxis;
-		public Vector2 cellSize = new Vector2(100f, 100f);
 		public Vector2 spacing;
 		public Constraint constraint;
 		public int constraintCount { get { return m_ConstraintCount; } set { m_ConstraintCount = Math.Max(1, value); } }
@@ -708,7 +562,6 @@ namespace UnityEngine.UI
 
 	public class LayoutElement : UIBehaviour, ILayoutElement
 	{
-		public bool ignoreLayout;
 		public float minWidth { get; set; } = -1f;
 		public float minHeight { get; set; } = -1f;
 		public float preferredWidth { get; set; } = -1f;
@@ -729,54 +582,14 @@ namespace UnityEngine.UI
 		public void SetLayoutVertical() { }
 	}
 
-	public class AspectRatioFitter : UIBehaviour
-	{
-		public enum AspectMode { None = 0, WidthControlsHeight = 1, HeightControlsWidth = 2, FitInParent = 3, EnvelopeParent = 4 }
-
-		public AspectMode aspectMode;
-		public float aspectRatio = 1f;
-	}
-
-	public static class LayoutRebuilder
-	{
-		public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-		public static void MarkLayoutForRebuild(RectTransform rect) { }
-	}
-
-	public static class LayoutUtility
-	{
-		public static float GetPreferredWidth(RectTransform rect)
-		{
-			Text t = rect != null ? rect.gameObject.FindComponent(typeof(Text)) as Text : null;
-			return t != null ? t.preferredWidth : (rect != null ? rect.rect.width : 0f);
-		}
-
-		public static float GetPreferredHeight(RectTransform rect)
-		{
-			Text t = rect != null ? rect.gameObject.FindComponent(typeof(Text)) as Text : null;
-			return t != null ? t.preferredHeight : (rect != null ? rect.rect.height : 0f);
-		}
-	}
-
 	// ------------------------------------------------------------------ canvas helpers and effects
 
 	public class CanvasScaler : UIBehaviour
 	{
-		public enum ScaleMode { ConstantPixelSize = 0, ScaleWithScreenSize = 1, ConstantPhysicalSize = 2 }
-		public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
-		public enum Unit { Centimeters = 0, Millimeters = 1, Inches = 2, Points = 3, Picas = 4 }
-
 		float m_Match;
 
-		public ScaleMode uiScaleMode;
 		public float scaleFactor = 1f;
 		public float referencePixelsPerUnit = 100f;
-		public Vector2 referenceResolution = new Vector2(800f, 600f);
-		public ScreenMatchMode screenMatchMode;
-		public Unit physicalUnit = Unit.Points;
-		public float fallbackScreenDPI = 96f;
-		public float defaultSpriteDPI = 96f;
-		public float dynamicPixelsPerUnit = 1f;
 
 		public float matchWidthOrHeight { get { return m_Match; } set { m_Match = Mathf.Clamp01(value); } }
 	}
@@ -789,13 +602,7 @@ namespace UnityEngine.UI
 
 	public class GraphicRaycaster : BaseRaycaster
 	{
-		public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
-
-		public bool ignoreReversedGraphics = true;
-		public BlockingObjects blockingObjects;
 	}
-
-	public class PhysicsRaycaster2D : BaseRaycaster { }
 
 	public abstract class BaseMeshEffect : UIBehaviour
 	{
@@ -805,72 +612,13 @@ namespace UnityEngine.UI
 	public class Shadow : BaseMeshEffect
 	{
 		public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
-		public Vector2 effectDistance = new Vector2(1f, -1f);
-		public bool useGraphicAlpha = true;
 	}
 
 	public class Outline : Shadow { }
 
-	public class PositionAsUV1 : BaseMeshEffect { }
-
 	public class Mask : UIBehaviour
 	{
-		public bool showMaskGraphic = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public Graphic graphic { get { return GetComponent<Graphic>(); } }
-		public virtual bool MaskEnabled() { return IsActive() && graphic != null; }
-	}
-
-	public class RectMask2D : UIBehaviour
-	{
-		public Vector4 padding;
-		public RectTransform rectTransform { get { return transform as RectTransform; } }
-	}
-
-	public class Dropdown : Selectable, IPointerClickHandler
-	{
-		[Serializable]
-		public class OptionData
-		{
-			public string text;
-			public Sprite image;
-			public OptionData() { }
-			public OptionData(string text) { this.text = text; }
-			public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
-		}
-
-		[Serializable]
-		public class DropdownEvent : UnityEvent<int> { }
-
-		int m_Value;
-
-		public Text captionText;
-		public Image captionImage;
-		public List<OptionData> options = new List<OptionData>();
-		public DropdownEvent onValueChanged = new DropdownEvent();
-
-		public int value
-		{
-			get { return m_Value; }
-			set
-			{
-				int v = options.Count == 0 ? 0 : Mathf.Clamp(value, 0, options.Count - 1);
-				if (v == m_Value) return;
-				m_Value = v;
-				RefreshShownValue();
-				onValueChanged.Invoke(v);
-			}
-		}
-
-		public void AddOptions(List<string> list) { foreach (string s in list) options.Add(new OptionData(s)); }
-		public void AddOptions(List<OptionData> list) { options.AddRange(list); }
-		public void ClearOptions() { options.Clear(); m_Value = 0; }
-
-		public void RefreshShownValue()
-		{
-			if (captionText != null) captionText.text = m_Value < options.Count ? options[m_Value].text : "";
-		}
-
-		public virtual void OnPointerClick(PointerEventData eventData) { }
 	}
 }
