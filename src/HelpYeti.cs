@@ -1,30 +1,18 @@
 using UnityEngine;
-using UnityEngine.UI;
 using System.Collections;
-using System.Collections.Generic;
 using LannoLin.Controllers;
 
 /// <summary>
 /// The yeti tutorial (level 501), in two cards. The first introduces the yeti and its objective;
 /// after OK the player makes a move (stage 5). GamePlay then moves the stage to 6 and starts
 /// Start4, whose card tells how the yeti attacks and how it is beaten; its OK ends the tutorial.
-/// Everything the tutorial spawns hangs under helpRoot.
 /// </summary>
-public class HelpYeti : MonoBehaviour {
-	GameObject helpRoot;
-	Camera boardCam;
+public class HelpYeti : HelpCardTutorial {
+
+	protected override string OkStep { get { return GamePlay.instance.helpYetiStage < 5 ? "finish1" : "finishThisHelp"; } }
 
 	void Start () {
-		boardCam = GameProcess.instance.boardCam;
-		GamePlay.instance = transform.GetComponent<GamePlay>();
-		helpRoot = new GameObject("HelpYeti");
-		helpRoot.AddComponent<RectTransform>();
-		helpRoot.transform.SetParent(GameUIController.instance.UICanvas.transform.Find("GamePlay").transform);
-		helpRoot.transform.localPosition = new Vector3(0f, 0f, -500f);
-		helpRoot.transform.localScale = Vector3.one;
-		helpRoot.AddComponent<PowerHide>();
-
-		GamePlayUI.instance.transform.Find("Background/HelpBlackBgGP").gameObject.SetActive(true);
+		OpenTutorial("HelpYeti", "txtYetiName");
 		// The boss objective grows and shrinks while the first card is up.
 		iTween.ScaleTo(GamePlayUI.instance.TopPanel.transform.Find("bossObj").gameObject,
 			iTween.Hash("x", 1.3f, "y", 1.3f, "time", 1f, "easeType", iTween.EaseType.linear, "loopType", iTween.LoopType.pingPong));
@@ -48,87 +36,6 @@ public class HelpYeti : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Dims the board and shows a centred card with the yeti's name as its title and the text of
-	/// the given id; its OK button comes half a second later.
-	/// </summary>
-	void ShowCard(string textId)
-	{
-		GameObject blackBg = (GameObject) Instantiate(Resources.Load("Prefabs/GamePlay/BlackBgHelp"));
-		blackBg.transform.SetParent(helpRoot.transform);
-		blackBg.GetComponent<RectTransform>().anchoredPosition3D =
-			new Vector3(blackBg.GetComponent<RectTransform>().anchoredPosition.x, blackBg.GetComponent<RectTransform>().anchoredPosition.y, 0.0f);
-		blackBg.transform.Find("BlackBg").GetComponent<SpriteRenderer>().enabled = true;
-
-		GameObject helpDialog = (GameObject) Instantiate(Resources.Load("Prefabs/GamePlay/HelpBox2"));
-		helpDialog.GetComponent<RectTransform>().anchorMax = new Vector2(0.5f, 0.5f);
-		helpDialog.GetComponent<RectTransform>().anchorMin = new Vector2(0.5f, 0.5f);
-		helpDialog.GetComponent<RectTransform>().pivot = new Vector2(0.5f, 0.5f);
-		helpDialog.transform.SetParent(helpRoot.transform);
-		helpDialog.transform.localPosition = new Vector3(0f, 320f, -7.6f);
-		helpDialog.transform.localScale = Vector3.one;
-		helpDialog.transform.Find("tag").gameObject.SetActive(false);
-		Text helpText = helpDialog.transform.Find("HelpText").GetComponent<Text>();
-		helpText.gameObject.AddComponent<LocaleText_uGUI>();
-		LocalizationExtention.setTextWithID(helpText, textId);
-		helpText.color = new Color(131/255f, 47/255f, 21/255f, 1f);
-
-		GameObject title_go = helpDialog.transform.Find("title").gameObject;
-		title_go.SetActive(true);
-		Text title_text = title_go.transform.Find("title_text").GetComponent<Text>();
-		title_text.gameObject.AddComponent<LocaleText_uGUI>();
-		LocalizationExtention.setTextWithID(title_text, "txtYetiName");
-
-		// No cell stays lit: the card is about the yeti, not about a move.
-		BlackBgHelp.instance.BlackBgBlock(new List<BlockManager>());
-		BlackBgHelp.instance.PortraitPosition = new Vector2(0f, 0f);
-		BlackBgHelp.instance.LandScapePosition = new Vector2(0f, 0f);
-		helpDialog.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-		Invoke("GenerateOkBtn", 0.5f);
-	}
-
-	/// <summary>
-	/// OnTouchUpEvent finds the button by its name, btnPurple(Clone).
-	/// </summary>
-	void GenerateOkBtn()
-	{
-		Transform dialog = helpRoot.transform.Find("HelpBox2(Clone)");
-		GameObject okBtn = (GameObject) Instantiate(Resources.Load("Prefabs/GamePlay/btnPurple"));
-		okBtn.transform.SetParent(dialog);
-		okBtn.transform.localPosition = new Vector3(0f, -210f, -210f);
-		okBtn.transform.localScale = new Vector3(1.5f, 1.5f, 1f);
-		Text text = okBtn.transform.Find("btnTxt").GetComponent<Text>();
-		text.gameObject.AddComponent<LocaleText_uGUI>();
-		LocalizationExtention.setTextWithID(text, "ok");
-	}
-
-	void OnEnable()
-	{
-		IT_Gesture.onTouchUpE += OnTouchUpEvent;
-		IT_Gesture.onMouse1UpE += OnTouchUpEvent;
-	}
-
-	void OnDisable()
-	{
-		IT_Gesture.onTouchUpE -= OnTouchUpEvent;
-		IT_Gesture.onMouse1UpE -= OnTouchUpEvent;
-	}
-
-	void OnTouchUpEvent(Vector2 pos)
-	{
-		Ray ray = boardCam.ScreenPointToRay(pos);
-		RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction, 10f, 256);
-		if (hit.collider != null && hit.transform.name.Equals("btnPurple(Clone)") && InputController.canInput)
-		{
-			InputController.instance.DisableInputForDelay(0.5f);
-			GameUIController.instance.OnButtonTap(hit.transform, GameUIController.ButtonTypes.green_button_type_2, true);
-			if (GamePlay.instance.helpYetiStage < 5)
-				Invoke("finish1", 0.5f);
-			else
-				Invoke("finishThisHelp", 0.5f);
-		}
-	}
-
-	/// <summary>
 	/// Closes the first card and hands the board to the player; the next move brings Start4.
 	/// </summary>
 	void finish1()
@@ -148,15 +55,5 @@ public class HelpYeti : MonoBehaviour {
 		GamePlay.instance.helpYetiStage = 0;
 		Destroy(helpRoot);
 		Destroy(this);
-	}
-
-	void ClearCards()
-	{
-		BlackBgHelp.instance.BlackBgBlockDisable();
-		GamePlayUI.instance.transform.Find("Background/HelpBlackBgGP").gameObject.SetActive(false);
-		foreach (Transform t in helpRoot.transform)
-		{
-			Destroy(t.gameObject);
-		}
 	}
 }
