@@ -46,6 +46,17 @@ public static class Host
 		}
 	}
 
+	/// <summary>Runs the frame loop in step with the clock, so answers from a local server arrive in game time.</summary>
+	public static void RunRealTime(Func<bool> condition, float seconds)
+	{
+		for (float t = 0f; !condition(); t += 0.05f)
+		{
+			Assert.True(t < seconds, "timed out after " + seconds + " s; top screen: " + TopName);
+			System.Threading.Thread.Sleep(20);
+			Player.Step(0.05f);
+		}
+	}
+
 	public static string TopName
 	{
 		get

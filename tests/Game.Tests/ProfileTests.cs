@@ -14,8 +14,7 @@ using Xunit;
 
 public class ProfileTests
 {
-	const string ProfileTable = "icecreame_paradise_userprofile";
-	const string LevelTable = "icecreame_paradise_leveldata";
+	const string ProfileTable = PhpServer.ProfileTable;
 
 	[Fact]
 	public void ProgressSurvivesARestart()
@@ -188,121 +187,5 @@ public class ProfileTests
 	static Dictionary<string, AttributeValue> Row(string table)
 	{
 		return LocalTables.Items(table).FirstOrDefault(o => o["Unique_Id"].S == UserProfile.uniqueId);
-	}
-
-	/// <summary>
-	/// The PHP services at GAME_BASE_URL, over the DynamoDB replacement's tables as the real
-	/// scripts sit over DynamoDB: posted profiles and levels are stored as items, and
-	/// userprofile.php/userlevel.php answer with the items in DynamoDB's JSON form.
-	/// </summary>
-	sealed class PhpServer : IDisposable
-	{
-		readonly HttpListener listener = new HttpListener();
-
-		public PhpServer()
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			string url = "http://127.0.0.1:" + port + "/";
-			listener.Prefixes.Add(url);
-			listener.Start();
-			new Thread(Serve) { IsBackground = true }.Start();
-			Environment.SetEnvironmentVariable("GAME_BASE_URL", url);
-		}
-
-		/// <summary>Gives the requests in flight a moment; always true, for use in RunUntil.</summary>
-		public bool Wait()
-		{
-			Thread.Sleep(10);
-			return true;
-		}
-
-		public void PutProfile(string uid, int gold, int lastUnlockedLevel)
-		{
-			LocalTables.Put(ProfileTable, new Dictionary<string, AttributeValue> {
-				{ "Unique_Id", new AttributeValue { S = uid } },
-				{ "Gold", new AttributeValue { N = gold.ToString() } },
-				{ "LastUnlockedLevel", new AttributeValue { N = lastUnlockedLevel.ToString() } } });
-		}
-
-		public void PutLevel(string uid, int levelNo, int score, int stars)
-		{
-			LocalTables.Put(LevelTable, new Dictionary<string, AttributeValue> {
-				{ "Unique_Id", new AttributeValue { S = uid } },
-				{ "LevelNo", new AttributeValue { N = levelNo.ToString() } },
-				{ "LevelScore", new AttributeValue { N = score.ToString() } },
-				{ "LevelStar", new AttributeValue { N = stars.ToString() } } });
-		}
-
-		void Serve()
-		{
-			while (listener.IsListening)
-			{
-				HttpListenerContext context;
-				try
-				{
-					context = listener.GetContext();
-				}
-				catch (Exception)
-				{
-					return;
-				}
-				string answer = Answer(context.Request.Url.AbsolutePath.TrimStart('/'), Form(context.Request));
-				byte[] bytes = Encoding.UTF8.GetBytes(answer);
-				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-				context.Response.Close();
-			}
-		}
-
-		static Dictionary<string, string> Form(HttpListenerRequest request)
-		{
-			string body = new StreamReader(request.InputStream).ReadToEnd();
-			return body.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries)
-				.Select(o => o.Split('='))
-				.ToDictionary(o => WebUtility.UrlDecode(o[0]), o => o.Length > 1 ? WebUtility.UrlDecode(o[1]) : string.Empty);
-		}
-
-		static string Answer(string script, Dictionary<string, string> form)
-		{
-			switch (script)
-			{
-				case "InsertUserProfileData.php":
-					LocalTables.Put(ProfileTable, Item(form));
-					return "1";
-				case "InsertUserLevel.php":
-					LocalTables.Put(LevelTable, Item(form));
-					return "1";
-				case "userprofile.php":
-					Dictionary<string, AttributeValue> row = LocalTables.Items(ProfileTable).FirstOrDefault(o => o["Unique_Id"].S == form["uid"]);
-					return Json.Serialize(row == null ? new Dictionary<string, object>() : ToJson(row));
-				case "userlevel.php":
-					List<object> rows = LocalTables.Items(LevelTable).Where(o => o["Unique_Id"].S == form["uid"]).Select(o => (object)ToJson(o)).ToList();
-					return Json.Serialize(new Dictionary<string, object> { { "data", rows } });
-				default:
-					return "0";
-			}
-		}
-
-		static Dictionary<string, AttributeValue> Item(Dictionary<string, string> form)
-		{
-			long number;
-			return form.Where(o => o.Value != string.Empty).ToDictionary(o => o.Key,
-				o => long.TryParse(o.Value, out number) ? new AttributeValue { N = o.Value } : new AttributeValue { S = o.Value });
-		}
-
-		static Dictionary<string, object> ToJson(Dictionary<string, AttributeValue> item)
-		{
-			return item.ToDictionary(o => o.Key, o => (object)new Dictionary<string, object> {
-				{ o.Value.N != null ? "N" : "S", o.Value.N ?? o.Value.S } });
-		}
-
-		public void Dispose()
-		{
-			Environment.SetEnvironmentVariable("GAME_BASE_URL", null);
-			listener.Stop();
-			listener.Close();
-		}
 	}
 }

@@ -54,7 +54,7 @@ public class ShopTests
 	[InlineData(true, false)]
 	public void AFailedPurchaseShowsTheFailureAndGivesNoCoins(bool paidAtStore, bool receiptAccepted)
 	{
-		using (ReceiptServer server = new ReceiptServer(receiptAccepted))
+		using (PhpServer server = new PhpServer { ReceiptVerdict = receiptAccepted ? "true" : "false" })
 		{
 			Host.Boot();
 			ShopScreen shop = OpenShopFromMap();
@@ -62,7 +62,7 @@ public class ShopTests
 			Billing.BillingService.PurchasesPaid = paidAtStore;
 
 			Host.Tap("ShopScreen/ShopContent/Coin-1/btn-buy");
-			RunRealTime(() => Host.TopName == "CommonPopup", 10f);
+			Host.RunRealTime(() => Host.TopName == "CommonPopup", 10f);
 
 			Assert.Equal(LocaleManager.instance.GetTextFromID("txt_inapp_fail"), StackManager.instance.PeekScreen().GetComponent<CommonPopup>().txtContent.text);
 			Assert.Equal(coins, UserProfile.CurrencyBalance);
@@ -73,7 +73,7 @@ public class ShopTests
 	[Fact]
 	public void APaidPurchaseCheckedByTheReceiptServerCreditsTheCoins()
 	{
-		using (ReceiptServer server = new ReceiptServer())
+		using (PhpServer server = new PhpServer())
 		{
 			Host.Boot();
 			ShopScreen shop = OpenShopFromMap();
@@ -81,7 +81,7 @@ public class ShopTests
 			Billing.BillingService.PurchasesPaid = true;
 
 			Host.Tap("ShopScreen/ShopContent/Coin-2/btn-buy");
-			RunRealTime(() => UserProfile.CurrencyBalance != coins, 10f);
+			Host.RunRealTime(() => UserProfile.CurrencyBalance != coins, 10f);
 
 			Assert.Equal(coins + 550, UserProfile.CurrencyBalance);
 			Assert.Equal(1, UserProfile.GetTotalInAppCount());
@@ -92,7 +92,7 @@ public class ShopTests
 	[Fact]
 	public void TheStartupOfferBundleBoughtFromTheShopCreditsCoinsBoostersAndLives()
 	{
-		using (ReceiptServer server = new ReceiptServer())
+		using (PhpServer server = new PhpServer())
 		{
 			// A player of several sessions who has not bought yet and has seen the offer's two coin
 			// packs comes back.
@@ -109,70 +109,11 @@ public class ShopTests
 			Billing.BillingService.PurchasesPaid = true;
 
 			Host.Tap("StartupScreen/Content/btn-buy");
-			RunRealTime(() => Host.TopName == "ShopScreen", 10f);
+			Host.RunRealTime(() => Host.TopName == "ShopScreen", 10f);
 
 			Assert.Equal(coins + 500, UserProfile.CurrencyBalance);
 			Assert.Equal(rainbows + 1, UserProfile.instance.GetPowerCount(7));
 			Assert.InRange(UserProfile.instance.GetInfiniteLifeSecondsLeft(), 7000, 7200);
-		}
-	}
-
-	/// <summary>Runs the frame loop in step with the clock, so answers from a local server arrive in game time.</summary>
-	static void RunRealTime(Func<bool> condition, float seconds)
-	{
-		for (float t = 0f; !condition(); t += 0.05f)
-		{
-			Assert.True(t < seconds, "timed out after " + seconds + " s; top screen: " + Host.TopName);
-			Thread.Sleep(20);
-			Player.Step(0.05f);
-		}
-	}
-
-	/// <summary>
-	/// The game's receipt check on this machine: GAME_BASE_URL points at it while it runs, and it
-	/// answers "true" (or "false") to verify_google.php, nothing to the rest.
-	/// </summary>
-	sealed class ReceiptServer : IDisposable
-	{
-		readonly HttpListener listener = new HttpListener();
-		readonly string verdict;
-		public string Asked = string.Empty;
-
-		public ReceiptServer(bool accepts = true)
-		{
-			verdict = accepts ? "true" : "false";
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			string address = "http://127.0.0.1:" + port + "/";
-			listener.Prefixes.Add(address);
-			listener.Start();
-			new Thread(Serve) { IsBackground = true }.Start();
-			Environment.SetEnvironmentVariable("GAME_BASE_URL", address);
-		}
-
-		void Serve()
-		{
-			while (listener.IsListening)
-			{
-				HttpListenerContext context;
-				try { context = listener.GetContext(); }
-				catch (Exception) { return; }
-				string path = context.Request.Url.AbsolutePath;
-				lock (this)
-					Asked += path + ";";
-				byte[] body = Encoding.UTF8.GetBytes(path.EndsWith("verify_google.php") ? verdict : string.Empty);
-				context.Response.StatusCode = path.EndsWith("verify_google.php") ? 200 : 404;
-				context.Response.OutputStream.Write(body, 0, body.Length);
-				context.Response.Close();
-			}
-		}
-
-		public void Dispose()
-		{
-			Environment.SetEnvironmentVariable("GAME_BASE_URL", null);
-			listener.Stop();
 		}
 	}
 }
