@@ -1224,6 +1224,10 @@ public partial class GamePlay : MonoBehaviour
 		ShouldUpdateScore = true;
 		if (GameProcess.instance != null)
 			GameProcess.instance.TotalLevelScore = levelScore;
+		// The in-game tournament, league and Blast badges follow the level's score.
+		if (TournamentController.instance != null)
+			TournamentController.instance.onLeagueScoreUpdateInGameplay (levelScore);
+		GameOnController.instance.onTournamentScoreUpdateInGameplay (levelScore);
 		int stars = 0;
 		for (int i = 0; i < starScores.Length; i++) {
 			if (levelScore >= starScores [i])

@@ -80,6 +80,8 @@ public class GameProcess : MonoBehaviour
 		TotalLevelScore = GamePlay.instance.levelScore;
 		LevelData best = FindLevelData();
 		isHighScore = best == null || TotalLevelScore > best.LevelScore;
+		// A won level's points count in the running Blast tournament.
+		GameOnController.instance.EnterMatchAndSubmitScore(TotalLevelScore);
 
 		MatchIndicator.instance.StopHint();
 		GamePlayUI.instance.HidePowerPanel();

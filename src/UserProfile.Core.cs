@@ -142,7 +142,7 @@ public partial class UserProfile : MonoBehaviour {
 	void LoadProfile()
 	{
 		if (AvatarDetails == null)
-			AvatarDetails = ScriptableObject.CreateInstance<UserAvatar>();
+			AvatarDetails = Resources.Load<UserAvatar>("DataFiles/UserAvatar");
 
 		CountShippedLevels();
 		MainScene.dataLoadProgress = 20;
