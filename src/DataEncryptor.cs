@@ -48,11 +48,6 @@ public static class DataEncryptor
 		return Convert.ToBase64String(Encoding.UTF8.GetBytes(plainText ?? string.Empty));
 	}
 
-	public static string DecryptBase64(string encodedText)
-	{
-		return Encoding.UTF8.GetString(Convert.FromBase64String(encodedText ?? string.Empty));
-	}
-
 	/// <summary>
 	/// The encoded form of a name, safe to use as a file or folder name ('/' becomes '#').
 	/// </summary>

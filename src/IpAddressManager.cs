@@ -25,7 +25,6 @@ public class IpAddressManager : MonoBehaviour
 	/// <summary>The server environments, in terms of the user kinds that use them.</summary>
 	public static class User
 	{
-		public const GameUser Test = GameUser.Test;
 		public const GameUser Prod = GameUser.Live;
 	}
 

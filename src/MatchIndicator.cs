@@ -252,9 +252,10 @@ public class MatchIndicator : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The colour digit in the candy's name (the seventh character, as GamePlay reads it), or -1.
+	/// The colour digit in a plain candy's name (the seventh character, as GamePlay reads it);
+	/// -1 for an empty cell or a candy without one.
 	/// </summary>
-	static int CandyColor(BlockManager block)
+	public static int CandyColor(BlockManager block)
 	{
 		if (block == null || block._Candy == null)
 			return -1;

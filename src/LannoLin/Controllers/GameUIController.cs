@@ -49,16 +49,6 @@ namespace LannoLin.Controllers
 			}
 		}
 
-		void OnEnable()
-		{
-			AudioManager.OnMusicChangeEvent += OnMusicChanged;
-		}
-
-		void OnDisable()
-		{
-			AudioManager.OnMusicChangeEvent -= OnMusicChanged;
-		}
-
 		void OnDestroy()
 		{
 			if (instance == this)
@@ -68,24 +58,10 @@ namespace LannoLin.Controllers
 		/// <summary>Starts the menu music once the main screen is up (invoked by name), if music is on.</summary>
 		void EnableBGSoundForUI()
 		{
-			OnMusicChanged(AudioManager.isMusicEnabled);
-		}
-
-		void OnMusicChanged(bool isOn)
-		{
-			if (UIBGSound == null)
-				return;
-			if (isOn)
+			if (UIBGSound != null && AudioManager.isMusicEnabled && !UIBGSound.isPlaying)
 			{
-				if (!UIBGSound.isPlaying)
-				{
-					UIBGSound.loop = true;
-					UIBGSound.Play();
-				}
-			}
-			else
-			{
-				UIBGSound.Stop();
+				UIBGSound.loop = true;
+				UIBGSound.Play();
 			}
 		}
 
