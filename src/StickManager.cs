@@ -15,19 +15,6 @@ public class StickManager
 	/// <summary>Layers left: 2 for a two-layer stick, 1 for a one-layer stick.</summary>
 	public int _BreakCount;
 
-	public StickManager()
-	{
-	}
-
-	public StickManager(GameObject stick, BlockManager firstBlock, BlockManager secondBlock, bool breakable, int breakCount)
-	{
-		_Stick = stick;
-		_FirstBlock = firstBlock;
-		_SecondBlock = secondBlock;
-		_Breakable = breakable;
-		_BreakCount = breakCount;
-	}
-
 	/// <summary>
 	/// True when this stick lies between the two cells, in either order.
 	/// </summary>
