@@ -39,6 +39,8 @@ public static class BootScene
 		typeof(LifeController),
 		typeof(MegaBonusManager),
 		typeof(TournamentController),
+		typeof(GameOnController),
+		typeof(LeaderBoardManager_LC),
 		typeof(ParticleSpawner),
 	};
 

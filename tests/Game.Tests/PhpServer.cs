@@ -83,12 +83,20 @@ public sealed class PhpServer : IDisposable
 			{
 				return;
 			}
-			string script = context.Request.Url.AbsolutePath.TrimStart('/');
-			lock (this)
-				Asked += script + ";";
-			byte[] bytes = Encoding.UTF8.GetBytes(Answer(script, Form(context.Request)));
-			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-			context.Response.Close();
+			try
+			{
+				string script = context.Request.Url.AbsolutePath.TrimStart('/');
+				lock (this)
+					Asked += script + ";";
+				byte[] bytes = Encoding.UTF8.GetBytes(Answer(script, Form(context.Request)));
+				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+				context.Response.Close();
+			}
+			catch (Exception)
+			{
+				// The test ended and closed the server while this request was in flight.
+				return;
+			}
 		}
 	}
 
