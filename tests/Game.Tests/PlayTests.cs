@@ -1,0 +1,346 @@
+using System.Collections.Generic;
+using System.Linq;
+using LannoLin.Controllers;
+using UnityEngine;
+using Xunit;
+
+public class PlayTests
+{
+	// One cell of the board in screen pixels: a drag this long moves a candy one cell.
+	const float CellPixels = 153.6f;
+
+	[Fact]
+	public void ASwipeMakingALineOfThreeClearsItRefillsScoresAndTakesAMove()
+	{
+		StartLevelFromMap(3);
+		int moves = GamePlayUI.instance.moveCount;
+		int[] swap = FindSwap(3);
+		List<BlockManager> line = LineAfterSwap(swap);
+		BlockManager above = line[0]._UpAdjacentBlock;
+		GameObject fallingCandy = above != null ? above._Candy : null;
+
+		HashSet<BlockManager> emptied = Swipe(swap[0], swap[1], swap[2], swap[3]);
+
+		Assert.Subset(emptied, new HashSet<BlockManager>(line));
+		Assert.All(Cells().Where(b => b.IsCandyBlock), b => Assert.NotNull(b._Candy));
+		if (fallingCandy != null && fallingCandy.activeSelf)
+			Assert.True(GamePlay.instance.GetBlockFromCandy(fallingCandy)._RowID > above._RowID, "the candy above the line fell");
+		Assert.True(GamePlay.instance.levelScore > 0);
+		Assert.Equal(moves - 1, GamePlayUI.instance.moveCount);
+	}
+
+	[Fact]
+	public void NewPlayersFirstLevelIsBuiltFromItsFileAndWonByItsScore()
+	{
+		StartFirstLevel();
+		GamePlay gp = GamePlay.instance;
+		Assert.Equal(9, gp._BlockList.Count);
+		Assert.All(gp._BlockList, row => Assert.Equal(9, row.Count));
+		// Level-1.xml: candy1 at cells 22, 29, 30, 32 (row 2 column 4, row 3 columns 2, 3, 5), candy2 at 31.
+		Assert.Equal(new[] { 1, 1, 1, 2, 1 }, new[] { Colour(2, 4), Colour(3, 2), Colour(3, 3), Colour(3, 4), Colour(3, 5) });
+		Assert.Equal(20, GamePlayUI.instance.moveCount);
+
+		// The lesson: the candy above the gap goes down into it, then the striped candy is used.
+		Swipe(2, 4, 1, 0);
+		Assert.Equal(19, GamePlayUI.instance.moveCount);
+		int[] stripe = FindSwapWith(3, 4);
+		Swipe(stripe[0], stripe[1], stripe[2], stripe[3]);
+		PlayUntilOver();
+
+		Assert.True(gp.gameComplete && !gp.gameOver);
+		Assert.True(gp.levelScore >= gp.targetScore);
+		Host.RunUntil(() => Host.TopName == "LevelComplete", 30f);
+	}
+
+	[Fact]
+	public void RunningOutOfMovesBeforeTheObjectiveOpensTheRescue()
+	{
+		StartLevelFromMap(2);
+		GamePlayUI.instance.moveCount = 1;
+		int[] swap = FindSwap(3);
+		Swipe(swap[0], swap[1], swap[2], swap[3]);
+
+		Assert.True(GamePlay.instance.gameOver);
+		Assert.Equal(0, GamePlayUI.instance.moveCount);
+		Host.RunUntil(() => Host.TopName == "Rescue", 10f);
+	}
+
+	[Fact]
+	public void ASwapThatMakesNoLineSwapsBackAndTakesNoMove()
+	{
+		StartLevelFromMap(3);
+		int moves = GamePlayUI.instance.moveCount;
+		int[] swap = FindSwap(0);
+		GameObject first = GamePlay.instance._BlockList[swap[0]][swap[1]]._Candy;
+		GameObject second = GamePlay.instance._BlockList[swap[0] + swap[2]][swap[1] + swap[3]]._Candy;
+
+		Swipe(swap[0], swap[1], swap[2], swap[3]);
+
+		Assert.Same(first, GamePlay.instance._BlockList[swap[0]][swap[1]]._Candy);
+		Assert.Same(second, GamePlay.instance._BlockList[swap[0] + swap[2]][swap[1] + swap[3]]._Candy);
+		Assert.Equal(moves, GamePlayUI.instance.moveCount);
+		Assert.Equal(0, GamePlay.instance.levelScore);
+	}
+
+	[Fact]
+	public void ALineOfFourLeavesAStripedCandyWhereTheSwipeEnded()
+	{
+		// Level 1 without its lesson: row 3 is red, red, blue, red with a red candy above the blue.
+		StartLevelFromMap(1);
+		GameObject swiped = GamePlay.instance._BlockList[2][4]._Candy;
+
+		Swipe(2, 4, 1, 0);
+
+		GameObject striped = GamePlay.instance._BlockList[3][4]._Candy;
+		Assert.Same(swiped, striped);
+		Assert.Contains(striped.tag, new[] { "1", "2" });
+		Assert.Equal(1, GamePlay.CandyColour(striped));
+	}
+
+	[Fact]
+	public void JellyUnderALineLosesALayer()
+	{
+		StartLevelFromMap(2);
+		GamePlay gp = GamePlay.instance;
+		int jelly = gp.jellyCounter;
+		int[] swap = FindSwap(3, line => line.Any(b => b._BlockType == 42 || b._BlockType == 43));
+		List<BlockManager> line = LineAfterSwap(swap);
+		Dictionary<BlockManager, int> layers = line.ToDictionary(b => b, b => JellyLayers(b._BlockType));
+
+		Swipe(swap[0], swap[1], swap[2], swap[3]);
+
+		Assert.All(line, b => Assert.True(JellyLayers(b._BlockType) < layers[b] || layers[b] == 0, b + " kept its jelly"));
+		Assert.True(gp.jellyCounter <= jelly - layers.Values.Count(v => v > 0));
+		Assert.Equal(gp.jellyCounter.ToString(), gp.jellyTxt.text);
+	}
+
+	[Fact]
+	public void AnOrderCountsTheCandiesOfItsColourMatched()
+	{
+		// Level 3 orders 15 red (candy 1) and 15 yellow (candy 3).
+		StartLevelFromMap(3);
+		GamePlay gp = GamePlay.instance;
+		int[] swap = FindSwap(3, line => GamePlay.CandyColour(line[0]._Candy) == 1);
+
+		Swipe(swap[0], swap[1], swap[2], swap[3]);
+
+		Assert.True(gp.candy1Counter >= 3);
+		Assert.Equal((15 - gp.candy1Counter).ToString(), gp.candy1Txt.text);
+	}
+
+	[Fact]
+	public void AStoneNextToALineLosesALayerAndItsLastLayerFreesTheCell()
+	{
+		// Level 4: double stones (11) and single stones (14) on row 4, 7 layers in all.
+		StartLevelFromMap(4);
+		GamePlay gp = GamePlay.instance;
+		Assert.Equal(7, gp.stoneCounter);
+		int[] swap = FindSwap(3, line => line.Any(b => b._AdjacentBlocks.Any(IsSingleStone)));
+		BlockManager stone = LineAfterSwap(swap).SelectMany(b => b._AdjacentBlocks).First(IsSingleStone);
+
+		Swipe(swap[0], swap[1], swap[2], swap[3]);
+
+		Assert.True(stone.IsCandyBlock, stone + " is still a stone");
+		Assert.NotNull(stone._Candy);
+		Assert.True(gp.stoneCounter <= 6);
+		Assert.Equal(gp.stoneCounter.ToString(), gp.stoneTxt.text);
+	}
+
+	static bool IsSingleStone(BlockManager b)
+	{
+		return b._BlockType == (int)BlockType.SINGLE_GLASS_BLOCK;
+	}
+
+	static int JellyLayers(int type)
+	{
+		return type == 42 || type == 44 ? 2 : type == 43 || type == 45 ? 1 : 0;
+	}
+
+	// ---- driving the game as the player ----
+
+	/// <summary>Boots a new player and takes the first Play: the intro goes straight to level 1 and its lesson.</summary>
+	static void StartFirstLevel()
+	{
+		Host.Boot();
+		Constants.showHelp = true;
+		Random.InitState(1);
+		Host.RunUntil(() => InputController.canInput, 5f);
+		Host.Tap("MainMenu/MainMenu-Content/btn-play");
+		// The story's first step shows over the board; its OK closes it.
+		Host.RunUntil(() => Host.TopName == "StoryStep-1-Intro" && InputController.canInput, 10f);
+		Host.Tap("StoryStep-1-Intro/MainContent/Bottom-Panel/btn-replay");
+		Host.RunUntil(() => Host.TopName == "GamePlay", 5f);
+		// The lesson hands over input while the new board still settles (that settle takes no move).
+		Host.RunUntil(() => GamePlay.instance != null && GamePlay.instance.GetComponents<HelpMatch4>().Length > 0 && !GamePlay.instance.boardGenerateMove && !GamePlay.instance.isAutoMatchOn && InputController.canInput, 10f);
+	}
+
+	/// <summary>Boots a player whose furthest level is this one, with lessons off, and plays it from the map.</summary>
+	static void StartLevelFromMap(int level)
+	{
+		Host.Boot();
+		Random.InitState(level);
+		MegaBonusManager.instance.ShowDailyBonus = false;
+		Constants.showHelp = false;
+		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
+		UserProfile.SetLastUnlokedLevel(level);
+		Host.RunUntil(() => InputController.canInput, 5f);
+		Host.Tap("MainMenu/MainMenu-Content/btn-play");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		// The board settles, then the level hands over input.
+		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && !GamePlayUI.instance.isHelpOnScreen, 10f);
+		Settle();
+	}
+
+	static void Settle()
+	{
+		Host.RunUntil(() => GamePlay.instance.gameOver || GamePlay.instance.gameComplete || (InputController.canInput && !GamePlay.instance.isAutoMatchOn), 20f);
+	}
+
+	/// <summary>
+	/// Drags the candy at (r, c) one cell towards (r + dr, c + dc) and lets the turn play out.
+	/// Returns the cells seen without a candy meanwhile.
+	/// </summary>
+	static HashSet<BlockManager> Swipe(int r, int c, int dr, int dc)
+	{
+		HashSet<BlockManager> emptied = new HashSet<BlockManager>();
+		Vector3 start = GameProcess.instance.boardCam.WorldToScreenPoint(GamePlay.instance._BlockList[r][c]._Block.position);
+		Input.HostSwipe(new Vector2(start.x, start.y), new Vector2(dc * CellPixels, -dr * CellPixels));
+		for (float t = 0f; !(GamePlay.instance.gameOver || GamePlay.instance.gameComplete || (InputController.canInput && !GamePlay.instance.isAutoMatchOn)); t += 1f / 30f)
+		{
+			Assert.True(t < 20f, "the turn did not end");
+			Player.Step(1f / 30f);
+			emptied.UnionWith(Cells().Where(b => b.IsCandyBlock && b._Candy == null));
+		}
+		return emptied;
+	}
+
+	/// <summary>Swipes lines until the level is won or lost.</summary>
+	static void PlayUntilOver()
+	{
+		for (int i = 0; i < 40 && !GamePlay.instance.gameOver && !GamePlay.instance.gameComplete; i++)
+		{
+			int[] swap = FindSwap(3);
+			Assert.NotNull(swap);
+			Swipe(swap[0], swap[1], swap[2], swap[3]);
+		}
+		Assert.True(GamePlay.instance.gameOver || GamePlay.instance.gameComplete, "the level did not end");
+	}
+
+	// ---- reading the board ----
+
+	static IEnumerable<BlockManager> Cells()
+	{
+		return GamePlay.instance._BlockList.SelectMany(row => row);
+	}
+
+	static int Colour(int r, int c)
+	{
+		return GamePlay.CandyColour(GamePlay.instance._BlockList[r][c]._Candy);
+	}
+
+	/// <summary>The colours of the plain candies; 0 for anything else.</summary>
+	static int[,] Colours()
+	{
+		List<List<BlockManager>> board = GamePlay.instance._BlockList;
+		int[,] colours = new int[board.Count, board[0].Count];
+		foreach (BlockManager b in Cells())
+		{
+			if (b.IsCandyBlock && b._Candy != null && b._Candy.tag == "0")
+				colours[b._RowID, b._ColumnID] = GamePlay.CandyColour(b._Candy);
+		}
+		return colours;
+	}
+
+	static int At(int[,] colours, int r, int c)
+	{
+		return r < 0 || c < 0 || r >= colours.GetLength(0) || c >= colours.GetLength(1) ? 0 : colours[r, c];
+	}
+
+	/// <summary>The longest line through (r, c) as cells {row, column}, the cell included.</summary>
+	static List<int[]> LineThrough(int[,] colours, int r, int c)
+	{
+		int k = colours[r, c];
+		List<int[]> h = new List<int[]> { new[] { r, c } }, v = new List<int[]> { new[] { r, c } };
+		if (k == 0)
+			return h;
+		for (int j = c - 1; At(colours, r, j) == k; j--) h.Add(new[] { r, j });
+		for (int j = c + 1; At(colours, r, j) == k; j++) h.Add(new[] { r, j });
+		for (int i = r - 1; At(colours, i, c) == k; i--) v.Add(new[] { i, c });
+		for (int i = r + 1; At(colours, i, c) == k; i++) v.Add(new[] { i, c });
+		return h.Count >= v.Count ? h : v;
+	}
+
+	static void Exchange(int[,] colours, int[] swap)
+	{
+		int a = colours[swap[0], swap[1]];
+		colours[swap[0], swap[1]] = colours[swap[0] + swap[2], swap[1] + swap[3]];
+		colours[swap[0] + swap[2], swap[1] + swap[3]] = a;
+	}
+
+	/// <summary>
+	/// The line a swap makes, as board cells ordered top-left first: only one of the two swapped
+	/// candies may make a line.
+	/// </summary>
+	static List<BlockManager> LineAfterSwap(int[] swap)
+	{
+		int[,] colours = Colours();
+		Exchange(colours, swap);
+		List<int[]> a = LineThrough(colours, swap[0], swap[1]);
+		List<int[]> b = LineThrough(colours, swap[0] + swap[2], swap[1] + swap[3]);
+		List<int[]> line = a.Count >= 3 ? a : b;
+		return line.OrderBy(p => p[0]).ThenBy(p => p[1]).Select(p => GamePlay.instance._BlockList[p[0]][p[1]]).ToList();
+	}
+
+	/// <summary>
+	/// A swap {row, column, dr, dc} of two plain candies of different colours whose longest line is
+	/// exactly the given length (0: no line), made by one of them only, and that the filter
+	/// accepts; null if the board has none.
+	/// </summary>
+	static int[] FindSwap(int length, System.Func<List<BlockManager>, bool> filter = null)
+	{
+		int[,] colours = Colours();
+		for (int r = colours.GetLength(0) - 1; r >= 0; r--)
+		{
+			for (int c = 0; c < colours.GetLength(1); c++)
+			{
+				foreach (int[] d in new[] { new[] { 0, 1 }, new[] { 1, 0 } })
+				{
+					int[] swap = { r, c, d[0], d[1] };
+					int r2 = r + d[0], c2 = c + d[1];
+					if (r2 >= colours.GetLength(0) || c2 >= colours.GetLength(1) || colours[r, c] == 0 || colours[r2, c2] == 0 || colours[r, c] == colours[r2, c2])
+						continue;
+					Exchange(colours, swap);
+					int a = LineThrough(colours, r, c).Count, b = LineThrough(colours, r2, c2).Count;
+					Exchange(colours, swap);
+					bool fits = length == 0 ? a < 3 && b < 3 : (a == length && b < 3) || (b == length && a < 3);
+					if (fits && (filter == null || filter(LineAfterSwap(swap))))
+						return swap;
+				}
+			}
+		}
+		return null;
+	}
+
+	/// <summary>A swap of the candy at (r, c) with a neighbour, making a line if one does.</summary>
+	static int[] FindSwapWith(int r, int c)
+	{
+		int[,] colours = Colours();
+		colours[r, c] = Colour(r, c);
+		int[][] dirs = { new[] { 1, 0 }, new[] { 0, 1 }, new[] { 0, -1 }, new[] { -1, 0 } };
+		foreach (int[] d in dirs)
+		{
+			int[] swap = { r, c, d[0], d[1] };
+			if (At(colours, r + d[0], c + d[1]) == 0)
+				continue;
+			Exchange(colours, swap);
+			bool line = LineThrough(colours, r + d[0], c + d[1]).Count >= 3;
+			Exchange(colours, swap);
+			if (line)
+				return swap;
+		}
+		return new[] { r, c, 1, 0 };
+	}
+}
