@@ -98,6 +98,9 @@ public class EpisodeScreenManager : MonoBehaviour
 			EpisodeData._currentEpisodeNumber = Math.Max(1, UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.LastUnlokedLevel, string.Empty));
 		if (OnThemeChanged != null)
 			OnThemeChanged(EpisodeData._isSpecialEpisode);
+		// The running league tournament (a row of the tournaments table) is looked up each time the map shows.
+		if (DataBaseManager.instance != null)
+			DataBaseManager.instance.GetLeaderBoardTournamentDetails();
 		EnableNavigationbutton();
 		SetStatusForSaleButton();
 

@@ -82,6 +82,9 @@ public class GameProcess : MonoBehaviour
 		isHighScore = best == null || TotalLevelScore > best.LevelScore;
 		// A won level's points count in the running Blast tournament.
 		GameOnController.instance.EnterMatchAndSubmitScore(TotalLevelScore);
+		// The level's stars count towards the league entry, then in the running star tournament.
+		LeagueManager.Instance.UpdateTournamentEntryScore(GamePlay.instance.starsInLevel);
+		StarTournamentController.Instance.IncreamentTournamentScore(GamePlay.instance.starsInLevel);
 
 		MatchIndicator.instance.StopHint();
 		GamePlayUI.instance.HidePowerPanel();

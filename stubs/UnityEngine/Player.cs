@@ -69,6 +69,15 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The app goes to the background for that many real seconds (no frames run, the
+		/// real-time clock goes on) and comes back, with OnApplicationPause(true/false) as on a device.</summary>
+		public static void Background(float seconds)
+		{
+			Broadcast("OnApplicationPause", true);
+			Time.Suspend(seconds);
+			Broadcast("OnApplicationPause", false);
+		}
+
 		/// <summary>Drops the whole scene and every pending call, and starts the clock again (for tests).</summary>
 		public static void Reset()
 		{

@@ -34,6 +34,11 @@ namespace UnityEngine
 			fixedTime = time;
 		}
 
+		internal static void Suspend(float seconds)
+		{
+			realtimeSinceStartup += seconds;
+		}
+
 		internal static void LevelLoaded()
 		{
 			timeSinceLevelLoad = 0f;

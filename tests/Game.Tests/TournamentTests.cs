@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Amazon.DynamoDBv2;
+using Amazon.DynamoDBv2.Model;
+using LannoLin.Controllers;
+using UnityEngine;
+using Xunit;
+
+public class TournamentTests
+{
+	const string TournamentsTable = "icp_tournaments";
+	const string SlotTable = "icp_tournamentslot";
+
+	static string ServerTime(TimeSpan fromNow)
+	{
+		return (DateTime.UtcNow + fromNow).ToString("yyyy-MM-dd HH':'mm':'ss");
+	}
+
+	/// <summary>The league tournament row the live server holds: running since an hour, ending after the given time.</summary>
+	static void PutLeagueTournament(string id, string name, TimeSpan endsIn, int minimumScore)
+	{
+		LocalTables.Put(TournamentsTable, new Dictionary<string, AttributeValue> {
+			{ "Id", new AttributeValue { S = id } },
+			{ "TournamentName", new AttributeValue { S = name } },
+			{ "StartDate", new AttributeValue { S = ServerTime(TimeSpan.FromHours(-1)) } },
+			{ "EndDate", new AttributeValue { S = ServerTime(endsIn) } },
+			{ "MinimumScore", new AttributeValue { N = minimumScore.ToString() } },
+			{ "UpgradeValue", new AttributeValue { S = "Bronze_10;Silver_10" } },
+			{ "DegradeValue", new AttributeValue { S = "Bronze_50;Silver_50" } },
+			{ "UserCount", new AttributeValue { N = "0" } },
+			{ "UserLimit", new AttributeValue { N = "100" } } });
+	}
+
+	/// <summary>A rival's slot in the league tournament, in the Bronze league.</summary>
+	static void PutRival(string uid, string tournamentId, string name, string startTime, int score)
+	{
+		LocalTables.Put(SlotTable, new Dictionary<string, AttributeValue> {
+			{ "Unique_Id", new AttributeValue { S = uid } },
+			{ "Tournament_Id", new AttributeValue { S = tournamentId } },
+			{ "TournamentName", new AttributeValue { S = name } },
+			{ "UserName", new AttributeValue { S = uid } },
+			{ "StartTime", new AttributeValue { S = startTime } },
+			{ "League", new AttributeValue { S = "Bronze" } },
+			{ "SlotNo", new AttributeValue { N = "1" } },
+			{ "Score", new AttributeValue { N = score.ToString() } },
+			{ "isClaim", new AttributeValue { N = "0" } } });
+	}
+
+	/// <summary>Boots a returning player at the given level and opens the map (which looks up the tournaments).</summary>
+	static void OpenMap(int lastUnlockedLevel, Action seed)
+	{
+		Host.Boot();
+		seed();
+		MegaBonusManager.instance.ShowDailyBonus = false;
+		Constants.showHelp = false;
+		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
+		UserProfile.SetLastUnlokedLevel(lastUnlockedLevel);
+		Host.RunUntil(() => InputController.canInput, 5f);
+		Host.Tap("MainMenu/MainMenu-Content/btn-play");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+	}
+
+	/// <summary>Plays the furthest level from the map and wins it with three stars.</summary>
+	static void WinLevel()
+	{
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
+		GamePlay gp = GamePlay.instance;
+		gp.AddScore(gp.starScores.Max(), Vector3.zero);
+		// The board's win sequence ends so.
+		gp.gameComplete = true;
+		gp.sugerCrushComplete = true;
+		Host.RunUntil(() => Host.TopName == "LevelComplete" || Host.TopName == "LeaderBoardScreen", 10f);
+	}
+
+	[Fact]
+	public void AStarLeagueIsEnteredWithStarsRankedAmongItsRivalsAndRewardedAtItsEnd()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			string start = null;
+			OpenMap(2, () => {
+				PutLeagueTournament("7", "Star", TimeSpan.FromHours(2.1), 3);
+				start = LocalTables.Items(TournamentsTable)[0]["StartDate"].S;
+				PutRival("rival-a", "7", "Star", start, 30);
+				PutRival("rival-b", "7", "Star", start, 2);
+				LocalTables.Put("icp_Star_league_rewards", new Dictionary<string, AttributeValue> {
+					{ "LeagueType", new AttributeValue { S = "Bronze" } },
+					{ "Rank", new AttributeValue { N = "2" } },
+					{ "Rewards", new AttributeValue { S = "Coin_100" } } });
+			});
+			// The map found the running tournament: the league's entry counts down.
+			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
+			Assert.Equal(LeaderBoardTournaments.Star, LeagueManager.CurrentTournament);
+
+			// Three stars reach the entry minimum: the player gets a slot with them, among the rivals.
+			WinLevel();
+			StarTournamentController star = StarTournamentController.Instance;
+			Host.RunRealTime(() => star.isTournamentStarted && star.lstTournamentPlayersDetails.Count == 3, 10f);
+			Assert.Equal(3, Slot(UserProfile.uniqueId)["Score"].N.TryParseInt(0));
+			Assert.Equal(2, star.UserRank);
+
+			// The player leaves the game until the tournament is over: it ends, ranks the player
+			// second of three and fetches the rank's rewards in the player's league.
+			Player.Background((float)StarTournamentTimerController.Instance.TournamentRemainingTime + 1f);
+			Host.RunRealTime(() => star.doShowRewardScreen, 10f);
+			Assert.True(star.isTournamentCompleted);
+			Assert.Equal(2, PlayerPrefs.GetInt("League_UserRank", 0));
+			// A board this small promotes its top five.
+			Assert.Equal(1, PlayerPrefs.GetInt("League_ChangeStatusTo", -9));
+			Assert.Equal("Coin_100", PlayerPrefs.GetString("League_Star_Rewards", ""));
+		}
+	}
+
+	[Fact]
+	public void ATournamentEndingWithinTwoHoursIsNotOffered()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			OpenMap(2, () => PutLeagueTournament("8", "Star", TimeSpan.FromHours(1.5), 3));
+			float until = Time.time + 2f;
+			Host.RunRealTime(() => Time.time > until, 5f);
+			Assert.False(LeagueManager.Instance.DoEntryCountStarted);
+			Assert.Equal(LeaderBoardTournaments.None, LeagueManager.CurrentTournament);
+		}
+	}
+
+	[Fact]
+	public void APlayerWithNoLevelLeftToUnlockEntersNoStarTournament()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			OpenMap(4, () => PutLeagueTournament("7", "Star", TimeSpan.FromHours(3), 3));
+			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
+			WinLevel();
+			float until = Time.time + 2f;
+			Host.RunRealTime(() => Time.time > until, 5f);
+			Assert.Equal(3, PlayerPrefs.GetInt("League_EntryScore", 0));
+			Assert.False(StarTournamentController.Instance.isTournamentStarted);
+			Assert.Empty(LocalTables.Items(SlotTable));
+		}
+	}
+
+	static Dictionary<string, AttributeValue> Slot(string uid)
+	{
+		return LocalTables.Items(SlotTable).First(o => o["Unique_Id"].S == uid);
+	}
+}
