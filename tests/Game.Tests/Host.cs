@@ -21,8 +21,11 @@ public static class Host
 		return path;
 	}
 
-	/// <summary>Loads the boot scene and runs it to the main menu; returns the menu.</summary>
-	public static GameObject Boot(string dataPath = null)
+	/// <summary>
+	/// Loads the boot scene and runs it to the main menu; returns the menu. beforeScene runs once the
+	/// stand-ins are reset and before the scene wakes: what the outside services hold at start.
+	/// </summary>
+	public static GameObject Boot(string dataPath = null, Action beforeScene = null)
 	{
 		Player.Reset();
 		Amazon.DynamoDBv2.LocalTables.Reset();
@@ -31,6 +34,8 @@ public static class Host
 		GameOn.GameOnService.Reset();
 		Facebook.Unity.FB.ClearTestUser();
 		Application.persistentDataPath = dataPath ?? NewDataFolder();
+		if (beforeScene != null)
+			beforeScene();
 		GameObject menu = BootScene.Load();
 		RunUntil(() => StackManager.instance.PeekScreen() == menu, 10f);
 		return menu;
