@@ -63,7 +63,25 @@ public class EpisodeScreenManager : MonoBehaviour
 
 	void OnEnable()
 	{
+		StarTournamentController.OnTournamentDataFetched += OnLeagueChanged;
+		StarTournamentController.OnTournamentScreenStatus += OnStarLeagueScreen;
 		RestartStateManager();
+	}
+
+	void OnDisable()
+	{
+		StarTournamentController.OnTournamentDataFetched -= OnLeagueChanged;
+		StarTournamentController.OnTournamentScreenStatus -= OnStarLeagueScreen;
+	}
+
+	void OnLeagueChanged(bool running)
+	{
+		SetLeagueButtons();
+	}
+
+	void OnStarLeagueScreen(StarTournamentController.TournamentScreen screen)
+	{
+		SetLeagueButtons();
 	}
 
 	/// <summary>Queues a popup for the map; it shows when the map is on top and nothing else is pending.</summary>
@@ -103,6 +121,7 @@ public class EpisodeScreenManager : MonoBehaviour
 			DataBaseManager.instance.GetLeaderBoardTournamentDetails();
 		EnableNavigationbutton();
 		SetStatusForSaleButton();
+		SetLeagueButtons();
 
 		// The level frame: moved to the newly unlocked level, else placed on the newest one.
 		EpisodeScreenFrameMove frame = FindFrame();
@@ -277,6 +296,18 @@ public class EpisodeScreenManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>A league's button shows while the player has a slot in its tournament, until its rewards are claimed.</summary>
+	void SetLeagueButtons()
+	{
+		EpisodeScreen screen = GetComponent<EpisodeScreen>();
+		StarTournamentController star = StarTournamentController.Instance;
+		TournamentController blast = TournamentController.instance;
+		if (screen.btn_startournament != null && (star.isTournamentStarted || star.isTournamentCompleted || star.doShowRewardScreen))
+			screen.btn_startournament.gameObject.SetActive(true);
+		if (screen.btn_tournament != null && blast != null && (blast.isTournamentStarted || blast.isTournamentCompleted))
+			screen.btn_tournament.gameObject.SetActive(true);
+	}
+
 	/// <summary>The sale button shows until the sale offer was bought.</summary>
 	public void SetStatusForSaleButton()
 	{
@@ -284,14 +315,17 @@ public class EpisodeScreenManager : MonoBehaviour
 		sale.gameObject.SetActive(PlayerPrefs.GetInt("offerFinishedFor", 0) == 0);
 	}
 
-	/// <summary>Opens the league leaderboard over the map; fromButton locks taps while it opens.</summary>
+	/// <summary>Opens the running league's leaderboard over the map (the star league's while it runs
+	/// or waits for its rewards, else the Blast league's); fromButton locks taps while it opens.</summary>
 	public void ShowTournametLeaderboardScreen(bool fromButton)
 	{
 		if (!MapOnTop())
 			return;
 		if (fromButton && InputController.instance != null)
 			InputController.instance.DisableInputForDelay(0.5f);
-		StackManager.instance.SpawnUIScreen("TournamentScreen", false, 0.5f);
+		StarTournamentController star = StarTournamentController.Instance;
+		bool isStar = LeagueManager.CurrentTournament == LeaderBoardTournaments.Star || star.isTournamentStarted || star.isTournamentCompleted;
+		StackManager.instance.SpawnUIScreen(isStar ? "StarTournamentScreen" : "TournamentScreen", false, 0.5f);
 	}
 
 	public void TrophyTournamentManager_TrophyEvent(bool isRunning)

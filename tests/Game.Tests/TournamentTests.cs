@@ -112,6 +112,28 @@ public class TournamentTests
 			// A board this small promotes its top five.
 			Assert.Equal(1, PlayerPrefs.GetInt("League_ChangeStatusTo", -9));
 			Assert.Equal("Coin_100", PlayerPrefs.GetString("League_Star_Rewards", ""));
+
+			// The league's button on the map opens the standings; closing them opens the winner
+			// screen, whose Claim marks the slot claimed and gives the second rank's rewards.
+			int hammers = UserProfile.instance.GetPowerCount(1);
+			while (Host.TopName != "EpisodeScreen")
+			{
+				// The device's back key leaves the level's screens.
+				StackManager.instance.OnBackButtonPressed();
+				Player.Step(1f);
+			}
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+			Host.Tap("EpisodeScreen/left-side-panel/btn-startournament");
+			Host.RunUntil(() => Host.TopName == "StarTournamentScreen" && InputController.canInput, 5f);
+			Host.RunRealTime(() => GameObject.Find("StarTournamentScreen/MainContent/Container/Content/content/PlayerContainer") != null, 10f);
+			Host.Tap("StarTournamentScreen/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "League_Winner_Rewards", 5f);
+			Player.Step(1.5f);
+			Assert.Equal("2", GameObject.Find("League_Winner_Rewards/MainContent/Panel/badge/txt-badge").GetComponent<UnityEngine.UI.Text>().text);
+			Host.Tap("League_Winner_Rewards/MainContent/btn-claim");
+			Host.RunRealTime(() => Host.TopName == "EpisodeScreen", 10f);
+			Assert.Equal("1", Slot(UserProfile.uniqueId)["isClaim"].N);
+			Assert.Equal(hammers + 2, UserProfile.instance.GetPowerCount(1));
 		}
 	}
 
