@@ -764,13 +764,20 @@ public partial class GamePlay : MonoBehaviour
 		return list;
 	}
 
-	/// <summary>Every cell with a candy of the same colour as this cell's candy.</summary>
+	/// <summary>
+	/// The targets of a rainbow blast from this cell: every cell with a candy of its candy's colour,
+	/// less candies already being cleared or powers that have fired. The rainbow counts as fired
+	/// from here on: it lets go of its place in destroyedObject while its targets clear, and a
+	/// stripe among them would otherwise set it off again, and it the stripe, without end.
+	/// </summary>
 	public List<BlockManager> GetAllSameTypedObject (BlockManager block)
 	{
 		if (block == null || block._Candy == null || block._Candy.name.Length < 7)
 			return new List<BlockManager> ();
 		List<BlockManager> list = GetAllSameTypedObject (block._Candy.name.Substring (0, 7));
 		list.Remove (block);
+		list.RemoveAll (bm => destroyedObject.Contains (bm._Candy) || firedPowers.Contains (bm._Candy));
+		firedPowers.Add (block._Candy);
 		return list;
 	}
 
@@ -926,7 +933,7 @@ public partial class GamePlay : MonoBehaviour
 				if (candy != null) {
 					yield return StartCoroutine (DestroyThisCandy (bm, cases [i]));
 					// A power that fired stays on its cell until here.
-					if (bm._Candy != null && bm._Candy == candy && selfLeavingTags.Contains (candy.tag) && destroyedObject.Contains (candy))
+					if (bm._Candy != null && bm._Candy == candy && selfLeavingTags.Contains (candy.tag) && HasBlasted (candy))
 						RemoveCandyFromBlock (bm, true);
 				}
 				if (!affectedColumns.Contains (bm._ColumnID))
@@ -938,10 +945,18 @@ public partial class GamePlay : MonoBehaviour
 		// Anything a chain left half-cleared goes now.
 		foreach (List<BlockManager> row in _BlockList) {
 			foreach (BlockManager bm in row) {
-				if (bm != null && bm._Candy != null && destroyedObject.Contains (bm._Candy) && selfLeavingTags.Contains (bm._Candy.tag))
+				if (bm != null && bm._Candy != null && HasBlasted (bm._Candy) && selfLeavingTags.Contains (bm._Candy.tag))
 					RemoveCandyFromBlock (bm, true);
 			}
 		}
+	}
+
+	// A power is done once it is being cleared or has fired: while its blast resolves it takes
+	// itself out of destroyedObject, so only firedPowers still tells that it went off. One left on
+	// its cell would stay a power that blasts cannot reach and matches keep setting off.
+	bool HasBlasted (GameObject candy)
+	{
+		return destroyedObject.Contains (candy) || firedPowers.Contains (candy);
 	}
 
 	/// <summary>Empties a cell: its candy is recycled and the cell type moves to its empty form.</summary>
@@ -1188,7 +1203,8 @@ public partial class GamePlay : MonoBehaviour
 
 	/// <summary>
 	/// Settles the column of a cell after a side fill: candies above fall in and, with refill,
-	/// new candies top it up.
+	/// new candies top it up. The board lists are updated at once (the side fill's second pass and
+	/// the next match check read them); the wait only lets the candies land.
 	/// </summary>
 	public IEnumerator ArrangeThisColumn (BlockManager block, bool refill, bool checkMatch)
 	{
@@ -1196,7 +1212,6 @@ public partial class GamePlay : MonoBehaviour
 			yield break;
 		if (refill)
 			UpdateThisColumn (block._ColumnID);
-		yield return new WaitForSeconds (BlockMoveTime);
 		// Cells under the filled cell may still be empty: they wait for the next side fill.
 		for (int i = block._RowID + 1; i < TotalRowCount; i++) {
 			BlockManager bm = _BlockList [i] [block._ColumnID];
@@ -1206,8 +1221,11 @@ public partial class GamePlay : MonoBehaviour
 				break;
 			}
 		}
-		if (checkMatch && !affectedBlock.Contains (block))
-			affectedBlock.Add (block);
+		// Staged like the refilled cells: the next match check takes it into affectedBlock. Put
+		// straight into affectedBlock while a check runs, it would stop the end of the move.
+		if (checkMatch && !affectedBlockTemp.Contains (block))
+			affectedBlockTemp.Add (block);
+		yield return new WaitForSeconds (BlockMoveTime);
 	}
 	#endregion
 

@@ -88,13 +88,14 @@ public class PlayTests
 		// Level 1 without its lesson: row 3 is red, red, blue, red with a red candy above the blue.
 		StartLevelFromMap(1);
 		GameObject swiped = GamePlay.instance._BlockList[2][4]._Candy;
+		BlockManager end = GamePlay.instance._BlockList[3][4];
+		bool striped = false;
 
-		Swipe(2, 4, 1, 0);
+		// Watched frame by frame: a later line from the falling candies may set the stripe off.
+		Swipe(2, 4, 1, 0, () => striped |= end._Candy == swiped && (swiped.tag == "1" || swiped.tag == "2"));
 
-		GameObject striped = GamePlay.instance._BlockList[3][4]._Candy;
-		Assert.Same(swiped, striped);
-		Assert.Contains(striped.tag, new[] { "1", "2" });
-		Assert.Equal(1, GamePlay.CandyColour(striped));
+		Assert.True(striped, "no striped candy where the swipe ended");
+		Assert.Equal(1, GamePlay.CandyColour(swiped));
 	}
 
 	[Fact]
@@ -120,12 +121,16 @@ public class PlayTests
 		// Level 3 orders 15 red (candy 1) and 15 yellow (candy 3).
 		StartLevelFromMap(3);
 		GamePlay gp = GamePlay.instance;
-		int[] swap = FindSwap(3, line => GamePlay.CandyColour(line[0]._Candy) == 1);
+		int[] swap = FindSwap(3, line => line.Count(b => GamePlay.CandyColour(b._Candy) == 1) >= 2)
+			?? FindSwap(3, line => line.Count(b => GamePlay.CandyColour(b._Candy) == 3) >= 2);
+		Assert.NotNull(swap);
+		bool red = LineAfterSwap(swap).Count(b => GamePlay.CandyColour(b._Candy) == 1) >= 2;
 
 		Swipe(swap[0], swap[1], swap[2], swap[3]);
 
-		Assert.True(gp.candy1Counter >= 3);
-		Assert.Equal((15 - gp.candy1Counter).ToString(), gp.candy1Txt.text);
+		int counted = red ? gp.candy1Counter : gp.candy3Counter;
+		Assert.True(counted >= 3);
+		Assert.Equal((15 - counted).ToString(), (red ? gp.candy1Txt : gp.candy3Txt).text);
 	}
 
 	[Fact]
@@ -203,15 +208,17 @@ public class PlayTests
 	/// Drags the candy at (r, c) one cell towards (r + dr, c + dc) and lets the turn play out.
 	/// Returns the cells seen without a candy meanwhile.
 	/// </summary>
-	static HashSet<BlockManager> Swipe(int r, int c, int dr, int dc)
+	static HashSet<BlockManager> Swipe(int r, int c, int dr, int dc, System.Action eachFrame = null)
 	{
 		HashSet<BlockManager> emptied = new HashSet<BlockManager>();
 		Vector3 start = GameProcess.instance.boardCam.WorldToScreenPoint(GamePlay.instance._BlockList[r][c]._Block.position);
 		Input.HostSwipe(new Vector2(start.x, start.y), new Vector2(dc * CellPixels, -dr * CellPixels));
 		for (float t = 0f; !(GamePlay.instance.gameOver || GamePlay.instance.gameComplete || (InputController.canInput && !GamePlay.instance.isAutoMatchOn)); t += 1f / 30f)
 		{
-			Assert.True(t < 20f, "the turn did not end");
+			Assert.True(t < 20f, "the turn did not end: input " + InputController.canInput + ", auto match " + GamePlay.instance.isAutoMatchOn + ", move finished " + GamePlay.instance.finishMoveCalled);
 			Player.Step(1f / 30f);
+			if (eachFrame != null)
+				eachFrame();
 			emptied.UnionWith(Cells().Where(b => b.IsCandyBlock && b._Candy == null));
 		}
 		return emptied;
