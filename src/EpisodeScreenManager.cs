@@ -92,6 +92,12 @@ public class EpisodeScreenManager : MonoBehaviour
 		popupQueue.Add(popup);
 	}
 
+	/// <summary>Drops the popups waiting for the map (a new scene starts without any).</summary>
+	public static void ClearPopupQueue()
+	{
+		popupQueue.Clear();
+	}
+
 	public void RestartStateManager()
 	{
 		if (!gameObject.activeInHierarchy)

@@ -48,9 +48,9 @@ public class TournamentTests
 	}
 
 	/// <summary>Boots a returning player at the given level and opens the map (which looks up the tournaments).</summary>
-	static void OpenMap(int lastUnlockedLevel, Action seed)
+	static void OpenMap(int lastUnlockedLevel, Action seed, Action beforeScene = null, string firstScreen = "EpisodeScreen")
 	{
-		Host.Boot();
+		Host.Boot(null, beforeScene);
 		seed();
 		MegaBonusManager.instance.ShowDailyBonus = false;
 		Constants.showHelp = false;
@@ -58,7 +58,7 @@ public class TournamentTests
 		UserProfile.SetLastUnlokedLevel(lastUnlockedLevel);
 		Host.RunUntil(() => InputController.canInput, 5f);
 		Host.Tap("MainMenu/MainMenu-Content/btn-play");
-		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+		Host.RunUntil(() => Host.TopName == firstScreen && InputController.canInput, 5f);
 	}
 
 	/// <summary>Plays the furthest level from the map and wins it with three stars.</summary>
@@ -117,11 +117,7 @@ public class TournamentTests
 			// screen, whose Claim marks the slot claimed and gives the second rank's rewards.
 			int hammers = UserProfile.instance.GetPowerCount(1);
 			while (Host.TopName != "EpisodeScreen")
-			{
-				// The device's back key leaves the level's screens.
-				StackManager.instance.OnBackButtonPressed();
-				Player.Step(1f);
-			}
+				BackKey();
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 			Host.Tap("EpisodeScreen/left-side-panel/btn-startournament");
 			Host.RunUntil(() => Host.TopName == "StarTournamentScreen" && InputController.canInput, 5f);
@@ -164,6 +160,46 @@ public class TournamentTests
 			Assert.False(StarTournamentController.Instance.isTournamentStarted);
 			Assert.Empty(LocalTables.Items(SlotTable));
 		}
+	}
+
+	[Fact]
+	public void TheBlastTournamentIsJoinedFromItsPopupScoredByALevelAndItsPrizeAwardedAtItsEnd()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			OpenMap(2, () => { }, () => {
+				GameOn.GameOnService.Prize coins = new GameOn.GameOnService.Prize("first", "Coins", "DEVELOPER", 1, 1);
+				coins.Description = "Coin_100";
+				GameOn.GameOnService.SetTournament("blast-1", "Blast", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(40), coins);
+				GameOn.GameOnService.AddRival("rival", 10);
+			}, "GameOnBlastTournament");
+			// The running tournament's start popup shows on the map; Participate joins it.
+			Host.Tap("GameOnBlastTournament/MainContent/btn-participate");
+			Host.RunUntil(() => GameOnController.instance.isGameOnTournamentRunning, 5f);
+			while (Host.TopName != "EpisodeScreen")
+				BackKey();
+
+			// A won level's points are submitted: the player leads the rival.
+			WinLevel();
+			int score = GameProcess.instance.TotalLevelScore;
+			Host.RunUntil(() => PlayerPrefs.GetInt("GameOnCurrentScore", 0) == score, 5f);
+			Assert.True(score > 10);
+
+			// The tournament ends: the first rank's prize is awarded and its rewards are due on the
+			// winner screen.
+			GameOn.GameOnService.EndTournament();
+			Host.RunUntil(() => GameOnController.instance.doShowRewardScreen, 60f);
+			RewardDetails reward = Assert.Single(GameOnController.instance.RewardListData);
+			Assert.Equal(GameRewardType.Coin, reward.Id);
+			Assert.Equal(100, reward.Value);
+		}
+	}
+
+	/// <summary>The device's back key, as the player leaves the level's screens.</summary>
+	static void BackKey()
+	{
+		StackManager.instance.OnBackButtonPressed();
+		Player.Step(1f);
 	}
 
 	static Dictionary<string, AttributeValue> Slot(string uid)

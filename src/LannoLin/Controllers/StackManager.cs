@@ -47,6 +47,8 @@ namespace LannoLin.Controllers
 		void Awake()
 		{
 			instance = this;
+			// A new scene starts with no popups waiting for the map.
+			EpisodeScreenManager.ClearPopupQueue();
 		}
 
 		void OnDestroy()
