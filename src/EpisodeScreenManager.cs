@@ -63,7 +63,25 @@ public class EpisodeScreenManager : MonoBehaviour
 
 	void OnEnable()
 	{
+		StarTournamentController.OnTournamentDataFetched += OnLeagueChanged;
+		StarTournamentController.OnTournamentScreenStatus += OnStarLeagueScreen;
 		RestartStateManager();
+	}
+
+	void OnDisable()
+	{
+		StarTournamentController.OnTournamentDataFetched -= OnLeagueChanged;
+		StarTournamentController.OnTournamentScreenStatus -= OnStarLeagueScreen;
+	}
+
+	void OnLeagueChanged(bool running)
+	{
+		SetLeagueButtons();
+	}
+
+	void OnStarLeagueScreen(StarTournamentController.TournamentScreen screen)
+	{
+		SetLeagueButtons();
 	}
 
 	/// <summary>Queues a popup for the map; it shows when the map is on top and nothing else is pending.</summary>
@@ -72,6 +90,12 @@ public class EpisodeScreenManager : MonoBehaviour
 		if (popup == null || popupQueue.Any(item => item.name == popup.name))
 			return;
 		popupQueue.Add(popup);
+	}
+
+	/// <summary>Drops the popups waiting for the map (a new scene starts without any).</summary>
+	public static void ClearPopupQueue()
+	{
+		popupQueue.Clear();
 	}
 
 	public void RestartStateManager()
@@ -98,8 +122,12 @@ public class EpisodeScreenManager : MonoBehaviour
 			EpisodeData._currentEpisodeNumber = Math.Max(1, UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.LastUnlokedLevel, string.Empty));
 		if (OnThemeChanged != null)
 			OnThemeChanged(EpisodeData._isSpecialEpisode);
+		// The running league tournament (a row of the tournaments table) is looked up each time the map shows.
+		if (DataBaseManager.instance != null)
+			DataBaseManager.instance.GetLeaderBoardTournamentDetails();
 		EnableNavigationbutton();
 		SetStatusForSaleButton();
+		SetLeagueButtons();
 
 		// The level frame: moved to the newly unlocked level, else placed on the newest one.
 		EpisodeScreenFrameMove frame = FindFrame();
@@ -274,6 +302,18 @@ public class EpisodeScreenManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>A league's button shows while the player has a slot in its tournament, until its rewards are claimed.</summary>
+	void SetLeagueButtons()
+	{
+		EpisodeScreen screen = GetComponent<EpisodeScreen>();
+		StarTournamentController star = StarTournamentController.Instance;
+		TournamentController blast = TournamentController.instance;
+		if (screen.btn_startournament != null && (star.isTournamentStarted || star.isTournamentCompleted || star.doShowRewardScreen))
+			screen.btn_startournament.gameObject.SetActive(true);
+		if (screen.btn_tournament != null && blast != null && (blast.isTournamentStarted || blast.isTournamentCompleted))
+			screen.btn_tournament.gameObject.SetActive(true);
+	}
+
 	/// <summary>The sale button shows until the sale offer was bought.</summary>
 	public void SetStatusForSaleButton()
 	{
@@ -281,14 +321,17 @@ public class EpisodeScreenManager : MonoBehaviour
 		sale.gameObject.SetActive(PlayerPrefs.GetInt("offerFinishedFor", 0) == 0);
 	}
 
-	/// <summary>Opens the league leaderboard over the map; fromButton locks taps while it opens.</summary>
+	/// <summary>Opens the running league's leaderboard over the map (the star league's while it runs
+	/// or waits for its rewards, else the Blast league's); fromButton locks taps while it opens.</summary>
 	public void ShowTournametLeaderboardScreen(bool fromButton)
 	{
 		if (!MapOnTop())
 			return;
 		if (fromButton && InputController.instance != null)
 			InputController.instance.DisableInputForDelay(0.5f);
-		StackManager.instance.SpawnUIScreen("TournamentScreen", false, 0.5f);
+		StarTournamentController star = StarTournamentController.Instance;
+		bool isStar = LeagueManager.CurrentTournament == LeaderBoardTournaments.Star || star.isTournamentStarted || star.isTournamentCompleted;
+		StackManager.instance.SpawnUIScreen(isStar ? "StarTournamentScreen" : "TournamentScreen", false, 0.5f);
 	}
 
 	public void TrophyTournamentManager_TrophyEvent(bool isRunning)
