@@ -92,7 +92,40 @@ public class GameProcess : MonoBehaviour
 		yield return new WaitForSeconds(resultDelay);
 
 		GamePlayUI.instance.isGamePaused = true;
+		RecordWin();
 		StackManager.instance.SpawnUIScreen("LevelComplete", false, 0.7f);
+	}
+
+	/// <summary>
+	/// Saves the won level (best score and stars kept, moves left, finish time) for the
+	/// level-complete screen, which reads it as levData, and unlocks the next level when this was
+	/// the furthest one; the map then moves its frame on to it.
+	/// </summary>
+	void RecordWin()
+	{
+		string theme = UserProfile.instance.GetCurrentRunningSpecialTheme();
+		LevelData data = UserProfile.instance.GetLevelData(UserProfile.CurrentLevel, theme);
+		if (data == null)
+		{
+			data = new LevelData();
+			data.Unique_Id = UserProfile.uniqueId;
+			data.LevelNo = UserProfile.CurrentLevel;
+			data.EpisodeNumber = UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.CurrentLevel, theme);
+		}
+		data.LevelScore = Mathf.Max(data.LevelScore, TotalLevelScore);
+		data.LevelStar = Mathf.Max(data.LevelStar, GamePlay.instance.starsInLevel);
+		data.status = 1;
+		data.RemainingMoves = GamePlayUI.instance.moveCount;
+		data.CompTime = System.DateTime.UtcNow.ToString("o");
+		UserProfile.instance.SaveLevelData(data, theme);
+		LevelTournament_LevelComplete.levData = data;
+
+		if (string.IsNullOrEmpty(theme) && UserProfile.CurrentLevel == UserProfile.LastUnlokedLevel && UserProfile.CurrentLevel < UserProfile.TotalLevels)
+		{
+			UserProfile.SetLastUnlokedLevel(UserProfile.CurrentLevel + 1);
+			if (EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData != null)
+				EpisodeScreenManager.instance.EpisodeData._unlockLevel = true;
+		}
 	}
 
 	IEnumerator OnLevelFailed()

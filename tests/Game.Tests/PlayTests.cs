@@ -50,6 +50,8 @@ public class PlayTests
 		Assert.True(gp.gameComplete && !gp.gameOver);
 		Assert.True(gp.levelScore >= gp.targetScore);
 		Host.RunUntil(() => Host.TopName == "LevelComplete", 30f);
+		Assert.Equal(2, UserProfile.LastUnlokedLevel);
+		Assert.Equal(gp.levelScore, UserProfile.instance.GetLevelData(1).LevelScore);
 	}
 
 	[Fact]
@@ -136,7 +138,7 @@ public class PlayTests
 	[Fact]
 	public void AStoneNextToALineLosesALayerAndItsLastLayerFreesTheCell()
 	{
-		// Level 4: double stones (11) and single stones (14) on row 4, 7 layers in all.
+		// Level 4: double stones (11) and single stones (14) on row 6, 7 layers in all.
 		StartLevelFromMap(4);
 		GamePlay gp = GamePlay.instance;
 		Assert.Equal(7, gp.stoneCounter);
