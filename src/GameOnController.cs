@@ -405,6 +405,9 @@ public class GameOnController : Singleton<GameOnController>
 		if (!queuedPopups.Add(screenName + ":" + TournamentId))
 			return;
 		EpisodeScreenManager.AddDetailsInPopupList(new PopupQueue(screenName, true, PopupPriority.Ghost));
+		// A map already showing goes on with its queue, as the tournament screens do when they close.
+		if (EpisodeScreenManager.instance != null)
+			EpisodeScreenManager.instance.CheckForTournamentPopup();
 	}
 
 	/// <summary>Claims the prizes won and gives their in-game rewards.</summary>

@@ -185,13 +185,21 @@ public class TournamentTests
 			Host.RunUntil(() => PlayerPrefs.GetInt("GameOnCurrentScore", 0) == score, 5f);
 			Assert.True(score > 10);
 
-			// The tournament ends: the first rank's prize is awarded and its rewards are due on the
-			// winner screen.
+			// Back on the map, the tournament ends: the first rank's prize is awarded and the winner
+			// screen shows over the map, whose Claim gives the prize's rewards.
+			while (Host.TopName != "EpisodeScreen")
+				BackKey();
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+			int coins = UserProfile.GetFreeGold();
 			GameOn.GameOnService.EndTournament();
 			Host.RunUntil(() => GameOnController.instance.doShowRewardScreen, 60f);
 			RewardDetails reward = Assert.Single(GameOnController.instance.RewardListData);
 			Assert.Equal(GameRewardType.Coin, reward.Id);
 			Assert.Equal(100, reward.Value);
+			Host.RunUntil(() => Host.TopName == "GameOnTournament_WinnerNew" && InputController.canInput, 5f);
+			Host.Tap("GameOnTournament_WinnerNew/MainContent/btn-claim");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen", 5f);
+			Assert.Equal(coins + 100, UserProfile.GetFreeGold());
 		}
 	}
 

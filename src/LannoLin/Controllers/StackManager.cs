@@ -317,6 +317,11 @@ namespace LannoLin.Controllers
 				DoCheckTournamentCloseFlow = false;
 				SpawnUIScreen("LevelTournament_Closed", false);
 			}
+			else if (top.name == "EpisodeScreen" && EpisodeScreenManager.instance != null)
+			{
+				// Back on the map: its queued popups go on.
+				EpisodeScreenManager.instance.callOtherPopupcode();
+			}
 		}
 
 		/// <summary>Hides the map (prespawned or in the stack) when a level starts from the pre-level screen.</summary>
