@@ -41,6 +41,30 @@ public static class Host
 		return menu;
 	}
 
+	/// <summary>
+	/// Boots a returning player (past the intro, today's daily reward taken) with levels 1-2 open, and
+	/// opens the map with the main menu's Play.
+	/// </summary>
+	public static void OpenMap()
+	{
+		Boot();
+		MegaBonusManager.instance.ShowDailyBonus = false;
+		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
+		UserProfile.SetLastUnlokedLevel(2);
+		RunUntil(() => InputController.canInput, 5f);
+		Tap("MainMenu/MainMenu-Content/btn-play");
+		RunUntil(() => TopName == "EpisodeScreen" && InputController.canInput, 5f);
+	}
+
+	/// <summary>From the map, plays level 1 through its pre-level screen.</summary>
+	public static void StartLevel1()
+	{
+		Tap("EpisodeScreen/EpisodeZoom/Container/Level-1");
+		RunUntil(() => TopName == "BoostScreen" && InputController.canInput, 5f);
+		Tap("BoostScreen/BoostScreen-Content/btn-play");
+		RunUntil(() => TopName == "GamePlay" && InputController.canInput, 10f);
+	}
+
 	/// <summary>Runs the frame loop until the condition holds; fails after the given game seconds.</summary>
 	public static void RunUntil(Func<bool> condition, float seconds)
 	{

@@ -11,19 +11,8 @@ public class LeaderboardTests
 	/// <summary>Boots a returning player, starts Level-1 from the map and, as a win does, opens its leaderboard with the score.</summary>
 	static Transform OpenLeaderBoardAfterLevel1(int score)
 	{
-		Host.Boot();
-		// The boot scene's leaderboard manager (asked of BootScene in NOTES.md).
-		Assert.NotNull(LeaderBoardManager_LC.Instance);
-		MegaBonusManager.instance.ShowDailyBonus = false;
-		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
-		UserProfile.SetLastUnlokedLevel(2);
-		Host.RunUntil(() => InputController.canInput, 5f);
-		Host.Tap("MainMenu/MainMenu-Content/btn-play");
-		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
-		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-1");
-		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
-		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
-		Host.RunUntil(() => Host.TopName == "GamePlay", 5f);
+		Host.OpenMap();
+		Host.StartLevel1();
 
 		LevelComplete.levData = new LevelData { LevelNo = 1, LevelScore = score, LevelStar = 2 };
 		GameObject screen = StackManager.instance.SpawnUIScreen("LeaderBoardScreen");

@@ -4,22 +4,10 @@ using Xunit;
 
 public class MapTests
 {
-	/// <summary>Boots a returning player (today's daily reward taken) with levels 1-2 open, and opens the map.</summary>
-	static void OpenMap()
-	{
-		Host.Boot();
-		MegaBonusManager.instance.ShowDailyBonus = false;
-		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
-		UserProfile.SetLastUnlokedLevel(2);
-		Host.RunUntil(() => InputController.canInput, 5f);
-		Host.Tap("MainMenu/MainMenu-Content/btn-play");
-		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
-	}
-
 	[Fact]
 	public void ALevelButtonOpensThePreLevelScreenWhosePlayStartsTheLevel()
 	{
-		OpenMap();
+		Host.OpenMap();
 
 		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-1");
 		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
@@ -33,7 +21,7 @@ public class MapTests
 	[Fact]
 	public void ALifeIsSpentToStartALevelAndComesBackOnTheRefillTimer()
 	{
-		OpenMap();
+		Host.OpenMap();
 		LifeController lives = LifeController.instance;
 		Assert.Equal(lives.maxLives, lives.livesCount);
 		// A short refill time (a scene setting), so the level need not run for half an hour.
@@ -54,7 +42,7 @@ public class MapTests
 	[Fact]
 	public void ALockedLevelOrNoLifeLeftOpensNoPreLevelScreen()
 	{
-		OpenMap();
+		Host.OpenMap();
 		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-3");
 		Player.Step(1f);
 		Assert.Equal("EpisodeScreen", Host.TopName);
@@ -69,7 +57,7 @@ public class MapTests
 	[Fact]
 	public void UnlimitedLivesStartALevelWithNoLifeLeftAndSpendNone()
 	{
-		OpenMap();
+		Host.OpenMap();
 		LifeController.instance.ReduceLife(LifeController.instance.maxLives);
 		UserProfile.instance.InFinteLife(3600);
 

@@ -4,22 +4,6 @@ using Xunit;
 
 public class RewardsTests
 {
-	/// <summary>A returning player (today's daily reward taken) starts level 1 from the map; the spin wheel is the rescue's.</summary>
-	static void StartLevel()
-	{
-		Host.Boot();
-		MegaBonusManager.instance.ShowDailyBonus = false;
-		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
-		UserProfile.SetLastUnlokedLevel(2);
-		Host.RunUntil(() => InputController.canInput, 5f);
-		Host.Tap("MainMenu/MainMenu-Content/btn-play");
-		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
-		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-1");
-		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
-		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
-		Host.RunUntil(() => Host.TopName == "GamePlay" && InputController.canInput, 10f);
-	}
-
 	[Fact]
 	public void TheDailyRewardPopupGivesItsRewardWhenABoxIsOpened()
 	{
@@ -37,7 +21,9 @@ public class RewardsTests
 	[Fact]
 	public void TheSpinWheelGivesExtraMoves()
 	{
-		StartLevel();
+		// The spin wheel is the rescue's, in a level.
+		Host.OpenMap();
+		Host.StartLevel1();
 		int moves = GamePlayUI.instance.moveCount;
 
 		// As the rescue screen's spin button does.
@@ -70,7 +56,8 @@ public class RewardsTests
 	[Fact]
 	public void AfterTheFreeSpinTheWheelCostsCoinsAndWithoutThemOpensTheShop()
 	{
-		StartLevel();
+		Host.OpenMap();
+		Host.StartLevel1();
 		// What the free spin leaves behind: the next free one is a while away.
 		PlayerPrefs.SetString("PaidSpinEndTime", System.DateTime.UtcNow.AddHours(1).ToString());
 		int price = FirebaseController.remoteConfig.spin_purchase_coin;
