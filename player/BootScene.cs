@@ -39,6 +39,7 @@ public static class BootScene
 		typeof(LifeController),
 		typeof(MegaBonusManager),
 		typeof(TournamentController),
+		typeof(TournamentTimerController),
 		typeof(GameOnController),
 		typeof(LeaderBoardManager_LC),
 		typeof(ParticleSpawner),

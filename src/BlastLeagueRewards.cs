@@ -3,13 +3,13 @@ using Amazon.DynamoDBv2.DataModel;
 [DynamoDBTable("icp_blast_league_rewards")]
 public class BlastLeagueRewards
 {
-    /// <summary>
-    /// Hash key only, so a league type holds a single rank and reward row.
-    /// </summary>
     [DynamoDBHashKey]
     public string LeagueType;
 
-    [DynamoDBProperty]
+    /// <summary>
+    /// Range key pairs with LeagueType, one reward row per rank within each league, as the rewards are loaded.
+    /// </summary>
+    [DynamoDBRangeKey]
     public int Rank;
 
     [DynamoDBProperty]

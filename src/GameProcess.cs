@@ -82,9 +82,13 @@ public class GameProcess : MonoBehaviour
 		isHighScore = best == null || TotalLevelScore > best.LevelScore;
 		// A won level's points count in the running Blast tournament.
 		GameOnController.instance.EnterMatchAndSubmitScore(TotalLevelScore);
-		// The level's stars count towards the league entry, then in the running star tournament.
-		LeagueManager.Instance.UpdateTournamentEntryScore(GamePlay.instance.starsInLevel);
+		// The level's stars (its points in the Blast league) count towards the league entry, then
+		// in the running star (Blast league) tournament.
+		LeagueManager.Instance.UpdateTournamentEntryScore(LeagueManager.CurrentTournament == LeaderBoardTournaments.Blast ? TotalLevelScore : GamePlay.instance.starsInLevel);
 		StarTournamentController.Instance.IncreamentTournamentScore(GamePlay.instance.starsInLevel);
+		TournamentController.instance.IncreamentTournamentScore(TotalLevelScore);
+		// A won gift level opens its box when the map shows.
+		LevelGiftEventController.Instance.CheckIfGiftLevelCompleted(UserProfile.CurrentLevel);
 
 		MatchIndicator.instance.StopHint();
 		GamePlayUI.instance.HidePowerPanel();

@@ -134,6 +134,44 @@ public class TournamentTests
 	}
 
 	[Fact]
+	public void TheBlastLeagueIsEnteredWithALevelsPointsAndTiedScoresShareARankAtItsEnd()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			string start = null;
+			OpenMap(2, () => {
+				PutLeagueTournament("9", "Blast", TimeSpan.FromHours(2.1), 1);
+				start = LocalTables.Items(TournamentsTable)[0]["StartDate"].S;
+				PutRival("rival-a", "9", "Blast", start, 1000000);
+			// The Blast league is for players at least 20 levels short of the game's last level:
+			// downloaded episodes made it 40 levels long.
+			}, () => PlayerPrefs.SetInt("TotalLevels", 40));
+			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
+			Assert.Equal(LeaderBoardTournaments.Blast, LeagueManager.CurrentTournament);
+
+			// A won level's points enter the league: the player's slot holds them.
+			WinLevel();
+			int score = GameProcess.instance.TotalLevelScore;
+			TournamentController blast = TournamentController.instance;
+			Host.RunRealTime(() => blast.isTournamentStarted && blast.lstTournamentPlayersDetails.Count == 2, 10f);
+			Assert.Equal(score, Slot(UserProfile.uniqueId)["Score"].N.TryParseInt(0));
+
+			// A rival ties the player: at the end both share the second rank, whose rewards are due.
+			PutRival("rival-b", "9", "Blast", start, score);
+			LocalTables.Put("icp_blast_league_rewards", new Dictionary<string, AttributeValue> {
+				{ "LeagueType", new AttributeValue { S = "Bronze" } },
+				{ "Rank", new AttributeValue { N = "2" } },
+				{ "Rewards", new AttributeValue { S = "Coin_50" } } });
+			Player.Background((float)TournamentTimerController.instance.TournamentRemainingTime + 1f);
+			Host.RunRealTime(() => blast.doShowRewardScreen, 10f);
+			Assert.Equal(2, PlayerPrefs.GetInt("League_UserRank", 0));
+			Assert.Equal("Coin_50", PlayerPrefs.GetString("League_Blast_Rewards", ""));
+			// The running league is kept in a static, which the next boot in this process keeps.
+			blast.ResetTournamentData();
+		}
+	}
+
+	[Fact]
 	public void ATournamentEndingWithinTwoHoursIsNotOffered()
 	{
 		using (PhpServer server = new PhpServer())
