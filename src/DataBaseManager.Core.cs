@@ -719,6 +719,82 @@ public partial class DataBaseManager : MonoBehaviour
 	}
 	#endregion
 
+	#region Level gift event
+	/// <summary>
+	/// Looked up each time the map shows. A gift event the player holds is restored once a
+	/// session, and a box reached by a won level is queued for the map; without one, the running
+	/// event (the one row of the gift event table whose StartDate..EndDate holds the server time)
+	/// is given to the player, who then sees its start popup.
+	/// </summary>
+	public void GetLevelGiftEventDetails()
+	{
+		LevelGiftEventController gift = LevelGiftEventController.Instance;
+		if (!string.IsNullOrEmpty(gift.GiftEventLevels))
+		{
+			if (!giftEventRestored)
+				gift.InitLevelGiftEvent();
+			giftEventRestored = true;
+			QueueLevelGiftPopups();
+			return;
+		}
+		giftEventRestored = true;
+		if (!CanSync || UserProfile.LastUnlokedLevel <= Constants.GiftTournamentMinlevel)
+			return;
+		string now = IpAddressManager.instance.GetCurrentServerTime().ToString("yyyy-MM-dd HH':'mm':'ss");
+		ScanRequest request = new ScanRequest {
+			TableName = GiftEventTableName,
+			ExpressionAttributeValues = new Dictionary<string, AttributeValue>() { { ":val", new AttributeValue { S = now } } },
+			FilterExpression = "StartDate <= :val AND EndDate > :val"
+		};
+		_client.ScanAsync(request, (result) => {
+			if (result.Exception != null) {
+				LogError("GetLevelGiftEventDetails", result.Exception);
+				return;
+			}
+			// As for the level tournament, only one running event is given; overlapping ones give none.
+			if (result.Response.Items.Count != 1 || !string.IsNullOrEmpty(gift.GiftEventLevels))
+				return;
+			Dictionary<string, AttributeValue> row = result.Response.Items[0];
+			string excluded = GiftEventValue(row, "GoogleExcludeVersions");
+			if (excluded != string.Empty && excluded.Contains(UserProfile.instance.AppVersion))
+				return;
+			string id = GiftEventValue(row, "Id");
+			string end = GiftEventValue(row, "EndDate");
+			double hours = GiftEventValue(row, "Duration") != string.Empty ? double.Parse(GiftEventValue(row, "Duration"), CultureInfo.InvariantCulture) : 0;
+			if (hours <= 0)
+				hours = (DateTime.Parse(end) - IpAddressManager.instance.GetCurrentServerTime()).TotalHours;
+			gift.GiftEventCompletionTime = end;
+			if (GiftEventValue(row, "Rewards") != string.Empty)
+				gift.GiftEventRewards = GiftEventValue(row, "Rewards");
+			PlayerPrefs.SetString("GiftEventId", id);
+			gift.AssignLevelGiftEvent(GiftEventValue(row, "Level_CapLimit_1"), GiftEventValue(row, "Level_CapLimit_2"), GiftEventValue(row, "Level_CapLimit_3"), id.TryParseInt(0), hours);
+			QueueLevelGiftPopups();
+		});
+	}
+
+	bool giftEventRestored = false;
+
+	static string GiftEventValue(Dictionary<string, AttributeValue> row, string name)
+	{
+		AttributeValue value;
+		if (!row.TryGetValue(name, out value))
+			return string.Empty;
+		return value.S ?? value.N ?? string.Empty;
+	}
+
+	/// <summary>The gift event's popups wait for the map: its start, a reached box, its end.</summary>
+	void QueueLevelGiftPopups()
+	{
+		LevelGiftEventController gift = LevelGiftEventController.Instance;
+		string popup = gift.doShowRewardScreen && gift.GetCompletedLevelRewardDetails() != null ? "LevelGiftEventWinner" : gift.doShowCloseScreen ? "LevelGiftEventClose" : gift.doShowStartScreen ? "LevelGiftEventStart" : null;
+		if (popup == null)
+			return;
+		EpisodeScreenManager.AddDetailsInPopupList(new PopupQueue(popup, true, PopupPriority.RuntimeCondition));
+		if (EpisodeScreenManager.instance != null)
+			EpisodeScreenManager.instance.CheckForTournamentPopup();
+	}
+	#endregion
+
 	#region Level leaderboard
 	/// <summary>
 	/// Finds players around the player's furthest level (as reference rivals for the level

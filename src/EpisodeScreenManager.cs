@@ -124,7 +124,11 @@ public class EpisodeScreenManager : MonoBehaviour
 			OnThemeChanged(EpisodeData._isSpecialEpisode);
 		// The running league tournament (a row of the tournaments table) is looked up each time the map shows.
 		if (DataBaseManager.instance != null)
+		{
 			DataBaseManager.instance.GetLeaderBoardTournamentDetails();
+			// So is the level gift event.
+			DataBaseManager.instance.GetLevelGiftEventDetails();
+		}
 		EnableNavigationbutton();
 		SetStatusForSaleButton();
 		SetLeagueButtons();

@@ -294,6 +294,7 @@ public class LevelGiftEventController : Singleton<LevelGiftEventController>
 
     public void OnTimerStopped()
     {
+        doCheckGiftEvent = false;
         if (LevelGiftEventController.OnLevelGiftTimerStopped != null)
             LevelGiftEventController.OnLevelGiftTimerStopped();
         // Completion is only raised while gifts remain unclaimed.

@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Amazon.DynamoDBv2;
+using Amazon.DynamoDBv2.Model;
+using LannoLin.Controllers;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The level gift event and the level tournament, on the DynamoDB tables.</summary>
+public class EventTests
+{
+	const string GiftTable = "icp_gift_tournament_details";
+
+	static string ServerTime(TimeSpan fromNow)
+	{
+		return (DateTime.UtcNow + fromNow).ToString("yyyy-MM-dd HH':'mm':'ss");
+	}
+
+	/// <summary>The gift event row the live server holds: the wood box on the current level, the others on the next
+	/// (the game ships four levels, and the gold box must lie before the last).</summary>
+	static void PutGiftEvent(int id, TimeSpan endsIn)
+	{
+		LocalTables.Put(GiftTable, new Dictionary<string, AttributeValue> {
+			{ "Id", new AttributeValue { N = id.ToString() } },
+			{ "StartDate", new AttributeValue { S = ServerTime(TimeSpan.FromHours(-1)) } },
+			{ "EndDate", new AttributeValue { S = ServerTime(endsIn) } },
+			{ "Level_CapLimit_1", new AttributeValue { S = "0_1" } },
+			{ "Level_CapLimit_2", new AttributeValue { S = "1_2" } },
+			{ "Level_CapLimit_3", new AttributeValue { S = "1_2" } },
+			{ "Rewards", new AttributeValue { S = "hammer_2;Rainbow_1,PlusOne_1;InfiniteLife_1,BombPlus_1" } },
+			{ "Duration", new AttributeValue { N = endsIn.TotalHours.ToString(System.Globalization.CultureInfo.InvariantCulture) } },
+			{ "TotalUsers", new AttributeValue { N = "0" } },
+			{ "UserLimit", new AttributeValue { N = "100" } } });
+	}
+
+	/// <summary>Boots a returning player at the given level and opens the map, which looks up the events.</summary>
+	static void OpenMap(int lastUnlockedLevel, Action seed, string firstScreen = "EpisodeScreen")
+	{
+		Host.Boot();
+		seed();
+		MegaBonusManager.instance.ShowDailyBonus = false;
+		Constants.showHelp = false;
+		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
+		UserProfile.SetLastUnlokedLevel(lastUnlockedLevel);
+		Host.RunUntil(() => InputController.canInput, 5f);
+		Host.Tap("MainMenu/MainMenu-Content/btn-play");
+		Host.RunRealTime(() => Host.TopName == firstScreen && InputController.canInput, 10f);
+	}
+
+	/// <summary>Plays the furthest level from the map, wins it and leaves its screens for the map.</summary>
+	static void WinLevel()
+	{
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
+		GamePlay gp = GamePlay.instance;
+		gp.AddScore(gp.starScores.Max(), Vector3.zero);
+		gp.gameComplete = true;
+		gp.sugerCrushComplete = true;
+		Host.RunUntil(() => Host.TopName == "LevelComplete" || Host.TopName == "LeaderBoardScreen", 10f);
+		// Back to the map, unless an event's popup opens over it first.
+		while (Host.TopName != "EpisodeScreen" && !Host.TopName.StartsWith("LevelGift"))
+		{
+			StackManager.instance.OnBackButtonPressed();
+			Player.Step(1f);
+		}
+	}
+
+	static int Counter(string table, string name)
+	{
+		AttributeValue value;
+		return LocalTables.Items(table)[0].TryGetValue(name, out value) ? value.N.TryParseInt(0) : 0;
+	}
+
+	[Fact]
+	public void AGiftEventIsGivenOnTheMapItsBoxOpenedByAWonLevelAndClosedAtItsEnd()
+	{
+		int minimum = Constants.GiftTournamentMinlevel;
+		Constants.GiftTournamentMinlevel = 0;
+		try
+		{
+			using (PhpServer server = new PhpServer())
+			{
+				// The map finds the running event: its start popup names the three box levels.
+				OpenMap(2, () => PutGiftEvent(3, TimeSpan.FromHours(3)), "LevelGiftEventStart");
+				LevelGiftEventController gift = LevelGiftEventController.Instance;
+				Assert.Equal("2,3,3", gift.GiftEventLevels);
+				Assert.InRange(LevelGiftEventTimerController.Instance.RemainingTime, 3 * 3600 - 30, 3 * 3600);
+				Assert.Equal(1, Counter(GiftTable, "TotalUsers"));
+				Host.RunUntil(() => InputController.canInput, 5f);
+				Host.Tap("LevelGiftEventStart/MainContent/btn-ok");
+				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+				// Winning the first box's level opens the wood box on the map: its two hammers are given.
+				int hammers = UserProfile.instance.GetPowerCount(2);
+				WinLevel();
+				Host.RunUntil(() => Host.TopName == "LevelGiftEventWinner" && InputController.canInput, 5f);
+				Assert.Equal(hammers + 2, UserProfile.instance.GetPowerCount(2));
+				Assert.Equal("0,3,3", PlayerPrefs.GetString("GiftEventLevels", ""));
+				Host.Tap("LevelGiftEventWinner/MainContent/btn-close");
+				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+				// The player is away until the event is over: the next time the map shows, its
+				// end popup clears it and the server counts one box opened.
+				Player.Background((float)LevelGiftEventTimerController.Instance.RemainingTime + 1f);
+				Host.RunUntil(() => gift.doShowCloseScreen, 5f);
+				WinLevel();
+				Host.RunUntil(() => Host.TopName == "LevelGiftEventClose", 5f);
+				Assert.Equal(string.Empty, gift.GiftEventLevels);
+				Host.RunRealTime(() => Counter(GiftTable, "Gifts_1_Completed") == 1, 5f);
+			}
+		}
+		finally
+		{
+			Constants.GiftTournamentMinlevel = minimum;
+		}
+	}
+}
