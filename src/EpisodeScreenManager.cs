@@ -126,8 +126,11 @@ public class EpisodeScreenManager : MonoBehaviour
 		if (DataBaseManager.instance != null)
 		{
 			DataBaseManager.instance.GetLeaderBoardTournamentDetails();
-			// So is the level gift event.
+			// So are the level gift event and the level tournament.
 			DataBaseManager.instance.GetLevelGiftEventDetails();
+			DataBaseManager.instance.GetLevelTournamentDetails();
+			// And the trophy and candy tournaments.
+			DataBaseManager.instance.GetTrophyTournamentDetails();
 		}
 		EnableNavigationbutton();
 		SetStatusForSaleButton();

@@ -87,6 +87,8 @@ public class TournamentManager : Singleton<TournamentManager>
     /// </summary>
     public string GetNewLevelSlotId(TournamentTypes currentType)
     {
+        if (TournamentLevelSlotDetails == null)
+            TournamentLevelSlotDetails = Resources.Load<TournamentLevelsManager>("DataFiles/TournamentLevelsManager");
         // Max throws on an empty list, and the null check below comes after this dereference.
         int maxSeqId = TournamentLevelSlotDetails.lstAllSlots.Max(o => o.seqId);
         if (TournamentLevelSlotDetails != null)

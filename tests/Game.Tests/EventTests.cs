@@ -11,6 +11,7 @@ using Xunit;
 public class EventTests
 {
 	const string GiftTable = "icp_gift_tournament_details";
+	const string LevelTournamentTable = "icp_level_tournament";
 
 	static string ServerTime(TimeSpan fromNow)
 	{
@@ -30,6 +31,19 @@ public class EventTests
 			{ "Level_CapLimit_3", new AttributeValue { S = "1_2" } },
 			{ "Rewards", new AttributeValue { S = "hammer_2;Rainbow_1,PlusOne_1;InfiniteLife_1,BombPlus_1" } },
 			{ "Duration", new AttributeValue { N = endsIn.TotalHours.ToString(System.Globalization.CultureInfo.InvariantCulture) } },
+			{ "TotalUsers", new AttributeValue { N = "0" } },
+			{ "UserLimit", new AttributeValue { N = "100" } } });
+	}
+
+	/// <summary>A level tournament row the live server holds, running since an hour.</summary>
+	static void PutLevelTournament(int id, string type, TimeSpan endsIn)
+	{
+		LocalTables.Put(LevelTournamentTable, new Dictionary<string, AttributeValue> {
+			{ "Id", new AttributeValue { N = id.ToString() } },
+			{ "EventType", new AttributeValue { S = type } },
+			{ "StartDate", new AttributeValue { S = ServerTime(TimeSpan.FromHours(-1)) } },
+			{ "EndDate", new AttributeValue { S = ServerTime(endsIn) } },
+			{ "Rewards", new AttributeValue { S = "Coin_100,InfiniteLife_1" } },
 			{ "TotalUsers", new AttributeValue { N = "0" } },
 			{ "UserLimit", new AttributeValue { N = "100" } } });
 	}
@@ -115,6 +129,49 @@ public class EventTests
 		finally
 		{
 			Constants.GiftTournamentMinlevel = minimum;
+		}
+	}
+
+	[Fact]
+	public void ALevelTournamentIsStartedFromTheMapTimedAndClosedAtItsEnd()
+	{
+		int minimum = Constants.LevelTournamentMinlevel;
+		Constants.LevelTournamentMinlevel = 1;
+		try
+		{
+			using (PhpServer server = new PhpServer())
+			{
+				// The map finds the running tournament: five levels of the first slot, its rewards,
+				// its timer running to the row's end; the server counts the player in.
+				OpenMap(2, () => PutLevelTournament(5, "Level_5", TimeSpan.FromHours(3)));
+				LevelTournamentManager tournament = LevelTournamentManager.Instance;
+				Host.RunRealTime(() => tournament.IsTournamentActivated, 10f);
+				Assert.Equal(TournamentTypes.Level_5, tournament.CurrentTournamentDetails.tournamentType);
+				Assert.Equal(5, tournament.CurrentTournamentDetails.totalLevels);
+				Assert.Equal("1_1", tournament.CurrentTournamentDetails.levelSlot);
+				Assert.Equal(new[] { GameRewardType.Coin, GameRewardType.InfiniteLife }, tournament.CurrentTournamentDetails.rewards.Select(r => r.Id));
+				Assert.InRange(LevelTournamentTimer.Instance.RemainingTime, 3 * 3600 - 30, 3 * 3600);
+				Assert.Contains(TournamentTypes.Level_5, TournamentManager.Instance.CurrentActiveTournaments);
+				Host.RunRealTime(() => Counter(LevelTournamentTable, "TotalUsers") == 1, 5f);
+
+				// The player is away until it is over: back on the map its end popup shows, and
+				// closing it stops the tournament.
+				Player.Background((float)LevelTournamentTimer.Instance.RemainingTime + 1f);
+				Host.RunUntil(() => StackManager.instance.DoCheckTournamentCloseFlow, 5f);
+				Host.Tap("EpisodeScreen/btn-play");
+				Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+				StackManager.instance.OnBackButtonPressed();
+				Host.RunUntil(() => Host.TopName == "LevelTournament_Closed" && InputController.canInput, 5f);
+				Host.Tap("LevelTournament_Closed/MainContent/btn-close");
+				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && GameObject.Find("LevelTournament_Closed") == null, 5f);
+				Assert.False(tournament.IsTournamentActivated);
+				Assert.Equal(string.Empty, TournamentManager.Instance.RunningTournamentName);
+				Assert.False(PlayerPrefs.HasKey("LevelTournamentDetails"));
+			}
+		}
+		finally
+		{
+			Constants.LevelTournamentMinlevel = minimum;
 		}
 	}
 }
