@@ -719,6 +719,68 @@ public partial class DataBaseManager : MonoBehaviour
 	}
 	#endregion
 
+	#region Trophy tournament
+	/// <summary>
+	/// Looked up each time the map shows. A trophy tournament the player holds is restored once a
+	/// session; without one, the running tournament (the one row of its table whose
+	/// StartDate..EndDate holds the server time) is started. Its screen waits for the map when it
+	/// is new to the player or a level changed the player's trophy status.
+	/// </summary>
+	public void GetTrophyTournamentDetails()
+	{
+		TrophyTournamentManager trophy = TrophyTournamentManager.Instance;
+		if (PlayerPrefs.HasKey("TrophyTournamentEndTime"))
+		{
+			if (!trophyTournamentRestored)
+				trophy.InitTrophyTournament();
+			trophyTournamentRestored = true;
+			QueueTrophyTournamentPopup();
+			return;
+		}
+		trophyTournamentRestored = true;
+		if (!CanSync || UserProfile.LastUnlokedLevel <= Constants.TrophyTournamentMinlevel)
+			return;
+		string now = IpAddressManager.instance.GetCurrentServerTime().ToString("yyyy-MM-dd HH':'mm':'ss");
+		ScanRequest request = new ScanRequest {
+			TableName = TrophyTournamentTableName,
+			ExpressionAttributeValues = new Dictionary<string, AttributeValue>() { { ":val", new AttributeValue { S = now } } },
+			FilterExpression = "StartDate <= :val AND EndDate > :val"
+		};
+		_client.ScanAsync(request, (result) => {
+			if (result.Exception != null) {
+				LogError("GetTrophyTournamentDetails", result.Exception);
+				return;
+			}
+			// Only one running tournament is started; overlapping ones start none.
+			if (result.Response.Items.Count != 1 || PlayerPrefs.HasKey("TrophyTournamentEndTime"))
+				return;
+			Dictionary<string, AttributeValue> row = result.Response.Items[0];
+			TrophyTournamentDetails details = new TrophyTournamentDetails();
+			details.Id = GiftEventValue(row, "Id").TryParseInt(0);
+			details.StartDate = GiftEventValue(row, "StartDate");
+			details.EndDate = GiftEventValue(row, "EndDate");
+			details.Rewards = GiftEventValue(row, "Rewards");
+			details.GoogleExcludeVersions = GiftEventValue(row, "GoogleExcludeVersions");
+			if (details.GoogleExcludeVersions != string.Empty && details.GoogleExcludeVersions.Contains(UserProfile.instance.AppVersion))
+				return;
+			trophy.StartTropyTournament(details);
+			QueueTrophyTournamentPopup();
+		});
+	}
+
+	bool trophyTournamentRestored = false;
+
+	void QueueTrophyTournamentPopup()
+	{
+		TrophyTournamentManager trophy = TrophyTournamentManager.Instance;
+		if (!trophy.isTrophyStart || (PlayerPrefs.HasKey("TrophyTournamentPopup") && trophy.GetTrophyStatus() == trophy.TrophyStatusCount))
+			return;
+		EpisodeScreenManager.AddDetailsInPopupList(new PopupQueue("TrophyTournament", true, PopupPriority.RuntimeCondition));
+		if (EpisodeScreenManager.instance != null)
+			EpisodeScreenManager.instance.CheckForTournamentPopup();
+	}
+	#endregion
+
 	#region Level gift event
 	/// <summary>
 	/// Looked up each time the map shows. A gift event the player holds is restored once a

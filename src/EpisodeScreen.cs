@@ -89,6 +89,17 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 		onPagingButton(current - 1);
 	}
 
+	/// <summary>The trophy tournament's button: its screen, whose main button then plays the newest level.</summary>
+	public void OnTrophyButtonPressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		isTrophyBtnPressed = true;
+		StackManager.instance.SpawnUIScreen("TrophyTournament", false, 0.5f);
+	}
+
 	public void OnShopButtonPressed(Transform clickedButton)
 	{
 		if (!InputController.canInput)

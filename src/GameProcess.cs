@@ -89,6 +89,8 @@ public class GameProcess : MonoBehaviour
 		TournamentController.instance.IncreamentTournamentScore(TotalLevelScore);
 		// A won gift level opens its box when the map shows.
 		LevelGiftEventController.Instance.CheckIfGiftLevelCompleted(UserProfile.CurrentLevel);
+		// A won newest level counts in the running trophy tournament.
+		RecordTrophy();
 
 		MatchIndicator.instance.StopHint();
 		GamePlayUI.instance.HidePowerPanel();
@@ -130,6 +132,21 @@ public class GameProcess : MonoBehaviour
 			if (EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData != null)
 				EpisodeScreenManager.instance.EpisodeData._unlockLevel = true;
 		}
+	}
+
+	/// <summary>
+	/// The trophy tournament counts the newest levels won in a row (PlayerPrefs "TrophyStatus" as
+	/// "count_level"). The level is no longer pending: one still pending at the next start was lost.
+	/// </summary>
+	void RecordTrophy()
+	{
+		TrophyTournamentManager trophy = TrophyTournamentManager.Instance;
+		PlayerPrefs.DeleteKey("TrophyLevelStatus");
+		int count = trophy.GetTrophyStatus();
+		if (!trophy.isTrophyStart || TournamentManager.Instance.IsTournamentLevelRunning || UserProfile.instance.GetCurrentRunningSpecialTheme() != string.Empty
+			|| UserProfile.CurrentLevel < UserProfile.LastUnlokedLevel || UserProfile.CurrentLevel <= trophy.GetLastTrophyLevel())
+			return;
+		PlayerPrefs.SetString("TrophyStatus", (count + 1) + "_" + UserProfile.CurrentLevel);
 	}
 
 	IEnumerator OnLevelFailed()

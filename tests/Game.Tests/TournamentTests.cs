@@ -241,6 +241,80 @@ public class TournamentTests
 		}
 	}
 
+	/// <summary>
+	/// The trophy tournament's row (running since an hour) and, before the scene wakes, a game
+	/// downloaded to 40 levels whose levels 26 and 27 (past the tournament's minimum) are on the device.
+	/// </summary>
+	static void PutTrophyTournament(TimeSpan endsIn, string rewards)
+	{
+		LocalTables.Put("icp_trophy_tournament", new Dictionary<string, AttributeValue> {
+			{ "Id", new AttributeValue { N = "3" } },
+			{ "StartDate", new AttributeValue { S = ServerTime(TimeSpan.FromHours(-1)) } },
+			{ "EndDate", new AttributeValue { S = ServerTime(endsIn) } },
+			{ "Rewards", new AttributeValue { S = rewards } },
+			{ "TotalUsers", new AttributeValue { N = "0" } } });
+	}
+
+	/// <summary>A game of 40 levels whose levels 26 and 27 (copies of the first) are in its Resources.</summary>
+	static void FortyLevels()
+	{
+		PlayerPrefs.SetInt("TotalLevels", 40);
+		string root = Host.NewDataFolder();
+		foreach (string file in System.IO.Directory.GetFiles(Resources.Root, "*", System.IO.SearchOption.AllDirectories))
+		{
+			string copy = System.IO.Path.Combine(root, System.IO.Path.GetRelativePath(Resources.Root, file));
+			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(copy));
+			System.IO.File.Copy(file, copy);
+		}
+		foreach (int n in new[] { 26, 27 })
+			System.IO.File.Copy(System.IO.Path.Combine(root, "Xmls", "Levels", "Level-1.xml"), System.IO.Path.Combine(root, "Xmls", "Levels", "Level-" + n + ".xml"));
+		Resources.Root = root;
+	}
+
+	[Fact]
+	public void ATrophyTournamentCountsTheNewestLevelsWonAndItsTrophysPowersGoIntoTheNextLevelUntilItsEnd()
+	{
+		using (PhpServer server = new PhpServer())
+		try
+		{
+			// The map starts the running tournament and shows its screen at once.
+			OpenMap(26, () => PutTrophyTournament(TimeSpan.FromHours(5), "PlusOne_1;hammer_1,PlusOne_1;Bomb_1,hammer_1,PlusOne_1"),
+				FortyLevels, "TrophyTournament");
+			Assert.True(TrophyTournamentManager.Instance.isTrophyStart);
+			Assert.Equal("1", LocalTables.Items("icp_trophy_tournament")[0]["TotalUsers"].N);
+			Host.Tap("TrophyTournament/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+			// The newest level won: the bar fills to the bronze trophy, which shows its powers.
+			WinLevel();
+			Assert.Equal("1_26", PlayerPrefs.GetString("TrophyStatus", ""));
+			while (Host.TopName != "EpisodeScreen" && Host.TopName != "TrophyTournament")
+				BackKey();
+			Host.RunUntil(() => Host.TopName == "Trophy_Reward" && InputController.canInput, 10f);
+			Assert.Equal(1, TrophyTournamentManager.Instance.GetCurrentTrophyNO());
+			Host.Tap("Trophy_Reward/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+			// The bronze trophy's power comes into the next level.
+			Host.Tap("EpisodeScreen/btn-play");
+			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+			Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+			Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
+			Assert.Equal(1, Assert.Single(GameProcess.instance.TrophyPowerDetails).power_id);
+			Assert.Equal(27, UserProfile.CurrentLevel);
+
+			// The tournament's end clears its progress.
+			Player.Background((float)Trophy_Timer.Instance.TrophyTime + 1f);
+			Player.Step(2f);
+			Assert.False(TrophyTournamentManager.Instance.isTrophyStart);
+			Assert.False(PlayerPrefs.HasKey("TrophyStatus"));
+		}
+		finally
+		{
+			Resources.Root = null;
+		}
+	}
+
 	/// <summary>The device's back key, as the player leaves the level's screens.</summary>
 	static void BackKey()
 	{
