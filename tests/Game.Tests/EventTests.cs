@@ -174,4 +174,75 @@ public class EventTests
 			Constants.LevelTournamentMinlevel = minimum;
 		}
 	}
+
+	/// <summary>Lets the map's table lookups answer.</summary>
+	static void SettleMap()
+	{
+		float until = Time.time + 2f;
+		Host.RunRealTime(() => Time.time > until, 5f);
+	}
+
+	[Fact]
+	public void NoGiftEventIsGivenBelowItsMinimumLevelNorWithUnderTwoHoursLeft()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			// At the shipped minimum (level 15) a level-2 player is given nothing.
+			OpenMap(2, () => PutGiftEvent(3, TimeSpan.FromHours(3)));
+			SettleMap();
+			Assert.Equal(string.Empty, LevelGiftEventController.Instance.GiftEventLevels);
+			Assert.Equal(0, Counter(GiftTable, "TotalUsers"));
+		}
+		int minimum = Constants.GiftTournamentMinlevel;
+		Constants.GiftTournamentMinlevel = 0;
+		try
+		{
+			using (PhpServer server = new PhpServer())
+			{
+				// An event ending within two hours is not started, and nothing of it is stored.
+				OpenMap(2, () => PutGiftEvent(4, TimeSpan.FromHours(1.5)));
+				SettleMap();
+				Assert.Equal(string.Empty, PlayerPrefs.GetString("GiftEventLevels", ""));
+				Assert.False(LevelGiftEventController.Instance.doShowStartScreen);
+				Assert.Equal(0, Counter(GiftTable, "TotalUsers"));
+			}
+		}
+		finally
+		{
+			Constants.GiftTournamentMinlevel = minimum;
+		}
+	}
+
+	[Fact]
+	public void NoLevelTournamentStartsBelowItsMinimumLevelNorWhenTwoOverlap()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			// At the shipped minimum (level 20) a level-2 player is given nothing.
+			OpenMap(2, () => PutLevelTournament(5, "Level_5", TimeSpan.FromHours(3)));
+			SettleMap();
+			Assert.False(LevelTournamentManager.Instance.IsTournamentActivated);
+			Assert.Equal(0, Counter(LevelTournamentTable, "TotalUsers"));
+		}
+		int minimum = Constants.LevelTournamentMinlevel;
+		Constants.LevelTournamentMinlevel = 1;
+		try
+		{
+			using (PhpServer server = new PhpServer())
+			{
+				// Two tournaments running at once: neither is started.
+				OpenMap(2, () => {
+					PutLevelTournament(5, "Level_5", TimeSpan.FromHours(3));
+					PutLevelTournament(6, "Level_10", TimeSpan.FromHours(4));
+				});
+				SettleMap();
+				Assert.False(LevelTournamentManager.Instance.IsTournamentActivated);
+				Assert.False(PlayerPrefs.HasKey("LevelTournamentDetails"));
+			}
+		}
+		finally
+		{
+			Constants.LevelTournamentMinlevel = minimum;
+		}
+	}
 }
