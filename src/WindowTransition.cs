@@ -1,17 +1,21 @@
 using System.Collections;
+using System.Reflection;
 using LannoLin.Controllers;
 using UnityEngine;
 
 /// <summary>
 /// Open and close animation of a popup window: it grows in when shown and shrinks out on
 /// OnWindowDespawn. After shrinking, a window still in the screen stack (or prespawned) is
-/// hidden so it can come back; one taken off the stack is destroyed.
+/// hidden so it can come back; one taken off the stack is destroyed. The open animation's events
+/// (shownEvents) are called on the window's components when it has grown in.
 /// </summary>
 public class WindowTransition : MonoBehaviour
 {
 	public float spawnTime = 0.25f;
 	public float despawnTime = 0.2f;
 	public float startScale = 0.7f;
+	/// <summary>Methods of the window's components called by name, in order, once it has grown in; a coroutine is started by name.</summary>
+	public string[] shownEvents = new string[0];
 
 	Vector3 restScale = Vector3.one;
 	bool isDespawning = false;
@@ -25,7 +29,25 @@ public class WindowTransition : MonoBehaviour
 	{
 		isDespawning = false;
 		StopAllCoroutines();
-		StartCoroutine(ScaleTo(restScale * startScale, restScale, spawnTime));
+		StartCoroutine(Spawn());
+	}
+
+	IEnumerator Spawn()
+	{
+		yield return StartCoroutine(ScaleTo(restScale * startScale, restScale, spawnTime));
+		foreach (string method in shownEvents)
+		{
+			foreach (MonoBehaviour behaviour in GetComponents<MonoBehaviour>())
+			{
+				MethodInfo info = behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
+				if (info == null)
+					continue;
+				if (info.ReturnType == typeof(IEnumerator))
+					behaviour.StartCoroutine(method);
+				else
+					info.Invoke(behaviour, null);
+			}
+		}
 	}
 
 	public void OnWindowDespawn()

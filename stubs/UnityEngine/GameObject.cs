@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.GameObject: a named object in the scene with a Transform, components, active
 // flag, tag and layer. A missing component asked for with GetComponent is added on the spot as a blank
-// placeholder (what the unwritten scene or prefab would have held), unless the type is abstract.
+// placeholder (what the unwritten scene or prefab would have held), unless the type is abstract; such an Image
+// gets a blank sprite named after its object.
 using System;
 using System.Collections.Generic;
 
@@ -226,7 +227,16 @@ namespace UnityEngine
 				return null;
 			Component c = FindComponent(type);
 			if (c == null && CanPlaceholder(type) && !m_destroyed)
-				c = AddComponent(type);
+				c = PlaceholderArt(AddComponent(type));
+			return c;
+		}
+
+		// An image the unwritten prefab held shows its art: a blank sprite named after its object.
+		static Component PlaceholderArt(Component c)
+		{
+			UI.Image image = c as UI.Image;
+			if (image != null && (object)image.sprite == null)
+				image.sprite = (Sprite)FieldRules.Placeholder(typeof(Sprite), c.gameObject.name, c.gameObject);
 			return c;
 		}
 
@@ -234,7 +244,7 @@ namespace UnityEngine
 		{
 			Component c = FindComponent(typeof(T));
 			if (c == null && CanPlaceholder(typeof(T)) && !m_destroyed)
-				c = AddComponent(typeof(T));
+				c = PlaceholderArt(AddComponent(typeof(T)));
 			return c == null ? default(T) : (T)(object)c;
 		}
 

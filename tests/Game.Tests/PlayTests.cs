@@ -47,21 +47,71 @@ public class PlayTests
 		Assert.True(gp.gameComplete && !gp.gameOver);
 		Assert.True(gp.levelScore >= gp.targetScore);
 		Host.RunUntil(() => Host.TopName == "LevelComplete", 30f);
+		int score = gp.levelScore, stars = gp.starsInLevel;
 		Assert.Equal(2, UserProfile.LastUnlokedLevel);
-		Assert.Equal(gp.levelScore, UserProfile.instance.GetLevelData(1).LevelScore);
+		Assert.Equal(score, UserProfile.instance.GetLevelData(1).LevelScore);
+
+		// The result screen shows the level's stars and counts its score up.
+		LevelTournament_LevelComplete result = StackManager.instance.PeekScreen().GetComponent<LevelTournament_LevelComplete>();
+		Host.RunUntil(() => result.ScoreText.text == score.ToString("##,#", System.Globalization.CultureInfo.InvariantCulture), 10f);
+		Assert.InRange(stars, 1, 3);
+		Assert.Equal(stars, new[] { result.star1, result.star2, result.star3 }.Count(s => s.Find("star_levelComplete").gameObject.activeSelf));
+		Assert.Equal("Level 1 complete", result.levelTitle.text);
+
+		// Next: back on the map, where level 2 is open.
+		Host.RunUntil(() => InputController.canInput, 5f);
+		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+		Assert.Null(GamePlay.instance);
+		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-2");
+		Host.RunUntil(() => Host.TopName == "BoostScreen", 5f);
+		Assert.Equal(2, UserProfile.CurrentLevel);
 	}
 
 	[Fact]
-	public void RunningOutOfMovesBeforeTheObjectiveOpensTheRescue()
+	public void RunningOutOfMovesOpensTheRescueThenTheFailScreenToRetryOrLeave()
 	{
 		StartLevelFromMap(2);
+		int moves = GamePlayUI.instance.moveCount;
+		RunOutOfMovesAndRefuseTheRescue();
+		// The fail screen lists the objective left: the jelly still on the board.
+		LevelTournament_10_LevelFail fail = StackManager.instance.PeekScreen().GetComponent<LevelTournament_10_LevelFail>();
+		Assert.Equal("Level 2 failed", fail.transform.Find("LevelFailed-Content/MainContent/Top-Panel/Image-Header/Text").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Contains(fail.ObjectiveTemplate.parent.Cast<Transform>(), o => o.gameObject.activeSelf && o.GetChild(1).GetComponent<UnityEngine.UI.Text>().text == GamePlay.instance.jellyCounter.ToString());
+
+		// Retry: the level's pre-level screen over the map, then the level again for one more life.
+		int lives = LifeController.instance.livesCount;
+		Host.Tap("LevelFail/LevelFailed-Content/MainContent/Bottom-Panel/btn-replay");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 10f);
+		Assert.Null(GamePlay.instance);
+		Assert.True(GameObject.Find("EpisodeScreen").activeInHierarchy);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && !GamePlayUI.instance.isHelpOnScreen, 10f);
+		Settle();
+		Assert.Equal(2, UserProfile.CurrentLevel);
+		Assert.Equal(moves, GamePlayUI.instance.moveCount);
+		Assert.Equal(lives - 1, LifeController.instance.livesCount);
+
+		// Close: back on the map.
+		RunOutOfMovesAndRefuseTheRescue();
+		Host.Tap("LevelFail/LevelFailed-Content/MainContent/Top-Panel/btn-close");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+		Assert.Null(GamePlay.instance);
+		Player.Step(1f);
+		Assert.Equal("EpisodeScreen", Host.TopName);
+	}
+
+	/// <summary>Plays the last move without reaching the objective, then closes the rescue offer.</summary>
+	static void RunOutOfMovesAndRefuseTheRescue()
+	{
 		GamePlayUI.instance.moveCount = 1;
 		int[] swap = FindSwap(3);
 		Swipe(swap[0], swap[1], swap[2], swap[3]);
-
 		Assert.True(GamePlay.instance.gameOver);
 		Assert.Equal(0, GamePlayUI.instance.moveCount);
-		Host.RunUntil(() => Host.TopName == "Rescue", 10f);
+		Host.RunUntil(() => Host.TopName == "Rescue" && InputController.canInput, 10f);
+		Host.Tap("Rescue/MainContent/NormalContainer/btn-close");
+		Host.RunUntil(() => Host.TopName == "LevelFail" && InputController.canInput, 10f);
 	}
 
 	[Fact]

@@ -256,7 +256,7 @@ namespace LannoLin.Controllers
 			PopScreeen();
 			CloseScreen(top, animate);
 			ShowTopScreen();
-			AfterScreenClosed(top.name);
+			AfterScreenClosed(top);
 		}
 
 		INavigationController FindNavigation(GameObject screen)
@@ -302,12 +302,18 @@ namespace LannoLin.Controllers
 			}
 		}
 
-		void AfterScreenClosed(string closedName)
+		void AfterScreenClosed(GameObject closed)
 		{
+			string closedName = closed.name;
 			GameObject top = PeekScreen();
 			if (top == null)
 				return;
-			if (doOpenRescueAfterSuccess && (closedName.Contains("Shop") || closedName.Contains("Sale")))
+			if ((closedName == "LevelComplete" || closedName == "LevelFail") && top.name == "GamePlay")
+			{
+				// The level's result screen closed: the level is over and the map shows again.
+				StartCoroutine(LeaveLevel(closed, top));
+			}
+			else if (doOpenRescueAfterSuccess && (closedName.Contains("Shop") || closedName.Contains("Sale")))
 			{
 				doOpenRescueAfterSuccess = false;
 				SpawnUIScreen("Rescue", false, 0.5f);
@@ -322,6 +328,23 @@ namespace LannoLin.Controllers
 				// Back on the map: its queued popups go on.
 				EpisodeScreenManager.instance.callOtherPopupcode();
 			}
+		}
+
+		/// <summary>
+		/// Once the result screen has gone (its own close still reads the level), closes the play
+		/// screen and the pre-level screen left beneath it, down to the map (or the menu), which
+		/// shows again and goes on from its EpisodeData.
+		/// </summary>
+		IEnumerator LeaveLevel(GameObject resultScreen, GameObject gamePlay)
+		{
+			while (resultScreen != null && resultScreen.activeInHierarchy)
+				yield return null;
+			if (PeekScreen() != gamePlay)
+				yield break;
+			CloseScreen(PopScreeen(), false);
+			while (screenStack.Count > 1 && !IsFullScreen(PeekScreen()))
+				CloseScreen(PopScreeen(), false);
+			ShowTopScreen();
 		}
 
 		/// <summary>Hides the map (prespawned or in the stack) when a level starts from the pre-level screen.</summary>
