@@ -315,6 +315,20 @@ public class TournamentTests
 		}
 	}
 
+	[Fact]
+	public void TheTrophyTournamentIsOnlyForPlayersPastLevel25()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			OpenMap(25, () => PutTrophyTournament(TimeSpan.FromHours(5), "PlusOne_1;hammer_1;Bomb_1"), () => PlayerPrefs.SetInt("TotalLevels", 40));
+			float until = Time.time + 2f;
+			Host.RunRealTime(() => Time.time > until, 5f);
+			Assert.False(TrophyTournamentManager.Instance.isTrophyStart);
+			Assert.Equal("0", LocalTables.Items("icp_trophy_tournament")[0]["TotalUsers"].N);
+			Assert.Equal("EpisodeScreen", Host.TopName);
+		}
+	}
+
 	/// <summary>The device's back key, as the player leaves the level's screens.</summary>
 	static void BackKey()
 	{
