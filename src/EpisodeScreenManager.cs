@@ -65,6 +65,7 @@ public class EpisodeScreenManager : MonoBehaviour
 	{
 		StarTournamentController.OnTournamentDataFetched += OnLeagueChanged;
 		StarTournamentController.OnTournamentScreenStatus += OnStarLeagueScreen;
+		LevelTournamentManager.OnTournamentStartEvent += OnLevelTournament;
 		RestartStateManager();
 	}
 
@@ -72,6 +73,21 @@ public class EpisodeScreenManager : MonoBehaviour
 	{
 		StarTournamentController.OnTournamentDataFetched -= OnLeagueChanged;
 		StarTournamentController.OnTournamentScreenStatus -= OnStarLeagueScreen;
+		LevelTournamentManager.OnTournamentStartEvent -= OnLevelTournament;
+	}
+
+	/// <summary>A level tournament started (or closed): its map button shows (or hides), and a new
+	/// one's start popup waits for the map (the popup marks itself shown, "LevelTournamentPopup").</summary>
+	void OnLevelTournament(TournamentTypes type, bool started)
+	{
+		Transform button = type == TournamentTypes.Level_5 ? btn_5LevelTournament : btn_10LevelTournament;
+		if (button != null)
+			button.gameObject.SetActive(started);
+		if (started && !PlayerPrefs.HasKey("LevelTournamentPopup"))
+		{
+			AddDetailsInPopupList(new PopupQueue("LevelTournament_" + (type == TournamentTypes.Level_5 ? 5 : 10) + "_Start", true, PopupPriority.RuntimeCondition));
+			CheckForTournamentPopup();
+		}
 	}
 
 	void OnLeagueChanged(bool running)
@@ -129,7 +145,7 @@ public class EpisodeScreenManager : MonoBehaviour
 			// So are the level gift event and the level tournament.
 			DataBaseManager.instance.GetLevelGiftEventDetails();
 			DataBaseManager.instance.GetLevelTournamentDetails();
-			// And the trophy and candy tournaments.
+			// And the trophy tournament.
 			DataBaseManager.instance.GetTrophyTournamentDetails();
 		}
 		EnableNavigationbutton();

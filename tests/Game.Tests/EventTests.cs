@@ -133,7 +133,7 @@ public class EventTests
 	}
 
 	[Fact]
-	public void ALevelTournamentIsStartedFromTheMapTimedAndClosedAtItsEnd()
+	public void ALevelTournamentIsStartedFromItsPopupOnTheMapTimedAndClosedAtItsEnd()
 	{
 		int minimum = Constants.LevelTournamentMinlevel;
 		Constants.LevelTournamentMinlevel = 1;
@@ -141,11 +141,11 @@ public class EventTests
 		{
 			using (PhpServer server = new PhpServer())
 			{
-				// The map finds the running tournament: five levels of the first slot, its rewards,
+				// The map finds the running tournament and shows its start popup: five levels of the first slot, its rewards,
 				// its timer running to the row's end; the server counts the player in.
-				OpenMap(2, () => PutLevelTournament(5, "Level_5", TimeSpan.FromHours(3)));
+				OpenMap(2, () => PutLevelTournament(5, "Level_5", TimeSpan.FromHours(3)), "LevelTournament_5_Start");
 				LevelTournamentManager tournament = LevelTournamentManager.Instance;
-				Host.RunRealTime(() => tournament.IsTournamentActivated, 10f);
+				Assert.True(tournament.IsTournamentActivated);
 				Assert.Equal(TournamentTypes.Level_5, tournament.CurrentTournamentDetails.tournamentType);
 				Assert.Equal(5, tournament.CurrentTournamentDetails.totalLevels);
 				Assert.Equal("1_1", tournament.CurrentTournamentDetails.levelSlot);
@@ -154,13 +154,17 @@ public class EventTests
 				Assert.Contains(TournamentTypes.Level_5, TournamentManager.Instance.CurrentActiveTournaments);
 				Host.RunRealTime(() => Counter(LevelTournamentTable, "TotalUsers") == 1, 5f);
 
-				// The player is away until it is over: back on the map its end popup shows, and
+				// Its start popup showed over the map; OK starts its five levels on their own map.
+				Host.Tap("LevelTournament_5_Start/MainContent/btn-ok");
+				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+				Assert.True(TournamentManager.Instance.IsTournamentLevelRunning);
+				Assert.Equal("Level_5", UserProfile.instance.GetCurrentRunningSpecialTheme());
+				Assert.Equal(5, UserProfile.TotalThemeLevles);
+				Assert.Equal(1, UserProfile.Theme_LastUnlokedLevel);
+
+				// The player is away until it is over: its end popup shows over its map, and
 				// closing it stops the tournament.
 				Player.Background((float)LevelTournamentTimer.Instance.RemainingTime + 1f);
-				Host.RunUntil(() => StackManager.instance.DoCheckTournamentCloseFlow, 5f);
-				Host.Tap("EpisodeScreen/btn-play");
-				Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
-				StackManager.instance.OnBackButtonPressed();
 				Host.RunUntil(() => Host.TopName == "LevelTournament_Closed" && InputController.canInput, 5f);
 				Host.Tap("LevelTournament_Closed/MainContent/btn-close");
 				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && GameObject.Find("LevelTournament_Closed") == null, 5f);
