@@ -49,9 +49,9 @@ public class EventTests
 	}
 
 	/// <summary>Boots a returning player at the given level and opens the map, which looks up the events.</summary>
-	static void OpenMap(int lastUnlockedLevel, Action seed, string firstScreen = "EpisodeScreen")
+	static void OpenMap(int lastUnlockedLevel, Action seed, string firstScreen = "EpisodeScreen", string dataPath = null)
 	{
-		Host.Boot();
+		Host.Boot(dataPath);
 		seed();
 		MegaBonusManager.instance.ShowDailyBonus = false;
 		Constants.showHelp = false;
@@ -247,6 +247,40 @@ public class EventTests
 		finally
 		{
 			Constants.LevelTournamentMinlevel = minimum;
+		}
+	}
+
+	[Fact]
+	public void AGiftEventAndABoxReachedBeforeARestartAreThereAfterIt()
+	{
+		int minimum = Constants.GiftTournamentMinlevel;
+		Constants.GiftTournamentMinlevel = 0;
+		try
+		{
+			string folder = Host.NewDataFolder();
+			using (PhpServer server = new PhpServer())
+			{
+				OpenMap(2, () => PutGiftEvent(3, TimeSpan.FromHours(3)), "LevelGiftEventStart", folder);
+				Host.RunUntil(() => InputController.canInput, 5f);
+				Host.Tap("LevelGiftEventStart/MainContent/btn-ok");
+				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+				// The wood box's level is won, and the game closed before the map shows again.
+				UserProfile.SetLastUnlokedLevel(3);
+			}
+			using (PhpServer server = new PhpServer())
+			{
+				// No event row any more: what the player holds is restored, its timer goes on and
+				// the reached box opens on the map.
+				int hammers = 0;
+				OpenMap(3, () => hammers = UserProfile.instance.GetPowerCount(2), "LevelGiftEventWinner", folder);
+				Assert.InRange(LevelGiftEventTimerController.Instance.RemainingTime, 3 * 3600 - 60, 3 * 3600);
+				Assert.Equal(hammers + 2, UserProfile.instance.GetPowerCount(2));
+				Assert.Equal("0,3,3", LevelGiftEventController.Instance.GiftEventLevels);
+			}
+		}
+		finally
+		{
+			Constants.GiftTournamentMinlevel = minimum;
 		}
 	}
 }
