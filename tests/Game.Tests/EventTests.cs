@@ -218,7 +218,7 @@ public class EventTests
 	}
 
 	[Fact]
-	public void NoLevelTournamentStartsBelowItsMinimumLevelNorWhenTwoOverlap()
+	public void NoLevelTournamentStartsBelowItsMinimumLevelWhenTwoOverlapOrWithinTwoHoursOfItsEnd()
 	{
 		using (PhpServer server = new PhpServer())
 		{
@@ -242,6 +242,14 @@ public class EventTests
 				SettleMap();
 				Assert.False(LevelTournamentManager.Instance.IsTournamentActivated);
 				Assert.False(PlayerPrefs.HasKey("LevelTournamentDetails"));
+			}
+			using (PhpServer server = new PhpServer())
+			{
+				// One ending within two hours: not started, nothing counted.
+				OpenMap(2, () => PutLevelTournament(7, "Level_10", TimeSpan.FromHours(1.5)));
+				SettleMap();
+				Assert.False(LevelTournamentManager.Instance.IsTournamentActivated);
+				Assert.Equal(0, Counter(LevelTournamentTable, "TotalUsers"));
 			}
 		}
 		finally
