@@ -125,8 +125,8 @@ public class TournamentTests
 			Host.Tap("StarTournamentScreen/MainContent/btn-close");
 			Host.RunUntil(() => Host.TopName == "League_Winner_Rewards", 5f);
 			Player.Step(1.5f);
-			Assert.Equal("2", GameObject.Find("League_Winner_Rewards/MainContent/Panel/badge/txt-badge").GetComponent<UnityEngine.UI.Text>().text);
-			Host.Tap("League_Winner_Rewards/MainContent/btn-claim");
+			Assert.Equal("2", GameObject.Find("League_Winner_Rewards/Star/MainContent/Panel/badge/txt-badge").GetComponent<UnityEngine.UI.Text>().text);
+			Host.Tap("League_Winner_Rewards/Star/MainContent/btn-claim");
 			Host.RunRealTime(() => Host.TopName == "EpisodeScreen", 10f);
 			Assert.Equal("1", Slot(UserProfile.uniqueId)["isClaim"].N);
 			Assert.Equal(hammers + 2, UserProfile.instance.GetPowerCount(1));
@@ -166,7 +166,27 @@ public class TournamentTests
 			Host.RunRealTime(() => blast.doShowRewardScreen, 10f);
 			Assert.Equal(2, PlayerPrefs.GetInt("League_UserRank", 0));
 			Assert.Equal("Coin_50", PlayerPrefs.GetString("League_Blast_Rewards", ""));
-			// The running league is kept in a static, which the next boot in this process keeps.
+
+			// The league's button on the map opens its standings from the table; closing them opens
+			// the winner screen's Blast part, whose Claim marks the slot claimed and gives the rank's rewards.
+			int hammers = UserProfile.instance.GetPowerCount(1);
+			while (Host.TopName != "EpisodeScreen")
+				BackKey();
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+			Host.Tap("EpisodeScreen/left-side-panel/btn-tournament");
+			Host.RunUntil(() => Host.TopName == "TournamentScreen" && InputController.canInput, 5f);
+			Host.RunRealTime(() => GameObject.Find("TournamentScreen/MainContent/Container/Content/content/PlayerContainer") != null, 10f);
+			Host.Tap("TournamentScreen/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "League_Winner_Rewards", 5f);
+			Player.Step(1.5f);
+			Assert.Equal("2", GameObject.Find("League_Winner_Rewards/Blast/MainContent/Panel/badge/txt-badge").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.Null(GameObject.Find("League_Winner_Rewards/Star/MainContent"));
+			Host.Tap("League_Winner_Rewards/Blast/MainContent/btn-claim");
+			Host.RunRealTime(() => Host.TopName == "EpisodeScreen", 10f);
+			Assert.Equal("1", Slot(UserProfile.uniqueId)["isClaim"].N);
+			Assert.Equal(hammers + 2, UserProfile.instance.GetPowerCount(1));
+			// The running league is kept in a static, which the next boot in this process keeps
+			// (the game clears it when it next finds the slot claimed).
 			blast.ResetTournamentData();
 		}
 	}

@@ -98,6 +98,11 @@ namespace LannoLin.Controllers
 			GameObject screen = (GameObject)Instantiate(prefab, ScreenParent(), false);
 			// Callers find screens by their plain name (PeekScreen().name == "BoostScreen").
 			screen.name = screenName;
+			// A screen both leagues open under one name (League_Winner_Rewards) holds each league's
+			// part in an inactive child named after it: the running league's part is shown.
+			foreach (Transform part in screen.transform)
+				if (part.name == (LeagueManager.CurrentTournament == LeaderBoardTournaments.Blast ? "Blast" : "Star"))
+					part.gameObject.SetActive(true);
 			return screen;
 		}
 
