@@ -835,6 +835,16 @@ public partial class DataBaseManager : MonoBehaviour
 	}
 
 	bool giftEventRestored = false;
+	bool levelTournamentRestored = false;
+
+	/// <summary>The level tournament the player holds is restored once a session, before the map looks up a new one.</summary>
+	public void RestoreLevelTournament()
+	{
+		if (levelTournamentRestored)
+			return;
+		levelTournamentRestored = true;
+		LevelTournamentManager.Instance.InitLevelTournament();
+	}
 
 	static string GiftEventValue(Dictionary<string, AttributeValue> row, string name)
 	{

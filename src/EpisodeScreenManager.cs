@@ -144,6 +144,7 @@ public class EpisodeScreenManager : MonoBehaviour
 			DataBaseManager.instance.GetLeaderBoardTournamentDetails();
 			// So are the level gift event and the level tournament.
 			DataBaseManager.instance.GetLevelGiftEventDetails();
+			DataBaseManager.instance.RestoreLevelTournament();
 			DataBaseManager.instance.GetLevelTournamentDetails();
 			// And the trophy tournament.
 			DataBaseManager.instance.GetTrophyTournamentDetails();

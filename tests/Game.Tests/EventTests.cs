@@ -291,4 +291,38 @@ public class EventTests
 			Constants.GiftTournamentMinlevel = minimum;
 		}
 	}
+
+	[Fact]
+	public void ALevelTournamentStartedBeforeARestartRunsOnAfterItWithoutItsStartPopup()
+	{
+		int minimum = Constants.LevelTournamentMinlevel;
+		Constants.LevelTournamentMinlevel = 1;
+		try
+		{
+			string folder = Host.NewDataFolder();
+			using (PhpServer server = new PhpServer())
+			{
+				OpenMap(2, () => PutLevelTournament(5, "Level_10", TimeSpan.FromHours(3)), "LevelTournament_10_Start", folder);
+				Host.Tap("LevelTournament_10_Start/MainContent/btn-ok");
+				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+			}
+			using (PhpServer server = new PhpServer())
+			{
+				// The row is still on the server; the player's own tournament is restored from what
+				// was saved, its timer going on; it is not joined again nor its start popup shown again.
+				OpenMap(2, () => PutLevelTournament(5, "Level_10", TimeSpan.FromHours(3)), "EpisodeScreen", folder);
+				SettleMap();
+				LevelTournamentManager tournament = LevelTournamentManager.Instance;
+				Assert.True(tournament.IsTournamentActivated);
+				Assert.Equal(TournamentTypes.Level_10, tournament.CurrentTournamentDetails.tournamentType);
+				Assert.InRange(LevelTournamentTimer.Instance.RemainingTime, 3 * 3600 - 60, 3 * 3600);
+				Assert.Equal("EpisodeScreen", Host.TopName);
+				Assert.Equal(0, Counter(LevelTournamentTable, "TotalUsers"));
+			}
+		}
+		finally
+		{
+			Constants.LevelTournamentMinlevel = minimum;
+		}
+	}
 }
