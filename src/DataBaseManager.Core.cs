@@ -602,40 +602,170 @@ public partial class DataBaseManager : MonoBehaviour
 	#endregion
 
 	#region Candy (season) tournament
+	/// <summary>The running season tournament the map found, which a first entry joins.</summary>
+	CandyTournamentDetails candyTournament;
+	bool candyTournamentRestored = false;
+
+	/// <summary>
+	/// Looked up each time the map shows. A season tournament the player holds (PlayerPrefs
+	/// "CandyTournamentId") is resumed once a session; without one, the running tournament (the one
+	/// row of its table whose StartDate..EndDate holds the server time) is joined while it has room.
+	/// Its screens wait for the map as the controller reports them.
+	/// </summary>
+	public void GetCandyTournamentDetails()
+	{
+		CandyTournamentController candy = CandyTournamentController.Instance;
+		CandyTournamentController.OnTournamentScreenStatus -= OnCandyTournamentScreen;
+		CandyTournamentController.OnTournamentScreenStatus += OnCandyTournamentScreen;
+		SetCandyTournamentButton();
+		if (candyTournamentRestored || candy.isTournamentStarted || candy.isTournamentCompleted)
+			return;
+		candyTournamentRestored = true;
+		if (PlayerPrefs.GetInt("CandyTournamentId", 0) != 0) {
+			candy.InitTournament();
+			return;
+		}
+		if (!CanSync)
+			return;
+		string now = IpAddressManager.instance.GetCurrentServerTime().ToString("yyyy-MM-dd HH':'mm':'ss");
+		ScanRequest request = new ScanRequest {
+			TableName = CandyTournamentTableName,
+			ExpressionAttributeValues = new Dictionary<string, AttributeValue>() { { ":val", new AttributeValue { S = now } } },
+			FilterExpression = "StartDate <= :val AND EndDate > :val"
+		};
+		_client.ScanAsync(request, (result) => {
+			if (result.Exception != null) {
+				LogError("GetCandyTournamentDetails", result.Exception);
+				return;
+			}
+			if (result.Response.Items.Count != 1 || candy.isTournamentStarted || PlayerPrefs.GetInt("CandyTournamentId", 0) != 0)
+				return;
+			Dictionary<string, AttributeValue> row = result.Response.Items[0];
+			CandyTournamentDetails details = new CandyTournamentDetails();
+			details.Tournament_Id = GiftEventValue(row, "Tournament_Id");
+			details.StartDate = GiftEventValue(row, "StartDate");
+			details.EndDate = GiftEventValue(row, "EndDate");
+			details.UserCount = GiftEventValue(row, "UserCount").TryParseInt(0);
+			details.UserLimit = GiftEventValue(row, "UserLimit").TryParseInt(0);
+			if (details.UserCount >= details.UserLimit)
+				return;
+			candyTournament = details;
+			candy.InitTournament();
+		});
+	}
+
+	/// <summary>The map's season tournament button shows while the player is in one.</summary>
+	void SetCandyTournamentButton()
+	{
+		CandyTournamentController candy = CandyTournamentController.Instance;
+		if (EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.btnCandyTournament != null)
+			EpisodeScreenManager.instance.btnCandyTournament.SetActive(candy.isTournamentStarted || candy.isTournamentCompleted || candy.doShowStartScreen);
+	}
+
+	/// <summary>
+	/// The controller's screens wait for the map: its start; at its end the standings (once, unless
+	/// the player has looked at them already; closing them queues the winner screen), else the
+	/// winner screen; the closed popup for a rank without rewards.
+	/// </summary>
+	void OnCandyTournamentScreen(CandyTournamentController.TournamentScreen screen)
+	{
+		if (this == null || instance != this)
+			return;
+		CandyTournamentController candy = CandyTournamentController.Instance;
+		SetCandyTournamentButton();
+		string popup = screen == CandyTournamentController.TournamentScreen.Start ? "CandyTournamentStartScreen"
+			: screen == CandyTournamentController.TournamentScreen.Close ? "CandyTournamentClosed"
+			: candy.doShowLeaderboardInEpisode ? "CandyTournamentLeaderboard" : "CandyTournament_Winner";
+		EpisodeScreenManager.AddDetailsInPopupList(new PopupQueue(popup, true, PopupPriority.RuntimeCondition));
+		if (EpisodeScreenManager.instance != null)
+			EpisodeScreenManager.instance.CheckForTournamentPopup();
+	}
+
 	public void UpdateCandyTournamentUserCount(string tournamentId)
 	{
 		IncreaseCounter(CandyTournamentTableName, "Tournament_Id", new AttributeValue { S = tournamentId }, "UserCount");
 	}
 
-	/// <summary>Makes sure the player has a slot row in the tournament, making one when not.</summary>
+	/// <summary>
+	/// Finds the player's slot in the season tournament ("0": the running one the map found, joined
+	/// here in the slot its player count has reached) and hands the controller its id, slot, start,
+	/// score, claim status, rewards (Reward_1..5, one ";" group each) and remaining time;
+	/// responseStatus says whether there was one.
+	/// </summary>
 	public void checkForCandyTournamentSlotEntry(string uniqueId, string tournamentId, Action<RequestStatus> callback)
 	{
 		if (!CanSync) {
 			callback(RequestStatus.Exception);
 			return;
 		}
-		Context.LoadAsync<CandyTournamentSlotDetails>(uniqueId, tournamentId, (result) => {
-			if (result.Exception != null) {
-				LogError("checkForCandyTournamentSlotEntry", result.Exception);
+		CandyTournamentController candy = CandyTournamentController.Instance;
+		bool firstEntry = tournamentId == "0";
+		if (firstEntry && candyTournament != null)
+			tournamentId = candyTournament.Tournament_Id;
+		candy.responseStatus = false;
+		Context.LoadAsync<CandyTournamentDetails>(tournamentId, (found) => {
+			if (found.Exception != null) {
+				LogError("checkForCandyTournamentSlotEntry", found.Exception);
 				callback(RequestStatus.Exception);
 				return;
 			}
-			if (result.Result != null) {
+			CandyTournamentDetails tournament = found.Result;
+			if (tournament == null) {
 				callback(RequestStatus.Success);
 				return;
 			}
-			CandyTournamentSlotDetails slot = new CandyTournamentSlotDetails();
-			slot.Unique_Id = uniqueId;
-			slot.Tournament_Id = tournamentId;
-			slot.UserName = UserProfile.instance.GetUserName() == "Guest User" ? UserProfile.instance.GetShortUniqueId() : UserProfile.instance.GetUserName();
-			slot.StartTime = IpAddressManager.instance.GetCurrentServerTime().ToString("yyyy-MM-dd HH':'mm':'ss");
-			slot.EndTime = string.Empty;
-			Context.SaveAsync(slot, (saved) => {
-				if (saved.Exception != null)
-					LogError("checkForCandyTournamentSlotEntry SaveAsync", saved.Exception);
-				callback(saved.Exception == null ? RequestStatus.Success : RequestStatus.Exception);
+			Context.LoadAsync<CandyTournamentSlotDetails>(uniqueId, tournamentId, (result) => {
+				if (result.Exception != null) {
+					LogError("checkForCandyTournamentSlotEntry", result.Exception);
+					callback(RequestStatus.Exception);
+					return;
+				}
+				if (result.Result != null) {
+					GiveCandyTournament(tournament, result.Result);
+					callback(RequestStatus.Success);
+					return;
+				}
+				if (!firstEntry) {
+					callback(RequestStatus.Success);
+					return;
+				}
+				CandyTournamentSlotDetails slot = new CandyTournamentSlotDetails();
+				slot.Unique_Id = uniqueId;
+				slot.Tournament_Id = tournamentId;
+				slot.UserName = UserProfile.instance.GetUserName() == "Guest User" ? UserProfile.instance.GetShortUniqueId() : UserProfile.instance.GetUserName();
+				slot.StartTime = IpAddressManager.instance.GetCurrentServerTime().ToString("yyyy-MM-dd HH':'mm':'ss");
+				slot.EndTime = tournament.EndDate;
+				slot.SlotNo = tournament.UserCount / Math.Max(1, tournament.SloatLimit) + 1;
+				Context.SaveAsync(slot, (saved) => {
+					if (saved.Exception != null) {
+						LogError("checkForCandyTournamentSlotEntry SaveAsync", saved.Exception);
+						callback(RequestStatus.Exception);
+						return;
+					}
+					GiveCandyTournament(tournament, slot);
+					callback(RequestStatus.Success);
+				});
 			});
 		});
+	}
+
+	void GiveCandyTournament(CandyTournamentDetails tournament, CandyTournamentSlotDetails slot)
+	{
+		CandyTournamentController candy = CandyTournamentController.Instance;
+		candy.TournamentId = tournament.Tournament_Id.TryParseInt(0);
+		candy.TournamentSlotId = slot.SlotNo;
+		candy.TournamentStartTime = slot.StartTime;
+		candy.TournamentTotalScore = slot.Score;
+		candy.TournamentRewardClaimStatus = slot.isClaim;
+		candy.Tournament_Rewards = string.Join(";", new string[] { tournament.Reward_1, tournament.Reward_2, tournament.Reward_3, tournament.Reward_4, tournament.Reward_5 }.Select(o => o ?? string.Empty));
+		candy.CalculateTotalSeconds(tournament.EndDate);
+		PlayerPrefs.SetInt("CandyTournamentId", candy.TournamentId);
+		PlayerPrefs.SetInt("CandyTournamentSlotId", candy.TournamentSlotId);
+		PlayerPrefs.SetString("CandyTournamentStartTime", candy.TournamentStartTime);
+		PlayerPrefs.SetInt("CandyTournamentRewardClaimStatus", candy.TournamentRewardClaimStatus);
+		PlayerPrefs.SetInt("CandyTournamentTotalScore", candy.TournamentTotalScore);
+		PlayerPrefs.SetString("CandyTournament_Rewards", candy.Tournament_Rewards);
+		candy.responseStatus = true;
 	}
 
 	public void UpdateCandyTournamentScore(int score, string tournamentId)
@@ -683,7 +813,7 @@ public partial class DataBaseManager : MonoBehaviour
 	{
 		if (!CanSync)
 			return;
-		string tournamentId = PlayerPrefs.GetString("CandyTournamentId", string.Empty);
+		string tournamentId = PlayerPrefs.GetInt("CandyTournamentId", 0).ToString();
 		QueryRequest request = new QueryRequest {
 			TableName = "icp_seasontournament_slots",
 			IndexName = "Tournament_Id-index",
@@ -714,6 +844,20 @@ public partial class DataBaseManager : MonoBehaviour
 				controller.lstTournamentPlayersDetails.Add(player);
 			}
 			controller.lstTournamentPlayersDetails = controller.lstTournamentPlayersDetails.OrderByDescending(o => o.Score).ToList();
+			// As the controller's own fetch: the player's row carries the profile's name, the
+			// first fetch after joining takes the stored score and keeps the rank.
+			TournamentPlayersDetails own = controller.lstTournamentPlayersDetails.Find(o => o.Unique_Id == UserProfile.uniqueId);
+			if (own != null) {
+				own.Name = UserProfile.UserName;
+				if (controller.shouldSaveRank)
+					controller.TournamentTotalScore = own.Score;
+			}
+			controller.SaveUserRank();
+			if (controller.shouldSaveRank) {
+				controller.shouldSaveRank = false;
+				PlayerPrefs.SetInt("TournamentUserRank", controller.UserRank);
+			}
+			controller.InvokeOntournamentListFetched();
 			controller.AfterUsersListFetched();
 		});
 	}

@@ -146,8 +146,9 @@ public class EpisodeScreenManager : MonoBehaviour
 			DataBaseManager.instance.GetLevelGiftEventDetails();
 			DataBaseManager.instance.RestoreLevelTournament();
 			DataBaseManager.instance.GetLevelTournamentDetails();
-			// And the trophy tournament.
+			// And the trophy and candy tournaments.
 			DataBaseManager.instance.GetTrophyTournamentDetails();
+			DataBaseManager.instance.GetCandyTournamentDetails();
 		}
 		EnableNavigationbutton();
 		SetStatusForSaleButton();

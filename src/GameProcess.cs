@@ -87,6 +87,8 @@ public class GameProcess : MonoBehaviour
 		LeagueManager.Instance.UpdateTournamentEntryScore(LeagueManager.CurrentTournament == LeaderBoardTournaments.Blast ? TotalLevelScore : GamePlay.instance.starsInLevel);
 		StarTournamentController.Instance.IncreamentTournamentScore(GamePlay.instance.starsInLevel);
 		TournamentController.instance.IncreamentTournamentScore(TotalLevelScore);
+		// And in the running season (candy) tournament.
+		CandyTournamentController.Instance.IncreamentTournamentScore(TotalLevelScore);
 		// A won gift level opens its box when the map shows.
 		LevelGiftEventController.Instance.CheckIfGiftLevelCompleted(UserProfile.CurrentLevel);
 		// A won newest level counts in the running trophy tournament.

@@ -261,6 +261,80 @@ public class TournamentTests
 		}
 	}
 
+	[Fact]
+	public void ACandyTournamentIsJoinedFromTheMapScoredByALevelAndItsRanksRewardsClaimedAtItsEnd()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			// The running season tournament's row, and a rival in its first slot.
+			OpenMap(2, () => {
+				LocalTables.Put("icp_seasontournaments", new Dictionary<string, AttributeValue> {
+					{ "Tournament_Id", new AttributeValue { S = "5" } },
+					{ "StartDate", new AttributeValue { S = ServerTime(TimeSpan.FromHours(-1)) } },
+					{ "EndDate", new AttributeValue { S = ServerTime(TimeSpan.FromHours(3)) } },
+					{ "UserCount", new AttributeValue { N = "0" } },
+					{ "UserLimit", new AttributeValue { N = "100" } },
+					{ "SloatLimit", new AttributeValue { N = "50" } },
+					{ "Reward_1", new AttributeValue { S = "Coin_300" } },
+					{ "Reward_2", new AttributeValue { S = "Coin_100,hammer_2" } },
+					{ "Reward_3", new AttributeValue { S = "Coin_50" } },
+					{ "Reward_4", new AttributeValue { S = "Coin_20" } },
+					{ "Reward_5", new AttributeValue { S = "Coin_10" } } });
+				LocalTables.Put("icp_seasontournament_slots", new Dictionary<string, AttributeValue> {
+					{ "Unique_Id", new AttributeValue { S = "rival" } },
+					{ "Tournament_Id", new AttributeValue { S = "5" } },
+					{ "UserName", new AttributeValue { S = "rival" } },
+					{ "SlotNo", new AttributeValue { N = "1" } },
+					{ "Score", new AttributeValue { N = "1000000" } },
+					{ "isClaim", new AttributeValue { N = "0" } } });
+			}, null, "CandyTournamentStartScreen");
+			// The map joined it: the player has a slot beside the rival, counted in the tournament.
+			CandyTournamentController candy = CandyTournamentController.Instance;
+			Assert.True(candy.isTournamentStarted);
+			Assert.Equal(5, candy.TournamentId);
+			Assert.Equal("1", CandySlot(UserProfile.uniqueId)["SlotNo"].N);
+			Assert.Equal("1", LocalTables.Items("icp_seasontournaments")[0]["UserCount"].N);
+			// A guest is then asked for a name and avatar (UserAvatarSelection): left.
+			Host.Tap("CandyTournamentStartScreen/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "UserAvatarSelection", 5f);
+			BackKey();
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+			// A won level's points go into the player's slot.
+			WinLevel();
+			int score = GameProcess.instance.TotalLevelScore;
+			Host.RunRealTime(() => CandySlot(UserProfile.uniqueId)["Score"].N == score.ToString(), 10f);
+			Assert.True(score > 0);
+
+			// The player leaves the game until the tournament is over: back on the map its
+			// standings show the player second, and closing them opens the winner screen, whose
+			// Claim marks the slot claimed and gives the second rank's rewards.
+			while (Host.TopName != "EpisodeScreen")
+				BackKey();
+			int coins = UserProfile.GetFreeGold();
+			int hammers = UserProfile.instance.GetPowerCount(2);
+			Player.Background((float)CandyTournamentTimerController.Instance.TournamentRemainingTime + 1f);
+			Host.RunRealTime(() => Host.TopName == "CandyTournamentLeaderboard" && InputController.canInput, 10f);
+			Assert.Equal(2, candy.UserRank);
+			Host.RunRealTime(() => GameObject.Find("CandyTournamentLeaderboard/MainContent/Scroll/content/PlayerContainer") != null, 10f);
+			Host.Tap("CandyTournamentLeaderboard/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "CandyTournament_Winner", 5f);
+			Player.Step(1.5f);
+			Assert.Equal("2", GameObject.Find("CandyTournament_Winner/MainContent/Panel/badge/txt-badge").GetComponent<UnityEngine.UI.Text>().text);
+			Host.Tap("CandyTournament_Winner/MainContent/btn-claim");
+			Host.RunRealTime(() => Host.TopName == "EpisodeScreen", 10f);
+			Assert.Equal("1", CandySlot(UserProfile.uniqueId)["isClaim"].N);
+			Assert.Equal(coins + 100, UserProfile.GetFreeGold());
+			Assert.Equal(hammers + 2, UserProfile.instance.GetPowerCount(2));
+			Assert.Equal(0, PlayerPrefs.GetInt("CandyTournamentId", -1));
+		}
+	}
+
+	static Dictionary<string, AttributeValue> CandySlot(string uid)
+	{
+		return LocalTables.Items("icp_seasontournament_slots").First(o => o["Unique_Id"].S == uid);
+	}
+
 	/// <summary>
 	/// The trophy tournament's row (running since an hour) and, before the scene wakes, a game
 	/// downloaded to 40 levels whose levels 26 and 27 (past the tournament's minimum) are on the device.
