@@ -50,7 +50,8 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 			return;
 		InputController.instance.DisableInputForDelay(0.5f);
 		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.Green_button_type_1, true);
-		UserProfile.SetCurrentLevel(UserProfile.LastUnlokedLevel);
+		// In a running level tournament: its newest level.
+		UserProfile.SetCurrentLevel(TournamentManager.Instance.IsTournamentLevelRunning ? UserProfile.Theme_LastUnlokedLevel : UserProfile.LastUnlokedLevel);
 		EpisodeScreenManager.instance.CallOpenBoostScreen(true);
 	}
 

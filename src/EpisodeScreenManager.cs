@@ -189,6 +189,12 @@ public class EpisodeScreenManager : MonoBehaviour
 			yield break;
 		}
 
+		// Every level of the running level tournament won: its completion popup gives the rewards.
+		string theme = UserProfile.instance.GetCurrentRunningSpecialTheme();
+		LevelData last = theme == string.Empty ? null : UserProfile.instance.GetLevelData(UserProfile.TotalThemeLevles, theme);
+		if (last != null && last.LevelScore > 0 && LevelTournamentManager.Instance.IsTournamentActivated)
+			AddDetailsInPopupList(new PopupQueue("LevelTournament_Complete", true, PopupPriority.RuntimeCondition));
+
 		CheckForTournamentPopup();
 	}
 
@@ -263,7 +269,7 @@ public class EpisodeScreenManager : MonoBehaviour
 	void OpenBoostScreen()
 	{
 		GameObject top = StackManager.instance.PeekScreen();
-		if (top != null && top.name == "BoostScreen")
+		if (top != null && (top.name == "BoostScreen" || top.name.EndsWith("_Boost")))
 			return;
 		// A level needs a life: with none left (and no unlimited lives) the player is told instead.
 		LifeController lives = LifeController.instance;
@@ -272,7 +278,11 @@ public class EpisodeScreenManager : MonoBehaviour
 			StackManager.instance.ShowMessage("txt_sory", "msg_nolives");
 			return;
 		}
-		StackManager.instance.SpawnUIScreen("BoostScreen", false, 0.5f);
+		// A level of the running level tournament has its own pre-level screen.
+		if (TournamentManager.Instance.IsTournamentLevelRunning && LevelTournamentManager.Instance.CurrentTournamentDetails != null)
+			StackManager.instance.SpawnUIScreen("LevelTournament_" + LevelTournamentManager.Instance.CurrentTournamentDetails.totalLevels + "_Boost", false, 0.5f);
+		else
+			StackManager.instance.SpawnUIScreen("BoostScreen", false, 0.5f);
 	}
 
 	/// <summary>Shows the special (theme) episode.</summary>

@@ -32,13 +32,28 @@ public partial class LevelReader : MonoBehaviour
 	/// in the persistent folder.</summary>
 	XDocument LoadLevelXML ()
 	{
-		TextAsset asset = Resources.Load ("Xmls/Levels/Level-" + UserProfile.CurrentLevel) as TextAsset;
+		TextAsset asset = Resources.Load ("Xmls/Levels/Level-" + GameLevelNumber ()) as TextAsset;
 		if (asset != null)
 			return XDocument.Parse (asset.text);
 		string path = Application.persistentDataPath + "/Level-" + UserProfile.CurrentLevel + ".xml";
 		if (System.IO.File.Exists (path))
 			return XDocument.Load (path);
 		return null;
+	}
+
+	/// <summary>
+	/// The game level a level is played from. A level tournament's level is its slot's level (the
+	/// order TournamentManager shuffled, else in turn) among the game's own levels.
+	/// </summary>
+	static int GameLevelNumber ()
+	{
+		string theme = UserProfile.instance.GetCurrentRunningSpecialTheme ();
+		if (theme != TournamentTypes.Level_5.ToString () && theme != TournamentTypes.Level_10.ToString ())
+			return UserProfile.CurrentLevel;
+		int slotLevel;
+		if (!TournamentManager.Instance.RandomlevelDetails.TryGetValue (UserProfile.CurrentLevel, out slotLevel))
+			slotLevel = UserProfile.CurrentLevel;
+		return (slotLevel - 1) % UserProfile.TotalLevels + 1;
 	}
 
 	static List<int> IntList (XElement e)

@@ -133,7 +133,7 @@ public class EventTests
 	}
 
 	[Fact]
-	public void ALevelTournamentIsStartedFromItsPopupOnTheMapTimedAndClosedAtItsEnd()
+	public void ALevelTournamentIsStartedFromItsPopupOnTheMapItsLevelsPlayedAndItsRewardsGivenWhenAllAreWon()
 	{
 		int minimum = Constants.LevelTournamentMinlevel;
 		Constants.LevelTournamentMinlevel = 1;
@@ -162,14 +162,42 @@ public class EventTests
 				Assert.Equal(5, UserProfile.TotalThemeLevles);
 				Assert.Equal(1, UserProfile.Theme_LastUnlokedLevel);
 
-				// The player is away until it is over: its end popup shows over its map, and
-				// closing it stops the tournament.
-				Player.Background((float)LevelTournamentTimer.Instance.RemainingTime + 1f);
-				Host.RunUntil(() => Host.TopName == "LevelTournament_Closed" && InputController.canInput, 5f);
-				Host.Tap("LevelTournament_Closed/MainContent/btn-close");
-				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && GameObject.Find("LevelTournament_Closed") == null, 5f);
+				// Its levels are played from the map through its own pre-level screen, each from the game's level
+				// of its slot; a win opens the next, whose screen the level-complete screen's Next opens.
+				int coins = UserProfile.CurrencyBalance;
+				Host.Tap("EpisodeScreen/btn-play");
+				for (int level = 1; level <= 5; level++)
+				{
+					Host.RunUntil(() => Host.TopName == "LevelTournament_5_Boost" && InputController.canInput, 5f);
+					Assert.Equal(level, UserProfile.CurrentLevel);
+					Host.Tap("LevelTournament_5_Boost/MainContent/btn-play");
+					Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
+					// The first slot in turn over the four levels that ship (their moves: 20, 25, 25, 30).
+					Assert.Equal(new[] { 20, 25, 25, 30, 20 }[level - 1], GamePlayUI.instance.moveCount);
+					GamePlay gp = GamePlay.instance;
+					gp.AddScore(gp.starScores.Max(), Vector3.zero);
+					gp.gameComplete = true;
+					gp.sugerCrushComplete = true;
+					Host.RunUntil(() => Host.TopName == "LevelComplete" && InputController.canInput, 10f);
+					Assert.Equal(Math.Min(level + 1, 5), UserProfile.Theme_LastUnlokedLevel);
+					Assert.Equal(0, Counter(LevelTournamentTable, "Total_Completed"));
+					Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+				}
+
+				// All five won: the completion popup over the map gives its rewards, stops the tournament and
+				// the server counts one more player through.
+				Host.RunUntil(() => Host.TopName == "LevelTournament_Complete", 10f);
+				Assert.Equal(coins + 100, UserProfile.CurrencyBalance);
+				Assert.True(LifeController.instance.CheckForInfiniteEnergyTimer() > 0f);
 				Assert.False(tournament.IsTournamentActivated);
-				Assert.Equal(string.Empty, TournamentManager.Instance.RunningTournamentName);
+				Assert.False(TournamentManager.Instance.IsTournamentLevelRunning);
+				Host.RunRealTime(() => Counter(LevelTournamentTable, "Total_Completed") == 1, 5f);
+				Host.RunUntil(() => InputController.canInput, 5f);
+				Host.Tap("LevelTournament_Complete/MainContent/Bottom-Panel/btn-ok");
+				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+				// Back on the game's own map, whose progress the tournament left as it was.
+				Assert.Equal(string.Empty, UserProfile.instance.GetCurrentRunningSpecialTheme());
+				Assert.Equal(2, UserProfile.LastUnlokedLevel);
 				Assert.False(PlayerPrefs.HasKey("LevelTournamentDetails"));
 			}
 		}
