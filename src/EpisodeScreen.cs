@@ -101,6 +101,19 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 		StackManager.instance.SpawnUIScreen("TrophyTournament", false, 0.5f);
 	}
 
+	/// <summary>A running level tournament's button: back into its levels (counted on the server).</summary>
+	public void OnLevelTournamentButtonPressed(Transform clickedButton)
+	{
+		if (!InputController.canInput || !LevelTournamentManager.Instance.IsTournamentActivated)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		DataBaseManager.instance.UpdateLevelTournamenrtButtonClick(PlayerPrefs.GetString("LevelTournamentId", "0"));
+		LevelTournamentManager.Instance.StartTournamentLevels();
+		EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode = false;
+		EpisodeScreenManager.instance.RestartStateManager();
+	}
+
 	public void OnShopButtonPressed(Transform clickedButton)
 	{
 		if (!InputController.canInput)

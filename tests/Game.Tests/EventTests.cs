@@ -321,7 +321,7 @@ public class EventTests
 	}
 
 	[Fact]
-	public void ALevelTournamentStartedBeforeARestartRunsOnAfterItWithoutItsStartPopup()
+	public void ALevelTournamentStartedBeforeARestartRunsOnAfterItWithoutItsStartPopupItsButtonLeadsBackAndItClosesAtItsEnd()
 	{
 		int minimum = Constants.LevelTournamentMinlevel;
 		Constants.LevelTournamentMinlevel = 1;
@@ -346,6 +346,22 @@ public class EventTests
 				Assert.InRange(LevelTournamentTimer.Instance.RemainingTime, 3 * 3600 - 60, 3 * 3600);
 				Assert.Equal("EpisodeScreen", Host.TopName);
 				Assert.Equal(0, Counter(LevelTournamentTable, "TotalUsers"));
+
+				// Its button on the map takes the player back into its levels.
+				Host.Tap("EpisodeScreen/left-side-panel/btn-10LevelTournament");
+				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+				Assert.Equal("Level_10", UserProfile.instance.GetCurrentRunningSpecialTheme());
+				Host.RunRealTime(() => Counter(LevelTournamentTable, "TournamentButtonClick") == 1, 5f);
+
+				// The player is away until it is over: its end popup shows over its map, and
+				// closing it stops the tournament.
+				Player.Background((float)LevelTournamentTimer.Instance.RemainingTime + 1f);
+				Host.RunUntil(() => Host.TopName == "LevelTournament_Closed" && InputController.canInput, 5f);
+				Host.Tap("LevelTournament_Closed/MainContent/btn-close");
+				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && GameObject.Find("LevelTournament_Closed") == null, 5f);
+				Assert.False(tournament.IsTournamentActivated);
+				Assert.Equal(string.Empty, TournamentManager.Instance.RunningTournamentName);
+				Assert.False(PlayerPrefs.HasKey("LevelTournamentDetails"));
 			}
 		}
 		finally
