@@ -48,32 +48,16 @@ public class EventTests
 			{ "UserLimit", new AttributeValue { N = "100" } } });
 	}
 
-	/// <summary>Boots a returning player at the given level and opens the map, which looks up the events.</summary>
+	/// <summary>Boots a returning player at the given level, lessons off, and opens the map, which looks up the events.</summary>
 	static void OpenMap(int lastUnlockedLevel, Action seed, string firstScreen = "EpisodeScreen", string dataPath = null)
 	{
-		Host.Boot(dataPath);
-		seed();
-		MegaBonusManager.instance.ShowDailyBonus = false;
-		Constants.showHelp = false;
-		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
-		UserProfile.SetLastUnlokedLevel(lastUnlockedLevel);
-		Host.RunUntil(() => InputController.canInput, 5f);
-		Host.Tap("MainMenu/MainMenu-Content/btn-play");
-		Host.RunRealTime(() => Host.TopName == firstScreen && InputController.canInput, 10f);
+		Host.OpenMap(lastUnlockedLevel, () => { seed(); Constants.showHelp = false; }, firstScreen, dataPath);
 	}
 
 	/// <summary>Plays the furthest level from the map, wins it and leaves its screens for the map.</summary>
 	static void WinLevel()
 	{
-		Host.Tap("EpisodeScreen/btn-play");
-		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
-		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
-		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
-		GamePlay gp = GamePlay.instance;
-		gp.AddScore(gp.starScores.Max(), Vector3.zero);
-		gp.gameComplete = true;
-		gp.sugerCrushComplete = true;
-		Host.RunUntil(() => Host.TopName == "LevelComplete" || Host.TopName == "LeaderBoardScreen", 10f);
+		Host.WinLevel();
 		// Back to the map, unless an event's popup opens over it first.
 		while (Host.TopName != "EpisodeScreen" && !Host.TopName.StartsWith("LevelGift"))
 		{

@@ -33,6 +33,7 @@ public static class Host
 		Ads.AdNetwork.Reset();
 		GameOn.GameOnService.Reset();
 		Facebook.Unity.FB.ClearTestUser();
+		Constants.showHelp = true;
 		Application.persistentDataPath = dataPath ?? NewDataFolder();
 		if (beforeScene != null)
 			beforeScene();
@@ -42,18 +43,21 @@ public static class Host
 	}
 
 	/// <summary>
-	/// Boots a returning player (past the intro, today's daily reward taken) with levels 1-2 open, and
-	/// opens the map with the main menu's Play.
+	/// Boots a returning player (past the intro, today's daily reward taken) whose furthest level is
+	/// lastUnlockedLevel, and opens the map with the main menu's Play, waiting for firstScreen on top.
+	/// seed runs once the scene is up: what the player's data and the back end hold then.
 	/// </summary>
-	public static void OpenMap()
+	public static void OpenMap(int lastUnlockedLevel = 2, Action seed = null, string firstScreen = "EpisodeScreen", string dataPath = null, Action beforeScene = null)
 	{
-		Boot();
+		Boot(dataPath, beforeScene);
+		if (seed != null)
+			seed();
 		MegaBonusManager.instance.ShowDailyBonus = false;
 		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
-		UserProfile.SetLastUnlokedLevel(2);
+		UserProfile.SetLastUnlokedLevel(lastUnlockedLevel);
 		RunUntil(() => InputController.canInput, 5f);
 		Tap("MainMenu/MainMenu-Content/btn-play");
-		RunUntil(() => TopName == "EpisodeScreen" && InputController.canInput, 5f);
+		RunRealTime(() => TopName == firstScreen && InputController.canInput, 10f);
 	}
 
 	/// <summary>From the map, plays level 1 through its pre-level screen.</summary>
@@ -63,6 +67,20 @@ public static class Host
 		RunUntil(() => TopName == "BoostScreen" && InputController.canInput, 5f);
 		Tap("BoostScreen/BoostScreen-Content/btn-play");
 		RunUntil(() => TopName == "GamePlay" && InputController.canInput, 10f);
+	}
+
+	/// <summary>Plays the furthest level from the map and wins it with three stars, as the board's win sequence ends.</summary>
+	public static void WinLevel()
+	{
+		Tap("EpisodeScreen/btn-play");
+		RunUntil(() => TopName == "BoostScreen" && InputController.canInput, 5f);
+		Tap("BoostScreen/BoostScreen-Content/btn-play");
+		RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
+		GamePlay gp = GamePlay.instance;
+		gp.AddScore(System.Linq.Enumerable.Max(gp.starScores), Vector3.zero);
+		gp.gameComplete = true;
+		gp.sugerCrushComplete = true;
+		RunUntil(() => TopName == "LevelComplete" || TopName == "LeaderBoardScreen", 10f);
 	}
 
 	/// <summary>Runs the frame loop until the condition holds; fails after the given game seconds.</summary>

@@ -47,33 +47,10 @@ public class TournamentTests
 			{ "isClaim", new AttributeValue { N = "0" } } });
 	}
 
-	/// <summary>Boots a returning player at the given level and opens the map (which looks up the tournaments).</summary>
+	/// <summary>Boots a returning player at the given level, lessons off, and opens the map (which looks up the tournaments).</summary>
 	static void OpenMap(int lastUnlockedLevel, Action seed, Action beforeScene = null, string firstScreen = "EpisodeScreen")
 	{
-		Host.Boot(null, beforeScene);
-		seed();
-		MegaBonusManager.instance.ShowDailyBonus = false;
-		Constants.showHelp = false;
-		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
-		UserProfile.SetLastUnlokedLevel(lastUnlockedLevel);
-		Host.RunUntil(() => InputController.canInput, 5f);
-		Host.Tap("MainMenu/MainMenu-Content/btn-play");
-		Host.RunUntil(() => Host.TopName == firstScreen && InputController.canInput, 5f);
-	}
-
-	/// <summary>Plays the furthest level from the map and wins it with three stars.</summary>
-	static void WinLevel()
-	{
-		Host.Tap("EpisodeScreen/btn-play");
-		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
-		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
-		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
-		GamePlay gp = GamePlay.instance;
-		gp.AddScore(gp.starScores.Max(), Vector3.zero);
-		// The board's win sequence ends so.
-		gp.gameComplete = true;
-		gp.sugerCrushComplete = true;
-		Host.RunUntil(() => Host.TopName == "LevelComplete" || Host.TopName == "LeaderBoardScreen", 10f);
+		Host.OpenMap(lastUnlockedLevel, () => { seed(); Constants.showHelp = false; }, firstScreen, null, beforeScene);
 	}
 
 	[Fact]
@@ -97,7 +74,7 @@ public class TournamentTests
 			Assert.Equal(LeaderBoardTournaments.Star, LeagueManager.CurrentTournament);
 
 			// Three stars reach the entry minimum: the player gets a slot with them, among the rivals.
-			WinLevel();
+			Host.WinLevel();
 			StarTournamentController star = StarTournamentController.Instance;
 			Host.RunRealTime(() => star.isTournamentStarted && star.lstTournamentPlayersDetails.Count == 3, 10f);
 			Assert.Equal(3, Slot(UserProfile.uniqueId)["Score"].N.TryParseInt(0));
@@ -150,7 +127,7 @@ public class TournamentTests
 			Assert.Equal(LeaderBoardTournaments.Blast, LeagueManager.CurrentTournament);
 
 			// A won level's points enter the league: the player's slot holds them.
-			WinLevel();
+			Host.WinLevel();
 			int score = GameProcess.instance.TotalLevelScore;
 			TournamentController blast = TournamentController.instance;
 			Host.RunRealTime(() => blast.isTournamentStarted && blast.lstTournamentPlayersDetails.Count == 2, 10f);
@@ -211,7 +188,7 @@ public class TournamentTests
 		{
 			OpenMap(4, () => PutLeagueTournament("7", "Star", TimeSpan.FromHours(3), 3));
 			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
-			WinLevel();
+			Host.WinLevel();
 			float until = Time.time + 2f;
 			Host.RunRealTime(() => Time.time > until, 5f);
 			Assert.Equal(3, PlayerPrefs.GetInt("League_EntryScore", 0));
@@ -238,7 +215,7 @@ public class TournamentTests
 				BackKey();
 
 			// A won level's points are submitted: the player leads the rival.
-			WinLevel();
+			Host.WinLevel();
 			int score = GameProcess.instance.TotalLevelScore;
 			Host.RunUntil(() => PlayerPrefs.GetInt("GameOnCurrentScore", 0) == score, 5f);
 			Assert.True(score > 10);
@@ -301,7 +278,7 @@ public class TournamentTests
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 
 			// A won level's points go into the player's slot.
-			WinLevel();
+			Host.WinLevel();
 			int score = GameProcess.instance.TotalLevelScore;
 			Host.RunRealTime(() => CandySlot(UserProfile.uniqueId)["Score"].N == score.ToString(), 10f);
 			Assert.True(score > 0);
@@ -380,7 +357,7 @@ public class TournamentTests
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 
 			// The newest level won: the bar fills to the bronze trophy, which shows its powers.
-			WinLevel();
+			Host.WinLevel();
 			Assert.Equal("1_26", PlayerPrefs.GetString("TrophyStatus", ""));
 			while (Host.TopName != "EpisodeScreen" && Host.TopName != "TrophyTournament")
 				BackKey();
