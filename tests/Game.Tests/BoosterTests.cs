@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using LannoLin.Controllers;
 using UnityEngine;
 using UnityEngine.UI;
@@ -164,5 +166,46 @@ public class BoosterTests
 		Assert.Equal("Rescue", Host.TopName);
 		Assert.Equal(moves, GamePlayUI.instance.moveCount);
 		Assert.Equal(100, UserProfile.CurrencyBalance);
+	}
+
+	[Fact]
+	public void ABoosterSelectedBeforeTheLevelIsPlacedOnTheBoardFromStockAndFiresWhenMatched()
+	{
+		Host.OpenMap(2, () =>
+		{
+			Constants.showHelp = false;
+			PlayerPrefs.SetInt("Power_7_Status", 1);
+			UserProfile.instance.SetPowerCount(7, 2);
+		});
+		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-2");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/powerContainer/power-7");
+		Host.RunUntil(() => InputController.canInput, 2f);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && !GamePlayUI.instance.isHelpOnScreen, 15f);
+		Host.RunUntil(() => InputController.canInput && !GamePlay.instance.isAutoMatchOn, 20f);
+
+		// The rainbow candy is on the board, and the stock went down by the one placed.
+		List<BlockManager> cells = GamePlay.instance._BlockList.SelectMany(row => row).Where(b => b != null && b.IsCandyBlock).ToList();
+		BlockManager rainbow = cells.Single(b => b._Candy != null && b._Candy.tag == "4");
+		Assert.Equal(1, UserProfile.instance.GetPowerCount(7));
+
+		// Swapped with a plain neighbour, it clears every candy of that neighbour's colour.
+		BlockManager other = rainbow._AdjacentBlocks.First(b => b != null && b.IsCandyBlock && b._Candy != null && b._Candy.tag == "0");
+		int colour = GamePlay.CandyColour(other._Candy);
+		List<BlockManager> sameColour = cells.Where(b => b._Candy != null && b._Candy.tag == "0" && GamePlay.CandyColour(b._Candy) == colour).ToList();
+		HashSet<BlockManager> emptied = new HashSet<BlockManager>();
+		Vector3 from = GameProcess.instance.boardCam.WorldToScreenPoint(rainbow._Block.position);
+		Vector3 to = GameProcess.instance.boardCam.WorldToScreenPoint(other._Block.position);
+		Input.HostSwipe(new Vector2(from.x, from.y), new Vector2(to.x - from.x, to.y - from.y));
+		for (float t = 0f; t < 0.2f || GamePlay.instance.isAutoMatchOn || !InputController.canInput; t += 1f / 30f)
+		{
+			Assert.True(t < 20f, "the turn did not end");
+			Player.Step(1f / 30f);
+			emptied.UnionWith(cells.Where(b => b._Candy == null));
+		}
+
+		Assert.Subset(emptied, new HashSet<BlockManager>(sameColour));
+		Assert.Contains(rainbow, emptied);
 	}
 }
