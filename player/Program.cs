@@ -6,7 +6,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The start: the engine's part of the boot scene, and no more. It sets the persistent data folder
-/// (GAME_DATA_PATH, else a folder in the user's local data), loads the boot scene, runs the frame loop
+/// (GAME_DATA_PATH, else a folder in the user's local data), starts the game's server stand-in unless
+/// GAME_BASE_URL names a server, stores the back end's rows from GAME_TABLES_FOLDER (one file a table,
+/// as PhpServer.LoadTables reads them), loads the boot scene, runs the frame loop
 /// and takes the host's input from standard input, one command a line:
 ///   wait &lt;seconds&gt;               run the game for that long
 ///   tap &lt;object path&gt;            tap the UI button at that path ("MainMenu/MainMenu-Content/btn-play")
@@ -26,6 +28,11 @@ public static class Program
 			dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "match3");
 		Directory.CreateDirectory(dataPath);
 		Application.persistentDataPath = dataPath;
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_BASE_URL")))
+			new PhpServer();
+		string tablesFolder = Environment.GetEnvironmentVariable("GAME_TABLES_FOLDER");
+		if (!string.IsNullOrEmpty(tablesFolder))
+			PhpServer.LoadTables(tablesFolder);
 
 		GameObject menu = BootScene.Load();
 		// The main menu pushes itself on the screen stack once the game has loaded.
@@ -61,11 +68,13 @@ public static class Program
 				Player.Step(Number(words[1]));
 				break;
 			case "tap":
-				GameObject target = GameObject.Find(string.Join(" ", words, 1, words.Length - 1));
-				Button button = target != null ? target.GetComponent<Button>() : null;
-				if (button == null)
+				string path = string.Join(" ", words, 1, words.Length - 1);
+				GameObject target = GameObject.Find(path);
+				// Only a button the object has: GetComponent would add a placeholder one.
+				Button button;
+				if (target == null || !target.TryGetComponent<Button>(out button))
 				{
-					Console.WriteLine("no button at " + words[1]);
+					Console.WriteLine("no button at " + path);
 					break;
 				}
 				button.onClick.Invoke();

@@ -9,6 +9,8 @@
 //                                          reports it with that store price. Unlisted SKUs are not
 //                                          reported (the game keeps its own prices for them).
 //   BillingService.Reset()                 back to the defaults: unpaid, no listing, not connected.
+//   BillingService.Issued(sku, data)       true when this store issued that purchase data for that SKU
+//                                          (the receipt check of the game's server stand-in asks it).
 // Answers come as the store's do, later: at the start of the next frame (UnityEngine.Player.NextFrame).
 using System;
 using System.Collections.Generic;
@@ -42,11 +44,22 @@ namespace Billing
 		static bool s_connected;
 		static bool s_purchaseOpen;
 		static int s_orderNumber;
+		static readonly Dictionary<string, string> s_issued = new Dictionary<string, string>();
 
 		/// <summary>Stand-in only: lists a product with its store price.</summary>
 		public static void AddProduct(string sku, string price, string currencyCode)
 		{
 			s_listing[sku] = new StoreProduct { Sku = sku, Price = price, CurrencyCode = currencyCode };
+		}
+
+		/// <summary>Stand-in only: true when this store issued the purchase data for that SKU.</summary>
+		public static bool Issued(string sku, string purchaseData)
+		{
+			lock (s_issued)
+			{
+				string issuedSku;
+				return sku != null && purchaseData != null && s_issued.TryGetValue(purchaseData, out issuedSku) && issuedSku == sku;
+			}
 		}
 
 		/// <summary>Stand-in only: unpaid purchases, an empty listing, not connected.</summary>
@@ -115,6 +128,8 @@ namespace Billing
 				long time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 				string data = "{\"orderId\":\"GPA.0000-" + s_orderNumber.ToString("0000") + "\",\"productId\":\"" + sku
 					+ "\",\"purchaseTime\":" + time + ",\"purchaseState\":0,\"purchaseToken\":\"" + token + "\"}";
+				lock (s_issued)
+					s_issued[data] = sku;
 				if (onPaid != null)
 					onPaid(new StorePurchase { Sku = sku, PurchaseData = data, Signature = string.Empty });
 			});
