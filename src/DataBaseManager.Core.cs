@@ -1147,4 +1147,24 @@ public partial class DataBaseManager : MonoBehaviour
 			StartCoroutine(FBGetFriendsLastUnlockedLevelsHelper(id, friendIds.Count));
 	}
 	#endregion
+
+	#region Level packs
+	/// <summary>
+	/// Looked up each time the map shows: the episode-update row of this app version and platform
+	/// holds how many levels the game has, and UpdateManager fetches the packs past the shipped ones.
+	/// </summary>
+	public void GetEpisodeUpdateDetails()
+	{
+		if (!CanSync)
+			return;
+		Context.LoadAsync<EpisodeUpdateData>(UserProfile.instance.AppVersion, UserProfile.instance.PlatForm, (result) => {
+			if (result.Exception != null) {
+				LogError("GetEpisodeUpdateDetails", result.Exception);
+				return;
+			}
+			if (result.Result != null)
+				UpdateManager.instance.CheckForNewEpisode(result.Result.TotalLevels);
+		});
+	}
+	#endregion
 }

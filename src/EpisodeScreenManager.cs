@@ -149,6 +149,8 @@ public class EpisodeScreenManager : MonoBehaviour
 			// And the trophy and candy tournaments.
 			DataBaseManager.instance.GetTrophyTournamentDetails();
 			DataBaseManager.instance.GetCandyTournamentDetails();
+			// And the level packs past the shipped levels.
+			DataBaseManager.instance.GetEpisodeUpdateDetails();
 		}
 		EnableNavigationbutton();
 		SetStatusForSaleButton();

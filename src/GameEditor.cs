@@ -1,6 +1,6 @@
 /// <summary>
 /// Switches for the level editor and the designers' test builds. A player build reads its levels
-/// the normal way, so every switch here is off.
+/// the normal way: from the game's own and downloaded files (localPath), with the creator off.
 /// </summary>
 public static class GameEditor
 {
@@ -14,5 +14,5 @@ public static class GameEditor
 
 	/// <summary>Levels are read from the local creator/runtime folders rather than the designers'
 	/// shared test folder.</summary>
-	public static bool localPath = false;
+	public static bool localPath = true;
 }

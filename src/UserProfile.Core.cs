@@ -303,6 +303,9 @@ public partial class UserProfile : MonoBehaviour {
 	public static void SetCurrentLevel(int level)
 	{
 		CurrentLevel = Mathf.Max(1, level);
+		// A level of a downloaded episode is played from its downloaded file.
+		isRuntimeEpisode = instance != null && instance.GetCurrentRunningSpecialTheme() == string.Empty && UpdateManager.instance != null
+			&& UpdateManager.instance.EpisodeDetails.Exists(o => o.EpisodeNumber == instance.GetEpisodeNumberFromLevelNumber(CurrentLevel));
 		if (instance != null && instance.GetCurrentRunningSpecialTheme() == string.Empty)
 			SetProfileValue("CurrentLevel", CurrentLevel);
 	}
