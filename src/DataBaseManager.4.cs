@@ -677,6 +677,12 @@ public partial class DataBaseManager : MonoBehaviour
         {
             PlayerPrefs.SetInt(ICPConstants.LeaderboardRequestTime.ToString(), obj.Value.TryParseInt(5));
         }
+        else if (obj.ConstantName == ICPConstants.CurrentTheme.ToString())
+        {
+            // The running seasonal theme (e.g. "Halloween"), on for players past its unlock level.
+            UserProfile.CurrentTheme = obj.Value ?? string.Empty;
+            UserProfile.ThemeAvailble = UserProfile.CurrentTheme != string.Empty && UserProfile.LastUnlokedLevel > UserProfile.UnlockLevelForTheme;
+        }
     }
 
     /// <summary>

@@ -119,6 +119,7 @@ public partial class DataBaseManager : MonoBehaviour
         SpotAdQueryTime = 37,
         LimitedOfferCapLimit = 38,
         LeaderboardRequestTime = 39,
+        CurrentTheme = 40,
     }
 }
 

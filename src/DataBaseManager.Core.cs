@@ -147,6 +147,12 @@ public partial class DataBaseManager : MonoBehaviour
 		DateForOfferTableRangeKey = DateTime.UtcNow.ToString("yyyy-MM-dd");
 	}
 
+	void Start()
+	{
+		// The server's constants (ad counts, the running theme, ...) are read once at start.
+		GetAllConstantsValues();
+	}
+
 	bool CanSync {
 		get { return Constants.AWSSync && UserProfile.instance != null && UserProfile.instance.isInternetAvailable(); }
 	}
