@@ -52,7 +52,11 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.Green_button_type_1, true);
 		// In a running level tournament: its newest level.
 		UserProfile.SetCurrentLevel(TournamentManager.Instance.IsTournamentLevelRunning ? UserProfile.Theme_LastUnlokedLevel : UserProfile.LastUnlokedLevel);
-		EpisodeScreenManager.instance.CallOpenBoostScreen(true);
+		// While a seasonal theme runs, its banner offers the theme's episode first.
+		if (UserProfile.ThemeAvailble && !TournamentManager.Instance.IsTournamentLevelRunning)
+			StackManager.instance.SpawnUIScreen("Halloween_banner", false, 0.5f);
+		else
+			EpisodeScreenManager.instance.CallOpenBoostScreen(true);
 	}
 
 	/// <summary>A level button of the map ("Level-N"); locked levels do nothing.</summary>

@@ -287,10 +287,11 @@ public class EpisodeScreenManager : MonoBehaviour
 			StackManager.instance.SpawnUIScreen("BoostScreen", false, 0.5f);
 	}
 
-	/// <summary>Shows the special (theme) episode.</summary>
+	/// <summary>Shows the special (theme) episode, at the theme's furthest level.</summary>
 	public void callThemeEpisode()
 	{
 		EpisodeData._isSpecialEpisode = true;
+		UserProfile.SetCurrentLevel(UserProfile.instance.GetThemeLastLevel(UserProfile.CurrentTheme));
 		RestartStateManager();
 	}
 

@@ -34,13 +34,14 @@ public class Halloween_banner : MonoBehaviour {
     {
         // The comparison is strict: a player whose last unlocked level equals the unlock level is
         // not sent to the theme episode.
+        // The banner is popped in both branches, whether or not the episode opened, before the
+        // pre-level screen opens over the map.
+        StackManager.instance.OnBackButtonPressed(true);
         if (UserProfile.LastUnlokedLevel > UserProfile.UnlockLevelForTheme)
         {
             EpisodeScreenManager.instance.callThemeEpisode();
             EpisodeScreenManager.instance.CallOpenBoostScreen(false);
         }
-        // The banner is popped in both branches, whether or not the episode opened.
-        StackManager.instance.OnBackButtonPressed(true);
     }
     void OnClose()
     {

@@ -28,13 +28,15 @@ public partial class LevelReader : MonoBehaviour
 		StartCoroutine (GamePlay.instance.SetGamePlay ());
 	}
 
-	/// <summary>The level file: a downloaded episode's Level-N.xml, else Resources "Xmls/Levels/Level-N",
-	/// else a creator file Level-N.xml in the persistent folder.</summary>
+	/// <summary>The level file: a downloaded episode's Level-N.xml, else Resources "Xmls/Levels/Level-N"
+	/// (the theme episode's "Xmls/Levels/ThemeLevels/Level-N_THM_1"), else a creator file Level-N.xml in
+	/// the persistent folder.</summary>
 	XDocument LoadLevelXML ()
 	{
 		if (UserProfile.isRuntimeEpisode)
 			return XMLParser.ParseXML (DataEncryptor.Encrypt ("Level-" + UserProfile.CurrentLevel + ".xml").Replace ('/', '#'), XMLParser.FileLocation.PersistantResource, true, true);
-		TextAsset asset = Resources.Load ("Xmls/Levels/Level-" + GameLevelNumber ()) as TextAsset;
+		bool theme = EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode;
+		TextAsset asset = Resources.Load (theme ? "Xmls/Levels/ThemeLevels/Level-" + UserProfile.CurrentLevel + "_THM_1" : "Xmls/Levels/Level-" + GameLevelNumber ()) as TextAsset;
 		if (asset != null)
 			return XDocument.Parse (asset.text);
 		string path = Application.persistentDataPath + "/Level-" + UserProfile.CurrentLevel + ".xml";

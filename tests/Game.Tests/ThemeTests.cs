@@ -51,4 +51,33 @@ public class ThemeTests
 			UserProfile.ThemeAvailble = false;
 		}
 	}
+
+	[Fact]
+	public void TheRunningThemesBannerOnTheMapsPlayLeadsIntoTheThemesLevel()
+	{
+		using (PhpServer server = new PhpServer())
+		try
+		{
+			BootPastTheThemesUnlockLevel(Host.NewDataFolder());
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("MainMenu/MainMenu-Content/btn-play");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+			Host.Tap("EpisodeScreen/btn-play");
+			Host.RunUntil(() => Host.TopName == "Halloween_banner" && InputController.canInput, 5f);
+
+			// OK: the theme's episode at its first level, read from its theme level file.
+			Host.Tap("Halloween_banner/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+			Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+			Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
+			Assert.True(EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode);
+			Assert.Equal(1, UserProfile.CurrentLevel);
+			Assert.Equal(24, GamePlayUI.instance.totalMoves);
+		}
+		finally
+		{
+			UserProfile.CurrentTheme = string.Empty;
+			UserProfile.ThemeAvailble = false;
+		}
+	}
 }
