@@ -36,6 +36,7 @@ public class EpisodeScreenManager : MonoBehaviour
 	public Transform btn_10LevelTournament;
 	public Transform btn_TrophyTournament;
 	public GameObject btnCandyTournament;
+	public Transform btn_LevelGiftTheme;
 	public Transform btn_nextEpisode;
 	public Transform btn_previousEpisode;
 
@@ -138,6 +139,9 @@ public class EpisodeScreenManager : MonoBehaviour
 			EpisodeData._currentEpisodeNumber = Math.Max(1, UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.LastUnlokedLevel, string.Empty));
 		if (OnThemeChanged != null)
 			OnThemeChanged(EpisodeData._isSpecialEpisode);
+		// The theme's gift button shows on the theme's episode.
+		if (btn_LevelGiftTheme != null)
+			btn_LevelGiftTheme.gameObject.SetActive(EpisodeData._isSpecialEpisode);
 		// The running league tournament (a row of the tournaments table) is looked up each time the map shows.
 		if (DataBaseManager.instance != null)
 		{

@@ -80,4 +80,38 @@ public class ThemeTests
 			UserProfile.ThemeAvailble = false;
 		}
 	}
+
+	[Fact]
+	public void TheThemesEpisodeShowsItsGiftButtonWhichListsTheThemesRewards()
+	{
+		using (PhpServer server = new PhpServer())
+		try
+		{
+			BootPastTheThemesUnlockLevel(Host.NewDataFolder());
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("MainMenu/MainMenu-Content/btn-play");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+			Assert.Null(GameObject.Find("EpisodeScreen/left-side-panel/btn-LevelGiftTheme"));
+
+			// Into the theme's episode through its banner; the pre-level screen left for the map.
+			Host.Tap("EpisodeScreen/btn-play");
+			Host.RunUntil(() => Host.TopName == "Halloween_banner" && InputController.canInput, 5f);
+			Host.Tap("Halloween_banner/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+			Host.Tap("BoostScreen/BoostScreen-Content/btn-close");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+			Host.Tap("EpisodeScreen/left-side-panel/btn-LevelGiftTheme");
+			Host.RunUntil(() => Host.TopName == "LevelGiftEventScreenTheme", 5f);
+			Player.Step(0.2f);
+			Assert.Equal("1", GameObject.Find("LevelGiftEventScreenTheme/MainContent/Rewards/hammer/Image/Text").GetComponent<Text>().text);
+			Assert.Equal("1 hr", GameObject.Find("LevelGiftEventScreenTheme/MainContent/Rewards/InfiniteLife/Image/Text").GetComponent<Text>().text);
+			Assert.Contains("10", GameObject.Find("LevelGiftEventScreenTheme/MainContent/txt-info").GetComponent<Text>().text);
+		}
+		finally
+		{
+			UserProfile.CurrentTheme = string.Empty;
+			UserProfile.ThemeAvailble = false;
+		}
+	}
 }
