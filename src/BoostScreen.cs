@@ -775,6 +775,7 @@ public class BoostScreen : MonoBehaviour, INavigationController
         // The life is taken before the delay, so it is spent even if the screen changes during the
         // wait.
         LifeController.instance.ReduceLife(1);
+        Singleton<LeaderBoardManager_LC>.Instance.GetLevelDetailsOnlevelStart(level);
         yield return new WaitForSeconds(0.4f);
         StackManager.instance.SpawnUIScreen("GamePlay", true, 1.5f);
         PlayerPrefs.SetInt("FirstLaunchLevelPlay", 2);

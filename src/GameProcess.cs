@@ -101,7 +101,10 @@ public class GameProcess : MonoBehaviour
 
 		GamePlayUI.instance.isGamePaused = true;
 		RecordWin();
-		StackManager.instance.SpawnUIScreen("LevelComplete", false, 0.7f);
+		// A main level's leaderboard shows first, when the remote config enables it; it opens the
+		// level complete screen as it closes.
+		bool leaderboard = LeaderBoardManager_LC.Instance.isLeaderboardEneabled && UserProfile.instance.GetCurrentRunningSpecialTheme() == string.Empty;
+		StackManager.instance.SpawnUIScreen(leaderboard ? "LeaderBoardScreen" : "LevelComplete", false, 0.7f);
 	}
 
 	/// <summary>

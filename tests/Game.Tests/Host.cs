@@ -33,6 +33,9 @@ public static class Host
 		Ads.AdNetwork.Reset();
 		GameOn.GameOnService.Reset();
 		Facebook.Unity.FB.ClearTestUser();
+		// The game's statics start empty, as in a new process.
+		LeaderBoardManager_LC.LeaderBoardDetails.Clear();
+		LeaderBoardManager_LC.DummyLeaderBoardDetails.Clear();
 		Constants.showHelp = true;
 		Application.persistentDataPath = dataPath ?? NewDataFolder();
 		if (beforeScene != null)

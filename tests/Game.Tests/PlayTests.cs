@@ -46,7 +46,10 @@ public class PlayTests
 
 		Assert.True(gp.gameComplete && !gp.gameOver);
 		Assert.True(gp.levelScore >= gp.targetScore);
-		Host.RunUntil(() => Host.TopName == "LevelComplete", 30f);
+		// The level's leaderboard shows first; its button opens the result screen.
+		Host.RunUntil(() => Host.TopName == "LeaderBoardScreen" && InputController.canInput, 30f);
+		Host.Tap("LeaderBoardScreen/MainContent/btn-gotit");
+		Host.RunUntil(() => Host.TopName == "LevelComplete", 5f);
 		int score = gp.levelScore, stars = gp.starsInLevel;
 		Assert.Equal(2, UserProfile.LastUnlokedLevel);
 		Assert.Equal(score, UserProfile.instance.GetLevelData(1).LevelScore);

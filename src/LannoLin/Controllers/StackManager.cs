@@ -41,6 +41,10 @@ namespace LannoLin.Controllers
 		public float introDelay = 0.5f;
 
 		readonly List<GameObject> screenStack = new List<GameObject>();
+		// Screens being spawned (woken before they are pushed), and whether one of them closed
+		// itself as it woke: it is closed once it is pushed, not the screen below it.
+		int spawning;
+		int closeWhenPushed;
 		// Screens that cover the whole display: the ones below them are hidden while they are shown.
 		readonly HashSet<string> fullScreens = new HashSet<string>() { "MainMenu", "EpisodeScreen", "GamePlay" };
 
@@ -130,6 +134,7 @@ namespace LannoLin.Controllers
 		{
 			GameObject previous = PeekScreen();
 			GameObject screen = null;
+			int depth = ++spawning;
 			PrespawedScreen prespawned = FindPrespawned(screenName);
 			if (prespawned != null)
 			{
@@ -144,9 +149,10 @@ namespace LannoLin.Controllers
 			else
 			{
 				screen = InstantiateScreen(screenName);
-				if (screen == null)
-					return null;
 			}
+			spawning--;
+			if (screen == null)
+				return null;
 			screen.transform.SetAsLastSibling();
 			if (hidePrevious)
 				fullScreens.Add(screenName);
@@ -156,6 +162,11 @@ namespace LannoLin.Controllers
 				InputController.instance.DisableInputForDelay(delay);
 			if (hidePrevious && previous != null && previous != screen)
 				StartCoroutine(HideScreenAfterDelay(previous, screen, delay));
+			if (closeWhenPushed == depth)
+			{
+				closeWhenPushed = 0;
+				OnBackButtonPressed();
+			}
 			return screen;
 		}
 
@@ -251,6 +262,11 @@ namespace LannoLin.Controllers
 		/// </summary>
 		public void OnBackButtonPressed(bool animate = false)
 		{
+			if (spawning > 0)
+			{
+				closeWhenPushed = spawning;
+				return;
+			}
 			GameObject top = PeekScreen();
 			if (top == null || screenStack.Count < 2)
 				return;
