@@ -123,6 +123,16 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 		StackManager.instance.OpenShopScreen("EpisodeScreen");
 	}
 
+	/// <summary>The Facebook inbox: the lives friends sent or asked for.</summary>
+	public void OnInboxButtonPressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		StackManager.instance.SpawnUIScreen("Facebook-Inbox", false, 0.5f);
+	}
+
 	public void OnCloseButtonPressed(Transform clickedButton)
 	{
 		if (!InputController.canInput)

@@ -102,6 +102,7 @@ public class MainScene : MonoBehaviour, INavigationController
 		// Runs 0.2s after the push above, so PeekScreen already returns this menu and the bonus
 		// popups can pass their top-screen check.
 		Invoke("CheckForMegabonus", 0.2f);
+		PlayerPrefs.SetInt("appLaunchCount", PlayerPrefs.GetInt("appLaunchCount", 0) + 1);
 
 		if (InputController.instance != null)
 			InputController.instance.DisableInputForDelay(2.6f);
@@ -284,6 +285,11 @@ public class MainScene : MonoBehaviour, INavigationController
 			else if (MegaBonusManager.instance.ShowDailyBonus)
 			{
 				dailyBonusActivated(MegaBonusManager.instance.ShowDailyBonus);
+			}
+			else if (UserProfile.instance.isInternetAvailable() && !FacebookManager.instance.isUserLoggedIn() && PlayerPrefs.GetInt("appLaunchCount", 0) % FirebaseController.remoteConfig.fb_popup_freq_launch == 0)
+			{
+				// Every fb_popup_freq_launch-th launch offers a guest the Facebook login.
+				Invoke("SpawnFacebookPopup", 1.0f);
 			}
 			else
 			{

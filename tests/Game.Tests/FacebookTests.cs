@@ -58,4 +58,104 @@ public class FacebookTests
 			Assert.Equal(new[] { "Friend_0:Bob Ray" }, rows());
 		}
 	}
+	/// <summary>Boots a returning player at the level, logs in the test user from the menu's connect button and waits for the friends; Ann (fb-ann) is at level 3 on the server.</summary>
+	static void BootAndConnect(PhpServer server, int lastUnlockedLevel, params FB.TestFriend[] friends)
+	{
+		Host.Boot();
+		MegaBonusManager.instance.ShowDailyBonus = false;
+		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
+		UserProfile.SetLastUnlokedLevel(lastUnlockedLevel);
+		server.PutProfile("friend-uid", 0, 3, "fb-ann");
+		FB.SetTestUser("fb-me", "Me Player", friends);
+		Host.RunUntil(() => InputController.canInput, 5f);
+		Host.Tap("MainMenu/MainMenu-Content/btn-connect");
+		Host.RunUntil(() => server.Wait() && FacebookManager.instance.lstPlayingFriendsData.Count > friends.Count(f => !f.PlaysGame) && Host.TopName == "MainMenu" && InputController.canInput, 10f);
+	}
+
+	[Fact]
+	public void EverySecondLaunchTheMenuOffersAGuestTheFacebookLoginWhichRetriesUntilItConnects()
+	{
+		string folder = Host.NewDataFolder();
+		using (PhpServer server = new PhpServer())
+		{
+			Host.Boot(folder);
+			MegaBonusManager.instance.ShowDailyBonus = false;
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Player.Step(2f);
+			Assert.Equal("MainMenu", Host.TopName);
+
+			Host.Boot(folder);
+			MegaBonusManager.instance.ShowDailyBonus = false;
+			Host.RunUntil(() => Host.TopName == "FacebookLogin", 5f);
+			GameObject connect = StackManager.instance.PeekScreen().transform.Find("MainContent/Connect-Panel/btn-connect").gameObject;
+			Host.RunUntil(() => connect.activeSelf && InputController.canInput, 5f);
+
+			FB.SetTestUser("fb-me", "Me Player");
+			Host.Tap("FacebookLogin/MainContent/Connect-Panel/btn-connect");
+			Host.RunUntil(() => FacebookManager.instance.isUserLoggedIn(), 5f);
+			Assert.False(connect.activeSelf);
+			Host.RunUntil(() => Host.TopName == "MainMenu", 5f);
+			Assert.Equal("Me Player", FacebookManager.instance.MeName);
+		}
+	}
+
+	[Fact]
+	public void PassingAFriendsLevelShowsTheBragAfterTheLevelComplete()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			BootAndConnect(server, 3, new FB.TestFriend("fb-ann", "Ann Lee", "https://pics.example/ann.png", true));
+			Host.RunUntil(() => server.Wait() && FacebookManager.instance.lstPlayingFriendsData.Any(f => f.id == "fb-ann" && f.LastUnlockedLevel == 3), 10f);
+			Host.Tap("MainMenu/MainMenu-Content/btn-play");
+			Host.RunRealTime(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+
+			Host.WinLevel();
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("LeaderBoardScreen/MainContent/btn-gotit");
+			Host.RunUntil(() => Host.TopName == "Facebook-AheadOfFriends", 10f);
+			Player.Step(0.5f);
+			Assert.Equal("Me", GameObject.Find("Facebook-AheadOfFriends/MainContent/BeatingFriend/Text-Name").GetComponent<Text>().text);
+			Assert.Equal("Ann", GameObject.Find("Facebook-AheadOfFriends/MainContent/BeatedFriend/Text-Name").GetComponent<Text>().text);
+			Assert.Equal(3, PlayerPrefs.GetInt("BragLevel", 0));
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("Facebook-AheadOfFriends/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "LevelComplete", 5f);
+		}
+	}
+
+	[Fact]
+	public void TheInboxTakesTheLivesSentSendsTheLivesAskedForThenOffersInvites()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			BootAndConnect(server, 2, new FB.TestFriend("fb-ann", "Ann Lee", "https://pics.example/ann.png", true),
+				new FB.TestFriend("fb-bob", "Bob Ray", "https://pics.example/bob.png", false));
+			FB.AddTestAppRequest("req-1", "fb-ann", "Ann Lee", "A life for you", "send_life");
+			FB.AddTestAppRequest("req-2", "fb-bob", "Bob Ray", "A life please", "ask_life");
+			LifeController.instance.ReduceLife(2);
+			int lives = LifeController.instance.livesCount;
+			Host.Tap("MainMenu/MainMenu-Content/btn-play");
+			Host.RunRealTime(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+
+			Host.Tap("EpisodeScreen/btn-inbox");
+			Transform panel = GameObject.Find("Facebook-Inbox/MainContent/Scroll/MessagesPanel").transform;
+			Func<List<string>> rows = () => panel.Cast<Transform>().Where(o => o.gameObject.activeSelf)
+				.Select(o => o.name + ":" + o.Find("Text-messgae").GetComponent<Text>().text).ToList();
+			Host.RunUntil(() => rows().Count == 2 && InputController.canInput, 5f);
+			Assert.Equal(new[] { "Message_0:Ann Lee sent you a life!", "Message_1:Bob Ray asked you for a life." }, rows());
+
+			Host.Tap("Facebook-Inbox/MainContent/btn-accept");
+			Host.RunUntil(() => rows().Count == 0, 5f);
+			Assert.Equal(lives + 1, LifeController.instance.livesCount);
+			FB.SentAppRequest sent = FB.SentAppRequests.Single();
+			Assert.Equal("send_life", sent.Data);
+			Assert.Equal(new[] { "fb-bob" }, sent.To);
+			Assert.Empty(FacebookManager.instance.lstAppRequestsData);
+
+			Assert.True(GameObject.Find("Facebook-Inbox/MainContent/NoMessage-Panel").activeSelf);
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("Facebook-Inbox/MainContent/btn-invite");
+			Host.RunUntil(() => Host.TopName == "Facebook-InviteFriends", 5f);
+		}
+	}
 }
