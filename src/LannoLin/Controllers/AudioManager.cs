@@ -4,9 +4,9 @@ using UnityEngine;
 namespace LannoLin.Controllers
 {
 	/// <summary>
-	/// Sound and music switches of the settings, read from PlayerPrefs. Every sound the game plays
+	/// Sound and music switches of the settings, kept in PlayerPrefs. Every sound the game plays
 	/// checks isSoundEnabled, and the background tracks isMusicEnabled. The play screen listens to
-	/// OnMusicChangeEvent; no screen in these files switches music.
+	/// OnMusicChangeEvent; its settings panel switches both.
 	/// </summary>
 	public class AudioManager : MonoBehaviour
 	{
@@ -31,6 +31,22 @@ namespace LannoLin.Controllers
 		{
 			if (instance == this)
 				instance = null;
+		}
+
+		/// <summary>Switches the sounds on or off and keeps the choice.</summary>
+		public static void SwitchSound(bool isOn)
+		{
+			isSoundEnabled = isOn;
+			PlayerPrefs.SetInt(SoundKey, isOn ? 1 : 0);
+		}
+
+		/// <summary>Switches the music on or off, keeps the choice and tells the listeners.</summary>
+		public static void SwitchMusic(bool isOn)
+		{
+			isMusicEnabled = isOn;
+			PlayerPrefs.SetInt(MusicKey, isOn ? 1 : 0);
+			if (OnMusicChangeEvent != null)
+				OnMusicChangeEvent(isOn);
 		}
 
 		/// <summary>Reads both switches from PlayerPrefs; both are on when never set.</summary>
