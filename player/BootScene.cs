@@ -26,6 +26,7 @@ public static class BootScene
 		typeof(GameUIController),
 		typeof(StackManager),
 		typeof(FacebookManager),
+		typeof(AppsFlyerManager),
 		typeof(FirebaseController),
 		typeof(GameAnalyticsController),
 		typeof(FlurryController),

@@ -49,6 +49,7 @@ public class FirebaseController : MonoBehaviour
         Debug.Log("Firebase Analytics : " + userage);
         if (CanInitializeFirebase(userage))
         {
+            AppsFlyerManager.instance.initAppsflyer();
             if (!firebaseInitialized)
             {
                 // Delayed by 2.5 seconds; a later SetUserAge call may initialize first, and this

@@ -405,6 +405,7 @@ public class InAppDataManager : MonoBehaviour
 					if (productID != string.Empty)
 					{
 						UserProfile.instance.UpdateTotalInAppCount();
+						DataBaseManager.instance.UpdateAppsflyerPayingUsers();
 						SkuData _inappData = GetSkuDataForKey(productID);
 						UserProfile.ProcessInAppCoins(_inappData);
 						DataBaseManager.instance.DisableCommonSync();

@@ -1,5 +1,5 @@
 // Stand-in for the AppsFlyer Unity SDK's AppsFlyer class: set-up calls and events are accepted and dropped
-// (no attribution service here), so the device has no AppsFlyer id.
+// (no attribution service here). Once started (init), the device has a local AppsFlyer id.
 using System.Collections.Generic;
 
 public static class AppsFlyer
@@ -12,8 +12,24 @@ public static class AppsFlyer
 	{
 	}
 
+	static string appsFlyerId = string.Empty;
+
+	/// <summary>Stand-in only: whether the game has started the SDK (init).</summary>
+	public static bool IsStarted
+	{
+		get { return appsFlyerId != string.Empty; }
+	}
+
+	/// <summary>Stand-in only: back to a device where the SDK was never started.</summary>
+	public static void Reset()
+	{
+		appsFlyerId = string.Empty;
+	}
+
 	public static void init(string devKey, string callbackObject)
 	{
+		if (appsFlyerId == string.Empty)
+			appsFlyerId = System.Guid.NewGuid().ToString("N");
 	}
 
 	public static void createValidateInAppListener(string aObject, string callbackMethod, string callbackFailedMethod)
@@ -22,7 +38,7 @@ public static class AppsFlyer
 
 	public static string getAppsFlyerId()
 	{
-		return string.Empty;
+		return appsFlyerId;
 	}
 
 	public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues)

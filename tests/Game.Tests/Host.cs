@@ -33,6 +33,7 @@ public static class Host
 		Ads.AdNetwork.Reset();
 		GameOn.GameOnService.Reset();
 		Facebook.Unity.FB.ClearTestUser();
+		AppsFlyer.Reset();
 		// The game's statics start empty, as in a new process.
 		LeaderBoardManager_LC.LeaderBoardDetails.Clear();
 		LeaderBoardManager_LC.DummyLeaderBoardDetails.Clear();
