@@ -102,6 +102,7 @@ public class MainScene : MonoBehaviour, INavigationController
 		// Runs 0.2s after the push above, so PeekScreen already returns this menu and the bonus
 		// popups can pass their top-screen check.
 		Invoke("CheckForMegabonus", 0.2f);
+		// Counted once the first-launch check of OnEnable has read it.
 		PlayerPrefs.SetInt("appLaunchCount", PlayerPrefs.GetInt("appLaunchCount", 0) + 1);
 
 		if (InputController.instance != null)
