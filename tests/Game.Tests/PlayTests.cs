@@ -4,8 +4,13 @@ using LannoLin.Controllers;
 using UnityEngine;
 using Xunit;
 
-public class PlayTests
+public class PlayTests : System.IDisposable
 {
+	public void Dispose()
+	{
+		Resources.Root = null;
+	}
+
 	// One cell of the board in screen pixels: a drag this long moves a candy one cell.
 	const float CellPixels = 153.6f;
 
@@ -200,6 +205,24 @@ public class PlayTests
 		Assert.Equal(gp.stoneCounter.ToString(), gp.stoneTxt.text);
 	}
 
+	[Fact]
+	public void ABoardLeftWithNoMoveIsShuffledAndPlayGoesOn()
+	{
+		// The line of colour 1 leaves (with this seed) a row with no move: it is shuffled around a
+		// line of colour 2, and the level goes on with the moves left.
+		StartTestLevel("StuckAfterALine");
+		GamePlay gp = GamePlay.instance;
+		bool shuffled = false;
+
+		Vector3 start = GameProcess.instance.boardCam.WorldToScreenPoint(gp._BlockList[0][0]._Block.position);
+		Input.HostSwipe(new Vector2(start.x, start.y), new Vector2(CellPixels, 0f));
+		Host.RunUntil(() => (shuffled |= gp.shuffling) && !gp.shuffling && InputController.canInput || gp.gameOver, 20f);
+
+		Assert.False(gp.gameOver || gp.noMatchCase);
+		Assert.Equal(29, GamePlayUI.instance.moveCount);
+		Assert.Equal("GamePlay", Host.TopName);
+	}
+
 	static bool IsSingleStone(BlockManager b)
 	{
 		return b._BlockType == (int)BlockType.SINGLE_GLASS_BLOCK;
@@ -246,6 +269,24 @@ public class PlayTests
 		// The board settles, then the level hands over input.
 		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && !GamePlayUI.instance.isHelpOnScreen, 10f);
 		Settle();
+	}
+
+	/// <summary>
+	/// Plays a level written for a test (Levels/&lt;name&gt;.xml here) from the map as the game's
+	/// level 5, in a copy of the game's Resources.
+	/// </summary>
+	internal static void StartTestLevel(string name)
+	{
+		string root = Host.NewDataFolder();
+		foreach (string file in System.IO.Directory.GetFiles(Resources.Root, "*", System.IO.SearchOption.AllDirectories))
+		{
+			string copy = System.IO.Path.Combine(root, System.IO.Path.GetRelativePath(Resources.Root, file));
+			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(copy));
+			System.IO.File.Copy(file, copy);
+		}
+		System.IO.File.Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Levels", name + ".xml"), System.IO.Path.Combine(root, "Xmls", "Levels", "Level-5.xml"));
+		Resources.Root = root;
+		StartLevelFromMap(5);
 	}
 
 	static void Settle()
