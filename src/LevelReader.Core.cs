@@ -8,24 +8,26 @@ using UnityEngine;
 /// Reads the current level's XML and builds the board: one BlockManager per cell in
 /// GamePlay._BlockList, the cells' types and layers from the BlockTag rows, the candies from the
 /// candy1..candy7 cell lists and the RandomCandySeed colours, the level's objectives, orders and
-/// moves; then starts GamePlay.SetGamePlay.
+/// moves; then starts GamePlay.SetGamePlay, and the level's timer once it is done.
 /// </summary>
 public partial class LevelReader : MonoBehaviour
 {
 	XDocument levelDoc;
 
-	void Start ()
+	IEnumerator Start ()
 	{
 		if (instance != this)
-			return;
+			yield break;
 		levelDoc = LoadLevelXML ();
 		if (levelDoc == null) {
 			Debug.LogError ("Level " + UserProfile.CurrentLevel + " has no level file");
-			return;
+			yield break;
 		}
 		ReadLevel (levelDoc.Root);
 		BuildBoard (levelDoc.Root);
-		StartCoroutine (GamePlay.instance.SetGamePlay ());
+		yield return StartCoroutine (GamePlay.instance.SetGamePlay ());
+		// A timed level's clock (and a moving level's slides) run from the player's first turn.
+		GamePlay.instance.startTimer ();
 	}
 
 	/// <summary>The level file: Resources "Xmls/Levels/Level-N", else a creator file Level-N.xml

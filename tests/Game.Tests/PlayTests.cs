@@ -223,6 +223,21 @@ public class PlayTests : System.IDisposable
 		Assert.Equal("GamePlay", Host.TopName);
 	}
 
+	[Fact]
+	public void ATimedLevelCountsItsSecondsDownAndEndsAtZero()
+	{
+		StartTestLevel("Timed");
+		int seconds = GamePlay.instance.timeCounter;
+
+		Player.Step(8f);
+		Assert.InRange(GamePlay.instance.timeCounter, seconds - 9, seconds - 7);
+		Assert.Equal(GamePlay.instance.timeCounter.ToString(), GamePlayUI.instance.txtMoves.text);
+
+		Host.RunUntil(() => Host.TopName == "Rescue", seconds);
+		Assert.Equal(0, GamePlay.instance.timeCounter);
+		Assert.True(GamePlay.instance.gameOver);
+	}
+
 	static bool IsSingleStone(BlockManager b)
 	{
 		return b._BlockType == (int)BlockType.SINGLE_GLASS_BLOCK;
