@@ -20,8 +20,8 @@ public partial class GamePlay : MonoBehaviour
     /// </summary>
     IEnumerator CheckMatchingForSwipedBlocks(List<BlockManager> UpdatedBlocks, bool doReSwipe)
     {
-        // shouldGenerateSquareMatch is reset on every swap. The square-power choices further down
-        // read generateSquareMatch instead, which this method never sets.
+        // shouldGenerateSquareMatch is set on every swap. The square-power choices further down
+        // read generateSquareMatch, which GetAllMatchedAdjacentCandys sets for a 2x2 square.
         shouldGenerateSquareMatch = true;
         isFromSwipe = true;
         bool doCheckForNormalCase = true;

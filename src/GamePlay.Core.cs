@@ -723,7 +723,9 @@ public partial class GamePlay : MonoBehaviour
 	/// <summary>
 	/// The lines of three or more through a cell: at most one horizontal and one vertical list of
 	/// the neighbours with the cell's colour (the cell itself left out), each ordered by column or
-	/// row. A direction is listed only when it has at least two such neighbours.
+	/// row. A direction is listed only when it has at least two such neighbours. A 2x2 square of
+	/// the colour with the cell in it is a match too: its other cells join the first list (or are
+	/// the only one), and generateSquareMatch tells the shape choices to make power 5 of it.
 	/// </summary>
 	public List<List<BlockManager>> GetAllMatchedAdjacentCandys (BlockManager block)
 	{
@@ -748,7 +750,28 @@ public partial class GamePlay : MonoBehaviour
 			result.Add (horizontal);
 		if (vertical.Count >= 2)
 			result.Add (vertical);
+		List<BlockManager> square = SquareOfColour (block, candyName);
+		generateSquareMatch = square != null;
+		if (square != null) {
+			if (result.Count == 0)
+				result.Add (new List<BlockManager> ());
+			result [0].AddRange (square.Where (bm => !result.Any (list => list.Contains (bm))));
+		}
 		return result;
+	}
+
+	/// <summary>The other three cells of a 2x2 square of the colour that holds the cell, or null.</summary>
+	List<BlockManager> SquareOfColour (BlockManager block, string candyName)
+	{
+		foreach (BlockManager v in new BlockManager[] { block._UpAdjacentBlock, block._DownAdjacentBlock }) {
+			foreach (bool left in new bool[] { true, false }) {
+				BlockManager h = left ? block._LeftAdjacentBlock : block._RightAdjacentBlock;
+				BlockManager d = v == null ? null : (left ? v._LeftAdjacentBlock : v._RightAdjacentBlock);
+				if (AddToListIfValidAndMatch (v, candyName) && AddToListIfValidAndMatch (h, candyName) && AddToListIfValidAndMatch (d, candyName))
+					return new List<BlockManager> { v, h, d };
+			}
+		}
+		return null;
 	}
 
 	/// <summary>Every cell whose candy has the colour in candyName ("Candy_3").</summary>

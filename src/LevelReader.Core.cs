@@ -273,7 +273,7 @@ public partial class LevelReader : MonoBehaviour
 	int RandomColourFor (int[,] colours, int r, int c)
 	{
 		// sameCandy collects the colours that would complete a line of three with the cells
-		// already coloured on either side, along the row and along the column.
+		// already coloured on either side, along the row and along the column, or a 2x2 square.
 		sameCandy.Clear ();
 		int rows = colours.GetLength (0), cols = colours.GetLength (1);
 		System.Func<int, int, int> at = (i, j) => (i >= 0 && i < rows && j >= 0 && j < cols) ? colours [i, j] : 0;
@@ -284,6 +284,11 @@ public partial class LevelReader : MonoBehaviour
 		foreach (int[] p in pairs) {
 			int a = at (r + p [0], c + p [1]);
 			if (a != 0 && a == at (r + p [2], c + p [3]) && !sameCandy.Contains (a))
+				sameCandy.Add (a);
+		}
+		foreach (int[] d in new[] { new[] { -1, -1 }, new[] { -1, 1 }, new[] { 1, -1 }, new[] { 1, 1 } }) {
+			int a = at (r + d [0], c);
+			if (a != 0 && a == at (r, c + d [1]) && a == at (r + d [0], c + d [1]) && !sameCandy.Contains (a))
 				sameCandy.Add (a);
 		}
 		List<int> choices = RandomCandySeed.Where (x => !sameCandy.Contains (x)).ToList ();

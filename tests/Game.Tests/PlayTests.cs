@@ -238,6 +238,20 @@ public class PlayTests : System.IDisposable
 		Assert.True(GamePlay.instance.gameOver);
 	}
 
+	[Fact]
+	public void A2x2SquareLeavesAPlusPowerWhereTheSwipeEnded()
+	{
+		StartTestLevel("Square");
+		GamePlay gp = GamePlay.instance;
+		BlockManager end = gp._BlockList[1][0];
+		bool plus = false;
+
+		Swipe(2, 0, -1, 0, () => plus |= end._Candy != null && end._Candy.tag == "27");
+
+		Assert.True(plus, "no plus power where the swipe ended");
+		Assert.Equal(19, GamePlayUI.instance.moveCount);
+	}
+
 	static bool IsSingleStone(BlockManager b)
 	{
 		return b._BlockType == (int)BlockType.SINGLE_GLASS_BLOCK;
@@ -385,6 +399,17 @@ public class PlayTests : System.IDisposable
 		return h.Count >= v.Count ? h : v;
 	}
 
+	/// <summary>True when (r, c) is in a 2x2 square of its colour (a match of its own).</summary>
+	static bool InSquare(int[,] colours, int r, int c)
+	{
+		int k = colours[r, c];
+		foreach (int dr in new[] { -1, 1 })
+			foreach (int dc in new[] { -1, 1 })
+				if (k != 0 && At(colours, r + dr, c) == k && At(colours, r, c + dc) == k && At(colours, r + dr, c + dc) == k)
+					return true;
+		return false;
+	}
+
 	static void Exchange(int[,] colours, int[] swap)
 	{
 		int a = colours[swap[0], swap[1]];
@@ -408,8 +433,8 @@ public class PlayTests : System.IDisposable
 
 	/// <summary>
 	/// A swap {row, column, dr, dc} of two plain candies of different colours whose longest line is
-	/// exactly the given length (0: no line), made by one of them only, and that the filter
-	/// accepts; null if the board has none.
+	/// exactly the given length (0: no line), made by one of them only, that makes no 2x2 square
+	/// and that the filter accepts; null if the board has none.
 	/// </summary>
 	static int[] FindSwap(int length, System.Func<List<BlockManager>, bool> filter = null)
 	{
@@ -426,9 +451,10 @@ public class PlayTests : System.IDisposable
 						continue;
 					Exchange(colours, swap);
 					int a = LineThrough(colours, r, c).Count, b = LineThrough(colours, r2, c2).Count;
+					bool square = InSquare(colours, r, c) || InSquare(colours, r2, c2);
 					Exchange(colours, swap);
 					bool fits = length == 0 ? a < 3 && b < 3 : (a == length && b < 3) || (b == length && a < 3);
-					if (fits && (filter == null || filter(LineAfterSwap(swap))))
+					if (fits && !square && (filter == null || filter(LineAfterSwap(swap))))
 						return swap;
 				}
 			}
