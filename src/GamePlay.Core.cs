@@ -352,9 +352,13 @@ public partial class GamePlay : MonoBehaviour
 		TrySwipe (first, second);
 	}
 
+	/// <summary>
+	/// A turn holds input off until it ends. isAutoMatchOn is not asked: a cascade that ends no
+	/// move (a shuffle's or a placed booster's lines) leaves it set until the next move ends.
+	/// </summary>
 	bool CanTakeMove ()
 	{
-		if (gameOver || gameComplete || isAutoMatchOn || shuffling)
+		if (gameOver || gameComplete || shuffling)
 			return false;
 		if (!InputController.canInput || !DataBaseManager.allowTouch)
 			return false;

@@ -221,6 +221,12 @@ public class PlayTests : System.IDisposable
 		Assert.False(gp.gameOver || gp.noMatchCase);
 		Assert.Equal(29, GamePlayUI.instance.moveCount);
 		Assert.Equal("GamePlay", Host.TopName);
+
+		// The shuffle's own lines leave no turn open: the next swipe is taken.
+		GameObject second = gp._BlockList[0][1]._Candy;
+		bool taken = false;
+		Swipe(0, 0, 0, 1, () => taken |= gp._BlockList[0][0]._Candy == second);
+		Assert.True(taken, "the swipe after the shuffle was not taken");
 	}
 
 	[Fact]
