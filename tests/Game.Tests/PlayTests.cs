@@ -258,6 +258,20 @@ public class PlayTests : System.IDisposable
 		Assert.Equal(19, GamePlayUI.instance.moveCount);
 	}
 
+	[Fact]
+	public void ALevelWhoseOnlyObjectiveIsTheBossIsNotWonByAMove()
+	{
+		StartTestLevel("Boss");
+		GamePlay gp = GamePlay.instance;
+
+		int[] swap = FindSwap(3);
+		Swipe(swap[0], swap[1], swap[2], swap[3]);
+
+		Assert.False(gp.gameComplete);
+		Assert.True(gp.objectives[8]);
+		Assert.Equal(19, GamePlayUI.instance.moveCount);
+	}
+
 	static bool IsSingleStone(BlockManager b)
 	{
 		return b._BlockType == (int)BlockType.SINGLE_GLASS_BLOCK;
