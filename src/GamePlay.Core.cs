@@ -307,12 +307,14 @@ public partial class GamePlay : MonoBehaviour
 	void OnEnable ()
 	{
 		IT_Gesture.onSwipeE += OnBoardSwipe;
+		IT_Gesture.onTouchDownE += OnBoardTouch;
 		AudioManager.OnMusicChangeEvent += OnMusicChangeEvent;
 	}
 
 	void OnDisable ()
 	{
 		IT_Gesture.onSwipeE -= OnBoardSwipe;
+		IT_Gesture.onTouchDownE -= OnBoardTouch;
 		AudioManager.OnMusicChangeEvent -= OnMusicChangeEvent;
 	}
 
@@ -394,7 +396,7 @@ public partial class GamePlay : MonoBehaviour
 	{
 		// The stage is read first: the tutorial component is only asked for while it runs.
 		if ((helpMatch4Stage != 1 && helpMatch4Stage != 2) || _BlockList.Count < 4 || _BlockList [3].Count < 5)
-			return true;
+			return LessonAllowsSwipe (first, second);
 		HelpMatch4 help = GetComponent<HelpMatch4> ();
 		if (help == null)
 			return true;
@@ -411,6 +413,82 @@ public partial class GamePlay : MonoBehaviour
 			help.finish2Start3 ();
 		}
 		return true;
+	}
+
+	/// <summary>
+	/// The other lessons of the first episode take, at each swipe step, only the swipe their hand
+	/// shows (the two cells the step leaves lit); it moves the lesson on to its next stage and step.
+	/// A step that waits for a tap or for its OK button takes no swipe.
+	/// </summary>
+	bool LessonAllowsSwipe (BlockManager first, BlockManager second)
+	{
+		HelpMatchEgg egg = helpMatchEggStage != 0 ? GetComponent<HelpMatchEgg> () : null;
+		if (egg != null) {
+			if (helpMatchEggStage == 1)
+				return TaughtSwipe (first, second, 2, 2, 3, 2, ref helpMatchEggStage, 2, egg.finish1Start2);
+			if (helpMatchEggStage == 2)
+				return TaughtSwipe (first, second, 0, 5, 1, 5, ref helpMatchEggStage, 3, egg.finish2Start3);
+			return false;
+		}
+		HelpMatch5 match5 = helpMatch5Stage != 0 ? GetComponent<HelpMatch5> () : null;
+		if (match5 != null) {
+			if (helpMatch5Stage == 1)
+				return TaughtSwipe (first, second, 3, 3, 4, 3, ref helpMatch5Stage, 2, match5.finish1Start2);
+			if (helpMatch5Stage == 3)
+				return TaughtSwipe (first, second, 4, 3, 4, 4, ref helpMatch5Stage, 0, match5.finish4End);
+			return false;
+		}
+		HelpBoss boss = helpBossStage != 0 ? GetComponent<HelpBoss> () : null;
+		if (boss != null) {
+			if (helpBossStage == 1)
+				return TaughtSwipe (first, second, 4, 5, 4, 6, ref helpBossStage, 2, boss.finish1Start2);
+			if (helpBossStage == 2)
+				return TaughtSwipe (first, second, 5, 6, 6, 6, ref helpBossStage, 3, boss.finish3Start4);
+			return false;
+		}
+		HelpMatchOnePlus onePlus = helpMatchonePlusStage != 0 ? GetComponent<HelpMatchOnePlus> () : null;
+		if (onePlus != null) {
+			if (helpMatchonePlusStage == 1)
+				return TaughtSwipe (first, second, 2, 4, 3, 4, ref helpMatchonePlusStage, 2, onePlus.finish1Start2);
+			if (helpMatchonePlusStage == 2)
+				return TaughtSwipe (first, second, 3, 4, 4, 4, ref helpMatchonePlusStage, 3, onePlus.finish2Start3);
+			return false;
+		}
+		HelpMatchMixture mixture = helpMatchMixtureStage != 0 ? GetComponent<HelpMatchMixture> () : null;
+		if (mixture != null) {
+			if (helpMatchMixtureStage == 1)
+				return TaughtSwipe (first, second, 0, 2, 1, 2, ref helpMatchMixtureStage, 2, mixture.finish1Start2);
+			if (helpMatchMixtureStage == 2)
+				return TaughtSwipe (first, second, 0, 6, 1, 6, ref helpMatchMixtureStage, 3, mixture.finish3Start4);
+			return false;
+		}
+		return true;
+	}
+
+	/// <summary>Whether the swipe joins the two taught cells (either way); when it does, the stage goes on and the step runs.</summary>
+	bool TaughtSwipe (BlockManager first, BlockManager second, int r1, int c1, int r2, int c2, ref int stage, int next, System.Action step)
+	{
+		BlockManager a = _BlockList [r1] [c1], b = _BlockList [r2] [c2];
+		if (!((first == a && second == b) || (first == b && second == a)))
+			return false;
+		stage = next;
+		step ();
+		return true;
+	}
+
+	/// <summary>
+	/// A touch on the board: the rainbow lesson's second step waits for the rainbow candy it made
+	/// (row 4, column 3) to be touched, then shows how to swipe it.
+	/// </summary>
+	void OnBoardTouch (Vector2 pos)
+	{
+		if (helpMatch5Stage != 2 || !InputController.canInput || _BlockList.Count < 5)
+			return;
+		HelpMatch5 match5 = GetComponent<HelpMatch5> ();
+		if (match5 == null || GetBlockAtScreenPoint (pos) != _BlockList [4] [3])
+			return;
+		helpMatch5Stage = 3;
+		match5.finish3Start4 ();
 	}
 
 	// Candies fixed in place by a layer on them (the tags DowngradeBlockEnergy leaves standing)

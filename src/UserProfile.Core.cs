@@ -312,6 +312,14 @@ public partial class UserProfile : MonoBehaviour {
 	{
 		LastUnlokedLevel = Mathf.Clamp(level, 1, Mathf.Max(1, TotalLevels));
 		SetProfileValue("LastUnlockedLevel", LastUnlokedLevel);
+		// An open level has its record from then on: the pre-level screen reads its retries.
+		if (instance != null && instance.xdoc_levelData != null && instance.GetLevelData(LastUnlokedLevel) == null) {
+			LevelData data = new LevelData();
+			data.Unique_Id = uniqueId;
+			data.LevelNo = LastUnlokedLevel;
+			data.EpisodeNumber = instance.GetEpisodeNumberFromLevelNumber(LastUnlokedLevel);
+			instance.SaveLevelData(data);
+		}
 	}
 
 	/// <summary>Raises the number of playable levels (downloaded episodes add to it).</summary>

@@ -1,0 +1,122 @@
+using System.Linq;
+using LannoLin.Controllers;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class LessonTests
+{
+	// One cell of the board in screen pixels: a drag this long moves a candy one cell.
+	const float CellPixels = 153.6f;
+
+	[Fact]
+	public void TheShapesLessonOfLevelTwoTakesOnlyItsTwoSwipesAndItsOkEndsIt()
+	{
+		PlayLessonLevel(2);
+		GamePlay gp = GamePlay.instance;
+		Assert.Equal(1, gp.helpMatchEggStage);
+		int moves = GamePlayUI.instance.moveCount;
+
+		// A swipe the hand does not show is not taken.
+		Swipe(7, 7, 0, 1);
+		Assert.Equal(1, gp.helpMatchEggStage);
+		Assert.Equal(moves, GamePlayUI.instance.moveCount);
+
+		// The square, then the T: each swipe moves the lesson on, and its next step shows once the turn is over.
+		Swipe(2, 2, 1, 0);
+		Assert.Equal(2, gp.helpMatchEggStage);
+		Host.RunUntil(() => Help("HelpMatchEgg/HelpBox1(Clone)/HelpText") != null && Help("HelpMatchEgg/HelpBox1(Clone)/HelpText").GetComponent<Text>().text == "Match the candies shown to fill the order." && InputController.canInput, 10f);
+		Swipe(0, 5, 1, 0);
+		Assert.Equal(3, gp.helpMatchEggStage);
+		Assert.Equal(moves - 2, GamePlayUI.instance.moveCount);
+
+		// The closing panel shows the shapes; its OK ends the lesson.
+		Host.RunUntil(() => Help("HelpMatchEgg/HelpBox(Clone)/btnPurple(Clone)") != null && InputController.canInput, 10f);
+		Assert.All(new[] { "LShape", "TShape", "squareShape" }, s => Assert.True(Help("HelpMatchEgg/HelpBox(Clone)/" + s).activeSelf));
+		TapOn(Help("HelpMatchEgg/HelpBox(Clone)/btnPurple(Clone)"));
+		Host.RunUntil(() => gp.GetComponents<HelpMatchEgg>().Length == 0 && InputController.canInput, 5f);
+		Assert.Equal(0, gp.helpMatchEggStage);
+		Assert.Null(Help("HelpMatchEgg"));
+	}
+
+	[Fact]
+	public void TheOrdersCardOfLevelThreeShowsItsTitleAndTextAndItsOkEndsIt()
+	{
+		PlayLessonLevel(3);
+		GamePlay gp = GamePlay.instance;
+		Host.RunUntil(() => Help("HelpMatchLT/HelpBox2(Clone)/btnPurple(Clone)") != null, 5f);
+		Assert.Equal("Orders", Help("HelpMatchLT/HelpBox2(Clone)/title/title_text").GetComponent<Text>().text);
+		Assert.Equal("Match the candies shown to complete the orders.", Help("HelpMatchLT/HelpBox2(Clone)/HelpText").GetComponent<Text>().text);
+
+		TapOn(Help("HelpMatchLT/HelpBox2(Clone)/btnPurple(Clone)"));
+		Host.RunUntil(() => gp.GetComponents<HelpMatchLT>().Length == 0 && InputController.canInput, 5f);
+		Assert.Equal(0, gp.helpMatchLTStage);
+		Assert.Null(Help("HelpMatchLT"));
+	}
+
+	[Fact]
+	public void TheRainbowLessonOfLevelFourMakesItsRainbowIsTouchedThenSwipedAndEnds()
+	{
+		PlayLessonLevel(4);
+		GamePlay gp = GamePlay.instance;
+
+		// A line of five leaves the rainbow candy where the swipe ended.
+		Swipe(3, 3, 1, 0);
+		Assert.Equal(2, gp.helpMatch5Stage);
+		Assert.Equal(1, PlayerPrefs.GetInt("RainbowMadeBySwipe", 0));
+		GameObject rainbow = gp._BlockList[4][3]._Candy;
+		string power = rainbow.tag;
+		Assert.NotEqual("0", power);
+		Host.RunUntil(() => Help("HelpMatch5/HelpBox1(Clone)") != null && InputController.canInput, 10f);
+
+		// Touched, the lesson shows how to swipe it; the swipe with its right neighbour ends the lesson.
+		Vector3 at = GameProcess.instance.boardCam.WorldToScreenPoint(gp._BlockList[4][3]._Block.position);
+		Input.HostTap(new Vector2(at.x, at.y));
+		Player.Step(0.1f);
+		Assert.Equal(3, gp.helpMatch5Stage);
+		Host.RunUntil(() => Help("HelpMatch5/HelpBox1(Clone)") != null && InputController.canInput, 10f);
+		Assert.Same(rainbow, gp._BlockList[4][3]._Candy);
+		Swipe(4, 3, 0, 1);
+		Assert.Equal(0, gp.helpMatch5Stage);
+		Host.RunUntil(() => gp.GetComponents<HelpMatch5>().Length == 0, 5f);
+		Assert.Null(Help("HelpMatch5"));
+		// The swipe set the rainbow off: it is no longer on the board.
+		Assert.DoesNotContain(gp._BlockList.SelectMany(row => row), b => b._Candy == rainbow && rainbow.tag == power);
+	}
+
+	// ---- driving the game as the player ----
+
+	/// <summary>Boots a returning player whose furthest level is this one, lessons on, and plays it from the map until its lesson hands over input.</summary>
+	static void PlayLessonLevel(int level)
+	{
+		Host.OpenMap(level, () => Random.InitState(level));
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && GamePlay.instance.helpLevel && !GamePlay.instance.boardGenerateMove && !GamePlay.instance.isAutoMatchOn && InputController.canInput, 10f);
+		Assert.Equal(level, UserProfile.CurrentLevel);
+	}
+
+	/// <summary>The lesson's object at a path under the play screen, or null when it is not there (or hidden).</summary>
+	static GameObject Help(string path)
+	{
+		return GameObject.Find("GamePlay/" + path);
+	}
+
+	/// <summary>Taps the screen where the object is, as the board camera sees it.</summary>
+	static void TapOn(GameObject target)
+	{
+		Vector3 at = GameProcess.instance.boardCam.WorldToScreenPoint(target.transform.position);
+		Input.HostTap(new Vector2(at.x, at.y));
+		Player.Step(0.1f);
+	}
+
+	/// <summary>Drags the candy at (r, c) one cell towards (r + dr, c + dc) and lets the turn play out.</summary>
+	static void Swipe(int r, int c, int dr, int dc)
+	{
+		Vector3 start = GameProcess.instance.boardCam.WorldToScreenPoint(GamePlay.instance._BlockList[r][c]._Block.position);
+		Input.HostSwipe(new Vector2(start.x, start.y), new Vector2(dc * CellPixels, -dr * CellPixels));
+		Player.Step(1f / 30f);
+		Host.RunUntil(() => GamePlay.instance.gameOver || GamePlay.instance.gameComplete || (!GamePlay.instance.isAutoMatchOn && !GamePlay.instance.boardGenerateMove), 20f);
+	}
+}
