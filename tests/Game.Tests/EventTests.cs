@@ -156,7 +156,7 @@ public class EventTests
 					Assert.Equal(level, UserProfile.CurrentLevel);
 					Host.Tap("LevelTournament_5_Boost/MainContent/btn-play");
 					Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
-					// The first slot in turn over the four levels that ship (their moves: 20, 25, 25, 30).
+					// The first slot in turn over the game's first levels (their moves: 20, 25, 25, 30, 20).
 					Assert.Equal(new[] { 20, 25, 25, 30, 20 }[level - 1], GamePlayUI.instance.moveCount);
 					GamePlay gp = GamePlay.instance;
 					gp.AddScore(gp.starScores.Max(), Vector3.zero);

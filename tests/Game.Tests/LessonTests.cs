@@ -84,6 +84,48 @@ public class LessonTests
 		Assert.DoesNotContain(gp._BlockList.SelectMany(row => row), b => b._Candy == rainbow && rainbow.tag == power);
 	}
 
+	[Fact]
+	public void WinningLevelSixUnlocksTheFirstBoosterAndLevelSevensBossLessonTakesItsTwoSwipesAndEndsOnItsCard()
+	{
+		Host.OpenMap(6, () => Random.InitState(7));
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Assert.True(GameObject.Find("BoostScreen/BoostScreen-Content/powerContainer/power-7/img-locked") != null);
+		Assert.Equal(0, PlayerPrefs.GetInt("Power_7_Status", 0));
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
+		GamePlay.instance.AddScore(GamePlay.instance.starScores.Max(), Vector3.zero);
+		GamePlay.instance.gameComplete = true;
+		GamePlay.instance.sugerCrushComplete = true;
+		Host.RunUntil(() => Host.TopName == "LevelComplete" && InputController.canInput, 10f);
+		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+		Assert.Equal(7, UserProfile.LastUnlokedLevel);
+
+		// Level 7's pre-level screen opens the first booster.
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Assert.Equal(1, PlayerPrefs.GetInt("Power_7_Status", 0));
+		Assert.Null(GameObject.Find("BoostScreen/BoostScreen-Content/powerContainer/power-7/img-locked"));
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GamePlay.instance.helpBossStage == 1 && !GamePlay.instance.isAutoMatchOn && InputController.canInput, 10f);
+		GamePlay gp = GamePlay.instance;
+
+		Swipe(4, 5, 0, 1);
+		Assert.Equal(2, gp.helpBossStage);
+		Host.RunUntil(() => Help("HelpBoss/HelpBox1(Clone)") != null && InputController.canInput, 10f);
+		// The second line's move, once over, shows the boss card; its OK ends the lesson.
+		Swipe(5, 6, 1, 0);
+		Assert.Equal(4, gp.helpBossStage);
+		Host.RunUntil(() => Help("HelpBoss/HelpBox2(Clone)/btnPurple(Clone)") != null && InputController.canInput, 10f);
+		Assert.True(Help("HelpBoss/HelpBox2(Clone)/boss").activeSelf);
+		Assert.Equal("The boss", Help("HelpBoss/HelpBox2(Clone)/title/title_text").GetComponent<Text>().text);
+		TapOn(Help("HelpBoss/HelpBox2(Clone)/btnPurple(Clone)"));
+		Host.RunUntil(() => gp.GetComponents<HelpBoss>().Length == 0 && InputController.canInput, 5f);
+		Assert.Equal(0, gp.helpBossStage);
+		Assert.Null(Help("HelpBoss"));
+	}
+
 	// ---- driving the game as the player ----
 
 	/// <summary>Boots a returning player whose furthest level is this one, lessons on, and plays it from the map until its lesson hands over input.</summary>

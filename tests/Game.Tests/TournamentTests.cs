@@ -186,7 +186,7 @@ public class TournamentTests
 	{
 		using (PhpServer server = new PhpServer())
 		{
-			OpenMap(4, () => PutLeagueTournament("7", "Star", TimeSpan.FromHours(3), 3));
+			OpenMap(20, () => PutLeagueTournament("7", "Star", TimeSpan.FromHours(3), 3));
 			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
 			Host.WinLevel();
 			float until = Time.time + 2f;
