@@ -512,7 +512,13 @@ namespace UnityEngine
 			CollectTree(tree);
 			foreach (GameObject g in tree)
 				g.m_destroying = true;
-			// OnDisable, then OnDestroy, while the objects still answer; then they read as null.
+			// Every OnDisable of the tree, then every OnDestroy (as the engine does), while the objects
+			// still answer; then they read as null.
+			for (int i = tree.Count - 1; i >= 0; i--)
+			{
+				foreach (Component c in tree[i].ComponentList.ToArray())
+					Player.Disable(c);
+			}
 			for (int i = tree.Count - 1; i >= 0; i--)
 			{
 				foreach (Component c in tree[i].ComponentList.ToArray())

@@ -292,11 +292,7 @@ namespace UnityEngine
 		{
 			if (c.m_destroyed)
 				return;
-			if (c.m_onEnabled)
-			{
-				c.m_onEnabled = false;
-				CallMessage(c, "OnDisable");
-			}
+			Disable(c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)
 			{
@@ -305,6 +301,15 @@ namespace UnityEngine
 			}
 			if (c.m_awoken)
 				CallMessage(c, "OnDestroy");
+		}
+
+		/// <summary>OnDisable of a component going away, once.</summary>
+		internal static void Disable(Component c)
+		{
+			if (c.m_destroyed || !c.m_onEnabled)
+				return;
+			c.m_onEnabled = false;
+			CallMessage(c, "OnDisable");
 		}
 
 		// ---------------------------------------------------------------- methods by name

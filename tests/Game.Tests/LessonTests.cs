@@ -126,6 +126,29 @@ public class LessonTests
 		Assert.Null(Help("HelpBoss"));
 	}
 
+	[Fact]
+	public void TheStoryStepOfLevelTwentyOneShowsOverItsBoardAndItsOkStartsTheLevelsLesson()
+	{
+		// Level 21 is the first of a downloaded pack: its file is in the player's folder.
+		string data = Host.NewDataFolder();
+		System.IO.File.Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "Xmls", "Levels", "Level-5.xml"), System.IO.Path.Combine(data, "Level-21.xml"));
+		Host.OpenMap(21, () => Random.InitState(21), dataPath: data, beforeScene: () => PlayerPrefs.SetInt("TotalLevels", 40));
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => Host.TopName == "StoryStep-4" && InputController.canInput, 10f);
+		GamePlay gp = GamePlay.instance;
+		Assert.True(GamePlayUI.instance.isGamePaused);
+		Assert.Equal(1, PlayerPrefs.GetInt("StoryStep4Completed", 0));
+
+		Host.Tap("StoryStep-4/MainContent/Bottom-Panel/btn-replay");
+		Host.RunUntil(() => gp.GetComponents<HelpMatchDrop>().Length == 1, 5f);
+		Assert.Equal("GamePlay", Host.TopName);
+		Assert.False(GamePlayUI.instance.isGamePaused);
+		Assert.Equal(1, gp.helpMatchDropStage);
+		Host.RunUntil(() => Help("HelpMatchDrop/HelpBox1(Clone)") != null && InputController.canInput, 5f);
+	}
+
 	// ---- driving the game as the player ----
 
 	/// <summary>Boots a returning player whose furthest level is this one, lessons on, and plays it from the map until its lesson hands over input.</summary>
