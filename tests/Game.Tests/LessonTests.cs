@@ -127,6 +127,17 @@ public class LessonTests
 	}
 
 	[Fact]
+	public void AReturningPlayerAtLevelFourteenFindsTheFirstThreeBoostersOpenAndTheFourthLocked()
+	{
+		Host.OpenMap(14);
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Assert.Equal(14, UserProfile.CurrentLevel);
+		Assert.Equal(new[] { 1, 1, 1, 0 }, new[] { 7, 8, 9, 10 }.Select(n => PlayerPrefs.GetInt("Power_" + n + "_Status", 0)));
+		Assert.Equal(new[] { false, false, false, true }, new[] { 7, 8, 9, 10 }.Select(n => GameObject.Find("BoostScreen/BoostScreen-Content/powerContainer/power-" + n + "/img-locked") != null));
+	}
+
+	[Fact]
 	public void TheStoryStepOfLevelTwentyOneShowsOverItsBoardAndItsOkStartsTheLevelsLesson()
 	{
 		// Level 21 is the first of a downloaded pack: its file is in the player's folder.
