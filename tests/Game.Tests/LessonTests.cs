@@ -97,6 +97,9 @@ public class LessonTests
 		GamePlay.instance.AddScore(GamePlay.instance.starScores.Max(), Vector3.zero);
 		GamePlay.instance.gameComplete = true;
 		GamePlay.instance.sugerCrushComplete = true;
+		// The level's leaderboard, then the result screen, whose Next goes back to the map.
+		Host.RunUntil(() => Host.TopName == "LeaderBoardScreen" && InputController.canInput, 10f);
+		Host.Tap("LeaderBoardScreen/MainContent/btn-gotit");
 		Host.RunUntil(() => Host.TopName == "LevelComplete" && InputController.canInput, 10f);
 		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
