@@ -154,6 +154,7 @@ public class EpisodeScreenManager : MonoBehaviour
 		SetStatusForSaleButton();
 		SetLeagueButtons();
 
+		SetLevelButtons();
 		// The level frame: moved to the newly unlocked level, else placed on the newest one.
 		EpisodeScreenFrameMove frame = FindFrame();
 		if (frame != null)
@@ -206,6 +207,33 @@ public class EpisodeScreenManager : MonoBehaviour
 			.Where(details => details._episodeNumber < EpisodeData._currentEpisodeNumber)
 			.Sum(details => details._totalLevelsInEpisode);
 		return level - previousLevels;
+	}
+
+	/// <summary>
+	/// Each level of the shown episode: an open one shows its button ("enable") with the stars won,
+	/// a locked one its lock ("disable"). A level just unlocked stays locked until the frame reaches it.
+	/// </summary>
+	void SetLevelButtons()
+	{
+		if (_container_episodeLevel == null)
+			return;
+		int firstLevel = UserProfile.LastUnlokedLevel - LevelInEpisode(UserProfile.LastUnlokedLevel);
+		int newest = LevelInEpisode(UserProfile.LastUnlokedLevel) - (EpisodeData._unlockLevel ? 1 : 0);
+		foreach (Transform level in _container_episodeLevel)
+		{
+			if (!level.name.StartsWith("Level-"))
+				continue;
+			int levelNo = ExtentionMenthods.TryParseInt(level.name.Replace("Level-", string.Empty), 0);
+			LevelData data = UserProfile.instance.GetLevelData(firstLevel + levelNo, string.Empty);
+			int stars = data != null ? data.LevelStar : 0;
+			level.Find("enable").gameObject.SetActive(levelNo <= newest);
+			level.Find("disable").gameObject.SetActive(levelNo > newest);
+			level.Find("txt-level-" + levelNo).gameObject.SetActive(levelNo <= newest);
+			Transform star = level.Find("enable/star");
+			star.gameObject.SetActive(stars > 0);
+			for (int i = 1; i <= 3; i++)
+				star.Find("star" + i).gameObject.SetActive(i <= stars);
+		}
 	}
 
 	EpisodeScreenFrameMove FindFrame()

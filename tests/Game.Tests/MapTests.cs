@@ -67,4 +67,30 @@ public class MapTests
 		Host.RunUntil(() => Host.TopName == "GamePlay", 5f);
 		Assert.Equal(0, LifeController.instance.livesCount);
 	}
+
+	/// <summary>A part of the map's level container, found also while the map is hidden.</summary>
+	static Transform MapLevel(string path)
+	{
+		return EpisodeScreenManager.instance._container_episodeLevel.Find(path);
+	}
+
+	[Fact]
+	public void AWonLevelShowsItsStarsOnTheMapAndTheFrameMovesOnToTheLevelItUnlocks()
+	{
+		Host.OpenMap();
+		Transform frame = MapLevel("frame");
+		Host.RunUntil(() => frame.position == MapLevel("Level-2").position, 3f);
+		Assert.True(MapLevel("Level-2/enable").gameObject.activeSelf);
+		Assert.True(MapLevel("Level-3/disable").gameObject.activeSelf);
+		Assert.False(MapLevel("Level-3/enable").gameObject.activeSelf);
+
+		Host.WinLevel();
+		Host.RunUntil(() => InputController.canInput, 10f);
+		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && MapLevel("Level-3/enable").gameObject.activeSelf, 10f);
+		Assert.False(MapLevel("Level-3/disable").gameObject.activeSelf);
+		Assert.True(MapLevel("Level-3/txt-level-3").gameObject.activeSelf);
+		Assert.True(MapLevel("Level-2/enable/star/star3").gameObject.activeSelf);
+		Host.RunUntil(() => frame.position == MapLevel("Level-3").position, 2f);
+	}
 }
