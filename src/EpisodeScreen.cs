@@ -114,6 +114,43 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 		EpisodeScreenManager.instance.RestartStateManager();
 	}
 
+	/// <summary>
+	/// The lives button: with the lives full (or unlimited) the screen to ask friends for lives or send
+	/// them; else the shop, to buy what the missing lives cost.
+	/// </summary>
+	public void OnLifeButtonPressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		LifeController lives = LifeController.instance;
+		if (lives.livesCount >= lives.maxLives || lives.CheckForInfiniteEnergyTimer() > 0f)
+			StackManager.instance.SpawnUIScreen("FullLifeScreen", false, 0.5f);
+		else
+			StackManager.instance.OpenShopScreen("LifeScreen");
+	}
+
+	/// <summary>The sale button: the running super sale's screen.</summary>
+	public void OnSaleButtonPressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		StackManager.instance.SpawnUIScreen("SuperSaleShopScreen", false, 0.5f);
+	}
+
+	/// <summary>The season (candy) tournament's button: its standings.</summary>
+	public void OnCandyTournamentButtonPressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		StackManager.instance.SpawnUIScreen("CandyTournamentLeaderboard", false, 0.5f);
+	}
+
 	public void OnShopButtonPressed(Transform clickedButton)
 	{
 		if (!InputController.canInput)

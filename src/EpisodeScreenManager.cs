@@ -138,6 +138,8 @@ public class EpisodeScreenManager : MonoBehaviour
 			EpisodeData._currentEpisodeNumber = Math.Max(1, UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.LastUnlokedLevel, string.Empty));
 		if (OnThemeChanged != null)
 			OnThemeChanged(EpisodeData._isSpecialEpisode);
+		// Friends fetched while the map was hidden (a login from the menu) show on it.
+		GetComponent<FacebookEpisodeFriendsData>().ShowFriendsData();
 		// The running league tournament (a row of the tournaments table) is looked up each time the map shows.
 		if (DataBaseManager.instance != null)
 		{

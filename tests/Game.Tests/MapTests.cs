@@ -93,4 +93,37 @@ public class MapTests
 		Assert.True(MapLevel("Level-2/enable/star/star3").gameObject.activeSelf);
 		Host.RunUntil(() => frame.position == MapLevel("Level-3").position, 2f);
 	}
+
+	[Fact]
+	public void TheCoinsAndSaleButtonsOpenTheShopAndTheSale()
+	{
+		Host.OpenMap();
+		Host.Tap("EpisodeScreen/Top-Panel/btn-coins");
+		Host.RunUntil(() => Host.TopName == "ShopScreen", 5f);
+		Assert.Equal("EpisodeScreen", ShopScreen.lastScreen);
+		StackManager.instance.OnBackButtonPressed();
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+		Host.Tap("EpisodeScreen/left-side-panel/sale-container/btn-sale");
+		Host.RunUntil(() => Host.TopName == "SuperSaleShopScreen", 5f);
+	}
+
+	[Fact]
+	public void FriendsShowOnTheMapAfterALoginFromTheMenu()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			Host.OpenMap();
+			server.PutProfile("friend-uid", 0, 3, "fb-ann");
+			Facebook.Unity.FB.SetTestUser("fb-me", "Me Player", new Facebook.Unity.FB.TestFriend("fb-ann", "Ann Lee", "https://pics.example/ann.png", true));
+			Host.Tap("EpisodeScreen/btn-close");
+			Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
+
+			Host.Tap("MainMenu/MainMenu-Content/btn-connect");
+			Host.RunUntil(() => server.Wait() && FacebookManager.instance.lstPlayingFriendsData.Exists(f => f.id == "fb-ann" && f.LastUnlockedLevel == 3), 10f);
+			Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
+			Host.Tap("MainMenu/MainMenu-Content/btn-play");
+			Host.RunUntil(() => GameObject.Find("EpisodeScreen/EpisodeZoom/Container/Level-3/FBLevelFRImg_1_3") != null, 5f);
+		}
+	}
 }
