@@ -1,5 +1,8 @@
+using System.Collections.Generic;
+using System.Linq;
 using LannoLin.Controllers;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MapTests
@@ -124,6 +127,55 @@ public class MapTests
 			Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
 			Host.Tap("MainMenu/MainMenu-Content/btn-play");
 			Host.RunUntil(() => GameObject.Find("EpisodeScreen/EpisodeZoom/Container/Level-3/FBLevelFRImg_1_3") != null, 5f);
+		}
+	}
+
+	/// <summary>The pre-level screen's goal slots that show, by name and count (its own four slots: a
+	/// renamed slot that the code looks up again is a placeholder of the stand-in's Find).</summary>
+	static List<string> Goals()
+	{
+		Transform root = StackManager.instance.PeekScreen().GetComponent<BoostScreen>().ObjectiveRootContainer;
+		return Enumerable.Range(0, 5).Select(root.GetChild).Where(o => o.name != "ObjectiveContent" && o.gameObject.activeSelf)
+			.Select(o => o.name + ":" + o.Find("txt-Count").GetComponent<Text>().text).ToList();
+	}
+
+	[Fact]
+	public void ThePreLevelScreenShowsOneSlotForEachGoalOfTheLevel()
+	{
+		Host.OpenMap(3);
+		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-2");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Assert.Equal(new[] { "ObjJelly:41" }, Goals());
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-close");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-3");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Assert.Equal(new[] { "img-gameobjective-0:15", "img-gameobjective-2:15" }, Goals());
+	}
+
+	[Fact]
+	public void AVideoOnThePreLevelScreenGivesAFreeBoosterWhoseOkStartsTheLevel()
+	{
+		Host.OpenMap(2, () => Ads.AdNetwork.RewardedVideoReady = true);
+		// Online (a server address is set; nothing needs to answer).
+		System.Environment.SetEnvironmentVariable("GAME_BASE_URL", "http://localhost:1/");
+		try
+		{
+			Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-1");
+			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+			BoostScreen boost = StackManager.instance.PeekScreen().GetComponent<BoostScreen>();
+			Host.Tap("BoostScreen/BoostScreen-Content/btn-video");
+			Host.RunUntil(() => Host.TopName == "BoostVideoReward" && InputController.canInput, 5f);
+			PowerDetails free = boost.powerDetails.Single(p => p.isGetFreePower);
+			Assert.True(GameObject.Find("BoostVideoReward/MainContent/Container/img-power-" + free.power_id).activeSelf);
+
+			Host.Tap("BoostVideoReward/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "GamePlay", 10f);
+		}
+		finally
+		{
+			System.Environment.SetEnvironmentVariable("GAME_BASE_URL", null);
 		}
 	}
 }
