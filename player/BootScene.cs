@@ -16,6 +16,7 @@ public static class BootScene
 		typeof(DataBaseManager),
 		typeof(UpdateManager),
 		typeof(LevelDifficultiesGetter),
+		typeof(SetHardLevelData),
 		typeof(LocaleManager),
 		typeof(LocaleManager_Balloon),
 		typeof(AudioManager),
@@ -57,6 +58,9 @@ public static class BootScene
 				go.AddComponent<PathologicalGames.SpawnPool>();
 			go.AddComponent(manager);
 		}
+		// The scene's references to its data assets.
+		LevelDifficultiesGetter.instance.levelDifficultiesInfo = Resources.Load<LevelDifficulties>("DataFiles/LevelDifficulties");
+		SetHardLevelData.instance.episodehardlevelinfo = Resources.Load<EpidoseHardLevel>("DataFiles/EpidoseHardLevel");
 		GameObject menu = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Screens/MainMenu"), GameUIController.instance.UICanvas.transform);
 		menu.name = "MainMenu";
 		return menu;

@@ -38,6 +38,7 @@ public class SetHardLevelData : MonoBehaviour
 					UserProfile.instance.HardLevelDataFromList.Add(data);
 				}
 			}
+			GetHardLevelData(UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.LastUnlokedLevel, string.Empty));
 		}
 	}
 	public void GetLevelDetails()

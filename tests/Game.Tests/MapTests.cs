@@ -178,4 +178,25 @@ public class MapTests
 			System.Environment.SetEnvironmentVariable("GAME_BASE_URL", null);
 		}
 	}
+
+	[Fact]
+	public void AHardLevelShowsItsHardLookOnThePreLevelScreenAndOnTheBoard()
+	{
+		Host.OpenMap(4);
+		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-3");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Assert.False(GameObject.Find("BoostScreen/BoostScreen-Content/MainContent/txt-hard") != null);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-close");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+		// Level 4 is the first episode's hard level (its difficulty is Hard).
+		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-4");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Assert.NotNull(GameObject.Find("BoostScreen/BoostScreen-Content/MainContent/txt-hard"));
+		Assert.Equal("boost_bg_hard", GameObject.Find("BoostScreen/BoostScreen-Content/MainContent").GetComponent<Image>().sprite.name);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => Host.TopName == "GamePlay", 10f);
+		Image corner = GameObject.Find("GamePlay/Power-Panel-Bottom").GetComponent<Image>();
+		Host.RunUntil(() => corner.sprite != null && corner.sprite.name == "power_corner_hard", 3f);
+	}
 }
