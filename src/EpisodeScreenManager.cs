@@ -176,7 +176,16 @@ public class EpisodeScreenManager : MonoBehaviour
 
 		if (EpisodeData._unlockEpisode)
 		{
-			yield return StartCoroutine(ShowAndWait("EpisodeUnlockPopup", true));
+			// The won episode's box: its claim gives the episode's rewards and opens the next
+			// episode's unlock popup, which shows the new episode.
+			int episode = EpisodeData._currentEpisodeNumber;
+			EpisodeData._currentEpisodeNumber = Math.Max(episode, UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.LastUnlokedLevel, string.Empty));
+			while (!MapOnTop())
+				yield return null;
+			GameObject box = StackManager.instance.SpawnUIScreen("EpisodeCompleteReward", false, 0.5f);
+			box.GetComponent<coinCollectAnimation>().RewardToShow = episode;
+			while (box != null && StackManager.instance.IsInStack(box))
+				yield return null;
 			EpisodeData._unlockEpisode = false;
 		}
 
@@ -249,15 +258,6 @@ public class EpisodeScreenManager : MonoBehaviour
 				return frame;
 		}
 		return null;
-	}
-
-	IEnumerator ShowAndWait(string screenName, bool isPopup)
-	{
-		while (!MapOnTop())
-			yield return null;
-		GameObject screen = StackManager.instance.SpawnUIScreen(screenName, !isPopup, 0.5f);
-		while (screen != null && StackManager.instance.IsInStack(screen))
-			yield return null;
 	}
 
 	/// <summary>Shows the next queued popup (highest priority first) when the map is on top.</summary>

@@ -128,6 +128,11 @@ public class GameProcess : MonoBehaviour
 		UserProfile.instance.SaveLevelData(data, theme);
 		LevelTournament_LevelComplete.levData = data;
 
+		// The last level of an episode won for the first time: the map opens the episode's box.
+		int episode = UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.CurrentLevel, theme);
+		if (string.IsNullOrEmpty(theme) && UserProfile.CurrentLevel == UserProfile.LastUnlokedLevel && PlayerPrefs.GetInt("EpisdoeCompleteReward_" + episode, 0) == 0
+			&& UserProfile.instance.AllEpisodeLastLevelDetails.Exists(details => details._lastLevelNumber == UserProfile.CurrentLevel) && EpisodeScreenManager.instance != null)
+			EpisodeScreenManager.instance.EpisodeData._unlockEpisode = true;
 		if (string.IsNullOrEmpty(theme) && UserProfile.CurrentLevel == UserProfile.LastUnlokedLevel && UserProfile.CurrentLevel < UserProfile.TotalLevels)
 		{
 			UserProfile.SetLastUnlokedLevel(UserProfile.CurrentLevel + 1);

@@ -199,4 +199,60 @@ public class MapTests
 		Image corner = GameObject.Find("GamePlay/Power-Panel-Bottom").GetComponent<Image>();
 		Host.RunUntil(() => corner.sprite != null && corner.sprite.name == "power_corner_hard", 3f);
 	}
+
+	/// <summary>Wins the first episode's last level (the furthest the game ships) and goes on to the map, where its box opens.</summary>
+	static void WinTheEpisodeAndOpenItsBox()
+	{
+		Host.OpenMap(20);
+		Assert.Equal(UserProfile.instance.AllEpisodeLastLevelDetails[0]._lastLevelNumber, UserProfile.LastUnlokedLevel);
+		Host.WinLevel();
+		Host.RunUntil(() => InputController.canInput, 10f);
+		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		Host.RunUntil(() => Host.TopName == "EpisodeCompleteReward" && InputController.canInput, 15f);
+	}
+
+	[Fact]
+	public void AWonEpisodeOpensItsBoxWhoseClaimGivesItsRewardsOnce()
+	{
+		WinTheEpisodeAndOpenItsBox();
+		int sugar = UserProfile.instance.GetPowerCount(2), sharpener = UserProfile.instance.GetPowerCount(9);
+		Host.RunUntil(() => GameObject.Find("EpisodeCompleteReward/MegaBonus-Content/MainContent/reward-Panel/panel-1/MegaBonus-9") != null, 5f);
+		System.Environment.SetEnvironmentVariable("GAME_BASE_URL", "http://localhost:1/");
+		try
+		{
+			Host.Tap("EpisodeCompleteReward/MegaBonus-Content/MainContent/Reward0/BgObject/Bottom-Panel/btn-claim");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen", 5f);
+		}
+		finally
+		{
+			System.Environment.SetEnvironmentVariable("GAME_BASE_URL", null);
+		}
+		Assert.Equal(sugar + 2, UserProfile.instance.GetPowerCount(2));
+		Assert.Equal(sharpener + 1, UserProfile.instance.GetPowerCount(9));
+
+		// Won again, the episode gives no second box.
+		Host.RunUntil(() => InputController.canInput, 5f);
+		Host.WinLevel();
+		Host.RunUntil(() => InputController.canInput, 10f);
+		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+		Player.Step(3f);
+		Assert.Equal("EpisodeScreen", Host.TopName);
+	}
+
+	[Fact]
+	public void AnEpisodeBoxClaimedOfflineGivesNothingAndTellsSo()
+	{
+		WinTheEpisodeAndOpenItsBox();
+		int sugar = UserProfile.instance.GetPowerCount(2);
+		Host.Tap("EpisodeCompleteReward/MegaBonus-Content/MainContent/Reward0/BgObject/Bottom-Panel/btn-claim");
+		Host.RunUntil(() => Host.TopName == "CommonPopup_episodeclaim", 5f);
+		Assert.Equal(LocaleManager.instance.GetTextFromID("msg_internet"), GameObject.Find("CommonPopup_episodeclaim/MainContent/txtContent").GetComponent<Text>().text);
+		Host.RunUntil(() => InputController.canInput, 5f);
+		Host.Tap("CommonPopup_episodeclaim/MainContent/btn-close");
+		Host.RunUntil(() => Host.TopName == "EpisodeCompleteReward", 5f);
+		Host.Tap("EpisodeCompleteReward/MegaBonus-Content/MainContent/btn-close");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen", 5f);
+		Assert.Equal(sugar, UserProfile.instance.GetPowerCount(2));
+	}
 }
