@@ -142,6 +142,8 @@ public class EpisodeScreenManager : MonoBehaviour
 		// The theme's gift button shows on the theme's episode.
 		if (btn_LevelGiftTheme != null)
 			btn_LevelGiftTheme.gameObject.SetActive(EpisodeData._isSpecialEpisode);
+		// Friends fetched while the map was hidden (a login from the menu) show on it.
+		GetComponent<FacebookEpisodeFriendsData>().ShowFriendsData();
 		// The running league tournament (a row of the tournaments table) is looked up each time the map shows.
 		if (DataBaseManager.instance != null)
 		{
@@ -160,6 +162,7 @@ public class EpisodeScreenManager : MonoBehaviour
 		SetStatusForSaleButton();
 		SetLeagueButtons();
 
+		SetLevelButtons();
 		// The level frame: moved to the newly unlocked level, else placed on the newest one.
 		EpisodeScreenFrameMove frame = FindFrame();
 		if (frame != null)
@@ -179,7 +182,16 @@ public class EpisodeScreenManager : MonoBehaviour
 
 		if (EpisodeData._unlockEpisode)
 		{
-			yield return StartCoroutine(ShowAndWait("EpisodeUnlockPopup", true));
+			// The won episode's box: its claim gives the episode's rewards and opens the next
+			// episode's unlock popup, which shows the new episode.
+			int episode = EpisodeData._currentEpisodeNumber;
+			EpisodeData._currentEpisodeNumber = Math.Max(episode, UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.LastUnlokedLevel, string.Empty));
+			while (!MapOnTop())
+				yield return null;
+			GameObject box = StackManager.instance.SpawnUIScreen("EpisodeCompleteReward", false, 0.5f);
+			box.GetComponent<coinCollectAnimation>().RewardToShow = episode;
+			while (box != null && StackManager.instance.IsInStack(box))
+				yield return null;
 			EpisodeData._unlockEpisode = false;
 		}
 
@@ -214,6 +226,33 @@ public class EpisodeScreenManager : MonoBehaviour
 		return level - previousLevels;
 	}
 
+	/// <summary>
+	/// Each level of the shown episode: an open one shows its button ("enable") with the stars won,
+	/// a locked one its lock ("disable"). A level just unlocked stays locked until the frame reaches it.
+	/// </summary>
+	void SetLevelButtons()
+	{
+		if (_container_episodeLevel == null)
+			return;
+		int firstLevel = UserProfile.LastUnlokedLevel - LevelInEpisode(UserProfile.LastUnlokedLevel);
+		int newest = LevelInEpisode(UserProfile.LastUnlokedLevel) - (EpisodeData._unlockLevel ? 1 : 0);
+		foreach (Transform level in _container_episodeLevel)
+		{
+			if (!level.name.StartsWith("Level-"))
+				continue;
+			int levelNo = ExtentionMenthods.TryParseInt(level.name.Replace("Level-", string.Empty), 0);
+			LevelData data = UserProfile.instance.GetLevelData(firstLevel + levelNo, string.Empty);
+			int stars = data != null ? data.LevelStar : 0;
+			level.Find("enable").gameObject.SetActive(levelNo <= newest);
+			level.Find("disable").gameObject.SetActive(levelNo > newest);
+			level.Find("txt-level-" + levelNo).gameObject.SetActive(levelNo <= newest);
+			Transform star = level.Find("enable/star");
+			star.gameObject.SetActive(stars > 0);
+			for (int i = 1; i <= 3; i++)
+				star.Find("star" + i).gameObject.SetActive(i <= stars);
+		}
+	}
+
 	EpisodeScreenFrameMove FindFrame()
 	{
 		if (_container_episodeLevel == null)
@@ -225,15 +264,6 @@ public class EpisodeScreenManager : MonoBehaviour
 				return frame;
 		}
 		return null;
-	}
-
-	IEnumerator ShowAndWait(string screenName, bool isPopup)
-	{
-		while (!MapOnTop())
-			yield return null;
-		GameObject screen = StackManager.instance.SpawnUIScreen(screenName, !isPopup, 0.5f);
-		while (screen != null && StackManager.instance.IsInStack(screen))
-			yield return null;
 	}
 
 	/// <summary>Shows the next queued popup (highest priority first) when the map is on top.</summary>
