@@ -302,7 +302,7 @@ public class GamePlayUI : MonoBehaviour
 		isRescueDone = false;
 		HidePowerPanel();
 		HideSettingPanel();
-		StackManager.instance.SpawnUIScreen("Rescue", false, 0.7f);
+		StackManager.instance.SpawnUIScreen("RescueScreen", false, 0.7f);
 	}
 
 	/// <summary>

@@ -1068,7 +1068,7 @@ public class RescueScreen : MonoBehaviour
         else
         {
             StackManager.instance.PopScreeen();
-            StackManager.instance.OpenShopScreen("RescueScreen");
+            StackManager.instance.OpenShopScreen("Rescue");
             Destroy(gameObject);
         }
     }

@@ -109,8 +109,8 @@ public class PlayTests
 		Swipe(swap[0], swap[1], swap[2], swap[3]);
 		Assert.True(GamePlay.instance.gameOver);
 		Assert.Equal(0, GamePlayUI.instance.moveCount);
-		Host.RunUntil(() => Host.TopName == "Rescue" && InputController.canInput, 10f);
-		Host.Tap("Rescue/MainContent/NormalContainer/btn-close");
+		Host.RunUntil(() => Host.TopName == "RescueScreen" && InputController.canInput, 10f);
+		Host.Tap("RescueScreen/MainContent/btn-close");
 		Host.RunUntil(() => Host.TopName == "LevelFail" && InputController.canInput, 10f);
 	}
 

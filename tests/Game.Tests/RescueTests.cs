@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using Amazon.DynamoDBv2;
+using Amazon.DynamoDBv2.Model;
+using LannoLin.Controllers;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The rescue offered when a level's moves run out: coins, a video, the spin wheel.</summary>
+public class RescueTests
+{
+	/// <summary>Plays the furthest level (lessons off) with the given coins, up to its board.</summary>
+	static void StartLevel(int coins, int lastUnlockedLevel = 2, Action seed = null, Action beforeScene = null)
+	{
+		Host.OpenMap(lastUnlockedLevel, () => { Constants.showHelp = false; if (seed != null) seed(); }, beforeScene: beforeScene);
+		UserProfile.ResetCurrency(coins, false);
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName.EndsWith("Boost") || Host.TopName == "BoostScreen", 5f);
+		Host.RunUntil(() => InputController.canInput, 5f);
+		Host.Tap(Host.TopName == "BoostScreen" ? "BoostScreen/BoostScreen-Content/btn-play" : Host.TopName + "/MainContent/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && InputController.canInput, 10f);
+	}
+
+	/// <summary>The last move is played short of the objectives, as the board ends it; returns the rescue's shown panel.</summary>
+	static string RunOutOfMoves()
+	{
+		GamePlayUI.instance.moveCount = 0;
+		GamePlay.instance.gameOver = true;
+		Host.RunUntil(() => Host.TopName == "RescueScreen" && InputController.canInput, 10f);
+		Transform main = GameObject.Find("RescueScreen/MainContent").transform;
+		foreach (string panel in new[] { "Content", "Content-withOutObj", "Content-Boss" })
+		{
+			if (main.Find(panel).gameObject.activeSelf)
+				return "RescueScreen/MainContent/" + panel;
+		}
+		return null;
+	}
+
+	/// <summary>The wheel turns and its stop button can be pressed.</summary>
+	static bool StopReady(string wheel)
+	{
+		GameObject stop = GameObject.Find("SpinScreen/Wheel/btn-" + wheel + "Stop/Green-Stop");
+		return stop != null && stop.activeSelf && InputController.canInput;
+	}
+
+	[Fact]
+	public void OutOfMovesTheRescueSellsFiveMovesForCoinsAndOffersTheFreeWheel()
+	{
+		StartLevel(100);
+		string panel = RunOutOfMoves();
+
+		Assert.Equal("12", GameObject.Find(panel + "/btn-playon/Reward-Panel/Text").GetComponent<Text>().text);
+		Assert.True(GameObject.Find(panel + "/btn-watch").activeInHierarchy);
+		Assert.True(GameObject.Find(panel + "/Spin/btn-spin/spin/Free").activeInHierarchy);
+		Host.Tap(panel + "/btn-playon");
+		Host.RunUntil(() => Host.TopName == "GamePlay", 3f);
+
+		Assert.Equal(88, UserProfile.CurrencyBalance);
+		Assert.Equal(5, GamePlayUI.instance.moveCount);
+		Assert.False(GamePlay.instance.gameOver);
+	}
+
+	[Fact]
+	public void ARescueTheCoinsDoNotCoverOpensTheShopAndItsCloseBringsTheRescueBack()
+	{
+		StartLevel(5);
+		string panel = RunOutOfMoves();
+
+		Host.Tap(panel + "/btn-playon");
+		Host.RunUntil(() => Host.TopName == "ShopScreen" && InputController.canInput, 5f);
+		Assert.Equal(5, UserProfile.CurrencyBalance);
+		Assert.Equal(0, GamePlayUI.instance.moveCount);
+
+		Host.Tap("ShopScreen/ShopContent/btn-close");
+		Host.RunUntil(() => Host.TopName == "Rescue", 5f);
+		Assert.True(GameObject.Find("Rescue/MainContent").transform.Find(StackManager.instance.PeekScreen().GetComponent<Rescue>().NormalContainer.activeSelf ? "NormalContainer/btn-playon" : "SoCloseContainer/btn-playon").gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void TheWheelIsFreeOnceThenPaidFromCoinsAndGivesItsMoves()
+	{
+		StartLevel(100);
+		string panel = RunOutOfMoves();
+
+		// The free spin: the first ever lands on five moves.
+		Host.Tap(panel + "/Spin/btn-spin");
+		Host.RunUntil(() => Host.TopName == "SpinScreen", 3f);
+		Host.RunUntil(() => StopReady("Free"), 10f);
+		Host.Tap("SpinScreen/Wheel/btn-FreeStop");
+		Host.RunUntil(() => Host.TopName == "Spin_Reward" && InputController.canInput, 15f);
+		Host.Tap("Spin_Reward/MainContent/btn-playon");
+		Host.RunUntil(() => GamePlayUI.instance.moveCount != 0 && InputController.canInput, 5f);
+		Assert.Equal(5, GamePlayUI.instance.moveCount);
+		Assert.Equal(100, UserProfile.CurrencyBalance);
+
+		// Out of moves again: the wheel now costs coins until the next free spin.
+		panel = RunOutOfMoves();
+		Assert.True(GameObject.Find(panel + "/Spin/btn-spin/spin/Paid").activeInHierarchy);
+		Assert.True(GameObject.Find(panel + "/SpinTimer").activeInHierarchy);
+		Host.Tap(panel + "/Spin/btn-spin");
+		Host.RunUntil(() => StopReady("Paid"), 10f);
+		Host.Tap("SpinScreen/Wheel/btn-PaidStop");
+		Host.RunUntil(() => Host.TopName == "Spin_Reward" && InputController.canInput, 15f);
+		Assert.Equal(100 - FirebaseController.remoteConfig.spin_purchase_coin, UserProfile.CurrencyBalance);
+		Host.Tap("Spin_Reward/MainContent/btn-playon");
+		Host.RunUntil(() => GamePlayUI.instance.moveCount > 0 && Host.TopName == "GamePlay", 5f);
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void TheVideoRescueGivesThreeMovesWhenAnAdIsReadyAndSaysSoWhenNot(bool adReady)
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			// The server lets the rescue show two videos a session.
+			StartLevel(100, 2, null, () => LocalTables.Put("icp_constants_data", new Dictionary<string, AttributeValue> {
+				{ "ConstantName", new AttributeValue { S = "Rescue_Video_Count" } },
+				{ "Value", new AttributeValue { S = "2" } } }));
+			Host.RunRealTime(() => PlayerPrefs.GetInt("Rescue_Video_Count", 0) == 2, 5f);
+			string panel = RunOutOfMoves();
+			Ads.AdNetwork.RewardedVideoReady = adReady;
+
+			Host.Tap(panel + "/btn-watch");
+			if (adReady)
+			{
+				Host.RunUntil(() => Host.TopName == "GamePlay", 3f);
+				Assert.Equal(3, GamePlayUI.instance.moveCount);
+				Assert.False(GamePlay.instance.gameOver);
+			}
+			else
+			{
+				Host.RunUntil(() => Host.TopName == "CommonPopup_rescue" && InputController.canInput, 3f);
+				Assert.Equal(0, GamePlayUI.instance.moveCount);
+				Host.Tap("CommonPopup_rescue/MainContent/btn-ok");
+				Host.RunUntil(() => Host.TopName == "Rescue", 3f);
+			}
+			Assert.Equal(100, UserProfile.CurrencyBalance);
+		}
+	}
+}
