@@ -139,4 +139,37 @@ public class RescueTests
 			Assert.Equal(100, UserProfile.CurrencyBalance);
 		}
 	}
+
+	[Fact]
+	public void ALevelTournamentsRescueShowsItsOwnLevelTrack()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			// A five-level tournament runs on the server; the player is past its minimum level, in a game of 40.
+			Host.OpenMap(Constants.LevelTournamentMinlevel + 1, () => { Constants.showHelp = false; LocalTables.Put("icp_level_tournament", new Dictionary<string, AttributeValue> {
+				{ "Id", new AttributeValue { N = "5" } },
+				{ "EventType", new AttributeValue { S = "Level_5" } },
+				{ "StartDate", new AttributeValue { S = DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH':'mm':'ss") } },
+				{ "EndDate", new AttributeValue { S = DateTime.UtcNow.AddHours(3).ToString("yyyy-MM-dd HH':'mm':'ss") } },
+				{ "Rewards", new AttributeValue { S = "Coin_100" } },
+				{ "TotalUsers", new AttributeValue { N = "0" } },
+				{ "UserLimit", new AttributeValue { N = "100" } } }); }, "LevelTournament_5_Start", beforeScene: () => PlayerPrefs.SetInt("TotalLevels", 40));
+			Host.Tap("LevelTournament_5_Start/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+			Host.Tap("EpisodeScreen/btn-play");
+			Host.RunUntil(() => Host.TopName == "LevelTournament_5_Boost" && InputController.canInput, 5f);
+			Host.Tap("LevelTournament_5_Boost/MainContent/btn-play");
+			Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && InputController.canInput, 10f);
+
+			string panel = RunOutOfMoves();
+
+			Transform top = GameObject.Find(panel + "/Top-Content").transform;
+			Assert.True(top.Find("5-Level-Content").gameObject.activeSelf);
+			Assert.False(top.Find("Comman-Content").gameObject.activeSelf);
+			Transform track = top.Find("5-Level-Content/Level-Back");
+			Assert.True(track.Find("level-1/enable").gameObject.activeSelf);
+			Assert.False(track.Find("level-1/checkMark").gameObject.activeSelf);
+			Assert.False(track.Find("level-2/enable").gameObject.activeSelf);
+		}
+	}
 }
