@@ -11,7 +11,7 @@ using Xunit;
 public class RescueTests
 {
 	/// <summary>Plays the furthest level (lessons off) with the given coins, up to its board.</summary>
-	static void StartLevel(int coins, int lastUnlockedLevel = 2, Action seed = null, Action beforeScene = null)
+	internal static void StartLevel(int coins, int lastUnlockedLevel = 2, Action seed = null, Action beforeScene = null)
 	{
 		Host.OpenMap(lastUnlockedLevel, () => { Constants.showHelp = false; if (seed != null) seed(); }, beforeScene: beforeScene);
 		UserProfile.ResetCurrency(coins, false);
@@ -23,7 +23,7 @@ public class RescueTests
 	}
 
 	/// <summary>The last move is played short of the objectives, as the board ends it; returns the rescue's shown panel.</summary>
-	static string RunOutOfMoves()
+	internal static string RunOutOfMoves()
 	{
 		GamePlayUI.instance.moveCount = 0;
 		GamePlay.instance.gameOver = true;

@@ -116,4 +116,33 @@ public class ShopTests
 			Assert.InRange(UserProfile.instance.GetInfiniteLifeSecondsLeft(), 7000, 7200);
 		}
 	}
+
+	[Fact]
+	public void ThePlayersSuperSaleStartsOnTheRescueAndItsButtonOpensItThenLeadsBack()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			// Short of coins for the rescue, the player goes to the shop and back.
+			RescueTests.StartLevel(5);
+			string panel = RescueTests.RunOutOfMoves();
+			Host.Tap(panel + "/btn-playon");
+			Host.RunUntil(() => Host.TopName == "ShopScreen" && InputController.canInput, 5f);
+			Host.Tap("ShopScreen/ShopContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "Rescue" && InputController.canInput, 5f);
+
+			// A player who never bought gets the 80% sale, shown on the rescue.
+			Assert.Equal(InAppoffersManager.NonPayingOffer, InAppoffersManager.instance.IsOfferActive());
+			Rescue rescue = StackManager.instance.PeekScreen().GetComponent<Rescue>();
+			string layout = "Rescue/MainContent/" + (rescue.NormalContainer.activeSelf ? "NormalContainer" : "SoCloseContainer");
+			Host.Tap(layout + "/btn-sale");
+			Host.RunUntil(() => Host.TopName == "SuperSaleShopScreen" && InputController.canInput, 5f);
+			Assert.Equal("$ 0.99", GameObject.Find("SuperSaleShopScreen/MainContent/btn-buy/Text").GetComponent<Text>().text);
+			Assert.Equal("80 Coins", GameObject.Find("SuperSaleShopScreen/MainContent/txt-coins").GetComponent<Text>().text);
+			Assert.Equal("Special offer ends in 48 hours", GameObject.Find("SuperSaleShopScreen/MainContent/txt-offertime").GetComponent<Text>().text);
+
+			Host.Tap("SuperSaleShopScreen/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "Rescue", 5f);
+			Assert.Equal(0, GamePlayUI.instance.moveCount);
+		}
+	}
 }
