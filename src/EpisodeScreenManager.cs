@@ -195,6 +195,16 @@ public class EpisodeScreenManager : MonoBehaviour
 		if (last != null && last.LevelScore > 0 && LevelTournamentManager.Instance.IsTournamentActivated)
 			AddDetailsInPopupList(new PopupQueue("LevelTournament_Complete", true, PopupPriority.RuntimeCondition));
 
+		// The startup offer flagged for the map shows over it once, as the shop shows its own; the
+		// queued popups go on when it closes.
+		StartupOfferController offer = StartupOfferController.instance;
+		if (offer != null && offer.isStartupOfferAvailable && offer.doShowOnEpisodeScreen && MapOnTop())
+		{
+			offer.doShowOnEpisodeScreen = false;
+			offer.ShowStartupOffer("EpisodeScreen");
+			yield break;
+		}
+
 		CheckForTournamentPopup();
 	}
 

@@ -145,4 +145,22 @@ public class ShopTests
 			Assert.Equal(0, GamePlayUI.instance.moveCount);
 		}
 	}
+
+	[Fact]
+	public void TheStartupOfferShowsOnTheMapEveryOtherSessionWithItsBundlesNumbers()
+	{
+		// A player of several sessions who has not bought yet and has seen the offer's two coin packs.
+		string folder = Host.NewDataFolder();
+		Host.Boot(folder);
+		PlayerPrefs.SetInt("SessionCount", 3);
+		PlayerPrefs.SetInt("StartupOfferShowCount", 2);
+
+		Host.OpenMap(2, null, "StartupScreen", folder);
+
+		Assert.Equal("500 Coins + 9 Boosters", GameObject.Find("StartupScreen/Content/BundleContent/Text").GetComponent<Text>().text);
+		Host.Tap("StartupScreen/Content/btn-close");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen", 5f);
+		Player.Step(2f);
+		Assert.Equal("EpisodeScreen", Host.TopName);
+	}
 }
