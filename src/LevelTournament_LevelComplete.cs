@@ -352,6 +352,7 @@ public class LevelTournament_LevelComplete : MonoBehaviour, INavigationControlle
                     ExtentionMenthods.audioSource(transform).loop = false;
                     ExtentionMenthods.audioSource(transform).Stop();
                     ScoreText.text = GameProcess.instance.TotalLevelScore.ToString("##,#", CultureInfo.InvariantCulture);
+                    ShowInterstitialAd();
                 }
             }
         }

@@ -163,4 +163,25 @@ public class ShopTests
 		Player.Step(2f);
 		Assert.Equal("EpisodeScreen", Host.TopName);
 	}
+
+	[Theory]
+	[InlineData(16, true, 1)]
+	[InlineData(16, false, 0)]
+	[InlineData(14, true, 0)]
+	public void AWonLevelShowsAnInterstitialToAPlayerPastLevel15WhenOneIsReady(int lastUnlockedLevel, bool ready, int shown)
+	{
+		Host.OpenMap(lastUnlockedLevel, () => Constants.showHelp = false, beforeScene: () => PlayerPrefs.SetInt("TotalLevels", 40));
+		Ads.AdNetwork.InterstitialReady = ready;
+		Host.StartLevel1();
+		GamePlay gp = GamePlay.instance;
+		gp.AddScore(System.Linq.Enumerable.Max(gp.starScores), Vector3.zero);
+		gp.gameComplete = true;
+		gp.sugerCrushComplete = true;
+		Host.RunUntil(() => Host.TopName == "LevelComplete", 10f);
+
+		// Once the score has counted up.
+		Player.Step(5f);
+		Assert.Equal(shown, PlayerPrefs.GetInt("TotalShownAds", 0));
+		Assert.Equal(ready && shown == 0, Ads.AdNetwork.InterstitialReady);
+	}
 }
