@@ -36,6 +36,7 @@ public static class BootScene
 		typeof(Paying_NonPayingMangaer),
 		typeof(StartupOfferController),
 		typeof(AdMobController),
+		typeof(SpotAdsManager),
 		typeof(LifeController),
 		typeof(MegaBonusManager),
 		typeof(TournamentController),

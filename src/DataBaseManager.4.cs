@@ -476,6 +476,7 @@ public partial class DataBaseManager : MonoBehaviour
                 else
                 {
                     AdMobController.Instance.UpdateAdsCount();
+                    CheckForSpotAdBanners();
                 }
             }
         }, null);

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using Amazon.DynamoDBv2;
+using Amazon.DynamoDBv2.Model;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -184,4 +187,60 @@ public class ShopTests
 		Assert.Equal(shown, PlayerPrefs.GetInt("TotalShownAds", 0));
 		Assert.Equal(ready && shown == 0, Ads.AdNetwork.InterstitialReady);
 	}
+
+	static void PutBanner(string game, string priority, string package = null)
+	{
+		Dictionary<string, AttributeValue> row = new Dictionary<string, AttributeValue> { { "GameName", new AttributeValue { S = game } } };
+		if (priority != null)
+			row["OtherGamePriority"] = new AttributeValue { S = priority };
+		if (package != null)
+		{
+			row["PackageName"] = new AttributeValue { S = package };
+			row["IconName"] = new AttributeValue { S = game + "-icon-0-1.png" };
+			row["BannerName"] = new AttributeValue { S = game + "-banner-0-1-big.png" };
+		}
+		LocalTables.Put("other_game_banner", row);
+	}
+
+	[Fact]
+	public void TheOtherGamesOfTheBannerTableAreFetchedAtStartAndListedByTheMenusButtonToTheirStorePage()
+	{
+		// The banner table lists two other games in this game's order, their art in the banners bucket.
+		string s3 = Host.NewDataFolder();
+		string bucket = System.IO.Path.Combine(s3, "spotadbanner", "banners&icons");
+		System.IO.Directory.CreateDirectory(bucket);
+		foreach (string file in new[] { "BS-icon-0-1.png", "BS-banner-0-1-big.png", "AB-icon-0-1.png", "AB-banner-0-1-big.png" })
+			System.IO.File.WriteAllBytes(System.IO.Path.Combine(bucket, file), new byte[] { 1, 2, 3 });
+		Environment.SetEnvironmentVariable("GAME_S3_FOLDER", s3);
+		try
+		{
+			using (PhpServer server = new PhpServer())
+			{
+				Host.Boot(null, () => {
+					PutBanner(Constants.ShortGameName, "BS,AB");
+					PutBanner("AB", null, "com.example.ab");
+					PutBanner("BS", null, "com.example.bs");
+				});
+				Host.RunRealTime(() => SpotAdsManager.Instance.IsBannerDownloaded, 10f);
+				Assert.Equal(new[] { "BS", "AB" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(UserProfile.SpotAdPriorityList, o => o.GameName)));
+				Host.RunUntil(() => Host.TopName == "DailyRewards", 5f);
+				StackManager.instance.OnBackButtonPressed();
+				Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
+
+				Host.Tap("MainMenu/MainMenu-Content/btn-othergames");
+				Host.RunUntil(() => Host.TopName == "TryOtherGameScreen" && InputController.canInput, 5f);
+				// The screen loads the last banner saved and lists them again.
+				Player.Step(0.5f);
+				Transform panel = GameObject.Find("TryOtherGameScreen/MainContent/ScrollView/GamePanel").transform;
+				Assert.Equal(new[] { "BS", "AB" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<Transform>(panel), o => o.name)));
+				Host.Tap("TryOtherGameScreen/MainContent/ScrollView/GamePanel/AB/btn-download");
+				Host.RunUntil(() => Host.TopName == "MainMenu", 5f);
+			}
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_S3_FOLDER", null);
+		}
+	}
 }
+
