@@ -52,7 +52,7 @@ public class GamePlayUI : MonoBehaviour
 	public bool isPowerInUse;
 	public bool isRescueDone;
 	public bool HasWatchedVideoInRescue;
-	public bool doShowTournamentRescue;
+	public bool doShowTournamentRescue = true;
 
 	/// <summary>"Mole" or "Yeti" on a boss level.</summary>
 	public string CharacterName = string.Empty;
@@ -302,7 +302,36 @@ public class GamePlayUI : MonoBehaviour
 		isRescueDone = false;
 		HidePowerPanel();
 		HideSettingPanel();
+		// While the level counts in a running tournament, its warning of the score at stake comes
+		// first, once until a rescue is used: continuing opens the rescue, closing loses the level.
+		string warning = TournamentRescueScreen();
+		if (warning != null)
+		{
+			doShowTournamentRescue = false;
+			StackManager.instance.SpawnUIScreen(warning, false, 0.7f);
+			return;
+		}
 		StackManager.instance.SpawnUIScreen("RescueScreen", false, 0.7f);
+	}
+
+	/// <summary>
+	/// The tournament warning due before the rescue, or null: the star tournament's while this level's
+	/// stars beat its best, else the Blast tournament's while the level has blasted its candies;
+	/// neither once the player turned it off.
+	/// </summary>
+	string TournamentRescueScreen()
+	{
+		if (!doShowTournamentRescue || GamePlay.instance == null)
+			return null;
+		LevelData best = UserProfile.instance.GetLevelData(UserProfile.CurrentLevel);
+		int stars = GamePlay.instance.starsInLevel - (best != null && best.LevelScore > 0 ? best.LevelStar : 0);
+		if (StarTournamentController.Instance != null && StarTournamentController.Instance.isTournamentStarted && StarTournamentTimerController.Instance.TournamentRemainingTime > 0
+			&& stars > 0 && PlayerPrefs.GetInt("StarTournamentShowRescue", 0) == 0)
+			return "StarTournamentRescueScreen";
+		if (TournamentController.instance != null && TournamentTimerController.instance != null && TournamentTimerController.instance.TournamentRemainingTime > 0
+			&& GamePlay.instance.TournamentBlastCounter > 0 && PlayerPrefs.GetInt("TournamentShowRescue", 0) == 0)
+			return "TournamentRescueScreen";
+		return null;
 	}
 
 	/// <summary>

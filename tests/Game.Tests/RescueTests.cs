@@ -172,4 +172,50 @@ public class RescueTests
 			Assert.False(track.Find("level-2/enable").gameObject.activeSelf);
 		}
 	}
+
+	[Fact]
+	public void WhileTheBlastLeagueCountsALevelItsWarningOfThePointsAtStakeComesBeforeTheRescue()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			// The Blast league runs on the server (for players 20 levels short of the game's 40); a won level enters it.
+			Host.OpenMap(2, () => { Constants.showHelp = false; LocalTables.Put("icp_tournaments", new Dictionary<string, AttributeValue> {
+				{ "Id", new AttributeValue { S = "9" } },
+				{ "TournamentName", new AttributeValue { S = "Blast" } },
+				{ "StartDate", new AttributeValue { S = DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH':'mm':'ss") } },
+				{ "EndDate", new AttributeValue { S = DateTime.UtcNow.AddHours(5).ToString("yyyy-MM-dd HH':'mm':'ss") } },
+				{ "MinimumScore", new AttributeValue { N = "1" } },
+				{ "UpgradeValue", new AttributeValue { S = "Bronze_10;Silver_10" } },
+				{ "DegradeValue", new AttributeValue { S = "Bronze_50;Silver_50" } },
+				{ "UserCount", new AttributeValue { N = "0" } },
+				{ "UserLimit", new AttributeValue { N = "100" } } }); }, beforeScene: () => PlayerPrefs.SetInt("TotalLevels", 40));
+			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
+			Host.WinLevel();
+			Host.RunRealTime(() => TournamentController.instance.isTournamentStarted, 10f);
+			while (Host.TopName != "EpisodeScreen")
+			{
+				StackManager.instance.OnBackButtonPressed();
+				Player.Step(1f);
+			}
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("EpisodeScreen/btn-play");
+			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+			Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+			Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && InputController.canInput, 10f);
+
+			// The level's blasts count in the league; its moves run out.
+			GamePlay.instance.TournamentBlastCounter = 12;
+			GamePlayUI.instance.moveCount = 0;
+			GamePlay.instance.gameOver = true;
+			Host.RunUntil(() => Host.TopName == "TournamentRescueScreen" && InputController.canInput, 10f);
+			Assert.Equal("12", GameObject.Find("TournamentRescueScreen/MainContent/txt-score").GetComponent<Text>().text);
+
+			// Continue: the rescue, whose close loses the level.
+			Host.Tap("TournamentRescueScreen/MainContent/btn-continue");
+			Host.RunUntil(() => Host.TopName == "Rescue" && InputController.canInput, 5f);
+			Rescue rescue = StackManager.instance.PeekScreen().GetComponent<Rescue>();
+			Host.Tap("Rescue/MainContent/" + (rescue.NormalContainer.activeSelf ? "NormalContainer" : "SoCloseContainer") + "/btn-close");
+			Host.RunUntil(() => Host.TopName == "LevelFail", 5f);
+		}
+	}
 }
