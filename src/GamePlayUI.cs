@@ -361,7 +361,11 @@ public class GamePlayUI : MonoBehaviour
 				GamePlay.instance.gameOver = true;
 			if (GirlCharacter.gameObject.activeInHierarchy)
 				GirlCharacter.GetComponent<GirlAnimationController>().PlayGirlAnimation("Girl_Sad", false);
-			StackManager.instance.SpawnUIScreen("LevelFail", false, 0.7f);
+			// A five-level tournament's lost level has its own fail screen, which sends the tournament
+			// back to its first level.
+			LevelTournament tournament = LevelTournamentManager.Instance.CurrentTournamentDetails;
+			bool fiveLevels = TournamentManager.Instance.IsTournamentLevelRunning && tournament != null && tournament.tournamentType == TournamentTypes.Level_5;
+			StackManager.instance.SpawnUIScreen(fiveLevels ? "LevelTournament_5_LevelFail" : "LevelFail", false, 0.7f);
 		}
 	}
 

@@ -140,26 +140,37 @@ public class RescueTests
 		}
 	}
 
+	/// <summary>A five-level tournament runs on the server; the player, past its minimum level in a game of 40, joins it
+	/// and plays its first level.</summary>
+	static void PlayFiveLevelTournament()
+	{
+		Host.OpenMap(Constants.LevelTournamentMinlevel + 1, () => { Constants.showHelp = false; LocalTables.Put("icp_level_tournament", new Dictionary<string, AttributeValue> {
+			{ "Id", new AttributeValue { N = "5" } },
+			{ "EventType", new AttributeValue { S = "Level_5" } },
+			{ "StartDate", new AttributeValue { S = DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH':'mm':'ss") } },
+			{ "EndDate", new AttributeValue { S = DateTime.UtcNow.AddHours(3).ToString("yyyy-MM-dd HH':'mm':'ss") } },
+			{ "Rewards", new AttributeValue { S = "Coin_100" } },
+			{ "TotalUsers", new AttributeValue { N = "0" } },
+			{ "UserLimit", new AttributeValue { N = "100" } } }); }, "LevelTournament_5_Start", beforeScene: () => PlayerPrefs.SetInt("TotalLevels", 40));
+		Host.Tap("LevelTournament_5_Start/MainContent/btn-ok");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+		Host.Tap("EpisodeScreen/btn-play");
+		PlayTournamentLevel();
+	}
+
+	static void PlayTournamentLevel()
+	{
+		Host.RunUntil(() => Host.TopName == "LevelTournament_5_Boost" && InputController.canInput, 5f);
+		Host.Tap("LevelTournament_5_Boost/MainContent/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && InputController.canInput, 10f);
+	}
+
 	[Fact]
 	public void ALevelTournamentsRescueShowsItsOwnLevelTrack()
 	{
 		using (PhpServer server = new PhpServer())
 		{
-			// A five-level tournament runs on the server; the player is past its minimum level, in a game of 40.
-			Host.OpenMap(Constants.LevelTournamentMinlevel + 1, () => { Constants.showHelp = false; LocalTables.Put("icp_level_tournament", new Dictionary<string, AttributeValue> {
-				{ "Id", new AttributeValue { N = "5" } },
-				{ "EventType", new AttributeValue { S = "Level_5" } },
-				{ "StartDate", new AttributeValue { S = DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH':'mm':'ss") } },
-				{ "EndDate", new AttributeValue { S = DateTime.UtcNow.AddHours(3).ToString("yyyy-MM-dd HH':'mm':'ss") } },
-				{ "Rewards", new AttributeValue { S = "Coin_100" } },
-				{ "TotalUsers", new AttributeValue { N = "0" } },
-				{ "UserLimit", new AttributeValue { N = "100" } } }); }, "LevelTournament_5_Start", beforeScene: () => PlayerPrefs.SetInt("TotalLevels", 40));
-			Host.Tap("LevelTournament_5_Start/MainContent/btn-ok");
-			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
-			Host.Tap("EpisodeScreen/btn-play");
-			Host.RunUntil(() => Host.TopName == "LevelTournament_5_Boost" && InputController.canInput, 5f);
-			Host.Tap("LevelTournament_5_Boost/MainContent/btn-play");
-			Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && InputController.canInput, 10f);
+			PlayFiveLevelTournament();
 
 			string panel = RunOutOfMoves();
 
@@ -216,6 +227,38 @@ public class RescueTests
 			Rescue rescue = StackManager.instance.PeekScreen().GetComponent<Rescue>();
 			Host.Tap("Rescue/MainContent/" + (rescue.NormalContainer.activeSelf ? "NormalContainer" : "SoCloseContainer") + "/btn-close");
 			Host.RunUntil(() => Host.TopName == "LevelFail", 5f);
+		}
+	}
+
+	[Fact]
+	public void ALostLevelOfAFiveLevelTournamentSendsItBackToItsFirstLevel()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			// The first level won, the second is lost: the rescue refused.
+			PlayFiveLevelTournament();
+			GamePlay gp = GamePlay.instance;
+			gp.AddScore(System.Linq.Enumerable.Max(gp.starScores), Vector3.zero);
+			gp.gameComplete = true;
+			gp.sugerCrushComplete = true;
+			Host.RunUntil(() => Host.TopName == "LevelComplete" && InputController.canInput, 10f);
+			Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+			PlayTournamentLevel();
+			Assert.Equal(2, UserProfile.CurrentLevel);
+			RunOutOfMoves();
+			Host.Tap("RescueScreen/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "LevelTournament_5_LevelFail" && InputController.canInput, 10f);
+
+			// Its fail screen shows the first level done and the tournament back at it.
+			Transform track = StackManager.instance.PeekScreen().GetComponent<LevelTournament_LevelFail>().LevelContainer.Find("Level-Back");
+			Assert.True(track.Find("level-1/enable").gameObject.activeSelf);
+			Assert.False(track.Find("level-2/enable").gameObject.activeSelf);
+			Assert.Equal(1, UserProfile.Theme_LastUnlokedLevel);
+
+			// Retry: the tournament's first level again.
+			Host.Tap("LevelTournament_5_LevelFail/LevelFailed-Content/MainContent/Bottom-Panel/btn-replay");
+			Host.RunUntil(() => Host.TopName == "LevelTournament_5_Boost", 10f);
+			Assert.Equal(1, UserProfile.CurrentLevel);
 		}
 	}
 }

@@ -313,7 +313,7 @@ namespace LannoLin.Controllers
 			GameObject top = PeekScreen();
 			if (top == null)
 				return;
-			if ((closedName == "LevelComplete" || closedName == "LevelFail") && top.name == "GamePlay")
+			if ((closedName == "LevelComplete" || closedName.EndsWith("LevelFail")) && top.name == "GamePlay")
 			{
 				// The level's result screen closed: the level is over and the map shows again.
 				StartCoroutine(LeaveLevel(closed, top));
