@@ -66,6 +66,9 @@ public class EpisodeScreenManager : MonoBehaviour
 		StarTournamentController.OnTournamentDataFetched += OnLeagueChanged;
 		StarTournamentController.OnTournamentScreenStatus += OnStarLeagueScreen;
 		LevelTournamentManager.OnTournamentStartEvent += OnLevelTournament;
+		LeagueManager.Instance.OnTournamentEntryStart += OnLeagueEntry;
+		LeagueManager.Instance.OnTournamentEntryRewardScreen += OnLeagueEntry;
+		LeagueManager.Instance.OnTournamentEntryCloseScreen += OnLeagueEntry;
 		RestartStateManager();
 	}
 
@@ -74,6 +77,15 @@ public class EpisodeScreenManager : MonoBehaviour
 		StarTournamentController.OnTournamentDataFetched -= OnLeagueChanged;
 		StarTournamentController.OnTournamentScreenStatus -= OnStarLeagueScreen;
 		LevelTournamentManager.OnTournamentStartEvent -= OnLevelTournament;
+		LeagueManager.Instance.OnTournamentEntryStart -= OnLeagueEntry;
+		LeagueManager.Instance.OnTournamentEntryRewardScreen -= OnLeagueEntry;
+		LeagueManager.Instance.OnTournamentEntryCloseScreen -= OnLeagueEntry;
+	}
+
+	/// <summary>A league's entry opened, was reached or closed: its popup shows when the map is on top.</summary>
+	void OnLeagueEntry(bool show)
+	{
+		CheckForTournamentPopup();
 	}
 
 	/// <summary>A level tournament started (or closed): its map button shows (or hides), and a new
@@ -236,9 +248,13 @@ public class EpisodeScreenManager : MonoBehaviour
 		if (shownPopup != null && StackManager.instance.IsInStack(shownPopup))
 			return;
 		shownPopup = null;
-		if (popupQueue.Count == 0 || !MapOnTop())
+		if (!MapOnTop())
 			return;
 		if (EpisodeScreen.instance != null && EpisodeScreen.instance.shouldWaitTillAnimationCompletion)
+			return;
+		if (ShowLeaguePopup())
+			return;
+		if (popupQueue.Count == 0)
 			return;
 		PopupQueue next = popupQueue.OrderBy(item => (int)item.priority).First();
 		popupQueue.Remove(next);
@@ -248,6 +264,27 @@ public class EpisodeScreenManager : MonoBehaviour
 			return;
 		}
 		shownPopup = StackManager.instance.SpawnUIScreen(next.name, !next.isPopup, 0.5f);
+	}
+
+	/// <summary>
+	/// The league's popups come before the queue, each going on with it when closed: its entry's
+	/// reward, its entry's close, its entry (the first time its intro), then the start screen of the
+	/// league tournament just entered. True when one opened.
+	/// </summary>
+	bool ShowLeaguePopup()
+	{
+		LeagueManager league = LeagueManager.Instance;
+		if (league.doShowEntryRewardScreen)
+			league.DisplayEntryRewardScreen();
+		else if (league.doShowEntryCloseScreen)
+			league.DisplayEntryClosePopup();
+		else if (league.doShowEntryScreen)
+			league.DisplayEntryScreen();
+		else if (StarTournamentController.Instance.doShowStartScreen)
+			StackManager.instance.SpawnUIScreen("StarTournamentStartScreen", false, 0.5f);
+		else if (TournamentController.instance != null && TournamentController.instance.doShowStartScreen)
+			StackManager.instance.SpawnUIScreen("TournamentStartScreen", false, 0.5f);
+		return !MapOnTop();
 	}
 
 	/// <summary>Goes on with the queued popups after one closed.</summary>

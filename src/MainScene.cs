@@ -516,6 +516,13 @@ public class MainScene : MonoBehaviour, INavigationController
 
 	private void TournamentController_OnTournamentScreenStatus(int status)
 	{
+		// The Blast league's screens, as TournamentController raises them: 1 start, 2 closed, 3 won.
+		if (status == 1)
+			ShowTournamentStartScreen();
+		else if (status == 2)
+			ShowTournamentCloseScreen();
+		else if (status == 3)
+			ShowTournamentCompleteScreen();
 	}
 	
 	void ShowTournamentCompleteScreen()

@@ -160,6 +160,8 @@ public class TournamentController : MonoBehaviour
                             }
 
                             doShowStartScreen = true;
+                            if (OnTournamentScreenStatus != null)
+                                OnTournamentScreenStatus(1);
 
                             if (PlayerPrefs.GetInt("League_EntryRewardGiven", 0) == 1)
                             {

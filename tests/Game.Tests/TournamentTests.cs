@@ -72,6 +72,7 @@ public class TournamentTests
 			// The map found the running tournament: the league's entry counts down.
 			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
 			Assert.Equal(LeaderBoardTournaments.Star, LeagueManager.CurrentTournament);
+			CloseLeagueEntry("League_Entry_Star");
 
 			// Three stars reach the entry minimum: the player gets a slot with them, among the rivals.
 			Host.WinLevel();
@@ -111,6 +112,58 @@ public class TournamentTests
 	}
 
 	[Fact]
+	public void AStarLeaguesEntryShowsOnTheMapAndOnceEnteredItsRewardStartScreenFirstLeagueAndAGuestsNameFollow()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			// The first league entry a player sees opens with the leagues' intro, whose OK opens the entry itself.
+			OpenMap(2, () => PutLeagueTournament("7", "Star", TimeSpan.FromHours(3), 3));
+			CloseLeagueEntry("League_Entry_Star");
+
+			// Three stars enter the league: back on the map its entry reward gives a hammer.
+			int hammers = UserProfile.instance.GetPowerCount(2);
+			Host.WinLevel();
+			LeaveLevel();
+			Host.RunRealTime(() => Host.TopName == "League_EntryRewards", 10f);
+			Assert.Equal(hammers + 1, UserProfile.instance.GetPowerCount(2));
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("League_EntryRewards/MainContent/btn-ok");
+
+			// Then the tournament's start screen; after it the league the player starts in, then a
+			// guest is asked for the name the standings show, which goes into the player's slot.
+			Host.RunRealTime(() => Host.TopName == "StarTournamentStartScreen" && InputController.canInput, 10f);
+			Assert.True(StarTournamentController.Instance.isTournamentStarted);
+			Host.Tap("StarTournamentStartScreen/MainContent/btn-play");
+			Host.RunUntil(() => Host.TopName == "League_Upgrade" && InputController.canInput, 5f);
+			Assert.Equal("Bronze League", GameObject.Find("League_Upgrade/MainContent/badge/txt-league").GetComponent<UnityEngine.UI.Text>().text);
+			Host.Tap("League_Upgrade/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "StarTournamentSetName" && InputController.canInput, 5f);
+			GameObject.Find("StarTournamentSetName/MainContent/input-name").GetComponent<UnityEngine.UI.InputField>().text = "Ann";
+			Host.Tap("StarTournamentSetName/MainContent/btn-send");
+			Host.RunRealTime(() => Host.TopName == "EpisodeScreen" && Slot(UserProfile.uniqueId)["UserName"].S == "Ann", 10f);
+			// The running league is kept in a static, which the next boot in this process keeps.
+			StarTournamentController.Instance.ResetTournamentData();
+		}
+	}
+
+	/// <summary>The map shows a first league entry with the leagues' intro, whose OK opens the entry: both are closed.</summary>
+	static void CloseLeagueEntry(string entry)
+	{
+		Host.RunRealTime(() => Host.TopName == "League_Intro" && InputController.canInput, 10f);
+		Host.Tap("League_Intro/MainContent/btn-ok");
+		Host.RunUntil(() => Host.TopName == entry && InputController.canInput, 5f);
+		Host.Tap(entry + "/MainContent/btn-ok");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+	}
+
+	/// <summary>Leaves a won level's screens for the map, whose popups then show.</summary>
+	static void LeaveLevel()
+	{
+		while (Host.TopName == "LevelComplete" || Host.TopName == "LeaderBoardScreen")
+			BackKey();
+	}
+
+	[Fact]
 	public void TheBlastLeagueIsEnteredWithALevelsPointsAndTiedScoresShareARankAtItsEnd()
 	{
 		using (PhpServer server = new PhpServer())
@@ -125,6 +178,7 @@ public class TournamentTests
 			}, () => PlayerPrefs.SetInt("TotalLevels", 40));
 			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
 			Assert.Equal(LeaderBoardTournaments.Blast, LeagueManager.CurrentTournament);
+			CloseLeagueEntry("League_Entry_Blast");
 
 			// A won level's points enter the league: the player's slot holds them.
 			Host.WinLevel();
@@ -188,6 +242,7 @@ public class TournamentTests
 		{
 			OpenMap(4, () => PutLeagueTournament("7", "Star", TimeSpan.FromHours(3), 3));
 			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
+			CloseLeagueEntry("League_Entry_Star");
 			Host.WinLevel();
 			float until = Time.time + 2f;
 			Host.RunRealTime(() => Time.time > until, 5f);
