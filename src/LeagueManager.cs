@@ -153,6 +153,8 @@ public class LeagueManager : Singleton<LeagueManager>
             PlayerPrefs.SetInt("League_Firstlaunch", 1);
             CurrentLeagueType = LeagueType.Bronze;
         }
+        // The league the player was in at the end of the last tournament, or went to since.
+        CurrentLeagueType = (LeagueType)PlayerPrefs.GetInt("League_CurrentLeague", (int)CurrentLeagueType);
 
         if (PlayerPrefs.HasKey("League_MinimumScore"))
         {

@@ -100,6 +100,7 @@ public class League_ChangeStatus : MonoBehaviour
                 }
                 // The league status is only sent to the database for a real move up or down, never
                 // for first launch or for staying in the same league.
+                PlayerPrefs.SetInt("League_CurrentLeague", (int)Singleton<LeagueManager>.Instance.CurrentLeagueType);
                 DataBaseManager.instance.UpdateUserLeagueStatus(false);
             }
         }

@@ -398,7 +398,10 @@ public class StarTournamentController : Singleton<StarTournamentController>{
         {
             DataBaseManager.instance.UpdateLeaderBoardTournamentClaimStatus (TournamentId.ToString(),(obj)=>{
                 if(obj==DataBaseManager.RequestStatus.Success)
+                {
+                TournamentRewardClaimStatus = 1;
                 callback(DataBaseManager.RequestStatus.Success);
+                }
                 else
                 callback(DataBaseManager.RequestStatus.Exception);
           });

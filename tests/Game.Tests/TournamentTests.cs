@@ -108,6 +108,9 @@ public class TournamentTests
 			Host.RunRealTime(() => Host.TopName == "EpisodeScreen", 10f);
 			Assert.Equal("1", Slot(UserProfile.uniqueId)["isClaim"].N);
 			Assert.Equal(hammers + 2, UserProfile.instance.GetPowerCount(1));
+			// Then the player's league after it: second of three is promoted from Bronze to Silver.
+			Host.RunUntil(() => Host.TopName == "League_Upgrade", 5f);
+			Assert.Equal(LeagueType.Silver, LeagueManager.Instance.CurrentLeagueType);
 		}
 	}
 
@@ -216,6 +219,13 @@ public class TournamentTests
 			Host.RunRealTime(() => Host.TopName == "EpisodeScreen", 10f);
 			Assert.Equal("1", Slot(UserProfile.uniqueId)["isClaim"].N);
 			Assert.Equal(hammers + 2, UserProfile.instance.GetPowerCount(1));
+			// Then the player's league after it: second of two is promoted from Bronze to Silver.
+			Host.RunUntil(() => Host.TopName == "League_Upgrade" && InputController.canInput, 5f);
+			Assert.Equal(LeagueType.Silver, LeagueManager.Instance.CurrentLeagueType);
+			Assert.Equal("Silver League", GameObject.Find("League_Upgrade/MainContent/badge/txt-league").GetComponent<UnityEngine.UI.Text>().text);
+			// The player is in it after a restart too.
+			Host.Boot(Application.persistentDataPath);
+			Assert.Equal(LeagueType.Silver, LeagueManager.Instance.CurrentLeagueType);
 			// The running league is kept in a static, which the next boot in this process keeps
 			// (the game clears it when it next finds the slot claimed).
 			blast.ResetTournamentData();
