@@ -233,6 +233,68 @@ public class TournamentTests
 	}
 
 	[Fact]
+	public void TheBlastLeaguesStartScreenFollowsItsEntryAndItsEndWithoutARewardShowsOverTheMainMenu()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			OpenMap(2, () => {
+				PutLeagueTournament("9", "Blast", TimeSpan.FromHours(3), 1);
+				string start = LocalTables.Items(TournamentsTable)[0]["StartDate"].S;
+				for (int i = 0; i < 11; i++)
+					PutRival("rival-" + i, "9", "Blast", start, 1000000);
+			}, () => PlayerPrefs.SetInt("TotalLevels", 40));
+			CloseLeagueEntry("League_Entry_Blast");
+
+			// A won level enters the league: back on the map its entry reward, then its start screen,
+			// then the league the player starts in.
+			Host.WinLevel();
+			LeaveLevel();
+			Host.RunRealTime(() => Host.TopName == "League_EntryRewards", 10f);
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("League_EntryRewards/MainContent/btn-ok");
+			Host.RunRealTime(() => Host.TopName == "TournamentStartScreen" && InputController.canInput, 10f);
+			Assert.True(TournamentController.instance.isTournamentStarted);
+			Host.Tap("TournamentStartScreen/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "League_Upgrade" && InputController.canInput, 5f);
+			Host.Tap("League_Upgrade/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+			// The player goes back to the main menu and waits there for its end: twelfth of twelve
+			// wins nothing, and its closed screen shows over the menu; closing it clears the
+			// tournament and shows the player's league after it.
+			BackKey();
+			Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
+			Player.Background((float)TournamentTimerController.instance.TournamentRemainingTime + 1f);
+			Host.RunRealTime(() => Host.TopName == "TournamentClosedScreen" && InputController.canInput, 10f);
+			Assert.Equal(12, TournamentController.instance.lstTournamentPlayersDetails.Count);
+			Host.Tap("TournamentClosedScreen/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "League_Upgrade", 5f);
+			Assert.False(TournamentController.instance.isTournamentCompleted);
+			Assert.Equal(LeaderBoardTournaments.None, LeagueManager.CurrentTournament);
+		}
+	}
+
+	[Fact]
+	public void ALevelWonWhenTheLeaguesEntryHasUnderTwoHoursLeftCountsNotAndItsEntryIsOverOnTheMap()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			OpenMap(2, () => PutLeagueTournament("7", "Star", TimeSpan.FromHours(2) + TimeSpan.FromMinutes(1), 3));
+			CloseLeagueEntry("League_Entry_Star");
+			Player.Background(120f);
+			Host.WinLevel();
+			LeaveLevel();
+			Host.RunUntil(() => Host.TopName == "League_Over_Star" && InputController.canInput, 5f);
+			Assert.Equal(0, PlayerPrefs.GetInt("League_EntryScore", 0));
+			Host.Tap("League_Over_Star/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+			Assert.False(LeagueManager.Instance.doShowEntryCloseScreen);
+			// The running league is kept in a static, which the next boot in this process keeps.
+			LeagueManager.Instance.ResetCurrentTournamentDetails();
+		}
+	}
+
+	[Fact]
 	public void ATournamentEndingWithinTwoHoursIsNotOffered()
 	{
 		using (PhpServer server = new PhpServer())
