@@ -375,8 +375,14 @@ public class GameOnController : Singleton<GameOnController>
 			JArray list = JObject.Parse(r.Content)["awardedPrizes"] as JArray;
 			awardedPricesList = list != null ? list.ToObject<List<AwardedPrizes>>().FindAll(p => p.status != "CLAIMED") : new List<AwardedPrizes>();
 		});
-		// Prizes are settled by the service at the end time; an early answer is asked again later.
-		if (!answered || (awardedPricesList.Count == 0 && DateTime.UtcNow < tournamentEnd))
+		// Prizes are settled by the service at the end time; an early answer is asked again a second later.
+		if (answered && awardedPricesList.Count == 0 && DateTime.UtcNow < tournamentEnd)
+		{
+			yield return new WaitForSeconds(1f);
+			StartCoroutine(GetAwardedPrizes());
+			yield break;
+		}
+		if (!answered)
 			yield break;
 		isRealWorldPrizesAwarded = awardedPricesList.Exists(p => p.prizeInfoType == "VENDOR");
 		RewardListData = new List<RewardDetails>();
@@ -389,8 +395,9 @@ public class GameOnController : Singleton<GameOnController>
 		PlayerPrefs.SetString("GameOnTournamentSettled", TournamentId);
 		if (awardedPricesList.Count > 0)
 		{
+			// Its standings first: they read the player's rank and queue the winner screen when closed.
 			doShowRewardScreen = true;
-			QueuePopup("GameOnTournament_WinnerNew");
+			QueuePopup("GameOnTournamentLeaderboard");
 		}
 		else
 		{

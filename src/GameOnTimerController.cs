@@ -38,18 +38,18 @@ public class GameOnTimerController : Singleton<GameOnTimerController>
 		if (IsInvoking("CalculateTimer"))
 		{
 			CancelInvoke("CalculateTimer");
-			InvokeRepeating("CalculateTimer", 0, 1);
+			InvokeRepeating("CalculateTimer", 1, 1);
 		}
 		else
 		{
-			InvokeRepeating("CalculateTimer", 0, 1);
+			InvokeRepeating("CalculateTimer", 1, 1);
 		}
 	}
     #endregion
 
     /// <summary>
-    /// Runs once per second; the first call comes immediately and takes off one second. The time is
-    /// clamped at zero.
+    /// Runs once per second, the first call a second after the start, and takes off one second. The
+    /// time is clamped at zero.
     /// </summary>
     void CalculateTimer()
 	{

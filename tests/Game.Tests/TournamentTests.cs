@@ -332,7 +332,7 @@ public class TournamentTests
 			OpenMap(2, () => { }, () => {
 				GameOn.GameOnService.Prize coins = new GameOn.GameOnService.Prize("first", "Coins", "DEVELOPER", 1, 1);
 				coins.Description = "Coin_100";
-				GameOn.GameOnService.SetTournament("blast-1", "Blast", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(40), coins);
+				GameOn.GameOnService.SetTournament("blast-1", "Blast", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(15), coins);
 				GameOn.GameOnService.AddRival("rival", 10);
 			}, "GameOnBlastTournament");
 			// The running tournament's start popup shows on the map; Participate joins it.
@@ -347,18 +347,22 @@ public class TournamentTests
 			Host.RunUntil(() => PlayerPrefs.GetInt("GameOnCurrentScore", 0) == score, 5f);
 			Assert.True(score > 10);
 
-			// Back on the map, the tournament ends: the first rank's prize is awarded and the winner
-			// screen shows over the map, whose Claim gives the prize's rewards.
+			// Back on the map, the tournament runs to its end: the first rank's prize is awarded, its
+			// standings show the player first over the map, and closing them opens the winner
+			// screen on the first place's stage, whose Claim gives the prize's rewards.
 			while (Host.TopName != "EpisodeScreen")
 				BackKey();
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 			int coins = UserProfile.GetFreeGold();
-			GameOn.GameOnService.EndTournament();
-			Host.RunUntil(() => GameOnController.instance.doShowRewardScreen, 60f);
+			Host.RunRealTime(() => GameOnController.instance.doShowRewardScreen, 60f);
 			RewardDetails reward = Assert.Single(GameOnController.instance.RewardListData);
 			Assert.Equal(GameRewardType.Coin, reward.Id);
 			Assert.Equal(100, reward.Value);
+			Host.RunRealTime(() => Host.TopName == "GameOnTournamentLeaderboard" && GameOnController.instance.GameOnCurrentRank == 1 && InputController.canInput, 10f);
+			Host.Tap("GameOnTournamentLeaderboard/MainContent/btn-close");
 			Host.RunUntil(() => Host.TopName == "GameOnTournament_WinnerNew" && InputController.canInput, 5f);
+			Player.Step(1f);
+			Assert.True(GameObject.Find("GameOnTournament_WinnerNew/MainContent/First").activeSelf);
 			Host.Tap("GameOnTournament_WinnerNew/MainContent/btn-claim");
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen", 5f);
 			Assert.Equal(coins + 100, UserProfile.GetFreeGold());
