@@ -303,6 +303,7 @@ public partial class GamePlay : MonoBehaviour
 
 				InfectBlocks ();
 			}
+			infect = InfectedBlocks.Count > 0;
 
 			if (!gameComplete) {
 				/// Call for check freezed object at top and move it.

@@ -709,8 +709,8 @@ public partial class GamePlay : MonoBehaviour
 		return block._Candy.name.Substring (0, 7).Equals (candyName.Substring (0, 7));
 	}
 
-	// Tags whose pieces never join a colour line: rainbows (4), blockers and collectable objects.
-	static readonly string[] nonMatchingTags = { "4", "10", "11", "13", "15", "21", "23", "26", "30", "33", "34", "35", "36", "37", "38", "39", "40" };
+	// Tags whose pieces never join a colour line: rainbows (4), licorice (8), blockers and collectable objects.
+	static readonly string[] nonMatchingTags = { "4", "8", "10", "11", "13", "15", "21", "23", "26", "30", "33", "34", "35", "36", "37", "38", "39", "40" };
 
 	bool CanMatch (GameObject candy)
 	{
@@ -1951,17 +1951,103 @@ public partial class GamePlay : MonoBehaviour
 
 	#region Features the levels here do not use
 	// Each of these acts only when its level feature is set up (its lists have entries); the
-	// bundled levels have none of these pieces.
+	// bundled levels have none of these pieces, the level packs do.
+
+	/// <summary>
+	/// Each bomb's counter (child 0 of a tag-5 candy) goes down by one at the end of a counted
+	/// move; a bomb that reaches 0 goes off and the level is lost.
+	/// </summary>
+	public void CheckForBomb ()
+	{
+		allBombCounter.RemoveAll (c => c == null);
+		foreach (GameObject counter in allBombCounter) {
+			TextMesh text = counter.GetComponent<TextMesh> ();
+			int left = Mathf.Max (0, int.Parse (text.text) - 1);
+			text.text = left.ToString ();
+			if (left == 0 && !gameComplete)
+				gameOver = true;
+		}
+	}
+
+	/// <summary>
+	/// A candy becomes a licorice: tag 8 and no colour, so it makes no line and a match beside it
+	/// breaks it. Its "layer" text holds the layers left: "1", or "2" with twoLayers.
+	/// </summary>
+	public void GenerateObjectBreak (GameObject candy, bool twoLayers)
+	{
+		if (candy == null)
+			return;
+		candy.tag = "8";
+		candy.name = "Candy_0";
+		candy.GetComponent<tk2dSprite> ().SetSprite (twoLayers ? "Licorice2" : "Licorice");
+		GameObject layer = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
+		layer.name = "layer";
+		layer.transform.SetParent (candy.transform, false);
+		layer.GetComponent<TextMesh> ().text = twoLayers ? "2" : "1";
+		layer.SetActive (false);
+	}
+
+	/// <summary>The licorice's last layer is broken (full: from its layer text): it leaves the
+	/// cell and counts for the object-break order (21).</summary>
+	public void destroyLicorice (BlockManager b, GameObject obj, bool full = false)
+	{
+		StartCoroutine (PlayClip (full ? GamePlaySounds.instance.TwoLayerShellBreakingSound : GamePlaySounds.instance.cookieBreak));
+		Transform splash = ParticleSpawner.ParticlePool.Spawn ("icecream_splash");
+		splash.position = new Vector3 (b._Block.position.x, b._Block.position.y, -1f);
+		ObjectBreakCounter++;
+		AddScore (500, b._Block.position, "-1");
+		if (obj != null && obj.transform.Find ("layer") != null)
+			Destroy (obj.transform.Find ("layer").gameObject);
+		RemoveCandyFromBlock (b, true);
+	}
+
+	/// <summary>
+	/// Spread jam over a cell that holds a candy: the outer sprite with its "spreadJam" child, the
+	/// cell listed as infected. The level's jam cells (18 to 20) and the cells it spreads to (36 to
+	/// 38) are over double jelly, single jelly and a plain cell.
+	/// </summary>
+	public void PutSpreadJam (BlockManager b)
+	{
+		b._BlockOuterSprite.gameObject.SetActive (true);
+		b._BlockOuterSprite.GetComponent<MeshRenderer> ().enabled = false;
+		if (b._BlockOuterSprite.transform.Find ("spreadJam") == null) {
+			GameObject jam = new GameObject ("spreadJam");
+			jam.AddComponent<tk2dSprite> ().SetSprite ("spreadJam");
+			jam.transform.SetParent (b._BlockOuterSprite.transform, false);
+			jam.transform.localPosition = new Vector3 (0f, 0f, -0.01f);
+		}
+		if (!InfectedBlocks.Contains (b))
+			InfectedBlocks.Add (b);
+	}
+
+	/// <summary>
+	/// No jam was cleared this move: the jam spreads from one infected cell onto a neighbouring
+	/// plain candy, which stays under it (42, 43 and 46 become 36, 37 and 38).
+	/// </summary>
+	public void InfectBlocks ()
+	{
+		List<BlockManager> targets = new List<BlockManager> ();
+		foreach (BlockManager jam in InfectedBlocks) {
+			foreach (BlockManager adj in jam._AdjacentBlocks) {
+				if (adj != null && adj._Candy != null && adj._Candy.tag == "0" && (adj._BlockType == 42 || adj._BlockType == 43 || adj._BlockType == 46) && !targets.Contains (adj))
+					targets.Add (adj);
+			}
+		}
+		if (targets.Count == 0)
+			return;
+		BlockManager b = targets [UnityEngine.Random.Range (0, targets.Count)];
+		b._BlockType = b._BlockType == 42 ? 36 : (b._BlockType == 43 ? 37 : 38);
+		PutSpreadJam (b);
+		Transform cloud = ParticleSpawner.ParticlePool.Spawn ("cloud_spread");
+		cloud.position = new Vector3 (b._Block.position.x, b._Block.position.y, -5f);
+	}
 	public IEnumerator case18 (BlockManager b, GameObject obj, int layers) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case19 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public IEnumerator case37 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
 	public IEnumerator case39 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
 	public IEnumerator case40 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case41 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
-	public void destroyLicorice (BlockManager b, GameObject obj, bool full = false) { RemoveCandyFromBlock (b, true); }
-	public void CheckForBomb () { }
 	public void checkForOpenClose () { }
-	public void InfectBlocks () { infect = false; }
 	public IEnumerator checkForCandyBag () { yield break; }
 	public IEnumerator MoveCandyBag () { yield break; }
 	public IEnumerator checkForFreezedObject () { yield break; }
@@ -1980,7 +2066,6 @@ public partial class GamePlay : MonoBehaviour
 	public void GenerateMovingObj (GameObject candy, int id, bool anim, bool fromBottom) { }
 	public void GenerateColorBlastCandy (GameObject candy, int colour, bool anim, int count, bool fromAttack) { if (candy != null) colorBlastContainer.Add (candy); }
 	public void generateFreezeSnow (List<BlockManager> blocks, int layers, BlockManager centre) { }
-	public void GenerateObjectBreak (GameObject candy, bool anim) { }
 	public void GeneratePartypackObj (GameObject candy, bool anim, int count) { if (candy != null) partypackContainer.Add (candy); }
 	public void GeneratePlusPower (GameObject candy) { if (candy != null) candy.tag = "27"; }
 	public IEnumerator SwipeColomns (List<int> columns, List<int> directions) { yield break; }

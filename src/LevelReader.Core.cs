@@ -25,6 +25,7 @@ public partial class LevelReader : MonoBehaviour
 		}
 		ReadLevel (levelDoc.Root);
 		BuildBoard (levelDoc.Root);
+		ReadFeatures (levelDoc.Root);
 		StartCoroutine (GamePlay.instance.SetGamePlay ());
 	}
 
@@ -289,5 +290,42 @@ public partial class LevelReader : MonoBehaviour
 			choices = RandomCandySeed.ToList ();
 		index = UnityEngine.Random.Range (0, choices.Count);
 		return choices [index];
+	}
+
+	/// <summary>
+	/// The board pieces a level file may add, each a list of cells numbered as the candyN lists:
+	/// Bombs (with BombMoves, the moves each bomb starts with), Licorice and Licorice2 (one and two
+	/// layers). Spread jam is a cell type in BlockTag (18 to 20): a candy is put under it.
+	/// </summary>
+	void ReadFeatures (XElement root)
+	{
+		GamePlay gp = GamePlay.instance;
+		List<int> bombs = IntList (root.Element ("Bombs"));
+		List<int> licorice = IntList (root.Element ("Licorice"));
+		List<int> licorice2 = IntList (root.Element ("Licorice2"));
+		gp.bombMoves = bombs.Count > 0 ? IntValue (root, "BombMoves", 10) : 0;
+		foreach (List<BlockManager> row in gp._BlockList) {
+			foreach (BlockManager bm in row) {
+				int cellIndex = bm._RowID * gp.TotalColumnCount + bm._ColumnID;
+				if (bm._Candy != null && bombs.Contains (cellIndex)) {
+					bm._Candy.tag = "5";
+					GameObject counter = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
+					counter.name = "bombCounter";
+					counter.transform.SetParent (bm._Candy.transform, false);
+					// The clear code takes the bomb's counter off as the candy's first child.
+					counter.transform.SetAsFirstSibling ();
+					counter.transform.localPosition = new Vector3 (0f, 0f, -0.1f);
+					counter.GetComponent<TextMesh> ().text = gp.bombMoves.ToString ();
+					gp.allBombCounter.Add (counter);
+				} else if (bm._Candy != null && (licorice.Contains (cellIndex) || licorice2.Contains (cellIndex))) {
+					gp.GenerateObjectBreak (bm._Candy, licorice2.Contains (cellIndex));
+				} else if (bm._BlockType >= 18 && bm._BlockType <= 20) {
+					bm._Candy = gp.GetNewCandy (null);
+					bm._Candy.transform.position = new Vector3 (bm._Block.position.x, bm._Block.position.y, bm._Block.position.z - 0.1f);
+					gp.PutSpreadJam (bm);
+				}
+			}
+		}
+		gp.infect = gp.InfectedBlocks.Count > 0;
 	}
 }

@@ -1,0 +1,167 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using LannoLin.Controllers;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The board features of the later levels, each played on its level from the map: its piece is
+/// on the board, acts on its turn and is cleared as its lesson says, and its objective counts.
+/// </summary>
+public class FeatureTests
+{
+	const float CellPixels = 153.6f;
+
+	[Fact]
+	public void BombsCountDownEachMoveAreClearedByALineAndOneAtZeroLosesTheLevel()
+	{
+		// Level 41: bombs at row 4 column 1 (in the line of the first swap) and row 8 column 8, 3 moves each.
+		StartLevel(41);
+		GamePlay gp = GamePlay.instance;
+		GameObject far = gp._BlockList[8][8]._Candy;
+		Assert.Equal(2, gp.allBombCounter.Count);
+		Assert.Equal("5", far.tag);
+
+		Swipe(new[] { 3, 2, 1, 0 });
+		Assert.Single(gp.allBombCounter);
+		Assert.Equal("2", far.transform.GetChild(0).GetComponent<TextMesh>().text);
+
+		Swipe(FindSwap(line => line.All(b => b._RowID < 6)));
+		Assert.False(gp.gameOver);
+		Swipe(FindSwap(line => line.All(b => b._RowID < 6)));
+		Assert.Equal("0", far.transform.GetChild(0).GetComponent<TextMesh>().text);
+		Assert.True(gp.gameOver);
+		Host.RunUntil(() => Host.TopName == "Rescue", 10f);
+	}
+
+	[Fact]
+	public void LicoriceBesideALineBreaksLayerByLayerAndCountsToTheWin()
+	{
+		// Level 61: licorice at row 5 columns 1 and 3, two-layer licorice at column 2; the order is 3.
+		StartLevel(61);
+		GamePlay gp = GamePlay.instance;
+		GameObject twoLayer = gp._BlockList[5][2]._Candy;
+		Assert.Equal("8", twoLayer.tag);
+		Assert.Equal("8", gp._BlockList[5][1]._Candy.tag);
+
+		Swipe(new[] { 3, 2, 1, 0 });
+		Assert.Equal(2, gp.ObjectBreakCounter);
+		Assert.Equal("1", twoLayer.transform.Find("layer").GetComponent<TextMesh>().text);
+		Assert.Equal("1", gp.objBreakTxt.text);
+
+		BlockManager left = gp.GetBlockFromCandy(twoLayer);
+		Swipe(FindSwap(line => line.Any(b => b._AdjacentBlocks.Contains(left))));
+		Assert.Equal(3, gp.ObjectBreakCounter);
+		Assert.Null(gp.GetBlockFromCandy(twoLayer));
+		Assert.True(gp.gameComplete);
+	}
+
+	[Fact]
+	public void SpreadJamSpreadsOnAMoveThatMissesItAndLinesBesideItClearItToTheWin()
+	{
+		// Level 1401: jam at row 5 columns 1 to 3; the order is 4 jam cells cleared.
+		StartLevel(1401);
+		GamePlay gp = GamePlay.instance;
+		Assert.Equal(3, gp.InfectedBlocks.Count);
+		Assert.True(gp.infect);
+
+		Swipe(FindSwap(line => line.All(b => b._RowID < 2)));
+		Assert.Equal(4, gp.InfectedBlocks.Count);
+		Assert.Contains(gp.InfectedBlocks, b => b._BlockType >= 36 && b._BlockType <= 38);
+
+		for (int i = 0; i < 10 && !gp.gameComplete; i++)
+		{
+			int cleared = gp.spreadJamCounter;
+			Swipe(FindSwap(line => line.Any(b => b._AdjacentBlocks.Any(gp.InfectedBlocks.Contains))));
+			Assert.True(gp.spreadJamCounter > cleared);
+		}
+		Assert.True(gp.gameComplete);
+		Assert.All(gp._BlockList.SelectMany(r => r), b => Assert.False(b._BlockType >= 18 && b._BlockType <= 20));
+	}
+
+	// ---- the level and the moves ----
+
+	static string TestLevels([CallerFilePath] string here = "")
+	{
+		return Path.Combine(Path.GetDirectoryName(here), "Levels");
+	}
+
+	/// <summary>Gives the level's file, opens the map of a player whose furthest level it is, lessons off, and plays it.</summary>
+	static void StartLevel(int level)
+	{
+		string data = Host.NewDataFolder();
+		File.Copy(Path.Combine(TestLevels(), "Level-" + level + ".xml"), Path.Combine(data, "Level-" + level + ".xml"));
+		// Until the level packs come from the back end, the level count the packs would bring.
+		Host.OpenMap(level, () => { Constants.showHelp = false; Random.InitState(level); }, dataPath: data, beforeScene: () => PlayerPrefs.SetInt("TotalLevels", level));
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && !GamePlayUI.instance.isHelpOnScreen, 10f);
+		Host.RunUntil(() => TurnOver(), 20f);
+		Assert.Equal(level, UserProfile.CurrentLevel);
+	}
+
+	static bool TurnOver()
+	{
+		GamePlay gp = GamePlay.instance;
+		return gp.gameOver || gp.gameComplete || (InputController.canInput && !gp.isAutoMatchOn);
+	}
+
+	/// <summary>Drags the candy at {row, column} one cell by {dr, dc} and lets the turn play out.</summary>
+	static void Swipe(int[] s)
+	{
+		Assert.NotNull(s);
+		Vector3 start = GameProcess.instance.boardCam.WorldToScreenPoint(GamePlay.instance._BlockList[s[0]][s[1]]._Block.position);
+		Input.HostSwipe(new Vector2(start.x, start.y), new Vector2(s[3] * CellPixels, -s[2] * CellPixels));
+		Player.Step(1f / 30f);
+		Host.RunUntil(TurnOver, 20f);
+	}
+
+	/// <summary>A swap of two plain candies that makes a line of three or more the filter accepts.</summary>
+	static int[] FindSwap(System.Func<List<BlockManager>, bool> filter)
+	{
+		List<List<BlockManager>> board = GamePlay.instance._BlockList;
+		foreach (BlockManager a in board.SelectMany(r => r).Reverse())
+		{
+			foreach (BlockManager b in new[] { a._RightAdjacentBlock, a._DownAdjacentBlock })
+			{
+				if (!Plain(a) || !Plain(b) || Colour(a) == Colour(b))
+					continue;
+				Dictionary<BlockManager, int> swapped = new Dictionary<BlockManager, int> { { a, Colour(b) }, { b, Colour(a) } };
+				foreach (BlockManager end in new[] { a, b })
+				{
+					List<BlockManager> line = LineThrough(end, swapped);
+					if (line.Count >= 3 && filter(line))
+						return new[] { a._RowID, a._ColumnID, b._RowID - a._RowID, b._ColumnID - a._ColumnID };
+				}
+			}
+		}
+		return null;
+	}
+
+	static bool Plain(BlockManager b)
+	{
+		return b != null && b.IsCandyBlock && b._Candy != null && b._Candy.tag == "0";
+	}
+
+	static int Colour(BlockManager b, Dictionary<BlockManager, int> swapped = null)
+	{
+		int c;
+		if (swapped != null && swapped.TryGetValue(b, out c))
+			return c;
+		return Plain(b) ? GamePlay.CandyColour(b._Candy) : 0;
+	}
+
+	static List<BlockManager> LineThrough(BlockManager end, Dictionary<BlockManager, int> swapped)
+	{
+		int k = Colour(end, swapped);
+		List<BlockManager> h = new List<BlockManager> { end }, v = new List<BlockManager> { end };
+		for (BlockManager n = end._LeftAdjacentBlock; n != null && Colour(n, swapped) == k; n = n._LeftAdjacentBlock) h.Add(n);
+		for (BlockManager n = end._RightAdjacentBlock; n != null && Colour(n, swapped) == k; n = n._RightAdjacentBlock) h.Add(n);
+		for (BlockManager n = end._UpAdjacentBlock; n != null && Colour(n, swapped) == k; n = n._UpAdjacentBlock) v.Add(n);
+		for (BlockManager n = end._DownAdjacentBlock; n != null && Colour(n, swapped) == k; n = n._DownAdjacentBlock) v.Add(n);
+		return h.Count >= v.Count ? h : v;
+	}
+}
