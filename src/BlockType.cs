@@ -49,13 +49,14 @@ public enum BlockType
 	SIX_LAYER_COVER_GLASS = 65,
 	FLOWER = 66,
 
-	// The machine cells that slide candies along a row or column; the range Left_Mouse_On ..
-	// Blue_Mouse_Off is tested as one.
-	Left_Mouse_On = 70,
-	Left_Mouse_Off = 71,
-	Right_Mouse_On = 72,
-	Right_Mouse_Off = 73,
-	Blue_Mouse_On = 74,
-	Blue_Mouse_Off = 75,
+	// The candy cells (42 to 47) under the names the sliding rows and columns use: a cell whose
+	// candy leaves goes from its On to its Off type (42 to 44, 43 to 45, 46 to 47), and the range
+	// Left_Mouse_On .. Blue_Mouse_Off is tested as one.
+	Left_Mouse_On = 42,
+	Left_Mouse_Off = 44,
+	Right_Mouse_On = 43,
+	Right_Mouse_Off = 45,
+	Blue_Mouse_On = 46,
+	Blue_Mouse_Off = 47,
 	Key_Off = 76,
 }

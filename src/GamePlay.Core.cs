@@ -2041,6 +2041,94 @@ public partial class GamePlay : MonoBehaviour
 		Transform cloud = ParticleSpawner.ParticlePool.Spawn ("cloud_spread");
 		cloud.position = new Vector3 (b._Block.position.x, b._Block.position.y, -5f);
 	}
+	/// <summary>
+	/// The columns' counterpart of SwipeRows: in each column the first plain candy from the top
+	/// (direction 0) or the bottom is taken off, the candies behind it slide one cell into the gap
+	/// and a new candy comes in at the far end.
+	/// </summary>
+	public IEnumerator SwipeColomns (List<int> IndexList, List<int> Direction)
+	{
+		MatchIndicator.instance.StopHint ();
+		InputController.instance.DisableInput ();
+		yield return new WaitForSeconds (0.1f);
+
+		List<List<int>> EmptyBlockList = new List<List<int>> ();
+		for (int k = 0; k < IndexList.Count; k++) {
+			List<int> rows = Enumerable.Range (0, TotalRowCount).ToList ();
+			if (Direction [k] != 0)
+				rows.Reverse ();
+			int first = -1;
+			foreach (int i in rows) {
+				BlockManager bd = _BlockList [i] [IndexList [k]];
+				if (!affectedBlockTemp.Contains (bd))
+					affectedBlockTemp.Add (bd);
+				if (bd._BlockType >= 42 && bd._BlockType <= 47) {
+					machineParticle (bd, 0);
+					if (first < 0 && bd._Candy != null && int.Parse (bd._Candy.tag) < 1)
+						first = i;
+				}
+			}
+			if (first >= 0)
+				RemoveCandyFromBlock (_BlockList [first] [IndexList [k]], false);
+			if (!affectedColumns.Contains (IndexList [k]))
+				affectedColumns.Add (IndexList [k]);
+		}
+
+		yield return new WaitForSeconds (0.3f);
+		for (int k = 0; k < IndexList.Count; k++) {
+			List<int> b = new List<int> ();
+			if (Direction [k] == 0) {
+				for (int i = 0; i < TotalRowCount; i++)
+					findEmptyBlocks (IndexList, null, b, k, i, 1);
+			} else {
+				for (int i = TotalRowCount - 1; i >= 0; i--)
+					findEmptyBlocks (IndexList, null, b, k, i, 1);
+			}
+			EmptyBlockList.Insert (k, b);
+		}
+
+		yield return new WaitForSeconds (0.3f);
+		for (int i = 0; i < IndexList.Count; i++)
+			NewCandy (IndexList, EmptyBlockList, i, 1);
+
+		yield return StartCoroutine (UpdateMatchBlocks ());
+		yield return StartCoroutine (CheckAllAffectedColumns (true));
+	}
+
+	/// <summary>The move before a row or column slides: its four lights blink.</summary>
+	public IEnumerator lightBlinkAnim (Transform t)
+	{
+		for (int n = 0; n < 3 && t != null; n++) {
+			foreach (string light in new[] { "light1", "light2", "light3", "light4" })
+				t.Find (light).GetComponent<tk2dSprite> ().SetSprite (n % 2 == 0 ? "light-enable" : "light-disable");
+			yield return new WaitForSeconds (0.2f);
+		}
+	}
+
+	/// <summary>Air blows along a row that slides on the next move, until the slide stops it.</summary>
+	IEnumerator airBlowRow (int row)
+	{
+		while (!gameOver && !gameComplete) {
+			foreach (BlockManager bd in _BlockList [row]) {
+				if (bd._BlockType >= 42 && bd._BlockType <= 47)
+					machineParticle (bd, 1);
+			}
+			yield return new WaitForSeconds (0.5f);
+		}
+	}
+
+	/// <summary>Air blows along a column that slides on the next move, until the slide stops it.</summary>
+	IEnumerator airBlowCol (int column)
+	{
+		while (!gameOver && !gameComplete) {
+			foreach (List<BlockManager> cells in _BlockList) {
+				if (cells [column]._BlockType >= 42 && cells [column]._BlockType <= 47)
+					machineParticle (cells [column], 0);
+			}
+			yield return new WaitForSeconds (0.5f);
+		}
+	}
+
 	public IEnumerator case18 (BlockManager b, GameObject obj, int layers) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case19 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public IEnumerator case37 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
@@ -2058,7 +2146,6 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator CheckForMole (bool attacked) { yield break; }
 	public IEnumerator CheckForYeti (bool attacked) { yield break; }
 	public IEnumerator selectRandomBlock () { yield break; }
-	public IEnumerator lightBlinkAnim (Transform t) { yield break; }
 	public IEnumerator CounterBigGeneration (BlockManager b, string number) { yield break; }
 	public IEnumerator CounterObjectAsPerPro (BlockManager b) { yield break; }
 	public IEnumerator placeIceCream (GameObject filler, int kind, BlockManager block) { yield break; }
@@ -2068,6 +2155,5 @@ public partial class GamePlay : MonoBehaviour
 	public void generateFreezeSnow (List<BlockManager> blocks, int layers, BlockManager centre) { }
 	public void GeneratePartypackObj (GameObject candy, bool anim, int count) { if (candy != null) partypackContainer.Add (candy); }
 	public void GeneratePlusPower (GameObject candy) { if (candy != null) candy.tag = "27"; }
-	public IEnumerator SwipeColomns (List<int> columns, List<int> directions) { yield break; }
 	#endregion
 }

@@ -295,7 +295,8 @@ public partial class LevelReader : MonoBehaviour
 	/// <summary>
 	/// The board pieces a level file may add, each a list of cells numbered as the candyN lists:
 	/// Bombs (with BombMoves, the moves each bomb starts with), Licorice and Licorice2 (one and two
-	/// layers). Spread jam is a cell type in BlockTag (18 to 20): a candy is put under it.
+	/// layers). Spread jam is a cell type in BlockTag (18 to 20): a candy is put under it. SwipeRows
+	/// and SwipeCols give the rows and columns that slide.
 	/// </summary>
 	void ReadFeatures (XElement root)
 	{
@@ -327,5 +328,32 @@ public partial class LevelReader : MonoBehaviour
 			}
 		}
 		gp.infect = gp.InfectedBlocks.Count > 0;
+		ReadSlides (root.Element ("SwipeRows"), gp.swipeRowId, gp.swipeRowInterval, gp.swipeRowDirection, "lightingRow");
+		ReadSlides (root.Element ("SwipeCols"), gp.swipeColId, gp.swipeColInterval, gp.swipeColDirection, "lightingCol");
+	}
+
+	/// <summary>
+	/// Rows or columns that slide every Interval moves (Id, Interval and Direction lists, read at
+	/// the same index); each gets its four lights on the board, "lightingRow3" with light1..light4.
+	/// </summary>
+	void ReadSlides (XElement e, List<int> ids, List<int> intervals, List<int> directions, string lightsName)
+	{
+		if (e == null)
+			return;
+		ids.AddRange (IntList (e.Element ("Id")));
+		intervals.AddRange (IntList (e.Element ("Interval")));
+		directions.AddRange (IntList (e.Element ("Direction")));
+		GamePlay gp = GamePlay.instance;
+		foreach (int id in ids) {
+			GameObject lights = new GameObject (lightsName + id);
+			lights.transform.SetParent (GameProcess.instance.gameBoard.transform, false);
+			BlockManager first = lightsName == "lightingRow" ? gp._BlockList [id] [0] : gp._BlockList [0] [id];
+			lights.transform.position = first._Block.position + (lightsName == "lightingRow" ? Vector3.left : Vector3.up) * gp.CellSize;
+			for (int n = 1; n <= 4; n++) {
+				GameObject light = new GameObject ("light" + n);
+				light.transform.SetParent (lights.transform, false);
+				light.AddComponent<tk2dSprite> ().SetSprite ("light-disable");
+			}
+		}
 	}
 }

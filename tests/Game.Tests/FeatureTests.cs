@@ -81,6 +81,28 @@ public class FeatureTests
 		Assert.All(gp._BlockList.SelectMany(r => r), b => Assert.False(b._BlockType >= 18 && b._BlockType <= 20));
 	}
 
+	[Fact]
+	public void ARowAndAColumnSlideEveryThirdMoveTakingACandyOffOneEndAndANewOneInAtTheOther()
+	{
+		// Level 101: the bottom row slides towards column 0 and the last column down, every 3 moves.
+		StartLevel(101);
+		GamePlay gp = GamePlay.instance;
+		List<GameObject> row = gp._BlockList[8].Select(b => b._Candy).ToList();
+		List<GameObject> column = gp._BlockList.Select(r => r[8]._Candy).ToList();
+
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Equal(row, gp._BlockList[8].Select(b => b._Candy));
+			Swipe(FindSwap(line => line.All(b => b._RowID < 4 && b._ColumnID < 7)));
+		}
+
+		Assert.Equal(row.Skip(1), gp._BlockList[8].Take(8).Select(b => b._Candy));
+		// The column's lower half, below the lines played: one cell down.
+		Assert.Equal(column.Skip(4).Take(4), gp._BlockList.Skip(5).Select(r => r[8]._Candy));
+		Assert.DoesNotContain(row[0], gp._BlockList.SelectMany(r => r).Select(b => b._Candy));
+		Assert.All(gp._BlockList.SelectMany(r => r), b => Assert.NotNull(b._Candy));
+	}
+
 	// ---- the level and the moves ----
 
 	static string TestLevels([CallerFilePath] string here = "")
