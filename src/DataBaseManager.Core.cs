@@ -147,6 +147,12 @@ public partial class DataBaseManager : MonoBehaviour
 		DateForOfferTableRangeKey = DateTime.UtcNow.ToString("yyyy-MM-dd");
 	}
 
+	void Start()
+	{
+		// The server's constants (ad counts, the running theme, ...) are read once at start.
+		GetAllConstantsValues();
+	}
+
 	bool CanSync {
 		get { return Constants.AWSSync && UserProfile.instance != null && UserProfile.instance.isInternetAvailable(); }
 	}
@@ -1145,6 +1151,26 @@ public partial class DataBaseManager : MonoBehaviour
 		totalFetchedFriendsCounter = 0;
 		foreach (string id in friendIds)
 			StartCoroutine(FBGetFriendsLastUnlockedLevelsHelper(id, friendIds.Count));
+	}
+	#endregion
+
+	#region Level packs
+	/// <summary>
+	/// Looked up each time the map shows: the episode-update row of this app version and platform
+	/// holds how many levels the game has, and UpdateManager fetches the packs past the shipped ones.
+	/// </summary>
+	public void GetEpisodeUpdateDetails()
+	{
+		if (!CanSync)
+			return;
+		Context.LoadAsync<EpisodeUpdateData>(UserProfile.instance.AppVersion, UserProfile.instance.PlatForm, (result) => {
+			if (result.Exception != null) {
+				LogError("GetEpisodeUpdateDetails", result.Exception);
+				return;
+			}
+			if (result.Result != null)
+				UpdateManager.instance.CheckForNewEpisode(result.Result.TotalLevels);
+		});
 	}
 	#endregion
 }
