@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using Amazon.DynamoDBv2;
+using Amazon.DynamoDBv2.Model;
 using LannoLin.Controllers;
 using UnityEngine;
 using Xunit;
@@ -10,7 +13,7 @@ using Xunit;
 /// The board features of the later levels, each played on its level from the map: its piece is
 /// on the board, acts on its turn and is cleared as its lesson says, and its objective counts.
 /// </summary>
-public class FeatureTests
+public class FeatureTests : IDisposable
 {
 	const float CellPixels = 153.6f;
 
@@ -110,13 +113,43 @@ public class FeatureTests
 		return Path.Combine(Path.GetDirectoryName(here), "Levels");
 	}
 
-	/// <summary>Gives the level's file, opens the map of a player whose furthest level it is, lessons off, and plays it.</summary>
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable("GAME_S3_FOLDER", null);
+	}
+
+	/// <summary>
+	/// The back end holds the level packs up to the level's episode, every level of them the
+	/// level's file (a pack is taken whole), and the episode-update row that counts them; a
+	/// player whose furthest level it is opens the map, lessons off, and plays it.
+	/// </summary>
 	static void StartLevel(int level)
 	{
-		string data = Host.NewDataFolder();
-		File.Copy(Path.Combine(TestLevels(), "Level-" + level + ".xml"), Path.Combine(data, "Level-" + level + ".xml"));
-		// Until the level packs come from the back end, the level count the packs would bring.
-		Host.OpenMap(level, () => { Constants.showHelp = false; Random.InitState(level); }, dataPath: data, beforeScene: () => PlayerPrefs.SetInt("TotalLevels", level));
+		string s3 = Host.NewDataFolder();
+		int episodes = (level - 1) / UserProfile.EpisodeTotalLevels + 1;
+		string episode = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "S3", "icp-episode-2-xmls", "Episode-2.xml"));
+		string file = File.ReadAllText(Path.Combine(TestLevels(), "Level-" + level + ".xml"));
+		for (int e = 2; e <= episodes; e++)
+		{
+			string bucket = Directory.CreateDirectory(Path.Combine(s3, "icp-episode-" + e + "-xmls")).FullName;
+			File.WriteAllText(Path.Combine(bucket, "Episode-" + e + ".xml"), episode.Replace("<EpisodeNumber value=\"2\" />", "<EpisodeNumber value=\"" + e + "\" />"));
+			for (int l = (e - 1) * UserProfile.EpisodeTotalLevels + 1; l <= e * UserProfile.EpisodeTotalLevels; l++)
+				File.WriteAllText(Path.Combine(bucket, "Level-" + l + ".xml"), file);
+		}
+		Environment.SetEnvironmentVariable("GAME_S3_FOLDER", s3);
+		using (PhpServer server = new PhpServer())
+		{
+			Host.OpenMap(2, () => {
+				Constants.showHelp = false;
+				UnityEngine.Random.InitState(level);
+				LocalTables.Put("icecreame_paradise_episodeupdate", new Dictionary<string, AttributeValue> {
+					{ "AppVersion", new AttributeValue { S = UserProfile.GameVersion } },
+					{ "Platform", new AttributeValue { S = "Google" } },
+					{ "TotalLevels", new AttributeValue { N = (episodes * UserProfile.EpisodeTotalLevels).ToString() } } });
+			});
+			Host.RunRealTime(() => UserProfile.TotalLevels >= level, 30f);
+		}
+		UserProfile.SetLastUnlokedLevel(level);
 		Host.Tap("EpisodeScreen/btn-play");
 		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
 		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
