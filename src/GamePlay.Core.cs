@@ -1744,9 +1744,15 @@ public partial class GamePlay : MonoBehaviour
 			Destroy (web.gameObject);
 	}
 
+	/// <summary>The cloud's last layer is gone: the popsicle under it is collected (its order, 42,
+	/// is counted by the caller) and leaves the board.</summary>
 	public void CollectParachute (BlockManager block)
 	{
 		AddScore (500, block._Block.position, "-1");
+		GameObject popsicle = block._Block.Find ("parachute").gameObject;
+		popsicle.name = "collectedParachute";
+		iTween.ScaleTo (popsicle, iTween.Hash ("x", 1.5f, "y", 1.5f, "time", 0.3f));
+		Destroy (popsicle, 0.4f);
 	}
 
 	public void sixLayerHitAnim (BlockManager block, int hits)

@@ -297,7 +297,8 @@ public partial class LevelReader : MonoBehaviour
 	/// <summary>
 	/// The board pieces a level file may add, each a list of cells numbered as the candyN lists:
 	/// Bombs (with BombMoves, the moves each bomb starts with), Licorice and Licorice2 (one and two
-	/// layers). Spread jam is a cell type in BlockTag (18 to 20): a candy is put under it. SwipeRows
+	/// layers). Spread jam (18 to 20), clouds over popsicles (50 to 52) and six-layer covers (35, 34,
+	/// 33, 17, 16, 15) are cell types in BlockTag: a candy is put under them. SwipeRows
 	/// and SwipeCols give the rows and columns that slide.
 	/// </summary>
 	void ReadFeatures (XElement root)
@@ -323,15 +324,59 @@ public partial class LevelReader : MonoBehaviour
 				} else if (bm._Candy != null && (licorice.Contains (cellIndex) || licorice2.Contains (cellIndex))) {
 					gp.GenerateObjectBreak (bm._Candy, licorice2.Contains (cellIndex));
 				} else if (bm._BlockType >= 18 && bm._BlockType <= 20) {
-					bm._Candy = gp.GetNewCandy (null);
-					bm._Candy.transform.position = new Vector3 (bm._Block.position.x, bm._Block.position.y, bm._Block.position.z - 0.1f);
+					PutCandyUnder (bm);
 					gp.PutSpreadJam (bm);
+				} else if (bm._BlockType >= 50 && bm._BlockType <= 52) {
+					PutCandyUnder (bm);
+					PutCloud (bm);
+				} else if (System.Array.IndexOf (sixLayerTypes, bm._BlockType) >= 0) {
+					PutCandyUnder (bm);
+					PutLayers (bm);
 				}
 			}
 		}
 		gp.infect = gp.InfectedBlocks.Count > 0;
 		ReadSlides (root.Element ("SwipeRows"), gp.swipeRowId, gp.swipeRowInterval, gp.swipeRowDirection, "lightingRow");
 		ReadSlides (root.Element ("SwipeCols"), gp.swipeColId, gp.swipeColInterval, gp.swipeColDirection, "lightingCol");
+	}
+
+	/// <summary>A covered cell holds a candy under its cover, as a candy cell does.</summary>
+	void PutCandyUnder (BlockManager bm)
+	{
+		bm._Candy = GamePlay.instance.GetNewCandy (null);
+		bm._Candy.transform.position = new Vector3 (bm._Block.position.x, bm._Block.position.y, bm._Block.position.z - 0.1f);
+	}
+
+	/// <summary>A cloud of 1 to 3 layers (types 50 to 52) with a popsicle under it, collected when
+	/// its last layer goes.</summary>
+	void PutCloud (BlockManager bm)
+	{
+		bm._BlockOuterSprite.gameObject.SetActive (true);
+		GameObject cloud = new GameObject ("cloudLayer");
+		cloud.transform.SetParent (bm._BlockOuterSprite.transform, false);
+		cloud.transform.localPosition = new Vector3 (0f, 0f, -0.2f);
+		cloud.AddComponent<tk2dSprite> ().SetSprite ("cloud" + (bm._BlockType - 49));
+		GameObject popsicle = new GameObject ("parachute");
+		popsicle.transform.SetParent (bm._Block, false);
+		popsicle.transform.localPosition = new Vector3 (0f, 0f, -0.05f);
+		popsicle.AddComponent<tk2dSprite> ().SetSprite ("parachute");
+	}
+
+	// The six-layer cover from six layers (35) down to one (15); the outer sprite's tag counts
+	// the layers already taken off.
+	static readonly int[] sixLayerTypes = { 35, 34, 33, 17, 16, 15 };
+	static readonly string[] sixLayerPrefabs = { "sixLayer", "fiveLayer", "fourLayer", "threeLayer", "twoLayer", "oneLayer" };
+
+	void PutLayers (BlockManager bm)
+	{
+		int taken = System.Array.IndexOf (sixLayerTypes, bm._BlockType);
+		bm._BlockOuterSprite.gameObject.SetActive (true);
+		bm._BlockOuterSprite.tag = taken.ToString ();
+		bm._BlockOuterSprite.GetComponent<Renderer> ().enabled = false;
+		GameObject layers = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/" + sixLayerPrefabs [taken]));
+		layers.name = "sixLayerObj";
+		layers.transform.SetParent (bm._BlockOuterSprite.transform, false);
+		layers.transform.localPosition = new Vector3 (0f, 0f, -0.01f);
 	}
 
 	/// <summary>

@@ -106,6 +106,45 @@ public class FeatureTests : IDisposable
 		Assert.All(gp._BlockList.SelectMany(r => r), b => Assert.NotNull(b._Candy));
 	}
 
+	[Fact]
+	public void CloudsBesideALineLoseALayerAndTheLastLayerCollectsThePopsicleToTheWin()
+	{
+		// Level 301: one-layer clouds (50) at row 5 columns 1 and 3, a two-layer cloud (51) at column 2; the order is 3.
+		StartLevel(301);
+		GamePlay gp = GamePlay.instance;
+		BlockManager two = gp._BlockList[5][2];
+
+		Swipe(new[] { 3, 2, 1, 0 });
+		Assert.Equal(2, gp.parachuteCounter);
+		Assert.Equal(50, two._BlockType);
+		Assert.True(gp._BlockList[5][1].IsCandyBlock && gp._BlockList[5][1]._Candy != null);
+		Assert.Equal("1", gp.parachuteTxt.text);
+
+		Swipe(FindSwap(line => line.Any(b => b._AdjacentBlocks.Contains(two))));
+		Assert.Equal(3, gp.parachuteCounter);
+		Assert.True(two.IsCandyBlock);
+		Assert.True(gp.gameComplete);
+	}
+
+	[Fact]
+	public void LayeredCoversBesideALineLoseALayerAndCountWhenClearedToTheWin()
+	{
+		// Level 121: one-layer covers (15) at row 5 columns 1 and 3, a two-layer cover (16) at column 2; the order is 3.
+		StartLevel(121);
+		GamePlay gp = GamePlay.instance;
+		BlockManager two = gp._BlockList[5][2];
+
+		Swipe(new[] { 3, 2, 1, 0 });
+		Assert.Equal(2, gp.sixLayerCounter);
+		Assert.Equal(15, two._BlockType);
+		Assert.Equal("1", gp.sixLayerTxt.text);
+
+		Swipe(FindSwap(line => line.Any(b => b._AdjacentBlocks.Contains(two))));
+		Assert.Equal(3, gp.sixLayerCounter);
+		Assert.True(two.IsCandyBlock);
+		Assert.True(gp.gameComplete);
+	}
+
 	// ---- the level and the moves ----
 
 	static string TestLevels([CallerFilePath] string here = "")
