@@ -1925,6 +1925,7 @@ public partial class GamePlay : MonoBehaviour
 	{
 		if (block == null || block._Candy == null)
 			yield break;
+		HitBoss (block);
 		GameObject candy = block._Candy;
 		iTween.ScaleTo (candy, iTween.Hash ("x", 1.3f, "y", 1.3f, "time", 0.1f));
 		yield return new WaitForSeconds (0.1f);
@@ -2135,6 +2136,39 @@ public partial class GamePlay : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// A collected candy of the boss's colours (ColorToDisplayForBoss) hits the mole: its health
+	/// (totalBoss) goes down by one, and the mole strikes back at the end of the move.
+	/// </summary>
+	public void HitBoss (BlockManager b)
+	{
+		if (isSmallYetiMode || !(objectives.Length > 8 && objectives [8]) || !ColorToDisplayForBoss.Contains (CandyColour (b._Candy)))
+			return;
+		totalBoss = Mathf.Max (0, totalBoss - 1);
+		TotalAddedMoleHealth++;
+		isWarmHit = true;
+		StartCoroutine (checkForBossObjectiveCompletion ());
+	}
+
+	/// <summary>The mole's attack lands on a random plain candy, which becomes the attack's piece.</summary>
+	public IEnumerator selectRandomBlock ()
+	{
+		List<BlockManager> blocks = GetNormalBlocks ();
+		if (blocks.Count == 0)
+			yield break;
+		yield return StartCoroutine (bossAttacksAsPerPro (blocks [UnityEngine.Random.Range (0, blocks.Count)]));
+	}
+
+	/// <summary>A mole that was not hit this move attacks every bossAttackInterval moves.</summary>
+	public IEnumerator CheckForMole (bool attacked)
+	{
+		int used = GamePlayUI.instance.totalMoves - GamePlayUI.instance.moveCount;
+		if (attacked || bossAttackInterval.Count == 0 || bossAttackInterval [0] <= 0 || used == 0 || used % bossAttackInterval [0] != 0)
+			yield break;
+		MoleCharacterContainer.GetComponent<MoleAnimationController> ().PlayMoleAnimation ("Mole_Object_Throw", false);
+		yield return StartCoroutine (selectRandomBlock ());
+	}
+
 	public IEnumerator case18 (BlockManager b, GameObject obj, int layers) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case19 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public IEnumerator case37 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
@@ -2149,9 +2183,7 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator MoveMovingObject () { yield break; }
 	public IEnumerator MoveSmallYeti () { yield break; }
 	public IEnumerator MoveRock () { yield break; }
-	public IEnumerator CheckForMole (bool attacked) { yield break; }
 	public IEnumerator CheckForYeti (bool attacked) { yield break; }
-	public IEnumerator selectRandomBlock () { yield break; }
 	public IEnumerator CounterBigGeneration (BlockManager b, string number) { yield break; }
 	public IEnumerator CounterObjectAsPerPro (BlockManager b) { yield break; }
 	public IEnumerator placeIceCream (GameObject filler, int kind, BlockManager block) { yield break; }

@@ -299,7 +299,8 @@ public partial class LevelReader : MonoBehaviour
 	/// Bombs (with BombMoves, the moves each bomb starts with), Licorice and Licorice2 (one and two
 	/// layers). Spread jam (18 to 20), clouds over popsicles (50 to 52) and six-layer covers (35, 34,
 	/// 33, 17, 16, 15) are cell types in BlockTag: a candy is put under them. SwipeRows
-	/// and SwipeCols give the rows and columns that slide.
+	/// and SwipeCols give the rows and columns that slide; Boss the mole's colours, health and
+	/// attacks (the attack ids of bossAttacksAsPerPro, with their chances out of 100).
 	/// </summary>
 	void ReadFeatures (XElement root)
 	{
@@ -336,6 +337,14 @@ public partial class LevelReader : MonoBehaviour
 			}
 		}
 		gp.infect = gp.InfectedBlocks.Count > 0;
+		XElement boss = root.Element ("Boss");
+		if (boss != null) {
+			gp.ColorToDisplayForBoss = IntList (boss.Element ("Colors"));
+			gp.totalBoss = IntValue (boss, "Health", 0);
+			gp.bossAttackInterval = IntList (boss.Element ("AttackInterval"));
+			gp.bossAttacksList = IntList (boss.Element ("Attacks"));
+			gp.bossAttacksListProb = IntList (boss.Element ("AttackProb"));
+		}
 		ReadSlides (root.Element ("SwipeRows"), gp.swipeRowId, gp.swipeRowInterval, gp.swipeRowDirection, "lightingRow");
 		ReadSlides (root.Element ("SwipeCols"), gp.swipeColId, gp.swipeColInterval, gp.swipeColDirection, "lightingCol");
 	}

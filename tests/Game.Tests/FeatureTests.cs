@@ -145,6 +145,25 @@ public class FeatureTests : IDisposable
 		Assert.True(gp.gameComplete);
 	}
 
+	[Fact]
+	public void RedLinesHitTheMoleWhichStrikesBackWithLicoriceUntilItIsBeaten()
+	{
+		// Level 42: red candies hit the mole, 6 hits beat it; its attack turns a candy into licorice.
+		StartLevel(42);
+		GamePlay gp = GamePlay.instance;
+		Assert.Equal(6, gp.totalBoss);
+
+		Swipe(new[] { 3, 2, 1, 0 });
+		Assert.InRange(gp.totalBoss, 0, 3);
+		Host.RunUntil(() => gp._BlockList.SelectMany(r => r).Any(b => b._Candy != null && b._Candy.tag == "8"), 5f);
+
+		for (int i = 0; i < 5 && !gp.gameComplete; i++)
+			Swipe(FindSwap(line => Colour(line[0]) == 1));
+		Assert.Equal(0, gp.totalBoss);
+		Assert.False(gp.objectives[8]);
+		Assert.True(gp.gameComplete);
+	}
+
 	// ---- the level and the moves ----
 
 	static string TestLevels([CallerFilePath] string here = "")
