@@ -197,8 +197,8 @@ public partial class LevelReader : MonoBehaviour
 	static int JellyLayers (int type)
 	{
 		switch (type) {
-		case 42: case 44: case 3: case 6: case 9: case 12: case 27: case 30: return 2;
-		case 43: case 45: case 4: case 7: case 10: case 13: case 28: case 31: return 1;
+		case 42: case 44: case 3: case 6: case 9: case 12: case 27: case 30: case 18: case 36: return 2;
+		case 43: case 45: case 4: case 7: case 10: case 13: case 28: case 31: case 19: case 37: return 1;
 		}
 		return 0;
 	}

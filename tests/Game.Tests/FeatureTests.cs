@@ -109,19 +109,19 @@ public class FeatureTests : IDisposable
 	[Fact]
 	public void CloudsBesideALineLoseALayerAndTheLastLayerCollectsThePopsicleToTheWin()
 	{
-		// Level 301: one-layer clouds (50) at row 5 columns 1 and 3, a two-layer cloud (51) at column 2; the order is 3.
+		// Level 301, as its lesson: a one-layer cloud (50) at row 2 column 3, a two-layer one (51) at row 4; the order is 2.
 		StartLevel(301);
 		GamePlay gp = GamePlay.instance;
-		BlockManager two = gp._BlockList[5][2];
+		BlockManager two = gp._BlockList[4][3];
 
-		Swipe(new[] { 3, 2, 1, 0 });
-		Assert.Equal(2, gp.parachuteCounter);
+		Swipe(new[] { 3, 1, 0, 1 });
+		Assert.Equal(1, gp.parachuteCounter);
 		Assert.Equal(50, two._BlockType);
-		Assert.True(gp._BlockList[5][1].IsCandyBlock && gp._BlockList[5][1]._Candy != null);
+		Assert.True(gp._BlockList[2][3].IsCandyBlock && gp._BlockList[2][3]._Candy != null);
 		Assert.Equal("1", gp.parachuteTxt.text);
 
 		Swipe(FindSwap(line => line.Any(b => b._AdjacentBlocks.Contains(two))));
-		Assert.Equal(3, gp.parachuteCounter);
+		Assert.Equal(2, gp.parachuteCounter);
 		Assert.True(two.IsCandyBlock);
 		Assert.True(gp.gameComplete);
 	}
