@@ -25,6 +25,7 @@ public partial class LevelReader : MonoBehaviour
 		}
 		ReadLevel (levelDoc.Root);
 		BuildBoard (levelDoc.Root);
+		ReadFeatures (levelDoc.Root);
 		yield return StartCoroutine (GamePlay.instance.SetGamePlay ());
 		// A timed level's clock (and a moving level's slides) run from the player's first turn.
 		GamePlay.instance.startTimer ();
@@ -203,8 +204,8 @@ public partial class LevelReader : MonoBehaviour
 	static int JellyLayers (int type)
 	{
 		switch (type) {
-		case 42: case 44: case 3: case 6: case 9: case 12: case 27: case 30: return 2;
-		case 43: case 45: case 4: case 7: case 10: case 13: case 28: case 31: return 1;
+		case 42: case 44: case 3: case 6: case 9: case 12: case 27: case 30: case 18: case 36: return 2;
+		case 43: case 45: case 4: case 7: case 10: case 13: case 28: case 31: case 19: case 37: return 1;
 		}
 		return 0;
 	}
@@ -303,5 +304,124 @@ public partial class LevelReader : MonoBehaviour
 			choices = RandomCandySeed.ToList ();
 		index = UnityEngine.Random.Range (0, choices.Count);
 		return choices [index];
+	}
+
+	/// <summary>
+	/// The board pieces a level file may add, each a list of cells numbered as the candyN lists:
+	/// Bombs (with BombMoves, the moves each bomb starts with), Licorice and Licorice2 (one and two
+	/// layers). Spread jam (18 to 20), clouds over popsicles (50 to 52) and six-layer covers (35, 34,
+	/// 33, 17, 16, 15) are cell types in BlockTag: a candy is put under them. SwipeRows
+	/// and SwipeCols give the rows and columns that slide; Boss the mole's colours, health and
+	/// attacks (the attack ids of bossAttacksAsPerPro, with their chances out of 100).
+	/// </summary>
+	void ReadFeatures (XElement root)
+	{
+		GamePlay gp = GamePlay.instance;
+		List<int> bombs = IntList (root.Element ("Bombs"));
+		List<int> licorice = IntList (root.Element ("Licorice"));
+		List<int> licorice2 = IntList (root.Element ("Licorice2"));
+		gp.bombMoves = bombs.Count > 0 ? IntValue (root, "BombMoves", 10) : 0;
+		foreach (List<BlockManager> row in gp._BlockList) {
+			foreach (BlockManager bm in row) {
+				int cellIndex = bm._RowID * gp.TotalColumnCount + bm._ColumnID;
+				if (bm._Candy != null && bombs.Contains (cellIndex)) {
+					bm._Candy.tag = "5";
+					GameObject counter = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
+					counter.name = "bombCounter";
+					counter.transform.SetParent (bm._Candy.transform, false);
+					// The clear code takes the bomb's counter off as the candy's first child.
+					counter.transform.SetAsFirstSibling ();
+					counter.transform.localPosition = new Vector3 (0f, 0f, -0.1f);
+					counter.GetComponent<TextMesh> ().text = gp.bombMoves.ToString ();
+					gp.allBombCounter.Add (counter);
+				} else if (bm._Candy != null && (licorice.Contains (cellIndex) || licorice2.Contains (cellIndex))) {
+					gp.GenerateObjectBreak (bm._Candy, licorice2.Contains (cellIndex));
+				} else if (bm._BlockType >= 18 && bm._BlockType <= 20) {
+					PutCandyUnder (bm);
+					gp.PutSpreadJam (bm);
+				} else if (bm._BlockType >= 50 && bm._BlockType <= 52) {
+					PutCandyUnder (bm);
+					PutCloud (bm);
+				} else if (System.Array.IndexOf (sixLayerTypes, bm._BlockType) >= 0) {
+					PutCandyUnder (bm);
+					PutLayers (bm);
+				}
+			}
+		}
+		gp.infect = gp.InfectedBlocks.Count > 0;
+		XElement boss = root.Element ("Boss");
+		if (boss != null) {
+			gp.ColorToDisplayForBoss = IntList (boss.Element ("Colors"));
+			gp.totalBoss = IntValue (boss, "Health", 0);
+			gp.bossAttackInterval = IntList (boss.Element ("AttackInterval"));
+			gp.bossAttacksList = IntList (boss.Element ("Attacks"));
+			gp.bossAttacksListProb = IntList (boss.Element ("AttackProb"));
+		}
+		ReadSlides (root.Element ("SwipeRows"), gp.swipeRowId, gp.swipeRowInterval, gp.swipeRowDirection, "lightingRow");
+		ReadSlides (root.Element ("SwipeCols"), gp.swipeColId, gp.swipeColInterval, gp.swipeColDirection, "lightingCol");
+	}
+
+	/// <summary>A covered cell holds a candy under its cover, as a candy cell does.</summary>
+	void PutCandyUnder (BlockManager bm)
+	{
+		bm._Candy = GamePlay.instance.GetNewCandy (null);
+		bm._Candy.transform.position = new Vector3 (bm._Block.position.x, bm._Block.position.y, bm._Block.position.z - 0.1f);
+	}
+
+	/// <summary>A cloud of 1 to 3 layers (types 50 to 52) with a popsicle under it, collected when
+	/// its last layer goes.</summary>
+	void PutCloud (BlockManager bm)
+	{
+		bm._BlockOuterSprite.gameObject.SetActive (true);
+		GameObject cloud = new GameObject ("cloudLayer");
+		cloud.transform.SetParent (bm._BlockOuterSprite.transform, false);
+		cloud.transform.localPosition = new Vector3 (0f, 0f, -0.2f);
+		cloud.AddComponent<tk2dSprite> ().SetSprite ("cloud" + (bm._BlockType - 49));
+		GameObject popsicle = new GameObject ("parachute");
+		popsicle.transform.SetParent (bm._Block, false);
+		popsicle.transform.localPosition = new Vector3 (0f, 0f, -0.05f);
+		popsicle.AddComponent<tk2dSprite> ().SetSprite ("parachute");
+	}
+
+	// The six-layer cover from six layers (35) down to one (15); the outer sprite's tag counts
+	// the layers already taken off.
+	static readonly int[] sixLayerTypes = { 35, 34, 33, 17, 16, 15 };
+	static readonly string[] sixLayerPrefabs = { "sixLayer", "fiveLayer", "fourLayer", "threeLayer", "twoLayer", "oneLayer" };
+
+	void PutLayers (BlockManager bm)
+	{
+		int taken = System.Array.IndexOf (sixLayerTypes, bm._BlockType);
+		bm._BlockOuterSprite.gameObject.SetActive (true);
+		bm._BlockOuterSprite.tag = taken.ToString ();
+		bm._BlockOuterSprite.GetComponent<Renderer> ().enabled = false;
+		GameObject layers = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/" + sixLayerPrefabs [taken]));
+		layers.name = "sixLayerObj";
+		layers.transform.SetParent (bm._BlockOuterSprite.transform, false);
+		layers.transform.localPosition = new Vector3 (0f, 0f, -0.01f);
+	}
+
+	/// <summary>
+	/// Rows or columns that slide every Interval moves (Id, Interval and Direction lists, read at
+	/// the same index); each gets its four lights on the board, "lightingRow3" with light1..light4.
+	/// </summary>
+	void ReadSlides (XElement e, List<int> ids, List<int> intervals, List<int> directions, string lightsName)
+	{
+		if (e == null)
+			return;
+		ids.AddRange (IntList (e.Element ("Id")));
+		intervals.AddRange (IntList (e.Element ("Interval")));
+		directions.AddRange (IntList (e.Element ("Direction")));
+		GamePlay gp = GamePlay.instance;
+		foreach (int id in ids) {
+			GameObject lights = new GameObject (lightsName + id);
+			lights.transform.SetParent (GameProcess.instance.gameBoard.transform, false);
+			BlockManager first = lightsName == "lightingRow" ? gp._BlockList [id] [0] : gp._BlockList [0] [id];
+			lights.transform.position = first._Block.position + (lightsName == "lightingRow" ? Vector3.left : Vector3.up) * gp.CellSize;
+			for (int n = 1; n <= 4; n++) {
+				GameObject light = new GameObject ("light" + n);
+				light.transform.SetParent (lights.transform, false);
+				light.AddComponent<tk2dSprite> ().SetSprite ("light-disable");
+			}
+		}
 	}
 }
