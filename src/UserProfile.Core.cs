@@ -161,7 +161,6 @@ public partial class UserProfile : MonoBehaviour {
 		// One frame for the other managers to wake before the menu starts.
 		yield return null;
 		FillSpotAdPriorityList();
-		DataBaseManager.instance.GetAllConstantsValues();
 		MainScene.dataLoadProgress = 100;
 		MainScene.isGameLoaded = true;
 	}

@@ -87,6 +87,14 @@ public static class Host
 		RunUntil(() => TopName == "LevelComplete" || TopName == "LeaderBoardScreen", 10f);
 	}
 
+	/// <summary>Closes a won level's leaderboard with its button and waits for the level complete screen it opens.</summary>
+	public static void CloseLeaderBoard()
+	{
+		RunUntil(() => TopName == "LeaderBoardScreen" && InputController.canInput, 10f);
+		Tap("LeaderBoardScreen/MainContent/btn-gotit");
+		RunUntil(() => TopName == "LevelComplete" && InputController.canInput, 10f);
+	}
+
 	/// <summary>Runs the frame loop until the condition holds; fails after the given game seconds.</summary>
 	public static void RunUntil(Func<bool> condition, float seconds)
 	{

@@ -88,7 +88,7 @@ public class MapTests
 		Assert.False(MapLevel("Level-3/enable").gameObject.activeSelf);
 
 		Host.WinLevel();
-		Host.RunUntil(() => InputController.canInput, 10f);
+		Host.CloseLeaderBoard();
 		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && MapLevel("Level-3/enable").gameObject.activeSelf, 10f);
 		Assert.False(MapLevel("Level-3/disable").gameObject.activeSelf);
@@ -206,7 +206,7 @@ public class MapTests
 		Host.OpenMap(20);
 		Assert.Equal(UserProfile.instance.AllEpisodeLastLevelDetails[0]._lastLevelNumber, UserProfile.LastUnlokedLevel);
 		Host.WinLevel();
-		Host.RunUntil(() => InputController.canInput, 10f);
+		Host.CloseLeaderBoard();
 		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
 		Host.RunUntil(() => Host.TopName == "EpisodeCompleteReward" && InputController.canInput, 15f);
 	}
@@ -233,7 +233,7 @@ public class MapTests
 		// Won again, the episode gives no second box.
 		Host.RunUntil(() => InputController.canInput, 5f);
 		Host.WinLevel();
-		Host.RunUntil(() => InputController.canInput, 10f);
+		Host.CloseLeaderBoard();
 		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
 		Player.Step(3f);

@@ -180,7 +180,7 @@ public class ShopTests
 		gp.AddScore(System.Linq.Enumerable.Max(gp.starScores), Vector3.zero);
 		gp.gameComplete = true;
 		gp.sugerCrushComplete = true;
-		Host.RunUntil(() => Host.TopName == "LevelComplete", 10f);
+		Host.CloseLeaderBoard();
 
 		// Once the score has counted up.
 		Player.Step(5f);
