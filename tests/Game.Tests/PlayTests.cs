@@ -242,7 +242,7 @@ public class PlayTests : System.IDisposable
 		Assert.InRange(GamePlay.instance.timeCounter, seconds - 9, seconds - 7);
 		Assert.Equal(GamePlay.instance.timeCounter.ToString(), GamePlayUI.instance.txtMoves.text);
 
-		Host.RunUntil(() => Host.TopName == "Rescue", seconds);
+		Host.RunUntil(() => Host.TopName == "RescueScreen", seconds);
 		Assert.Equal(0, GamePlay.instance.timeCounter);
 		Assert.True(GamePlay.instance.gameOver);
 	}
@@ -325,7 +325,7 @@ public class PlayTests : System.IDisposable
 
 	/// <summary>
 	/// Plays a level written for a test (Levels/&lt;name&gt;.xml here) from the map as the game's
-	/// level 5, in a copy of the game's Resources.
+	/// level 5, in place of the shipped one in a copy of the game's Resources.
 	/// </summary>
 	internal static void StartTestLevel(string name)
 	{
@@ -336,7 +336,7 @@ public class PlayTests : System.IDisposable
 			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(copy));
 			System.IO.File.Copy(file, copy);
 		}
-		System.IO.File.Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Levels", name + ".xml"), System.IO.Path.Combine(root, "Xmls", "Levels", "Level-5.xml"));
+		System.IO.File.Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Levels", name + ".xml"), System.IO.Path.Combine(root, "Xmls", "Levels", "Level-5.xml"), true);
 		Resources.Root = root;
 		StartLevelFromMap(5);
 	}
