@@ -201,6 +201,7 @@ public class RescueTests
 				{ "UserCount", new AttributeValue { N = "0" } },
 				{ "UserLimit", new AttributeValue { N = "100" } } }); }, beforeScene: () => PlayerPrefs.SetInt("TotalLevels", 40));
 			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
+			TournamentTests.CloseLeagueEntry("League_Entry_Blast");
 			Host.WinLevel();
 			Host.RunRealTime(() => TournamentController.instance.isTournamentStarted, 10f);
 			while (Host.TopName != "EpisodeScreen")
