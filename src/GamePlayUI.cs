@@ -69,33 +69,6 @@ public class GamePlayUI : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
-		// Anything the screen's prefab has not wired is taken from its place in the screen.
-		GamePlayRootPanel = Resolve(GamePlayRootPanel, "GamePlayRoot");
-		TopPanel = Resolve(TopPanel, "Top-Panel");
-		Cart = Resolve(Cart, "Top-Panel/Cart");
-		Table = Resolve(Table, "Top-Panel/Table");
-		PowerPanelBottom = Resolve(PowerPanelBottom, "Power-Panel-Bottom");
-		SettingsPanel = Resolve(SettingsPanel, "Settings-Panel");
-		ObjectiveRoot = Resolve(ObjectiveRoot, "Top-Panel/Objective-Root/ObjectiveContainer");
-		TableObjectiveContainer = Resolve(TableObjectiveContainer, "Top-Panel/Table/TableObjectiveContainer");
-		BossObjectiveContainer = Resolve(BossObjectiveContainer, "Top-Panel/Cart/BossObjectiveContainer");
-		dustbinContainer = Resolve(dustbinContainer, "Top-Panel/Objective-Root/dustbinContainer");
-		StarPanel = Resolve(StarPanel, "Top-Panel/Cart/Stars-Panel");
-		GirlCharacter = Resolve(GirlCharacter, "Characters/Girl");
-		MoleCharacter = Resolve(MoleCharacter, "Characters/MoleRoot/Mole");
-		YetiCharacter = Resolve(YetiCharacter, "Characters/YetiRoot/Yeti");
-		CatAndPandaCharacter = Resolve(CatAndPandaCharacter, "Characters/CatAndPanda");
-		if (txtMoves == null || !IsInScreen(txtMoves.transform))
-			txtMoves = transform.Find("Top-Panel/Cart/Moves-Panel/txt-Moves").GetComponent<Text>();
-		if (gameplayBG == null || !IsInScreen(gameplayBG.transform))
-		{
-			gameplayBG = GetComponent<AudioSource>();
-			if (gameplayBG == null)
-				gameplayBG = gameObject.AddComponent<AudioSource>();
-			gameplayBG.loop = true;
-		}
-		if (BlackBG == null || !IsInScreen(BlackBG.transform))
-			BlackBG = transform.Find("Background/BlackBG").GetComponent<FadeAlpha>();
 	}
 
 	void OnEnable()
@@ -112,30 +85,6 @@ public class GamePlayUI : MonoBehaviour
 	{
 		if (instance == this)
 			instance = null;
-	}
-
-	GameObject Resolve(GameObject current, string path)
-	{
-		if (current != null && IsInScreen(current.transform))
-			return current;
-		return transform.Find(path).gameObject;
-	}
-
-	Transform Resolve(Transform current, string path)
-	{
-		if (current != null && IsInScreen(current))
-			return current;
-		return transform.Find(path);
-	}
-
-	bool IsInScreen(Transform t)
-	{
-		for (Transform p = t; p != null; p = p.parent)
-		{
-			if (p == transform)
-				return true;
-		}
-		return false;
 	}
 
 	#region Moves

@@ -25,6 +25,7 @@ public partial class LevelReader : MonoBehaviour
 		}
 		ReadLevel (levelDoc.Root);
 		BuildBoard (levelDoc.Root);
+		ShowObjectives (GamePlay.instance);
 		yield return StartCoroutine (GamePlay.instance.SetGamePlay ());
 		// A timed level's clock (and a moving level's slides) run from the player's first turn.
 		GamePlay.instance.startTimer ();
@@ -56,6 +57,28 @@ public partial class LevelReader : MonoBehaviour
 		if (!TournamentManager.Instance.RandomlevelDetails.TryGetValue (UserProfile.CurrentLevel, out slotLevel))
 			slotLevel = UserProfile.CurrentLevel;
 		return (slotLevel - 1) % UserProfile.TotalLevels + 1;
+	}
+
+	/// <summary>
+	/// The play screen's icons of the level's objectives, each with the count to reach: the jelly
+	/// and stone layers and the orders. The icons of other objectives stay hidden.
+	/// </summary>
+	static void ShowObjectives (GamePlay gp)
+	{
+		Transform icons = GamePlayUI.instance.ObjectiveRoot;
+		if (gp.objectives [1])
+			ShowObjective (icons, "ObjJelly", gp.jellyCounter);
+		if (gp.objectives [3])
+			ShowObjective (icons, "ObjStone", gp.stoneCounter);
+		for (int i = 0; gp.objectives [2] && i < gp.orderNo.Count && i < gp.orderCounts.Count; i++)
+			ShowObjective (icons, "img-gameobjective-" + gp.orderNo [i], gp.orderCounts [i]);
+	}
+
+	static void ShowObjective (Transform icons, string name, int count)
+	{
+		Transform icon = icons.Find (name);
+		icon.gameObject.SetActive (true);
+		icon.Find ("txt-Count").GetComponent<UnityEngine.UI.Text> ().text = count.ToString ();
 	}
 
 	static List<int> IntList (XElement e)

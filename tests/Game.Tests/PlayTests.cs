@@ -272,6 +272,27 @@ public class PlayTests : System.IDisposable
 		Assert.Equal(19, GamePlayUI.instance.moveCount);
 	}
 
+	[Fact]
+	public void ThePlayScreenShowsTheLevelsMovesScoreAndObjectivesOnItsOwnTexts()
+	{
+		// Level 2: 25 moves, 41 jelly layers.
+		StartLevelFromMap(2);
+		System.Func<string, string> text = path => GameObject.Find("GamePlay/" + path).GetComponent<UnityEngine.UI.Text>().text;
+		Assert.Equal("25", text("Top-Panel/Cart/Moves-Panel/txt-Moves"));
+		Assert.Equal("2", text("Level-No-Container/level-name-bg-P/txt-level-no"));
+		Assert.Equal("41", text("Top-Panel/Objective-Root/ObjectiveContainer/ObjJelly/txt-Count"));
+		Assert.Null(GameObject.Find("GamePlay/Top-Panel/Objective-Root/ObjectiveContainer/ObjStone"));
+
+		int[] swap = FindSwap(3, line => line.Any(b => b._BlockType == 42 || b._BlockType == 43));
+		Swipe(swap[0], swap[1], swap[2], swap[3]);
+
+		GamePlay gp = GamePlay.instance;
+		Assert.Equal("24", text("Top-Panel/Cart/Moves-Panel/txt-Moves"));
+		Assert.Equal(gp.levelScore.ToString("##,#", System.Globalization.CultureInfo.InvariantCulture), text("Level-No-Container/level-name-bg-P/txt-Score"));
+		Assert.Equal(gp.jellyCounter.ToString(), text("Top-Panel/Objective-Root/ObjectiveContainer/ObjJelly/txt-Count"));
+		Assert.True(gp.jellyCounter < 41);
+	}
+
 	static bool IsSingleStone(BlockManager b)
 	{
 		return b._BlockType == (int)BlockType.SINGLE_GLASS_BLOCK;
