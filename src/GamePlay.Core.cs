@@ -307,12 +307,14 @@ public partial class GamePlay : MonoBehaviour
 	void OnEnable ()
 	{
 		IT_Gesture.onSwipeE += OnBoardSwipe;
+		IT_Gesture.onTouchUpE += OnBoardTap;
 		AudioManager.OnMusicChangeEvent += OnMusicChangeEvent;
 	}
 
 	void OnDisable ()
 	{
 		IT_Gesture.onSwipeE -= OnBoardSwipe;
+		IT_Gesture.onTouchUpE -= OnBoardTap;
 		AudioManager.OnMusicChangeEvent -= OnMusicChangeEvent;
 	}
 
@@ -416,6 +418,74 @@ public partial class GamePlay : MonoBehaviour
 		}
 		return true;
 	}
+
+	#region In-game powers
+	/// <summary>The in-game power (1-6, 11) chosen on the power panel and waiting for its cell; 0 when none.</summary>
+	public int chosenPower;
+
+	/// <summary>A tap on the board while a chosen power waits: the power is used on that cell.</summary>
+	void OnBoardTap (Vector2 pos)
+	{
+		if (chosenPower == 0 || !InputController.canInput || gameOver || gameComplete)
+			return;
+		BlockManager cell = GetBlockAtScreenPoint (pos);
+		if (cell != null && cell._Candy != null && cell.IsCandyBlock)
+			StartCoroutine (UseChosenPower (cell));
+	}
+
+	/// <summary>
+	/// Uses the chosen power on a cell, as startTapToGeneratePowerAnim marked the candies it takes:
+	/// 1 makes the candy a striped one, 6 a plus power, 3 blasts the cells around it, any other
+	/// takes the candy off. The power leaves the player's stock and its count on the panel goes
+	/// down; the board refills and matches without taking a move.
+	/// </summary>
+	IEnumerator UseChosenPower (BlockManager cell)
+	{
+		int power = chosenPower;
+		chosenPower = 0;
+		InputController.instance.DisableInput ();
+		UserProfile.instance.SetPowerCount (power, UserProfile.instance.GetPowerCount (power) - 1);
+		GamePlayUI.instance.setGamePowerTextCount (power);
+		StartCoroutine (endTapToGeneratePowerAnim ());
+		if (power == 1 || power == 6) {
+			yield return StartCoroutine (AddPowerEffectToCandy (cell, power == 1 ? UnityEngine.Random.Range (1, 3) : 5, false, false));
+		} else {
+			addToMatchedBlock (power == 3 ? GetSquareMatrix (cell, 3, true, false) : new List<BlockManager> { cell }, false);
+			yield return StartCoroutine (UpdateMatchBlocks ());
+			yield return StartCoroutine (CheckAllAffectedColumns (false));
+		}
+		GamePlayUI.instance.isPowerInUse = false;
+		InputController.instance.EnableInput ();
+		PowerLessonStep (true);
+	}
+
+	/// <summary>
+	/// A power lesson on the board moves on: once its power is chosen it points at the cell to use
+	/// it on (finish1Start2), once the power is used it ends (finishHelp1).
+	/// </summary>
+	public void PowerLessonStep (bool used)
+	{
+		string step = used ? "finishHelp1" : "finish1Start2";
+		int at = used ? 2 : 1;
+		// The stage is read first: a lesson component is only asked for while it runs.
+		if (helpCountPowerStage == at) {
+			helpCountPowerStage++;
+			GetComponent<HelpCountPower> ().Invoke (step, 0f);
+		} else if (helpSwapPowerStage == at) {
+			helpSwapPowerStage++;
+			GetComponent<HelpSwapPower> ().Invoke (step, 0f);
+		} else if (helpIceCubePowerStage == at) {
+			helpIceCubePowerStage++;
+			GetComponent<HelpIceCubePower> ().Invoke (step, 0f);
+		} else if (helpBombPowerStage == at) {
+			helpBombPowerStage++;
+			GetComponent<HelpBombPower> ().Invoke (step, 0f);
+		} else if (helpCookieBreakerPowerStage == at) {
+			helpCookieBreakerPowerStage++;
+			GetComponent<HelpCookieManPower> ().Invoke (step, 0f);
+		}
+	}
+	#endregion
 
 	// Candies fixed in place by a layer on them (the tags DowngradeBlockEnergy leaves standing)
 	// cannot be swapped.

@@ -74,6 +74,7 @@ public class GamePlayUI : MonoBehaviour
 	void OnEnable()
 	{
 		isGamePlay = true;
+		SetPowerCounts();
 	}
 
 	void OnDisable()

@@ -23,6 +23,23 @@ public class PowerPanel : MonoBehaviour
     {
         UpdatePowerBackImages();
     }
+    /// <summary>
+    /// A power button's tap (its click line gives the power id): a power in stock waits for the
+    /// cell to use it on (GamePlay.startTapToGeneratePowerAnim); with none left its offer opens.
+    /// </summary>
+    public void OnPowerClick(int powerId)
+    {
+        if (!LannoLin.Controllers.InputController.canInput || GamePlay.instance == null || GamePlayUI.instance.isPowerInUse)
+            return;
+        if (UserProfile.instance.GetPowerCount(powerId) <= 0)
+        {
+            LannoLin.Controllers.StackManager.instance.SpawnUIScreen("PowerPurchase_Gameplay", false, 0.5f).GetComponent<PowerPurchase_Gameplay>().Power_Id = powerId;
+            return;
+        }
+        GamePlay.instance.chosenPower = powerId;
+        GamePlay.instance.startTapToGeneratePowerAnim(powerId);
+        GamePlay.instance.PowerLessonStep(false);
+    }
     void OnDisable()
     {
         // The list collects each active child only once and is rebuilt on the next enable.

@@ -1,0 +1,78 @@
+using System.Linq;
+using LannoLin.Controllers;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The in-game powers of the play screen's power panel.</summary>
+public class PowerTests : System.IDisposable
+{
+	public void Dispose()
+	{
+		Resources.Root = null;
+	}
+
+	static string CountText(int power)
+	{
+		return GameObject.Find("GamePlay/Power-Panel-Bottom/Power-" + power + "/count-button/txt-count").GetComponent<Text>().text;
+	}
+
+	/// <summary>A player with this many of a power, and lessons off, plays level 3 from the map.</summary>
+	static void PlayWithPowers(int power, int count)
+	{
+		Host.OpenMap(3, () =>
+		{
+			Constants.showHelp = false;
+			UserProfile.instance.SetPowerCount(power, count);
+			UserProfile.ResetCurrency(100, false);
+		});
+		Random.InitState(3);
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && InputController.canInput && !GamePlay.instance.isAutoMatchOn, 20f);
+	}
+
+	static void TapCell(BlockManager cell)
+	{
+		Vector3 at = GameProcess.instance.boardCam.WorldToScreenPoint(cell._Block.position);
+		Input.HostTap(new Vector2(at.x, at.y));
+	}
+
+	[Fact]
+	public void APowerFromThePanelIsUsedOnTheTappedCellTakenFromStockAndItsCountShown()
+	{
+		PlayWithPowers(2, 2);
+		Assert.Equal("2", CountText(2));
+		int moves = GamePlayUI.instance.moveCount;
+		BlockManager cell = GamePlay.instance._BlockList[4][4];
+		GameObject candy = cell._Candy;
+
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-2");
+		Assert.True(GamePlayUI.instance.isPowerInUse);
+		bool emptied = false;
+		TapCell(cell);
+		Host.RunUntil(() => (emptied |= cell._Candy != candy) && !GamePlayUI.instance.isPowerInUse && InputController.canInput, 10f);
+
+		Assert.Equal(1, UserProfile.instance.GetPowerCount(2));
+		Assert.Equal("1", CountText(2));
+		Assert.Equal(moves, GamePlayUI.instance.moveCount);
+		Assert.NotNull(cell._Candy);
+	}
+
+	[Fact]
+	public void APowerWithNoneLeftOpensItsOfferAndTheOfferSellsIt()
+	{
+		PlayWithPowers(5, 0);
+
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-5");
+		Host.RunUntil(() => Host.TopName == "PowerPurchase_Gameplay" && InputController.canInput, 3f);
+		Assert.False(GamePlayUI.instance.isPowerInUse);
+		Assert.Equal(5, StackManager.instance.PeekScreen().GetComponent<PowerPurchase_Gameplay>().Power_Id);
+
+		Host.Tap("PowerPurchase_Gameplay/Content/PowerContainer/layer-1/btn-buy");
+		Host.RunUntil(() => Host.TopName == "GamePlay", 3f);
+		Assert.Equal(3, UserProfile.instance.GetPowerCount(5));
+		Assert.Equal("3", CountText(5));
+	}
+}
