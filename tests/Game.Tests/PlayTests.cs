@@ -347,6 +347,13 @@ public class PlayTests : System.IDisposable
 	/// </summary>
 	internal static void StartTestLevel(string name)
 	{
+		CopyResourcesWithTestLevel(name, 5);
+		StartLevelFromMap(5);
+	}
+
+	/// <summary>The game's Resources in a copy whose levels 5 up to the given one are the test level.</summary>
+	internal static void CopyResourcesWithTestLevel(string name, int upTo)
+	{
 		string root = Host.NewDataFolder();
 		foreach (string file in System.IO.Directory.GetFiles(Resources.Root, "*", System.IO.SearchOption.AllDirectories))
 		{
@@ -354,9 +361,9 @@ public class PlayTests : System.IDisposable
 			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(copy));
 			System.IO.File.Copy(file, copy);
 		}
-		System.IO.File.Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Levels", name + ".xml"), System.IO.Path.Combine(root, "Xmls", "Levels", "Level-5.xml"));
+		for (int n = 5; n <= upTo; n++)
+			System.IO.File.Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Levels", name + ".xml"), System.IO.Path.Combine(root, "Xmls", "Levels", "Level-" + n + ".xml"));
 		Resources.Root = root;
-		StartLevelFromMap(5);
 	}
 
 	static void Settle()

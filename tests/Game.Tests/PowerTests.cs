@@ -75,4 +75,29 @@ public class PowerTests : System.IDisposable
 		Assert.Equal(3, UserProfile.instance.GetPowerCount(5));
 		Assert.Equal("3", CountText(5));
 	}
+
+	[Fact]
+	public void ThePowerLessonMovesOnWhenItsPowerIsChosenAndEndsWhenItIsUsed()
+	{
+		// Level 10 teaches power 1 on the cell at row 3, column 3.
+		PlayTests.CopyResourcesWithTestLevel("Square", 10);
+		Host.OpenMap(10, () => UserProfile.instance.SetPowerCount(1, 1));
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GamePlay.instance.helpCountPowerStage == 1 && InputController.canInput, 20f);
+		Player.Step(1.5f);
+
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-1");
+		Assert.Equal(2, GamePlay.instance.helpCountPowerStage);
+		// The lesson's next step points at the cell.
+		Player.Step(1.5f);
+		BlockManager cell = GamePlay.instance._BlockList[3][3];
+		TapCell(cell);
+		Host.RunUntil(() => GamePlay.instance.GetComponents<HelpCountPower>().Length == 0, 10f);
+
+		Assert.Equal(0, GamePlay.instance.helpCountPowerStage);
+		Assert.Equal(0, UserProfile.instance.GetPowerCount(1));
+		Assert.True(cell._Candy.tag == "1" || cell._Candy.tag == "2");
+	}
 }
