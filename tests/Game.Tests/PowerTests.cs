@@ -77,27 +77,48 @@ public class PowerTests : System.IDisposable
 	}
 
 	[Fact]
-	public void ThePowerLessonMovesOnWhenItsPowerIsChosenAndEndsWhenItIsUsed()
+	public void ThePowerLessonMovesOnAsItsPowerIsUsedThenTheChosenBoosterIsPlacedAndPlayGoesOn()
 	{
-		// Level 10 teaches power 1 on the cell at row 3, column 3.
+		// Level 10 teaches power 1 on the cell at row 3, column 3; booster 10 (a wrapped and a
+		// striped candy side by side) is chosen before it and waits for the lesson's end.
 		PlayTests.CopyResourcesWithTestLevel("Square", 10);
-		Host.OpenMap(10, () => UserProfile.instance.SetPowerCount(1, 1));
+		Host.OpenMap(10, () =>
+		{
+			UserProfile.instance.SetPowerCount(1, 1);
+			PlayerPrefs.SetInt("Power_10_Status", 1);
+			UserProfile.instance.SetPowerCount(10, 1);
+		});
 		Host.Tap("EpisodeScreen/btn-play");
 		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/powerContainer/power-10");
+		Host.RunUntil(() => InputController.canInput, 2f);
 		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
 		Host.RunUntil(() => GamePlay.instance != null && GamePlay.instance.helpCountPowerStage == 1 && InputController.canInput, 20f);
 		Player.Step(1.5f);
+		GamePlay gp = GamePlay.instance;
 
 		Host.Tap("GamePlay/Power-Panel-Bottom/Power-1");
-		Assert.Equal(2, GamePlay.instance.helpCountPowerStage);
+		Assert.Equal(2, gp.helpCountPowerStage);
 		// The lesson's next step points at the cell.
 		Player.Step(1.5f);
-		BlockManager cell = GamePlay.instance._BlockList[3][3];
+		BlockManager cell = gp._BlockList[3][3];
 		TapCell(cell);
-		Host.RunUntil(() => GamePlay.instance.GetComponents<HelpCountPower>().Length == 0, 10f);
+		Host.RunUntil(() => gp.GetComponents<HelpCountPower>().Length == 0, 10f);
 
-		Assert.Equal(0, GamePlay.instance.helpCountPowerStage);
+		Assert.Equal(0, gp.helpCountPowerStage);
 		Assert.Equal(0, UserProfile.instance.GetPowerCount(1));
 		Assert.True(cell._Candy.tag == "1" || cell._Candy.tag == "2");
+
+		// The booster's candies are placed; swapping them is the next move.
+		System.Func<BlockManager, bool> isStriped = b => b != null && b._Candy != null && (b._Candy.tag == "1" || b._Candy.tag == "2");
+		System.Func<BlockManager> placed = () => gp._BlockList.SelectMany(row => row).FirstOrDefault(b => b._Candy != null && b._Candy.tag == "3" && b._AdjacentBlocks.Any(isStriped));
+		Host.RunUntil(() => placed() != null && InputController.canInput && DataBaseManager.allowTouch, 10f);
+		BlockManager wrapped = placed();
+		BlockManager striped = wrapped._AdjacentBlocks.First(isStriped);
+		int moves = GamePlayUI.instance.moveCount;
+		Vector3 from = GameProcess.instance.boardCam.WorldToScreenPoint(wrapped._Block.position);
+		Vector3 to = GameProcess.instance.boardCam.WorldToScreenPoint(striped._Block.position);
+		Input.HostSwipe(new Vector2(from.x, from.y), new Vector2(to.x - from.x, to.y - from.y));
+		Host.RunUntil(() => GamePlayUI.instance.moveCount == moves - 1, 10f);
 	}
 }
