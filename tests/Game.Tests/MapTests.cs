@@ -71,6 +71,18 @@ public class MapTests
 		Assert.Equal(0, LifeController.instance.livesCount);
 	}
 
+	/// <summary>From a won level's result (its leaderboard first, when it shows) back to the map with Next.</summary>
+	static void NextToTheMap()
+	{
+		Host.RunUntil(() => InputController.canInput, 10f);
+		if (Host.TopName == "LeaderBoardScreen")
+		{
+			Host.Tap("LeaderBoardScreen/MainContent/btn-gotit");
+			Host.RunUntil(() => Host.TopName == "LevelComplete" && InputController.canInput, 5f);
+		}
+		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+	}
+
 	/// <summary>A part of the map's level container, found also while the map is hidden.</summary>
 	static Transform MapLevel(string path)
 	{
@@ -88,8 +100,7 @@ public class MapTests
 		Assert.False(MapLevel("Level-3/enable").gameObject.activeSelf);
 
 		Host.WinLevel();
-		Host.RunUntil(() => InputController.canInput, 10f);
-		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		NextToTheMap();
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && MapLevel("Level-3/enable").gameObject.activeSelf, 10f);
 		Assert.False(MapLevel("Level-3/disable").gameObject.activeSelf);
 		Assert.True(MapLevel("Level-3/txt-level-3").gameObject.activeSelf);
@@ -206,8 +217,7 @@ public class MapTests
 		Host.OpenMap(20);
 		Assert.Equal(UserProfile.instance.AllEpisodeLastLevelDetails[0]._lastLevelNumber, UserProfile.LastUnlokedLevel);
 		Host.WinLevel();
-		Host.RunUntil(() => InputController.canInput, 10f);
-		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		NextToTheMap();
 		Host.RunUntil(() => Host.TopName == "EpisodeCompleteReward" && InputController.canInput, 15f);
 	}
 
@@ -233,8 +243,7 @@ public class MapTests
 		// Won again, the episode gives no second box.
 		Host.RunUntil(() => InputController.canInput, 5f);
 		Host.WinLevel();
-		Host.RunUntil(() => InputController.canInput, 10f);
-		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		NextToTheMap();
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
 		Player.Step(3f);
 		Assert.Equal("EpisodeScreen", Host.TopName);
