@@ -131,6 +131,16 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 			StackManager.instance.OpenShopScreen("LifeScreen");
 	}
 
+	/// <summary>The episodes button: the overview of the episodes, whose buttons show an episode's map.</summary>
+	public void OnMapButtonPressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		StackManager.instance.SpawnUIScreen("MapProgress", false, 0.5f);
+	}
+
 	/// <summary>The sale button: the running super sale's screen.</summary>
 	public void OnSaleButtonPressed(Transform clickedButton)
 	{

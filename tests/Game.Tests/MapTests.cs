@@ -264,4 +264,23 @@ public class MapTests
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen", 5f);
 		Assert.Equal(sugar, UserProfile.instance.GetPowerCount(2));
 	}
+
+	[Fact]
+	public void TheEpisodesOverviewShowsTheStarsWonAndThePlayerOnThePathAndLeadsBackToTheMap()
+	{
+		Host.OpenMap();
+		Host.WinLevel();
+		NextToTheMap();
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+
+		Host.Tap("EpisodeScreen/btn-map");
+		Host.RunUntil(() => Host.TopName == "MapProgress" && InputController.canInput, 5f);
+		Host.RunUntil(() => GameObject.Find("MapProgress/MainContent/MapContainer/MapLevel-3") != null, 3f);
+		Assert.Equal("3/60", GameObject.Find("MapProgress/MainContent/MapContainer/map-1/map/star/Text").GetComponent<Text>().text);
+		Assert.Equal(LocaleManager.instance.GetTextFromID("txt_Episode_1_Name"), GameObject.Find("MapProgress/MainContent/MapContainer/map-1/map/txt-mapname").GetComponent<Text>().text);
+
+		Host.Tap("MapProgress/MainContent/MapContainer/map-1/map");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+		Assert.Equal(1, EpisodeScreenManager.instance.EpisodeData._currentEpisodeNumber);
+	}
 }
