@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Amazon.DynamoDBv2;
+using Amazon.DynamoDBv2.Model;
 using System.Linq;
 using LannoLin.Controllers;
 using UnityEngine;
@@ -282,5 +284,36 @@ public class MapTests
 		Host.Tap("MapProgress/MainContent/MapContainer/map-1/map");
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 		Assert.Equal(1, EpisodeScreenManager.instance.EpisodeData._currentEpisodeNumber);
+	}
+
+	[Fact]
+	public void InAStarLeaguesEntryThePreLevelScreenOfAPlayedLevelShowsTheStarsItCanStillWin()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			Host.OpenMap(3, () => {
+				LocalTables.Put("icp_tournaments", new Dictionary<string, AttributeValue> {
+					{ "Id", new AttributeValue { S = "7" } },
+					{ "TournamentName", new AttributeValue { S = "Star" } },
+					{ "StartDate", new AttributeValue { S = System.DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH':'mm':'ss") } },
+					{ "EndDate", new AttributeValue { S = System.DateTime.UtcNow.AddHours(3).ToString("yyyy-MM-dd HH':'mm':'ss") } },
+					{ "MinimumScore", new AttributeValue { N = "3" } },
+					{ "UpgradeValue", new AttributeValue { S = "Bronze_10;Silver_10" } },
+					{ "DegradeValue", new AttributeValue { S = "Bronze_50;Silver_50" } },
+					{ "UserCount", new AttributeValue { N = "0" } },
+					{ "UserLimit", new AttributeValue { N = "100" } } });
+				UserProfile.instance.SaveLevelData(new LevelData { LevelNo = 1, LevelStar = 2, LevelScore = 5000, EpisodeNumber = 1 });
+			});
+			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
+
+			Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-1");
+			Host.RunUntil(() => Host.TopName == "StarTournament_Help" && InputController.canInput, 5f);
+			Transform help = StackManager.instance.PeekScreen().transform;
+			Text text = help.Find("MainContent/txt-help").GetComponent<Text>();
+			Host.RunUntil(() => text.text == LocaleManager.instance.GetTextFromID("txt_STR_Tournament_Help2"), 1f);
+			Assert.True(help.Find("MainContent/StarContent/Star_3").gameObject.activeSelf);
+			Host.Tap("BoostScreen/BoostScreen-Content/MainContent/Stars-Content/StarTournament_Help/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "BoostScreen", 5f);
+		}
 	}
 }
