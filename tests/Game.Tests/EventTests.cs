@@ -90,6 +90,7 @@ public class EventTests
 				Host.RunUntil(() => InputController.canInput, 5f);
 				Host.Tap("LevelGiftEventStart/MainContent/btn-ok");
 				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+				Assert.True(EpisodeScreenManager.instance._container_episodeLevel.Find("Level-2/giftbox").gameObject.activeSelf && !EpisodeScreenManager.instance._container_episodeLevel.Find("Level-1/giftbox").gameObject.activeSelf);
 
 				// Winning the first box's level opens the wood box on the map: its two hammers are given.
 				int hammers = UserProfile.instance.GetPowerCount(2);
