@@ -36,6 +36,7 @@ public class EpisodeScreenManager : MonoBehaviour
 	public Transform btn_10LevelTournament;
 	public Transform btn_TrophyTournament;
 	public GameObject btnCandyTournament;
+	public Transform btn_LevelGiftTheme;
 	public Transform btn_nextEpisode;
 	public Transform btn_previousEpisode;
 
@@ -66,6 +67,9 @@ public class EpisodeScreenManager : MonoBehaviour
 		StarTournamentController.OnTournamentDataFetched += OnLeagueChanged;
 		StarTournamentController.OnTournamentScreenStatus += OnStarLeagueScreen;
 		LevelTournamentManager.OnTournamentStartEvent += OnLevelTournament;
+		LeagueManager.Instance.OnTournamentEntryStart += OnLeagueEntry;
+		LeagueManager.Instance.OnTournamentEntryRewardScreen += OnLeagueEntry;
+		LeagueManager.Instance.OnTournamentEntryCloseScreen += OnLeagueEntry;
 		RestartStateManager();
 	}
 
@@ -74,6 +78,15 @@ public class EpisodeScreenManager : MonoBehaviour
 		StarTournamentController.OnTournamentDataFetched -= OnLeagueChanged;
 		StarTournamentController.OnTournamentScreenStatus -= OnStarLeagueScreen;
 		LevelTournamentManager.OnTournamentStartEvent -= OnLevelTournament;
+		LeagueManager.Instance.OnTournamentEntryStart -= OnLeagueEntry;
+		LeagueManager.Instance.OnTournamentEntryRewardScreen -= OnLeagueEntry;
+		LeagueManager.Instance.OnTournamentEntryCloseScreen -= OnLeagueEntry;
+	}
+
+	/// <summary>A league's entry opened, was reached or closed: its popup shows when the map is on top.</summary>
+	void OnLeagueEntry(bool show)
+	{
+		CheckForTournamentPopup();
 	}
 
 	/// <summary>A level tournament started (or closed): its map button shows (or hides), and a new
@@ -138,6 +151,9 @@ public class EpisodeScreenManager : MonoBehaviour
 			EpisodeData._currentEpisodeNumber = Math.Max(1, UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.LastUnlokedLevel, string.Empty));
 		if (OnThemeChanged != null)
 			OnThemeChanged(EpisodeData._isSpecialEpisode);
+		// The theme's gift button shows on the theme's episode.
+		if (btn_LevelGiftTheme != null)
+			btn_LevelGiftTheme.gameObject.SetActive(EpisodeData._isSpecialEpisode);
 		// Friends fetched while the map was hidden (a login from the menu) show on it.
 		GetComponent<FacebookEpisodeFriendsData>().ShowFriendsData();
 		// The running league tournament (a row of the tournaments table) is looked up each time the map shows.
@@ -151,6 +167,8 @@ public class EpisodeScreenManager : MonoBehaviour
 			// And the trophy and candy tournaments.
 			DataBaseManager.instance.GetTrophyTournamentDetails();
 			DataBaseManager.instance.GetCandyTournamentDetails();
+			// And the level packs past the shipped levels.
+			DataBaseManager.instance.GetEpisodeUpdateDetails();
 		}
 		EnableNavigationbutton();
 		SetStatusForSaleButton();
@@ -206,6 +224,16 @@ public class EpisodeScreenManager : MonoBehaviour
 		LevelData last = theme == string.Empty ? null : UserProfile.instance.GetLevelData(UserProfile.TotalThemeLevles, theme);
 		if (last != null && last.LevelScore > 0 && LevelTournamentManager.Instance.IsTournamentActivated)
 			AddDetailsInPopupList(new PopupQueue("LevelTournament_Complete", true, PopupPriority.RuntimeCondition));
+
+		// The startup offer flagged for the map shows over it once, as the shop shows its own; the
+		// queued popups go on when it closes.
+		StartupOfferController offer = StartupOfferController.instance;
+		if (offer != null && offer.isStartupOfferAvailable && offer.doShowOnEpisodeScreen && MapOnTop())
+		{
+			offer.doShowOnEpisodeScreen = false;
+			offer.ShowStartupOffer("EpisodeScreen");
+			yield break;
+		}
 
 		CheckForTournamentPopup();
 	}
@@ -266,9 +294,13 @@ public class EpisodeScreenManager : MonoBehaviour
 		if (shownPopup != null && StackManager.instance.IsInStack(shownPopup))
 			return;
 		shownPopup = null;
-		if (popupQueue.Count == 0 || !MapOnTop())
+		if (!MapOnTop())
 			return;
 		if (EpisodeScreen.instance != null && EpisodeScreen.instance.shouldWaitTillAnimationCompletion)
+			return;
+		if (ShowLeaguePopup())
+			return;
+		if (popupQueue.Count == 0)
 			return;
 		PopupQueue next = popupQueue.OrderBy(item => (int)item.priority).First();
 		popupQueue.Remove(next);
@@ -278,6 +310,30 @@ public class EpisodeScreenManager : MonoBehaviour
 			return;
 		}
 		shownPopup = StackManager.instance.SpawnUIScreen(next.name, !next.isPopup, 0.5f);
+	}
+
+	/// <summary>
+	/// The league's popups come before the queue, each going on with it when closed: its entry's
+	/// reward, its entry's close, its entry (the first time its intro), the start screen of the
+	/// league tournament just entered, the player's league after one ended. True when one opened.
+	/// </summary>
+	bool ShowLeaguePopup()
+	{
+		LeagueManager league = LeagueManager.Instance;
+		if (league.doShowEntryRewardScreen)
+			league.DisplayEntryRewardScreen();
+		else if (league.doShowEntryCloseScreen)
+			league.DisplayEntryClosePopup();
+		else if (league.doShowEntryScreen)
+			league.DisplayEntryScreen();
+		else if (StarTournamentController.Instance.doShowStartScreen)
+			StackManager.instance.SpawnUIScreen("StarTournamentStartScreen", false, 0.5f);
+		else if (TournamentController.instance != null && TournamentController.instance.doShowStartScreen)
+			StackManager.instance.SpawnUIScreen("TournamentStartScreen", false, 0.5f);
+		// A league tournament ended ("League_DisaplyChangePopup"): once its rewards are claimed, the league the player goes to.
+		else if (PlayerPrefs.GetInt("League_DisaplyChangePopup", 0) == 1 && (!StarTournamentController.Instance.doShowRewardScreen || StarTournamentController.Instance.TournamentRewardClaimStatus == 1) && (TournamentController.instance == null || !TournamentController.instance.doShowRewardScreen))
+			league.DisplayLeagueStatusChangeScreen();
+		return !MapOnTop();
 	}
 
 	/// <summary>Goes on with the queued popups after one closed.</summary>
@@ -315,10 +371,11 @@ public class EpisodeScreenManager : MonoBehaviour
 			StackManager.instance.SpawnUIScreen("BoostScreen", false, 0.5f);
 	}
 
-	/// <summary>Shows the special (theme) episode.</summary>
+	/// <summary>Shows the special (theme) episode, at the theme's furthest level.</summary>
 	public void callThemeEpisode()
 	{
 		EpisodeData._isSpecialEpisode = true;
+		UserProfile.SetCurrentLevel(UserProfile.instance.GetThemeLastLevel(UserProfile.CurrentTheme));
 		RestartStateManager();
 	}
 

@@ -307,12 +307,14 @@ public partial class GamePlay : MonoBehaviour
 	void OnEnable ()
 	{
 		IT_Gesture.onSwipeE += OnBoardSwipe;
+		IT_Gesture.onTouchDownE += OnBoardTouch;
 		AudioManager.OnMusicChangeEvent += OnMusicChangeEvent;
 	}
 
 	void OnDisable ()
 	{
 		IT_Gesture.onSwipeE -= OnBoardSwipe;
+		IT_Gesture.onTouchDownE -= OnBoardTouch;
 		AudioManager.OnMusicChangeEvent -= OnMusicChangeEvent;
 	}
 
@@ -352,9 +354,13 @@ public partial class GamePlay : MonoBehaviour
 		TrySwipe (first, second);
 	}
 
+	/// <summary>
+	/// A turn holds input off until it ends. isAutoMatchOn is not asked: a cascade that ends no
+	/// move (a shuffle's or a placed booster's lines) leaves it set until the next move ends.
+	/// </summary>
 	bool CanTakeMove ()
 	{
-		if (gameOver || gameComplete || isAutoMatchOn || shuffling)
+		if (gameOver || gameComplete || shuffling)
 			return false;
 		if (!InputController.canInput || !DataBaseManager.allowTouch)
 			return false;
@@ -394,7 +400,7 @@ public partial class GamePlay : MonoBehaviour
 	{
 		// The stage is read first: the tutorial component is only asked for while it runs.
 		if ((helpMatch4Stage != 1 && helpMatch4Stage != 2) || _BlockList.Count < 4 || _BlockList [3].Count < 5)
-			return true;
+			return LessonAllowsSwipe (first, second);
 		HelpMatch4 help = GetComponent<HelpMatch4> ();
 		if (help == null)
 			return true;
@@ -411,6 +417,82 @@ public partial class GamePlay : MonoBehaviour
 			help.finish2Start3 ();
 		}
 		return true;
+	}
+
+	/// <summary>
+	/// The other lessons of the first episode take, at each swipe step, only the swipe their hand
+	/// shows (the two cells the step leaves lit); it moves the lesson on to its next stage and step.
+	/// A step that waits for a tap or for its OK button takes no swipe.
+	/// </summary>
+	bool LessonAllowsSwipe (BlockManager first, BlockManager second)
+	{
+		HelpMatchEgg egg = helpMatchEggStage != 0 ? GetComponent<HelpMatchEgg> () : null;
+		if (egg != null) {
+			if (helpMatchEggStage == 1)
+				return TaughtSwipe (first, second, 2, 2, 3, 2, ref helpMatchEggStage, 2, egg.finish1Start2);
+			if (helpMatchEggStage == 2)
+				return TaughtSwipe (first, second, 0, 5, 1, 5, ref helpMatchEggStage, 3, egg.finish2Start3);
+			return false;
+		}
+		HelpMatch5 match5 = helpMatch5Stage != 0 ? GetComponent<HelpMatch5> () : null;
+		if (match5 != null) {
+			if (helpMatch5Stage == 1)
+				return TaughtSwipe (first, second, 3, 3, 4, 3, ref helpMatch5Stage, 2, match5.finish1Start2);
+			if (helpMatch5Stage == 3)
+				return TaughtSwipe (first, second, 4, 3, 4, 4, ref helpMatch5Stage, 0, match5.finish4End);
+			return false;
+		}
+		HelpBoss boss = helpBossStage != 0 ? GetComponent<HelpBoss> () : null;
+		if (boss != null) {
+			if (helpBossStage == 1)
+				return TaughtSwipe (first, second, 4, 5, 4, 6, ref helpBossStage, 2, boss.finish1Start2);
+			if (helpBossStage == 2)
+				return TaughtSwipe (first, second, 5, 6, 6, 6, ref helpBossStage, 3, boss.finish3Start4);
+			return false;
+		}
+		HelpMatchOnePlus onePlus = helpMatchonePlusStage != 0 ? GetComponent<HelpMatchOnePlus> () : null;
+		if (onePlus != null) {
+			if (helpMatchonePlusStage == 1)
+				return TaughtSwipe (first, second, 2, 4, 3, 4, ref helpMatchonePlusStage, 2, onePlus.finish1Start2);
+			if (helpMatchonePlusStage == 2)
+				return TaughtSwipe (first, second, 3, 4, 4, 4, ref helpMatchonePlusStage, 3, onePlus.finish2Start3);
+			return false;
+		}
+		HelpMatchMixture mixture = helpMatchMixtureStage != 0 ? GetComponent<HelpMatchMixture> () : null;
+		if (mixture != null) {
+			if (helpMatchMixtureStage == 1)
+				return TaughtSwipe (first, second, 0, 2, 1, 2, ref helpMatchMixtureStage, 2, mixture.finish1Start2);
+			if (helpMatchMixtureStage == 2)
+				return TaughtSwipe (first, second, 0, 6, 1, 6, ref helpMatchMixtureStage, 3, mixture.finish3Start4);
+			return false;
+		}
+		return true;
+	}
+
+	/// <summary>Whether the swipe joins the two taught cells (either way); when it does, the stage goes on and the step runs.</summary>
+	bool TaughtSwipe (BlockManager first, BlockManager second, int r1, int c1, int r2, int c2, ref int stage, int next, System.Action step)
+	{
+		BlockManager a = _BlockList [r1] [c1], b = _BlockList [r2] [c2];
+		if (!((first == a && second == b) || (first == b && second == a)))
+			return false;
+		stage = next;
+		step ();
+		return true;
+	}
+
+	/// <summary>
+	/// A touch on the board: the rainbow lesson's second step waits for the rainbow candy it made
+	/// (row 4, column 3) to be touched, then shows how to swipe it.
+	/// </summary>
+	void OnBoardTouch (Vector2 pos)
+	{
+		if (helpMatch5Stage != 2 || !InputController.canInput || _BlockList.Count < 5)
+			return;
+		HelpMatch5 match5 = GetComponent<HelpMatch5> ();
+		if (match5 == null || GetBlockAtScreenPoint (pos) != _BlockList [4] [3])
+			return;
+		helpMatch5Stage = 3;
+		match5.finish3Start4 ();
 	}
 
 	// Candies fixed in place by a layer on them (the tags DowngradeBlockEnergy leaves standing)
@@ -709,8 +791,8 @@ public partial class GamePlay : MonoBehaviour
 		return block._Candy.name.Substring (0, 7).Equals (candyName.Substring (0, 7));
 	}
 
-	// Tags whose pieces never join a colour line: rainbows (4), blockers and collectable objects.
-	static readonly string[] nonMatchingTags = { "4", "10", "11", "13", "15", "21", "23", "26", "30", "33", "34", "35", "36", "37", "38", "39", "40" };
+	// Tags whose pieces never join a colour line: rainbows (4), licorice (8), blockers and collectable objects.
+	static readonly string[] nonMatchingTags = { "4", "8", "10", "11", "13", "15", "21", "23", "26", "30", "33", "34", "35", "36", "37", "38", "39", "40" };
 
 	bool CanMatch (GameObject candy)
 	{
@@ -723,7 +805,9 @@ public partial class GamePlay : MonoBehaviour
 	/// <summary>
 	/// The lines of three or more through a cell: at most one horizontal and one vertical list of
 	/// the neighbours with the cell's colour (the cell itself left out), each ordered by column or
-	/// row. A direction is listed only when it has at least two such neighbours.
+	/// row. A direction is listed only when it has at least two such neighbours. A 2x2 square of
+	/// the colour with the cell in it is a match too: its other cells join the first list (or are
+	/// the only one), and generateSquareMatch tells the shape choices to make power 5 of it.
 	/// </summary>
 	public List<List<BlockManager>> GetAllMatchedAdjacentCandys (BlockManager block)
 	{
@@ -748,7 +832,28 @@ public partial class GamePlay : MonoBehaviour
 			result.Add (horizontal);
 		if (vertical.Count >= 2)
 			result.Add (vertical);
+		List<BlockManager> square = SquareOfColour (block, candyName);
+		generateSquareMatch = square != null;
+		if (square != null) {
+			if (result.Count == 0)
+				result.Add (new List<BlockManager> ());
+			result [0].AddRange (square.Where (bm => !result.Any (list => list.Contains (bm))));
+		}
 		return result;
+	}
+
+	/// <summary>The other three cells of a 2x2 square of the colour that holds the cell, or null.</summary>
+	List<BlockManager> SquareOfColour (BlockManager block, string candyName)
+	{
+		foreach (BlockManager v in new BlockManager[] { block._UpAdjacentBlock, block._DownAdjacentBlock }) {
+			foreach (bool left in new bool[] { true, false }) {
+				BlockManager h = left ? block._LeftAdjacentBlock : block._RightAdjacentBlock;
+				BlockManager d = v == null ? null : (left ? v._LeftAdjacentBlock : v._RightAdjacentBlock);
+				if (AddToListIfValidAndMatch (v, candyName) && AddToListIfValidAndMatch (h, candyName) && AddToListIfValidAndMatch (d, candyName))
+					return new List<BlockManager> { v, h, d };
+			}
+		}
+		return null;
 	}
 
 	/// <summary>Every cell whose candy has the colour in candyName ("Candy_3").</summary>
@@ -1744,9 +1849,15 @@ public partial class GamePlay : MonoBehaviour
 			Destroy (web.gameObject);
 	}
 
+	/// <summary>The cloud's last layer is gone: the popsicle under it is collected (its order, 42,
+	/// is counted by the caller) and leaves the board.</summary>
 	public void CollectParachute (BlockManager block)
 	{
 		AddScore (500, block._Block.position, "-1");
+		GameObject popsicle = block._Block.Find ("parachute").gameObject;
+		popsicle.name = "collectedParachute";
+		iTween.ScaleTo (popsicle, iTween.Hash ("x", 1.5f, "y", 1.5f, "time", 0.3f));
+		Destroy (popsicle, 0.4f);
 	}
 
 	public void sixLayerHitAnim (BlockManager block, int hits)
@@ -1919,6 +2030,7 @@ public partial class GamePlay : MonoBehaviour
 	{
 		if (block == null || block._Candy == null)
 			yield break;
+		HitBoss (block);
 		GameObject candy = block._Candy;
 		iTween.ScaleTo (candy, iTween.Hash ("x", 1.3f, "y", 1.3f, "time", 0.1f));
 		yield return new WaitForSeconds (0.1f);
@@ -1951,17 +2063,224 @@ public partial class GamePlay : MonoBehaviour
 
 	#region Features the levels here do not use
 	// Each of these acts only when its level feature is set up (its lists have entries); the
-	// bundled levels have none of these pieces.
+	// bundled levels have none of these pieces, the level packs do.
+
+	/// <summary>
+	/// Each bomb's counter (child 0 of a tag-5 candy) goes down by one at the end of a counted
+	/// move; a bomb that reaches 0 goes off and the level is lost.
+	/// </summary>
+	public void CheckForBomb ()
+	{
+		allBombCounter.RemoveAll (c => c == null);
+		foreach (GameObject counter in allBombCounter) {
+			TextMesh text = counter.GetComponent<TextMesh> ();
+			int left = Mathf.Max (0, int.Parse (text.text) - 1);
+			text.text = left.ToString ();
+			if (left == 0 && !gameComplete)
+				gameOver = true;
+		}
+	}
+
+	/// <summary>
+	/// A candy becomes a licorice: tag 8 and no colour, so it makes no line and a match beside it
+	/// breaks it. Its "layer" text holds the layers left: "1", or "2" with twoLayers.
+	/// </summary>
+	public void GenerateObjectBreak (GameObject candy, bool twoLayers)
+	{
+		if (candy == null)
+			return;
+		candy.tag = "8";
+		candy.name = "Candy_0";
+		candy.GetComponent<tk2dSprite> ().SetSprite (twoLayers ? "Licorice2" : "Licorice");
+		GameObject layer = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
+		layer.name = "layer";
+		layer.transform.SetParent (candy.transform, false);
+		layer.GetComponent<TextMesh> ().text = twoLayers ? "2" : "1";
+		layer.SetActive (false);
+	}
+
+	/// <summary>The licorice's last layer is broken (full: from its layer text): it leaves the
+	/// cell and counts for the object-break order (21).</summary>
+	public void destroyLicorice (BlockManager b, GameObject obj, bool full = false)
+	{
+		StartCoroutine (PlayClip (full ? GamePlaySounds.instance.TwoLayerShellBreakingSound : GamePlaySounds.instance.cookieBreak));
+		Transform splash = ParticleSpawner.ParticlePool.Spawn ("icecream_splash");
+		splash.position = new Vector3 (b._Block.position.x, b._Block.position.y, -1f);
+		ObjectBreakCounter++;
+		AddScore (500, b._Block.position, "-1");
+		if (obj != null && obj.transform.Find ("layer") != null)
+			Destroy (obj.transform.Find ("layer").gameObject);
+		RemoveCandyFromBlock (b, true);
+	}
+
+	/// <summary>
+	/// Spread jam over a cell that holds a candy: the outer sprite with its "spreadJam" child, the
+	/// cell listed as infected. The level's jam cells (18 to 20) and the cells it spreads to (36 to
+	/// 38) are over double jelly, single jelly and a plain cell.
+	/// </summary>
+	public void PutSpreadJam (BlockManager b)
+	{
+		b._BlockOuterSprite.gameObject.SetActive (true);
+		b._BlockOuterSprite.GetComponent<MeshRenderer> ().enabled = false;
+		if (b._BlockOuterSprite.transform.Find ("spreadJam") == null) {
+			GameObject jam = new GameObject ("spreadJam");
+			jam.AddComponent<tk2dSprite> ().SetSprite ("spreadJam");
+			jam.transform.SetParent (b._BlockOuterSprite.transform, false);
+			jam.transform.localPosition = new Vector3 (0f, 0f, -0.01f);
+		}
+		if (!InfectedBlocks.Contains (b))
+			InfectedBlocks.Add (b);
+	}
+
+	/// <summary>
+	/// No jam was cleared this move: the jam spreads from one infected cell onto a neighbouring
+	/// plain candy, which stays under it (42, 43 and 46 become 36, 37 and 38).
+	/// </summary>
+	public void InfectBlocks ()
+	{
+		List<BlockManager> targets = new List<BlockManager> ();
+		foreach (BlockManager jam in InfectedBlocks) {
+			foreach (BlockManager adj in jam._AdjacentBlocks) {
+				if (adj != null && adj._Candy != null && adj._Candy.tag == "0" && (adj._BlockType == 42 || adj._BlockType == 43 || adj._BlockType == 46) && !targets.Contains (adj))
+					targets.Add (adj);
+			}
+		}
+		if (targets.Count == 0)
+			return;
+		BlockManager b = targets [UnityEngine.Random.Range (0, targets.Count)];
+		b._BlockType = b._BlockType == 42 ? 36 : (b._BlockType == 43 ? 37 : 38);
+		PutSpreadJam (b);
+		Transform cloud = ParticleSpawner.ParticlePool.Spawn ("cloud_spread");
+		cloud.position = new Vector3 (b._Block.position.x, b._Block.position.y, -5f);
+	}
+	/// <summary>
+	/// The columns' counterpart of SwipeRows: in each column the first plain candy from the top
+	/// (direction 0) or the bottom is taken off, the candies behind it slide one cell into the gap
+	/// and a new candy comes in at the far end.
+	/// </summary>
+	public IEnumerator SwipeColomns (List<int> IndexList, List<int> Direction)
+	{
+		MatchIndicator.instance.StopHint ();
+		InputController.instance.DisableInput ();
+		yield return new WaitForSeconds (0.1f);
+
+		List<List<int>> EmptyBlockList = new List<List<int>> ();
+		for (int k = 0; k < IndexList.Count; k++) {
+			List<int> rows = Enumerable.Range (0, TotalRowCount).ToList ();
+			if (Direction [k] != 0)
+				rows.Reverse ();
+			int first = -1;
+			foreach (int i in rows) {
+				BlockManager bd = _BlockList [i] [IndexList [k]];
+				if (!affectedBlockTemp.Contains (bd))
+					affectedBlockTemp.Add (bd);
+				if (bd._BlockType >= 42 && bd._BlockType <= 47) {
+					machineParticle (bd, 0);
+					if (first < 0 && bd._Candy != null && int.Parse (bd._Candy.tag) < 1)
+						first = i;
+				}
+			}
+			if (first >= 0)
+				RemoveCandyFromBlock (_BlockList [first] [IndexList [k]], false);
+			if (!affectedColumns.Contains (IndexList [k]))
+				affectedColumns.Add (IndexList [k]);
+		}
+
+		yield return new WaitForSeconds (0.3f);
+		for (int k = 0; k < IndexList.Count; k++) {
+			List<int> b = new List<int> ();
+			if (Direction [k] == 0) {
+				for (int i = 0; i < TotalRowCount; i++)
+					findEmptyBlocks (IndexList, null, b, k, i, 1);
+			} else {
+				for (int i = TotalRowCount - 1; i >= 0; i--)
+					findEmptyBlocks (IndexList, null, b, k, i, 1);
+			}
+			EmptyBlockList.Insert (k, b);
+		}
+
+		yield return new WaitForSeconds (0.3f);
+		for (int i = 0; i < IndexList.Count; i++)
+			NewCandy (IndexList, EmptyBlockList, i, 1);
+
+		yield return StartCoroutine (UpdateMatchBlocks ());
+		yield return StartCoroutine (CheckAllAffectedColumns (true));
+	}
+
+	/// <summary>The move before a row or column slides: its four lights blink.</summary>
+	public IEnumerator lightBlinkAnim (Transform t)
+	{
+		for (int n = 0; n < 3 && t != null; n++) {
+			foreach (string light in new[] { "light1", "light2", "light3", "light4" })
+				t.Find (light).GetComponent<tk2dSprite> ().SetSprite (n % 2 == 0 ? "light-enable" : "light-disable");
+			yield return new WaitForSeconds (0.2f);
+		}
+	}
+
+	/// <summary>Air blows along a row that slides on the next move, until the slide stops it.</summary>
+	IEnumerator airBlowRow (int row)
+	{
+		while (!gameOver && !gameComplete) {
+			foreach (BlockManager bd in _BlockList [row]) {
+				if (bd._BlockType >= 42 && bd._BlockType <= 47)
+					machineParticle (bd, 1);
+			}
+			yield return new WaitForSeconds (0.5f);
+		}
+	}
+
+	/// <summary>Air blows along a column that slides on the next move, until the slide stops it.</summary>
+	IEnumerator airBlowCol (int column)
+	{
+		while (!gameOver && !gameComplete) {
+			foreach (List<BlockManager> cells in _BlockList) {
+				if (cells [column]._BlockType >= 42 && cells [column]._BlockType <= 47)
+					machineParticle (cells [column], 0);
+			}
+			yield return new WaitForSeconds (0.5f);
+		}
+	}
+
+	/// <summary>
+	/// A collected candy of the boss's colours (ColorToDisplayForBoss) hits the mole: its health
+	/// (totalBoss) goes down by one, and the mole strikes back at the end of the move.
+	/// </summary>
+	public void HitBoss (BlockManager b)
+	{
+		if (isSmallYetiMode || !(objectives.Length > 8 && objectives [8]) || !ColorToDisplayForBoss.Contains (CandyColour (b._Candy)))
+			return;
+		totalBoss = Mathf.Max (0, totalBoss - 1);
+		TotalAddedMoleHealth++;
+		isWarmHit = true;
+		StartCoroutine (checkForBossObjectiveCompletion ());
+	}
+
+	/// <summary>The mole's attack lands on a random plain candy, which becomes the attack's piece.</summary>
+	public IEnumerator selectRandomBlock ()
+	{
+		List<BlockManager> blocks = GetNormalBlocks ();
+		if (blocks.Count == 0)
+			yield break;
+		yield return StartCoroutine (bossAttacksAsPerPro (blocks [UnityEngine.Random.Range (0, blocks.Count)]));
+	}
+
+	/// <summary>A mole that was not hit this move attacks every bossAttackInterval moves.</summary>
+	public IEnumerator CheckForMole (bool attacked)
+	{
+		int used = GamePlayUI.instance.totalMoves - GamePlayUI.instance.moveCount;
+		if (attacked || bossAttackInterval.Count == 0 || bossAttackInterval [0] <= 0 || used == 0 || used % bossAttackInterval [0] != 0)
+			yield break;
+		MoleCharacterContainer.GetComponent<MoleAnimationController> ().PlayMoleAnimation ("Mole_Object_Throw", false);
+		yield return StartCoroutine (selectRandomBlock ());
+	}
+
 	public IEnumerator case18 (BlockManager b, GameObject obj, int layers) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case19 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public IEnumerator case37 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
 	public IEnumerator case39 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
 	public IEnumerator case40 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case41 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
-	public void destroyLicorice (BlockManager b, GameObject obj, bool full = false) { RemoveCandyFromBlock (b, true); }
-	public void CheckForBomb () { }
 	public void checkForOpenClose () { }
-	public void InfectBlocks () { infect = false; }
 	public IEnumerator checkForCandyBag () { yield break; }
 	public IEnumerator MoveCandyBag () { yield break; }
 	public IEnumerator checkForFreezedObject () { yield break; }
@@ -1969,10 +2288,7 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator MoveMovingObject () { yield break; }
 	public IEnumerator MoveSmallYeti () { yield break; }
 	public IEnumerator MoveRock () { yield break; }
-	public IEnumerator CheckForMole (bool attacked) { yield break; }
 	public IEnumerator CheckForYeti (bool attacked) { yield break; }
-	public IEnumerator selectRandomBlock () { yield break; }
-	public IEnumerator lightBlinkAnim (Transform t) { yield break; }
 	public IEnumerator CounterBigGeneration (BlockManager b, string number) { yield break; }
 	public IEnumerator CounterObjectAsPerPro (BlockManager b) { yield break; }
 	public IEnumerator placeIceCream (GameObject filler, int kind, BlockManager block) { yield break; }
@@ -1980,9 +2296,7 @@ public partial class GamePlay : MonoBehaviour
 	public void GenerateMovingObj (GameObject candy, int id, bool anim, bool fromBottom) { }
 	public void GenerateColorBlastCandy (GameObject candy, int colour, bool anim, int count, bool fromAttack) { if (candy != null) colorBlastContainer.Add (candy); }
 	public void generateFreezeSnow (List<BlockManager> blocks, int layers, BlockManager centre) { }
-	public void GenerateObjectBreak (GameObject candy, bool anim) { }
 	public void GeneratePartypackObj (GameObject candy, bool anim, int count) { if (candy != null) partypackContainer.Add (candy); }
 	public void GeneratePlusPower (GameObject candy) { if (candy != null) candy.tag = "27"; }
-	public IEnumerator SwipeColomns (List<int> columns, List<int> directions) { yield break; }
 	#endregion
 }
