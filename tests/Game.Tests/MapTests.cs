@@ -305,6 +305,12 @@ public class MapTests
 				UserProfile.instance.SaveLevelData(new LevelData { LevelNo = 1, LevelStar = 2, LevelScore = 5000, EpisodeNumber = 1 });
 			});
 			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
+			// The map shows the first league entry with the leagues' intro first.
+			Host.RunRealTime(() => Host.TopName == "League_Intro" && InputController.canInput, 10f);
+			Host.Tap("League_Intro/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "League_Entry_Star" && InputController.canInput, 5f);
+			Host.Tap("League_Entry_Star/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 
 			Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-1");
 			Host.RunUntil(() => Host.TopName == "StarTournament_Help" && InputController.canInput, 5f);
