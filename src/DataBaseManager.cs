@@ -147,6 +147,9 @@ public partial class DataBaseManager : MonoBehaviour
 						case "TotalMultiRescueCount":
 							userData.TotalMultiRescueCount = item1.Value.ToString().TryParseInt(0);
 							break;
+						case "UserOfferId":
+							userData.UserOfferId = item1.Value.ToString().TryParseInt(0);
+							break;
 					}
 				}
 			}
@@ -179,6 +182,7 @@ public partial class DataBaseManager : MonoBehaviour
 				PlayerPrefs.SetInt("TotalInAppCount", userData.TotalInAppCount);
 				UserProfile.instance.SetPlayingDay(userData.FirstPlayingDay);
 				UserProfile.SetLastUnlokedLevel(userData.LastUnlockedLevel);
+				SetUserOfferId(userData.UserOfferId);
 				StartCoroutine(FBGetUserLevelDataHelper(uniqueId));
 			}
 			else

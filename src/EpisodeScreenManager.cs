@@ -204,6 +204,13 @@ public class EpisodeScreenManager : MonoBehaviour
 			offer.ShowStartupOffer("EpisodeScreen");
 			yield break;
 		}
+		// So does the player's running dynamic offer, as many times as the server allows.
+		OfferController dynamicOffer = OfferController.instance;
+		if (dynamicOffer.isOfferAvailable && PlayerPrefs.GetInt("OfferPopupShowCount_" + dynamicOffer.GetOfferDynamoDbName(), 0) < dynamicOffer.MaxOfferPopupShowCount && MapOnTop())
+		{
+			StackManager.instance.SpawnUIScreen("OfferScreen", false, 0.5f).GetComponent<OfferScreen>().lastScreen = "EpisodeScreen";
+			yield break;
+		}
 
 		CheckForTournamentPopup();
 	}

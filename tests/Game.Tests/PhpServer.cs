@@ -14,7 +14,8 @@ using Facebook.MiniJSON;
 /// The game's PHP services on this machine, over the DynamoDB replacement's tables as the real
 /// scripts sit over DynamoDB: GAME_BASE_URL points at it while it runs. Posted profiles and levels
 /// are stored as items; userprofile.php, userlevel.php and GetFriendsLastUnlockedLevels.php answer
-/// with items in DynamoDB's JSON form; verify_google.php answers ReceiptVerdict; other scripts "0".
+/// with items in DynamoDB's JSON form; verify_google.php answers ReceiptVerdict; GetServerTime.php the
+/// time by this machine's clock (UTC); other scripts "0".
 /// </summary>
 public sealed class PhpServer : IDisposable
 {
@@ -127,6 +128,8 @@ public sealed class PhpServer : IDisposable
 				return Rows(LocalTables.Items(ProfileTable).Where(o => o.ContainsKey("FB_Id") && o["FB_Id"].S == form["fbid"]));
 			case "verify_google.php":
 				return ReceiptVerdict;
+			case "GetServerTime.php":
+				return DateTime.UtcNow.ToString("yyyy-MM-dd HH':'mm':'ss");
 			default:
 				return "0";
 		}
