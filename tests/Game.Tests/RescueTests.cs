@@ -27,6 +27,12 @@ public class RescueTests
 	{
 		GamePlayUI.instance.moveCount = 0;
 		GamePlay.instance.gameOver = true;
+		return WaitForRescue();
+	}
+
+	/// <summary>Waits for the rescue; returns its shown panel.</summary>
+	static string WaitForRescue()
+	{
 		Host.RunUntil(() => Host.TopName == "RescueScreen" && InputController.canInput, 10f);
 		Transform main = GameObject.Find("RescueScreen/MainContent").transform;
 		foreach (string panel in new[] { "Content", "Content-withOutObj", "Content-Boss" })
@@ -59,6 +65,25 @@ public class RescueTests
 		Assert.Equal(88, UserProfile.CurrencyBalance);
 		Assert.Equal(5, GamePlayUI.instance.moveCount);
 		Assert.False(GamePlay.instance.gameOver);
+	}
+
+	[Fact]
+	public void TheRescueIsSetAsideToSeeTheBoardAndBroughtBackAndItsWheelExplained()
+	{
+		StartLevel(100);
+		string panel = RunOutOfMoves();
+
+		Host.Tap("RescueScreen/MainContent/btn-minimize");
+		Host.RunUntil(() => Host.TopName == "RescueMinimize" && InputController.canInput, 5f);
+		Assert.Null(GameObject.Find("RescueScreen"));
+		Host.Tap("RescueMinimize/btn-gameplay");
+		panel = WaitForRescue();
+
+		Host.Tap(panel + "/Spin/btn-help");
+		Host.RunUntil(() => Host.TopName == "Spin_Help" && InputController.canInput, 5f);
+		Host.Tap("Spin_Help/MainContent/btn-close");
+		Host.RunUntil(() => Host.TopName == "RescueScreen", 5f);
+		Assert.Equal(0, GamePlayUI.instance.moveCount);
 	}
 
 	[Fact]
