@@ -166,8 +166,8 @@ public class RescueTests
 	}
 
 	/// <summary>A five-level tournament runs on the server; the player, past its minimum level in a game of 40, joins it
-	/// and plays its first level.</summary>
-	static void PlayFiveLevelTournament()
+	/// and plays its first level (or stops at its pre-level screen).</summary>
+	internal static void PlayFiveLevelTournament(bool play = true)
 	{
 		Host.OpenMap(Constants.LevelTournamentMinlevel + 1, () => { Constants.showHelp = false; LocalTables.Put("icp_level_tournament", new Dictionary<string, AttributeValue> {
 			{ "Id", new AttributeValue { N = "5" } },
@@ -180,7 +180,8 @@ public class RescueTests
 		Host.Tap("LevelTournament_5_Start/MainContent/btn-ok");
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 		Host.Tap("EpisodeScreen/btn-play");
-		PlayTournamentLevel();
+		if (play)
+			PlayTournamentLevel();
 	}
 
 	static void PlayTournamentLevel()

@@ -288,4 +288,34 @@ public class ShopTests
 			Assert.Equal("com.icecream.match.3.puzzle.spuseroffercoin1", GameObject.Find("OfferScreen/Content/btn-buy").GetComponent<StoreSKU>().sku);
 		}
 	}
+
+	[Fact]
+	public void APreLevelPowerTheShopDidNotSellIsOfferedForCoinsWhenTheShopCloses()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			// The rainbow booster is open to the player, who has none, on a level tournament's pre-level screen.
+			RescueTests.PlayFiveLevelTournament(false);
+			Host.RunUntil(() => Host.TopName == "LevelTournament_5_Boost" && InputController.canInput, 5f);
+			PlayerPrefs.SetInt("Power_7_Status", 1);
+			UserProfile.instance.SetPowerCount(7, 0);
+			UserProfile.ResetCurrency(100, false);
+			StackManager.instance.PeekScreen().GetComponent<LevelTournament_Boost>().GetPowerData();
+
+			// The shop opens, and over it the startup offer of a player at this level who never bought.
+			Host.Tap("LevelTournament_5_Boost/MainContent/Powers/power-7");
+			Host.RunUntil(() => Host.TopName == "StartupScreen" && InputController.canInput, 5f);
+			Host.Tap("StartupScreen/Content/btn-close");
+			Host.RunUntil(() => Host.TopName == "ShopScreen" && InputController.canInput, 5f);
+			Host.Tap("ShopScreen/ShopContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "PowerPurchase" && InputController.canInput, 5f);
+			Assert.True(GameObject.Find("PowerPurchase/Content/PowerContainer/Content_07").activeSelf);
+			Assert.Equal("35", GameObject.Find("PowerPurchase/Content/btn-buy/Reward-Panel/Text").GetComponent<Text>().text);
+
+			Host.Tap("PowerPurchase/Content/btn-buy");
+			Host.RunUntil(() => Host.TopName == "LevelTournament_5_Boost", 5f);
+			Assert.Equal(3, UserProfile.instance.GetPowerCount(7));
+			Assert.Equal(65, UserProfile.CurrencyBalance);
+		}
+	}
 }
