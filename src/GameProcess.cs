@@ -101,7 +101,10 @@ public class GameProcess : MonoBehaviour
 
 		GamePlayUI.instance.isGamePaused = true;
 		RecordWin();
-		StackManager.instance.SpawnUIScreen("LevelComplete", false, 0.7f);
+		// A main level's leaderboard shows first, when the remote config enables it; it opens the
+		// level complete screen as it closes.
+		bool leaderboard = LeaderBoardManager_LC.Instance.isLeaderboardEneabled && UserProfile.instance.GetCurrentRunningSpecialTheme() == string.Empty;
+		StackManager.instance.SpawnUIScreen(leaderboard ? "LeaderBoardScreen" : "LevelComplete", false, 0.7f);
 	}
 
 	/// <summary>
@@ -128,6 +131,11 @@ public class GameProcess : MonoBehaviour
 		UserProfile.instance.SaveLevelData(data, theme);
 		LevelTournament_LevelComplete.levData = data;
 
+		// The last level of an episode won for the first time: the map opens the episode's box.
+		int episode = UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.CurrentLevel, theme);
+		if (string.IsNullOrEmpty(theme) && UserProfile.CurrentLevel == UserProfile.LastUnlokedLevel && PlayerPrefs.GetInt("EpisdoeCompleteReward_" + episode, 0) == 0
+			&& UserProfile.instance.AllEpisodeLastLevelDetails.Exists(details => details._lastLevelNumber == UserProfile.CurrentLevel) && EpisodeScreenManager.instance != null)
+			EpisodeScreenManager.instance.EpisodeData._unlockEpisode = true;
 		if (string.IsNullOrEmpty(theme) && UserProfile.CurrentLevel == UserProfile.LastUnlokedLevel && UserProfile.CurrentLevel < UserProfile.TotalLevels)
 		{
 			UserProfile.SetLastUnlokedLevel(UserProfile.CurrentLevel + 1);

@@ -1,5 +1,8 @@
+using System.Collections.Generic;
+using System.Linq;
 using LannoLin.Controllers;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MapTests
@@ -66,5 +69,190 @@ public class MapTests
 		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
 		Host.RunUntil(() => Host.TopName == "GamePlay", 5f);
 		Assert.Equal(0, LifeController.instance.livesCount);
+	}
+
+	/// <summary>A part of the map's level container, found also while the map is hidden.</summary>
+	static Transform MapLevel(string path)
+	{
+		return EpisodeScreenManager.instance._container_episodeLevel.Find(path);
+	}
+
+	[Fact]
+	public void AWonLevelShowsItsStarsOnTheMapAndTheFrameMovesOnToTheLevelItUnlocks()
+	{
+		Host.OpenMap();
+		Transform frame = MapLevel("frame");
+		Host.RunUntil(() => frame.position == MapLevel("Level-2").position, 3f);
+		Assert.True(MapLevel("Level-2/enable").gameObject.activeSelf);
+		Assert.True(MapLevel("Level-3/disable").gameObject.activeSelf);
+		Assert.False(MapLevel("Level-3/enable").gameObject.activeSelf);
+
+		Host.WinLevel();
+		Host.RunUntil(() => InputController.canInput, 10f);
+		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && MapLevel("Level-3/enable").gameObject.activeSelf, 10f);
+		Assert.False(MapLevel("Level-3/disable").gameObject.activeSelf);
+		Assert.True(MapLevel("Level-3/txt-level-3").gameObject.activeSelf);
+		Assert.True(MapLevel("Level-2/enable/star/star3").gameObject.activeSelf);
+		Host.RunUntil(() => frame.position == MapLevel("Level-3").position, 2f);
+	}
+
+	[Fact]
+	public void TheCoinsAndSaleButtonsOpenTheShopAndTheSale()
+	{
+		Host.OpenMap();
+		Host.Tap("EpisodeScreen/Top-Panel/btn-coins");
+		Host.RunUntil(() => Host.TopName == "ShopScreen", 5f);
+		Assert.Equal("EpisodeScreen", ShopScreen.lastScreen);
+		StackManager.instance.OnBackButtonPressed();
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+		Host.Tap("EpisodeScreen/left-side-panel/sale-container/btn-sale");
+		Host.RunUntil(() => Host.TopName == "SuperSaleShopScreen", 5f);
+	}
+
+	[Fact]
+	public void FriendsShowOnTheMapAfterALoginFromTheMenu()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			Host.OpenMap();
+			server.PutProfile("friend-uid", 0, 3, "fb-ann");
+			Facebook.Unity.FB.SetTestUser("fb-me", "Me Player", new Facebook.Unity.FB.TestFriend("fb-ann", "Ann Lee", "https://pics.example/ann.png", true));
+			Host.Tap("EpisodeScreen/btn-close");
+			Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
+
+			Host.Tap("MainMenu/MainMenu-Content/btn-connect");
+			Host.RunUntil(() => server.Wait() && FacebookManager.instance.lstPlayingFriendsData.Exists(f => f.id == "fb-ann" && f.LastUnlockedLevel == 3), 10f);
+			Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
+			Host.Tap("MainMenu/MainMenu-Content/btn-play");
+			Host.RunUntil(() => GameObject.Find("EpisodeScreen/EpisodeZoom/Container/Level-3/FBLevelFRImg_1_3") != null, 5f);
+		}
+	}
+
+	/// <summary>The pre-level screen's goal slots that show, by name and count (its own four slots: a
+	/// renamed slot that the code looks up again is a placeholder of the stand-in's Find).</summary>
+	static List<string> Goals()
+	{
+		Transform root = StackManager.instance.PeekScreen().GetComponent<BoostScreen>().ObjectiveRootContainer;
+		return Enumerable.Range(0, 5).Select(root.GetChild).Where(o => o.name != "ObjectiveContent" && o.gameObject.activeSelf)
+			.Select(o => o.name + ":" + o.Find("txt-Count").GetComponent<Text>().text).ToList();
+	}
+
+	[Fact]
+	public void ThePreLevelScreenShowsOneSlotForEachGoalOfTheLevel()
+	{
+		Host.OpenMap(3);
+		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-2");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Assert.Equal(new[] { "ObjJelly:41" }, Goals());
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-close");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-3");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Assert.Equal(new[] { "img-gameobjective-0:15", "img-gameobjective-2:15" }, Goals());
+	}
+
+	[Fact]
+	public void AVideoOnThePreLevelScreenGivesAFreeBoosterWhoseOkStartsTheLevel()
+	{
+		Host.OpenMap(2, () => Ads.AdNetwork.RewardedVideoReady = true);
+		// Online (a server address is set; nothing needs to answer).
+		System.Environment.SetEnvironmentVariable("GAME_BASE_URL", "http://localhost:1/");
+		try
+		{
+			Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-1");
+			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+			BoostScreen boost = StackManager.instance.PeekScreen().GetComponent<BoostScreen>();
+			Host.Tap("BoostScreen/BoostScreen-Content/btn-video");
+			Host.RunUntil(() => Host.TopName == "BoostVideoReward" && InputController.canInput, 5f);
+			PowerDetails free = boost.powerDetails.Single(p => p.isGetFreePower);
+			Assert.True(GameObject.Find("BoostVideoReward/MainContent/Container/img-power-" + free.power_id).activeSelf);
+
+			Host.Tap("BoostVideoReward/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "GamePlay", 10f);
+		}
+		finally
+		{
+			System.Environment.SetEnvironmentVariable("GAME_BASE_URL", null);
+		}
+	}
+
+	[Fact]
+	public void AHardLevelShowsItsHardLookOnThePreLevelScreenAndOnTheBoard()
+	{
+		Host.OpenMap(4);
+		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-3");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Assert.False(GameObject.Find("BoostScreen/BoostScreen-Content/MainContent/txt-hard") != null);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-close");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+		// Level 4 is the first episode's hard level (its difficulty is Hard).
+		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-4");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Assert.NotNull(GameObject.Find("BoostScreen/BoostScreen-Content/MainContent/txt-hard"));
+		Assert.Equal("boost_bg_hard", GameObject.Find("BoostScreen/BoostScreen-Content/MainContent").GetComponent<Image>().sprite.name);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => Host.TopName == "GamePlay", 10f);
+		Image corner = GameObject.Find("GamePlay/Power-Panel-Bottom").GetComponent<Image>();
+		Host.RunUntil(() => corner.sprite != null && corner.sprite.name == "power_corner_hard", 3f);
+	}
+
+	/// <summary>Wins the first episode's last level (the furthest the game ships) and goes on to the map, where its box opens.</summary>
+	static void WinTheEpisodeAndOpenItsBox()
+	{
+		Host.OpenMap(20);
+		Assert.Equal(UserProfile.instance.AllEpisodeLastLevelDetails[0]._lastLevelNumber, UserProfile.LastUnlokedLevel);
+		Host.WinLevel();
+		Host.RunUntil(() => InputController.canInput, 10f);
+		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		Host.RunUntil(() => Host.TopName == "EpisodeCompleteReward" && InputController.canInput, 15f);
+	}
+
+	[Fact]
+	public void AWonEpisodeOpensItsBoxWhoseClaimGivesItsRewardsOnce()
+	{
+		WinTheEpisodeAndOpenItsBox();
+		int sugar = UserProfile.instance.GetPowerCount(2), sharpener = UserProfile.instance.GetPowerCount(9);
+		Host.RunUntil(() => GameObject.Find("EpisodeCompleteReward/MegaBonus-Content/MainContent/reward-Panel/panel-1/MegaBonus-9") != null, 5f);
+		System.Environment.SetEnvironmentVariable("GAME_BASE_URL", "http://localhost:1/");
+		try
+		{
+			Host.Tap("EpisodeCompleteReward/MegaBonus-Content/MainContent/Reward0/BgObject/Bottom-Panel/btn-claim");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen", 5f);
+		}
+		finally
+		{
+			System.Environment.SetEnvironmentVariable("GAME_BASE_URL", null);
+		}
+		Assert.Equal(sugar + 2, UserProfile.instance.GetPowerCount(2));
+		Assert.Equal(sharpener + 1, UserProfile.instance.GetPowerCount(9));
+
+		// Won again, the episode gives no second box.
+		Host.RunUntil(() => InputController.canInput, 5f);
+		Host.WinLevel();
+		Host.RunUntil(() => InputController.canInput, 10f);
+		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+		Player.Step(3f);
+		Assert.Equal("EpisodeScreen", Host.TopName);
+	}
+
+	[Fact]
+	public void AnEpisodeBoxClaimedOfflineGivesNothingAndTellsSo()
+	{
+		WinTheEpisodeAndOpenItsBox();
+		int sugar = UserProfile.instance.GetPowerCount(2);
+		Host.Tap("EpisodeCompleteReward/MegaBonus-Content/MainContent/Reward0/BgObject/Bottom-Panel/btn-claim");
+		Host.RunUntil(() => Host.TopName == "CommonPopup_episodeclaim", 5f);
+		Assert.Equal(LocaleManager.instance.GetTextFromID("msg_internet"), GameObject.Find("CommonPopup_episodeclaim/MainContent/txtContent").GetComponent<Text>().text);
+		Host.RunUntil(() => InputController.canInput, 5f);
+		Host.Tap("CommonPopup_episodeclaim/MainContent/btn-close");
+		Host.RunUntil(() => Host.TopName == "EpisodeCompleteReward", 5f);
+		Host.Tap("EpisodeCompleteReward/MegaBonus-Content/MainContent/btn-close");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen", 5f);
+		Assert.Equal(sugar, UserProfile.instance.GetPowerCount(2));
 	}
 }

@@ -227,6 +227,12 @@ public class RescueTests
 				{ "UserCount", new AttributeValue { N = "0" } },
 				{ "UserLimit", new AttributeValue { N = "100" } } }); }, beforeScene: () => PlayerPrefs.SetInt("TotalLevels", 40));
 			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
+			// The map shows the leagues' intro, then the entry.
+			Host.RunRealTime(() => Host.TopName == "League_Intro" && InputController.canInput, 10f);
+			Host.Tap("League_Intro/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "League_Entry_Blast" && InputController.canInput, 5f);
+			Host.Tap("League_Entry_Blast/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 			Host.WinLevel();
 			Host.RunRealTime(() => TournamentController.instance.isTournamentStarted, 10f);
 			while (Host.TopName != "EpisodeScreen")

@@ -181,6 +181,10 @@ public class ShopTests
 		gp.AddScore(System.Linq.Enumerable.Max(gp.starScores), Vector3.zero);
 		gp.gameComplete = true;
 		gp.sugerCrushComplete = true;
+		// Past the level's leaderboard, when it shows first.
+		Host.RunUntil(() => Host.TopName == "LevelComplete" || Host.TopName == "LeaderBoardScreen", 10f);
+		if (Host.TopName == "LeaderBoardScreen")
+			StackManager.instance.OnBackButtonPressed();
 		Host.RunUntil(() => Host.TopName == "LevelComplete", 10f);
 
 		// Once the score has counted up.
