@@ -888,6 +888,7 @@ public partial class UserProfile : MonoBehaviour {
 			case GameRewardType.PlusOne: AddPowers(1, value); break;
 			case GameRewardType.hammer: AddPowers(2, value); break;
 			case GameRewardType.FillTray: AddPowers(4, value); break;
+			case GameRewardType.Bomb: AddPowers(5, value); break;
 			case GameRewardType.PlusPower: AddPowers(6, value); break;
 			case GameRewardType.Rainbow: AddPowers(7, value); break;
 			case GameRewardType.BombPlus: AddPowers(8, value); break;

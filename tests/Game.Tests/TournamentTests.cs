@@ -384,7 +384,7 @@ public class TournamentTests
 					{ "UserLimit", new AttributeValue { N = "100" } },
 					{ "SloatLimit", new AttributeValue { N = "50" } },
 					{ "Reward_1", new AttributeValue { S = "Coin_300" } },
-					{ "Reward_2", new AttributeValue { S = "Coin_100,hammer_2" } },
+					{ "Reward_2", new AttributeValue { S = "Coin_100,hammer_2,Bomb_1" } },
 					{ "Reward_3", new AttributeValue { S = "Coin_50" } },
 					{ "Reward_4", new AttributeValue { S = "Coin_20" } },
 					{ "Reward_5", new AttributeValue { S = "Coin_10" } } });
@@ -421,6 +421,7 @@ public class TournamentTests
 				BackKey();
 			int coins = UserProfile.GetFreeGold();
 			int hammers = UserProfile.instance.GetPowerCount(2);
+			int bombs = UserProfile.instance.GetPowerCount(5);
 			Player.Background((float)CandyTournamentTimerController.Instance.TournamentRemainingTime + 1f);
 			Host.RunRealTime(() => Host.TopName == "CandyTournamentLeaderboard" && InputController.canInput, 10f);
 			Assert.Equal(2, candy.UserRank);
@@ -434,6 +435,7 @@ public class TournamentTests
 			Assert.Equal("1", CandySlot(UserProfile.uniqueId)["isClaim"].N);
 			Assert.Equal(coins + 100, UserProfile.GetFreeGold());
 			Assert.Equal(hammers + 2, UserProfile.instance.GetPowerCount(2));
+			Assert.Equal(bombs + 1, UserProfile.instance.GetPowerCount(5));
 			Assert.Equal(0, PlayerPrefs.GetInt("CandyTournamentId", -1));
 		}
 	}
