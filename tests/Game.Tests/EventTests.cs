@@ -127,7 +127,11 @@ public class EventTests
 			{
 				// The map finds the running tournament and shows its start popup: five levels of the first slot, its rewards,
 				// its timer running to the row's end; the server counts the player in.
-				OpenMap(2, () => PutLevelTournament(5, "Level_5", TimeSpan.FromHours(3)), "LevelTournament_5_Start");
+				OpenMap(2, () => {
+					PutLevelTournament(5, "Level_5", TimeSpan.FromHours(3));
+					PlayerPrefs.SetInt("Power_7_Status", 1);
+					UserProfile.instance.SetPowerCount(7, 1);
+				}, "LevelTournament_5_Start");
 				LevelTournamentManager tournament = LevelTournamentManager.Instance;
 				Assert.True(tournament.IsTournamentActivated);
 				Assert.Equal(TournamentTypes.Level_5, tournament.CurrentTournamentDetails.tournamentType);
@@ -154,8 +158,16 @@ public class EventTests
 				{
 					Host.RunUntil(() => Host.TopName == "LevelTournament_5_Boost" && InputController.canInput, 5f);
 					Assert.Equal(level, UserProfile.CurrentLevel);
+					// The first level is played with a booster picked on it, taken from stock.
+					if (level == 1)
+					{
+						Host.Tap("LevelTournament_5_Boost/MainContent/powerContainer/power-7");
+						Host.RunUntil(() => InputController.canInput, 5f);
+					}
 					Host.Tap("LevelTournament_5_Boost/MainContent/btn-play");
 					Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
+					Assert.Equal(level == 1, GameProcess.instance.powerDetails.Exists(p => p.power_id == 7));
+					Assert.Equal(0, UserProfile.instance.GetPowerCount(7));
 					// The first slot in turn over the four levels that ship (their moves: 20, 25, 25, 30).
 					Assert.Equal(new[] { 20, 25, 25, 30, 20 }[level - 1], GamePlayUI.instance.moveCount);
 					GamePlay gp = GamePlay.instance;
