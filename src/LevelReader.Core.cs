@@ -8,31 +8,38 @@ using UnityEngine;
 /// Reads the current level's XML and builds the board: one BlockManager per cell in
 /// GamePlay._BlockList, the cells' types and layers from the BlockTag rows, the candies from the
 /// candy1..candy7 cell lists and the RandomCandySeed colours, the level's objectives, orders and
-/// moves; then starts GamePlay.SetGamePlay.
+/// moves; then starts GamePlay.SetGamePlay, and the level's timer once it is done.
 /// </summary>
 public partial class LevelReader : MonoBehaviour
 {
 	XDocument levelDoc;
 
-	void Start ()
+	IEnumerator Start ()
 	{
 		if (instance != this)
-			return;
+			yield break;
 		levelDoc = LoadLevelXML ();
 		if (levelDoc == null) {
 			Debug.LogError ("Level " + UserProfile.CurrentLevel + " has no level file");
-			return;
+			yield break;
 		}
 		ReadLevel (levelDoc.Root);
 		BuildBoard (levelDoc.Root);
-		StartCoroutine (GamePlay.instance.SetGamePlay ());
+		ReadFeatures (levelDoc.Root);
+		yield return StartCoroutine (GamePlay.instance.SetGamePlay ());
+		// A timed level's clock (and a moving level's slides) run from the player's first turn.
+		GamePlay.instance.startTimer ();
 	}
 
-	/// <summary>The level file: Resources "Xmls/Levels/Level-N", else a creator file Level-N.xml
-	/// in the persistent folder.</summary>
+	/// <summary>The level file: a downloaded episode's Level-N.xml, else Resources "Xmls/Levels/Level-N"
+	/// (the theme episode's "Xmls/Levels/ThemeLevels/Level-N_THM_1"), else a creator file Level-N.xml in
+	/// the persistent folder.</summary>
 	XDocument LoadLevelXML ()
 	{
-		TextAsset asset = Resources.Load ("Xmls/Levels/Level-" + GameLevelNumber ()) as TextAsset;
+		if (UserProfile.isRuntimeEpisode)
+			return XMLParser.ParseXML (DataEncryptor.Encrypt ("Level-" + UserProfile.CurrentLevel + ".xml").Replace ('/', '#'), XMLParser.FileLocation.PersistantResource, true, true);
+		bool theme = EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode;
+		TextAsset asset = Resources.Load (theme ? "Xmls/Levels/ThemeLevels/Level-" + UserProfile.CurrentLevel + "_THM_1" : "Xmls/Levels/Level-" + GameLevelNumber ()) as TextAsset;
 		if (asset != null)
 			return XDocument.Parse (asset.text);
 		string path = Application.persistentDataPath + "/Level-" + UserProfile.CurrentLevel + ".xml";
@@ -81,6 +88,9 @@ public partial class LevelReader : MonoBehaviour
 			gp.orderNo = IntList (root.Element ("Orders").Element ("No"));
 			gp.orderCounts = IntList (root.Element ("Orders").Element ("Counts"));
 		}
+		// The boss (objective 8 or 10) is beaten by BossHealth hits.
+		if (gp.objectives [8] || gp.objectives [10])
+			gp.totalBoss = IntValue (root, "BossHealth", 1);
 		gp.targetScore = IntValue (root, "TargetScore", 0);
 		gp.starScores = IntList (root.Element ("Stars")).ToArray ();
 		if (gp.starScores.Length == 0 && gp.targetScore > 0)
@@ -194,8 +204,8 @@ public partial class LevelReader : MonoBehaviour
 	static int JellyLayers (int type)
 	{
 		switch (type) {
-		case 42: case 44: case 3: case 6: case 9: case 12: case 27: case 30: return 2;
-		case 43: case 45: case 4: case 7: case 10: case 13: case 28: case 31: return 1;
+		case 42: case 44: case 3: case 6: case 9: case 12: case 27: case 30: case 18: case 36: return 2;
+		case 43: case 45: case 4: case 7: case 10: case 13: case 28: case 31: case 19: case 37: return 1;
 		}
 		return 0;
 	}
@@ -271,7 +281,7 @@ public partial class LevelReader : MonoBehaviour
 	int RandomColourFor (int[,] colours, int r, int c)
 	{
 		// sameCandy collects the colours that would complete a line of three with the cells
-		// already coloured on either side, along the row and along the column.
+		// already coloured on either side, along the row and along the column, or a 2x2 square.
 		sameCandy.Clear ();
 		int rows = colours.GetLength (0), cols = colours.GetLength (1);
 		System.Func<int, int, int> at = (i, j) => (i >= 0 && i < rows && j >= 0 && j < cols) ? colours [i, j] : 0;
@@ -284,10 +294,134 @@ public partial class LevelReader : MonoBehaviour
 			if (a != 0 && a == at (r + p [2], c + p [3]) && !sameCandy.Contains (a))
 				sameCandy.Add (a);
 		}
+		foreach (int[] d in new[] { new[] { -1, -1 }, new[] { -1, 1 }, new[] { 1, -1 }, new[] { 1, 1 } }) {
+			int a = at (r + d [0], c);
+			if (a != 0 && a == at (r, c + d [1]) && a == at (r + d [0], c + d [1]) && !sameCandy.Contains (a))
+				sameCandy.Add (a);
+		}
 		List<int> choices = RandomCandySeed.Where (x => !sameCandy.Contains (x)).ToList ();
 		if (choices.Count == 0)
 			choices = RandomCandySeed.ToList ();
 		index = UnityEngine.Random.Range (0, choices.Count);
 		return choices [index];
+	}
+
+	/// <summary>
+	/// The board pieces a level file may add, each a list of cells numbered as the candyN lists:
+	/// Bombs (with BombMoves, the moves each bomb starts with), Licorice and Licorice2 (one and two
+	/// layers). Spread jam (18 to 20), clouds over popsicles (50 to 52) and six-layer covers (35, 34,
+	/// 33, 17, 16, 15) are cell types in BlockTag: a candy is put under them. SwipeRows
+	/// and SwipeCols give the rows and columns that slide; Boss the mole's colours, health and
+	/// attacks (the attack ids of bossAttacksAsPerPro, with their chances out of 100).
+	/// </summary>
+	void ReadFeatures (XElement root)
+	{
+		GamePlay gp = GamePlay.instance;
+		List<int> bombs = IntList (root.Element ("Bombs"));
+		List<int> licorice = IntList (root.Element ("Licorice"));
+		List<int> licorice2 = IntList (root.Element ("Licorice2"));
+		gp.bombMoves = bombs.Count > 0 ? IntValue (root, "BombMoves", 10) : 0;
+		foreach (List<BlockManager> row in gp._BlockList) {
+			foreach (BlockManager bm in row) {
+				int cellIndex = bm._RowID * gp.TotalColumnCount + bm._ColumnID;
+				if (bm._Candy != null && bombs.Contains (cellIndex)) {
+					bm._Candy.tag = "5";
+					GameObject counter = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
+					counter.name = "bombCounter";
+					counter.transform.SetParent (bm._Candy.transform, false);
+					// The clear code takes the bomb's counter off as the candy's first child.
+					counter.transform.SetAsFirstSibling ();
+					counter.transform.localPosition = new Vector3 (0f, 0f, -0.1f);
+					counter.GetComponent<TextMesh> ().text = gp.bombMoves.ToString ();
+					gp.allBombCounter.Add (counter);
+				} else if (bm._Candy != null && (licorice.Contains (cellIndex) || licorice2.Contains (cellIndex))) {
+					gp.GenerateObjectBreak (bm._Candy, licorice2.Contains (cellIndex));
+				} else if (bm._BlockType >= 18 && bm._BlockType <= 20) {
+					PutCandyUnder (bm);
+					gp.PutSpreadJam (bm);
+				} else if (bm._BlockType >= 50 && bm._BlockType <= 52) {
+					PutCandyUnder (bm);
+					PutCloud (bm);
+				} else if (System.Array.IndexOf (sixLayerTypes, bm._BlockType) >= 0) {
+					PutCandyUnder (bm);
+					PutLayers (bm);
+				}
+			}
+		}
+		gp.infect = gp.InfectedBlocks.Count > 0;
+		XElement boss = root.Element ("Boss");
+		if (boss != null) {
+			gp.ColorToDisplayForBoss = IntList (boss.Element ("Colors"));
+			gp.totalBoss = IntValue (boss, "Health", 0);
+			gp.bossAttackInterval = IntList (boss.Element ("AttackInterval"));
+			gp.bossAttacksList = IntList (boss.Element ("Attacks"));
+			gp.bossAttacksListProb = IntList (boss.Element ("AttackProb"));
+		}
+		ReadSlides (root.Element ("SwipeRows"), gp.swipeRowId, gp.swipeRowInterval, gp.swipeRowDirection, "lightingRow");
+		ReadSlides (root.Element ("SwipeCols"), gp.swipeColId, gp.swipeColInterval, gp.swipeColDirection, "lightingCol");
+	}
+
+	/// <summary>A covered cell holds a candy under its cover, as a candy cell does.</summary>
+	void PutCandyUnder (BlockManager bm)
+	{
+		bm._Candy = GamePlay.instance.GetNewCandy (null);
+		bm._Candy.transform.position = new Vector3 (bm._Block.position.x, bm._Block.position.y, bm._Block.position.z - 0.1f);
+	}
+
+	/// <summary>A cloud of 1 to 3 layers (types 50 to 52) with a popsicle under it, collected when
+	/// its last layer goes.</summary>
+	void PutCloud (BlockManager bm)
+	{
+		bm._BlockOuterSprite.gameObject.SetActive (true);
+		GameObject cloud = new GameObject ("cloudLayer");
+		cloud.transform.SetParent (bm._BlockOuterSprite.transform, false);
+		cloud.transform.localPosition = new Vector3 (0f, 0f, -0.2f);
+		cloud.AddComponent<tk2dSprite> ().SetSprite ("cloud" + (bm._BlockType - 49));
+		GameObject popsicle = new GameObject ("parachute");
+		popsicle.transform.SetParent (bm._Block, false);
+		popsicle.transform.localPosition = new Vector3 (0f, 0f, -0.05f);
+		popsicle.AddComponent<tk2dSprite> ().SetSprite ("parachute");
+	}
+
+	// The six-layer cover from six layers (35) down to one (15); the outer sprite's tag counts
+	// the layers already taken off.
+	static readonly int[] sixLayerTypes = { 35, 34, 33, 17, 16, 15 };
+	static readonly string[] sixLayerPrefabs = { "sixLayer", "fiveLayer", "fourLayer", "threeLayer", "twoLayer", "oneLayer" };
+
+	void PutLayers (BlockManager bm)
+	{
+		int taken = System.Array.IndexOf (sixLayerTypes, bm._BlockType);
+		bm._BlockOuterSprite.gameObject.SetActive (true);
+		bm._BlockOuterSprite.tag = taken.ToString ();
+		bm._BlockOuterSprite.GetComponent<Renderer> ().enabled = false;
+		GameObject layers = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/" + sixLayerPrefabs [taken]));
+		layers.name = "sixLayerObj";
+		layers.transform.SetParent (bm._BlockOuterSprite.transform, false);
+		layers.transform.localPosition = new Vector3 (0f, 0f, -0.01f);
+	}
+
+	/// <summary>
+	/// Rows or columns that slide every Interval moves (Id, Interval and Direction lists, read at
+	/// the same index); each gets its four lights on the board, "lightingRow3" with light1..light4.
+	/// </summary>
+	void ReadSlides (XElement e, List<int> ids, List<int> intervals, List<int> directions, string lightsName)
+	{
+		if (e == null)
+			return;
+		ids.AddRange (IntList (e.Element ("Id")));
+		intervals.AddRange (IntList (e.Element ("Interval")));
+		directions.AddRange (IntList (e.Element ("Direction")));
+		GamePlay gp = GamePlay.instance;
+		foreach (int id in ids) {
+			GameObject lights = new GameObject (lightsName + id);
+			lights.transform.SetParent (GameProcess.instance.gameBoard.transform, false);
+			BlockManager first = lightsName == "lightingRow" ? gp._BlockList [id] [0] : gp._BlockList [0] [id];
+			lights.transform.position = first._Block.position + (lightsName == "lightingRow" ? Vector3.left : Vector3.up) * gp.CellSize;
+			for (int n = 1; n <= 4; n++) {
+				GameObject light = new GameObject ("light" + n);
+				light.transform.SetParent (lights.transform, false);
+				light.AddComponent<tk2dSprite> ().SetSprite ("light-disable");
+			}
+		}
 	}
 }

@@ -161,6 +161,7 @@ public partial class UserProfile : MonoBehaviour {
 		// One frame for the other managers to wake before the menu starts.
 		yield return null;
 		FillSpotAdPriorityList();
+		DataBaseManager.instance.GetAllConstantsValues();
 		MainScene.dataLoadProgress = 100;
 		MainScene.isGameLoaded = true;
 	}
@@ -303,6 +304,9 @@ public partial class UserProfile : MonoBehaviour {
 	public static void SetCurrentLevel(int level)
 	{
 		CurrentLevel = Mathf.Max(1, level);
+		// A level of a downloaded episode is played from its downloaded file.
+		isRuntimeEpisode = instance != null && instance.GetCurrentRunningSpecialTheme() == string.Empty && UpdateManager.instance != null
+			&& UpdateManager.instance.EpisodeDetails.Exists(o => o.EpisodeNumber == instance.GetEpisodeNumberFromLevelNumber(CurrentLevel));
 		if (instance != null && instance.GetCurrentRunningSpecialTheme() == string.Empty)
 			SetProfileValue("CurrentLevel", CurrentLevel);
 	}
@@ -312,6 +316,14 @@ public partial class UserProfile : MonoBehaviour {
 	{
 		LastUnlokedLevel = Mathf.Clamp(level, 1, Mathf.Max(1, TotalLevels));
 		SetProfileValue("LastUnlockedLevel", LastUnlokedLevel);
+		// An open level has its record from then on: the pre-level screen reads its retries.
+		if (instance != null && instance.xdoc_levelData != null && instance.GetLevelData(LastUnlokedLevel) == null) {
+			LevelData data = new LevelData();
+			data.Unique_Id = uniqueId;
+			data.LevelNo = LastUnlokedLevel;
+			data.EpisodeNumber = instance.GetEpisodeNumberFromLevelNumber(LastUnlokedLevel);
+			instance.SaveLevelData(data);
+		}
 	}
 
 	/// <summary>Raises the number of playable levels (downloaded episodes add to it).</summary>

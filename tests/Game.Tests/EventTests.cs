@@ -168,7 +168,7 @@ public class EventTests
 					Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
 					Assert.Equal(level == 1, GameProcess.instance.powerDetails.Exists(p => p.power_id == 7));
 					Assert.Equal(0, UserProfile.instance.GetPowerCount(7));
-					// The first slot in turn over the four levels that ship (their moves: 20, 25, 25, 30).
+					// The first slot in turn over the game's first levels (their moves: 20, 25, 25, 30, 20).
 					Assert.Equal(new[] { 20, 25, 25, 30, 20 }[level - 1], GamePlayUI.instance.moveCount);
 					GamePlay gp = GamePlay.instance;
 					gp.AddScore(gp.starScores.Max(), Vector3.zero);

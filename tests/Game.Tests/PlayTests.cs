@@ -4,8 +4,13 @@ using LannoLin.Controllers;
 using UnityEngine;
 using Xunit;
 
-public class PlayTests
+public class PlayTests : System.IDisposable
 {
+	public void Dispose()
+	{
+		Resources.Root = null;
+	}
+
 	// One cell of the board in screen pixels: a drag this long moves a candy one cell.
 	const float CellPixels = 153.6f;
 
@@ -112,8 +117,8 @@ public class PlayTests
 		Swipe(swap[0], swap[1], swap[2], swap[3]);
 		Assert.True(GamePlay.instance.gameOver);
 		Assert.Equal(0, GamePlayUI.instance.moveCount);
-		Host.RunUntil(() => Host.TopName == "Rescue" && InputController.canInput, 10f);
-		Host.Tap("Rescue/MainContent/NormalContainer/btn-close");
+		Host.RunUntil(() => Host.TopName == "RescueScreen" && InputController.canInput, 10f);
+		Host.Tap("RescueScreen/MainContent/btn-close");
 		Host.RunUntil(() => Host.TopName == "LevelFail" && InputController.canInput, 10f);
 	}
 
@@ -203,6 +208,73 @@ public class PlayTests
 		Assert.Equal(gp.stoneCounter.ToString(), gp.stoneTxt.text);
 	}
 
+	[Fact]
+	public void ABoardLeftWithNoMoveIsShuffledAndPlayGoesOn()
+	{
+		// The line of colour 1 leaves (with this seed) a row with no move: it is shuffled around a
+		// line of colour 2, and the level goes on with the moves left.
+		StartTestLevel("StuckAfterALine");
+		GamePlay gp = GamePlay.instance;
+		bool shuffled = false;
+
+		Vector3 start = GameProcess.instance.boardCam.WorldToScreenPoint(gp._BlockList[0][0]._Block.position);
+		Input.HostSwipe(new Vector2(start.x, start.y), new Vector2(CellPixels, 0f));
+		Host.RunUntil(() => (shuffled |= gp.shuffling) && !gp.shuffling && InputController.canInput || gp.gameOver, 20f);
+
+		Assert.False(gp.gameOver || gp.noMatchCase);
+		Assert.Equal(29, GamePlayUI.instance.moveCount);
+		Assert.Equal("GamePlay", Host.TopName);
+
+		// The shuffle's own lines leave no turn open: the next swipe is taken.
+		GameObject second = gp._BlockList[0][1]._Candy;
+		bool taken = false;
+		Swipe(0, 0, 0, 1, () => taken |= gp._BlockList[0][0]._Candy == second);
+		Assert.True(taken, "the swipe after the shuffle was not taken");
+	}
+
+	[Fact]
+	public void ATimedLevelCountsItsSecondsDownAndEndsAtZero()
+	{
+		StartTestLevel("Timed");
+		int seconds = GamePlay.instance.timeCounter;
+
+		Player.Step(8f);
+		Assert.InRange(GamePlay.instance.timeCounter, seconds - 9, seconds - 7);
+		Assert.Equal(GamePlay.instance.timeCounter.ToString(), GamePlayUI.instance.txtMoves.text);
+
+		Host.RunUntil(() => Host.TopName == "Rescue", seconds);
+		Assert.Equal(0, GamePlay.instance.timeCounter);
+		Assert.True(GamePlay.instance.gameOver);
+	}
+
+	[Fact]
+	public void A2x2SquareLeavesAPlusPowerWhereTheSwipeEnded()
+	{
+		StartTestLevel("Square");
+		GamePlay gp = GamePlay.instance;
+		BlockManager end = gp._BlockList[1][0];
+		bool plus = false;
+
+		Swipe(2, 0, -1, 0, () => plus |= end._Candy != null && end._Candy.tag == "27");
+
+		Assert.True(plus, "no plus power where the swipe ended");
+		Assert.Equal(19, GamePlayUI.instance.moveCount);
+	}
+
+	[Fact]
+	public void ALevelWhoseOnlyObjectiveIsTheBossIsNotWonByAMove()
+	{
+		StartTestLevel("Boss");
+		GamePlay gp = GamePlay.instance;
+
+		int[] swap = FindSwap(3);
+		Swipe(swap[0], swap[1], swap[2], swap[3]);
+
+		Assert.False(gp.gameComplete);
+		Assert.True(gp.objectives[8]);
+		Assert.Equal(19, GamePlayUI.instance.moveCount);
+	}
+
 	static bool IsSingleStone(BlockManager b)
 	{
 		return b._BlockType == (int)BlockType.SINGLE_GLASS_BLOCK;
@@ -249,6 +321,24 @@ public class PlayTests
 		// The board settles, then the level hands over input.
 		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && !GamePlayUI.instance.isHelpOnScreen, 10f);
 		Settle();
+	}
+
+	/// <summary>
+	/// Plays a level written for a test (Levels/&lt;name&gt;.xml here) from the map as the game's
+	/// level 5, in a copy of the game's Resources.
+	/// </summary>
+	internal static void StartTestLevel(string name)
+	{
+		string root = Host.NewDataFolder();
+		foreach (string file in System.IO.Directory.GetFiles(Resources.Root, "*", System.IO.SearchOption.AllDirectories))
+		{
+			string copy = System.IO.Path.Combine(root, System.IO.Path.GetRelativePath(Resources.Root, file));
+			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(copy));
+			System.IO.File.Copy(file, copy);
+		}
+		System.IO.File.Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Levels", name + ".xml"), System.IO.Path.Combine(root, "Xmls", "Levels", "Level-5.xml"));
+		Resources.Root = root;
+		StartLevelFromMap(5);
 	}
 
 	static void Settle()
@@ -332,6 +422,17 @@ public class PlayTests
 		return h.Count >= v.Count ? h : v;
 	}
 
+	/// <summary>True when (r, c) is in a 2x2 square of its colour (a match of its own).</summary>
+	static bool InSquare(int[,] colours, int r, int c)
+	{
+		int k = colours[r, c];
+		foreach (int dr in new[] { -1, 1 })
+			foreach (int dc in new[] { -1, 1 })
+				if (k != 0 && At(colours, r + dr, c) == k && At(colours, r, c + dc) == k && At(colours, r + dr, c + dc) == k)
+					return true;
+		return false;
+	}
+
 	static void Exchange(int[,] colours, int[] swap)
 	{
 		int a = colours[swap[0], swap[1]];
@@ -355,8 +456,8 @@ public class PlayTests
 
 	/// <summary>
 	/// A swap {row, column, dr, dc} of two plain candies of different colours whose longest line is
-	/// exactly the given length (0: no line), made by one of them only, and that the filter
-	/// accepts; null if the board has none.
+	/// exactly the given length (0: no line), made by one of them only, that makes no 2x2 square
+	/// and that the filter accepts; null if the board has none.
 	/// </summary>
 	static int[] FindSwap(int length, System.Func<List<BlockManager>, bool> filter = null)
 	{
@@ -373,9 +474,10 @@ public class PlayTests
 						continue;
 					Exchange(colours, swap);
 					int a = LineThrough(colours, r, c).Count, b = LineThrough(colours, r2, c2).Count;
+					bool square = InSquare(colours, r, c) || InSquare(colours, r2, c2);
 					Exchange(colours, swap);
 					bool fits = length == 0 ? a < 3 && b < 3 : (a == length && b < 3) || (b == length && a < 3);
-					if (fits && (filter == null || filter(LineAfterSwap(swap))))
+					if (fits && !square && (filter == null || filter(LineAfterSwap(swap))))
 						return swap;
 				}
 			}
