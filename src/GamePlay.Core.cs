@@ -1421,6 +1421,7 @@ public partial class GamePlay : MonoBehaviour
 		if (TournamentController.instance != null)
 			TournamentController.instance.onLeagueScoreUpdateInGameplay (levelScore);
 		GameOnController.instance.onTournamentScoreUpdateInGameplay (levelScore);
+		CandyTournamentController.Instance.onLeagueScoreUpdateInGameplay (levelScore);
 		int stars = 0;
 		for (int i = 0; i < starScores.Length; i++) {
 			if (levelScore >= starScores [i])

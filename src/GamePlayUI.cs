@@ -77,6 +77,14 @@ public class GamePlayUI : MonoBehaviour
 		SetPowerCounts();
 	}
 
+	void Start()
+	{
+		// The badges of the tournaments the player is in: the candy tournament's, the league's, the Blast tournament's.
+		SetGhostCandyProgressContainerStatus(CandyTournamentController.Instance.isTournamentStarted);
+		TopPanel.transform.Find("LeagueProgressContainer").gameObject.SetActive(LeagueManager.CurrentTournament != LeaderBoardTournaments.None);
+		TopPanel.transform.Find("GameOnProgressContainer").gameObject.SetActive(GameOnController.instance != null && GameOnController.instance.isGameOnTournamentRunning);
+	}
+
 	void OnDisable()
 	{
 		isGamePlay = false;

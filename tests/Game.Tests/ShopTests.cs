@@ -303,7 +303,7 @@ public class ShopTests
 			StackManager.instance.PeekScreen().GetComponent<LevelTournament_Boost>().GetPowerData();
 
 			// The shop opens, and over it the startup offer of a player at this level who never bought.
-			Host.Tap("LevelTournament_5_Boost/MainContent/Powers/power-7");
+			Host.Tap("LevelTournament_5_Boost/MainContent/powerContainer/power-7");
 			Host.RunUntil(() => Host.TopName == "StartupScreen" && InputController.canInput, 5f);
 			Host.Tap("StartupScreen/Content/btn-close");
 			Host.RunUntil(() => Host.TopName == "ShopScreen" && InputController.canInput, 5f);
