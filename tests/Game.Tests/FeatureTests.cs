@@ -127,21 +127,20 @@ public class FeatureTests : IDisposable
 	}
 
 	[Fact]
-	public void LayeredCoversBesideALineLoseALayerAndCountWhenClearedToTheWin()
+	public void ALayeredCoverBesideALineLosesALayerAndCountsWhenClearedToTheWin()
 	{
-		// Level 121: one-layer covers (15) at row 5 columns 1 and 3, a two-layer cover (16) at column 2; the order is 3.
+		// Level 121, as its lesson: a two-layer cover (16) at row 2 column 3; the order is 1.
 		StartLevel(121);
 		GamePlay gp = GamePlay.instance;
-		BlockManager two = gp._BlockList[5][2];
+		BlockManager cover = gp._BlockList[2][3];
 
-		Swipe(new[] { 3, 2, 1, 0 });
-		Assert.Equal(2, gp.sixLayerCounter);
-		Assert.Equal(15, two._BlockType);
-		Assert.Equal("1", gp.sixLayerTxt.text);
+		Swipe(new[] { 2, 4, -1, 0 });
+		Assert.Equal(15, cover._BlockType);
+		Assert.Equal(0, gp.sixLayerCounter);
 
-		Swipe(FindSwap(line => line.Any(b => b._AdjacentBlocks.Contains(two))));
-		Assert.Equal(3, gp.sixLayerCounter);
-		Assert.True(two.IsCandyBlock);
+		Swipe(FindSwap(line => line.Any(b => b._AdjacentBlocks.Contains(cover))));
+		Assert.Equal(1, gp.sixLayerCounter);
+		Assert.True(cover.IsCandyBlock);
 		Assert.True(gp.gameComplete);
 	}
 
