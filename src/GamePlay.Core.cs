@@ -2169,6 +2169,31 @@ public partial class GamePlay : MonoBehaviour
 		yield return StartCoroutine (selectRandomBlock ());
 	}
 
+	/// <summary>
+	/// Snow of the given layers freezes each candy cell of the list but the centre (where a small
+	/// yeti landed): the cell becomes type 21, its candy held under "root/SnowObject", which keeps
+	/// the layers left and the type the cell goes back to when the last one breaks.
+	/// </summary>
+	public void generateFreezeSnow (List<BlockManager> blocks, int layers, BlockManager centre)
+	{
+		foreach (BlockManager b in blocks) {
+			if (b == null || b == centre || b._Candy == null || b._BlockType < 42 || b._BlockType > 47)
+				continue;
+			GameObject snow = new GameObject ("SnowObject");
+			snow.AddComponent<tk2dSprite> ().SetSprite ("snow");
+			snow.transform.SetParent (b._Block.Find ("root"), false);
+			snow.transform.localPosition = new Vector3 (0f, 0f, -0.3f);
+			GameObject crack = new GameObject ("crack");
+			crack.AddComponent<tk2dSprite> ().SetSprite ("crack-1");
+			crack.transform.SetParent (snow.transform, false);
+			crack.SetActive (false);
+			SnowObjectInfo info = snow.AddComponent<SnowObjectInfo> ();
+			info.curruntLayer = layers;
+			info.formarBlockType = b._BlockType;
+			b._BlockType = 21;
+		}
+	}
+
 	public IEnumerator case18 (BlockManager b, GameObject obj, int layers) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case19 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public IEnumerator case37 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
@@ -2190,7 +2215,6 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator robotFromOutSide (BlockManager b, int id, bool fromBottom) { yield break; }
 	public void GenerateMovingObj (GameObject candy, int id, bool anim, bool fromBottom) { }
 	public void GenerateColorBlastCandy (GameObject candy, int colour, bool anim, int count, bool fromAttack) { if (candy != null) colorBlastContainer.Add (candy); }
-	public void generateFreezeSnow (List<BlockManager> blocks, int layers, BlockManager centre) { }
 	public void GeneratePartypackObj (GameObject candy, bool anim, int count) { if (candy != null) partypackContainer.Add (candy); }
 	public void GeneratePlusPower (GameObject candy) { if (candy != null) candy.tag = "27"; }
 	#endregion

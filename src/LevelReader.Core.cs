@@ -297,8 +297,9 @@ public partial class LevelReader : MonoBehaviour
 	/// <summary>
 	/// The board pieces a level file may add, each a list of cells numbered as the candyN lists:
 	/// Bombs (with BombMoves, the moves each bomb starts with), Licorice and Licorice2 (one and two
-	/// layers). Spread jam (18 to 20), clouds over popsicles (50 to 52) and six-layer covers (35, 34,
-	/// 33, 17, 16, 15) are cell types in BlockTag: a candy is put under them. SwipeRows
+	/// layers). Spread jam (18 to 20), clouds over popsicles (50 to 52), six-layer covers (35, 34,
+	/// 33, 17, 16, 15) and snow (21, of SnowLayers layers) are cell types in BlockTag: a candy is
+	/// put under them. SwipeRows
 	/// and SwipeCols give the rows and columns that slide; Boss the mole's colours, health and
 	/// attacks (the attack ids of bossAttacksAsPerPro, with their chances out of 100).
 	/// </summary>
@@ -309,6 +310,7 @@ public partial class LevelReader : MonoBehaviour
 		List<int> licorice = IntList (root.Element ("Licorice"));
 		List<int> licorice2 = IntList (root.Element ("Licorice2"));
 		gp.bombMoves = bombs.Count > 0 ? IntValue (root, "BombMoves", 10) : 0;
+		List<BlockManager> snow = new List<BlockManager> ();
 		foreach (List<BlockManager> row in gp._BlockList) {
 			foreach (BlockManager bm in row) {
 				int cellIndex = bm._RowID * gp.TotalColumnCount + bm._ColumnID;
@@ -333,10 +335,15 @@ public partial class LevelReader : MonoBehaviour
 				} else if (System.Array.IndexOf (sixLayerTypes, bm._BlockType) >= 0) {
 					PutCandyUnder (bm);
 					PutLayers (bm);
+				} else if (bm._BlockType == 21) {
+					bm._BlockType = (int)BlockType.EMPTY;
+					PutCandyUnder (bm);
+					snow.Add (bm);
 				}
 			}
 		}
 		gp.infect = gp.InfectedBlocks.Count > 0;
+		gp.generateFreezeSnow (snow, IntValue (root, "SnowLayers", 4), null);
 		XElement boss = root.Element ("Boss");
 		if (boss != null) {
 			gp.ColorToDisplayForBoss = IntList (boss.Element ("Colors"));

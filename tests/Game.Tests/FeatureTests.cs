@@ -163,6 +163,28 @@ public class FeatureTests : IDisposable
 		Assert.True(gp.gameComplete);
 	}
 
+	[Fact]
+	public void SnowBesideALineCracksLayerByLayerAndItsLastLayerFreesTheCandyUnderIt()
+	{
+		// Level 83: two-layer snow (21) over candies at row 5 columns 1 to 3.
+		StartLevel(83);
+		GamePlay gp = GamePlay.instance;
+		BlockManager middle = gp._BlockList[5][2];
+		GameObject candy = middle._Candy;
+		SnowObjectInfo snow = middle._Block.Find("root/SnowObject").GetComponent<SnowObjectInfo>();
+		Assert.Equal(21, middle._BlockType);
+
+		Swipe(new[] { 3, 2, 1, 0 });
+		Assert.Equal(1, snow.curruntLayer);
+		Assert.True(snow.transform.Find("crack").gameObject.activeSelf);
+		Assert.Same(candy, middle._Candy);
+
+		Swipe(FindSwap(line => line.Any(b => b._AdjacentBlocks.Contains(middle))));
+		Assert.True(middle.IsCandyBlock);
+		Assert.True(snow == null);
+		Assert.NotNull(middle._Candy);
+	}
+
 	// ---- the level and the moves ----
 
 	static string TestLevels([CallerFilePath] string here = "")
