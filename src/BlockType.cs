@@ -49,12 +49,12 @@ public enum BlockType
 	SIX_LAYER_COVER_GLASS = 65,
 	FLOWER = 66,
 
-	// The candy cells (42 to 47) under the names the sliding rows and columns use: a cell whose
-	// candy leaves goes from its On to its Off type (42 to 44, 43 to 45, 46 to 47), and the range
-	// Left_Mouse_On .. Blue_Mouse_Off is tested as one.
+	// The cells that hold a candy, as the play code names them: the range Left_Mouse_On ..
+	// Blue_Mouse_Off (42 .. 47) is tested as one, and each On type turns into its Off type when
+	// its candy leaves (42 to 44, 43 to 45, 46 to 47).
 	Left_Mouse_On = 42,
-	Left_Mouse_Off = 44,
 	Right_Mouse_On = 43,
+	Left_Mouse_Off = 44,
 	Right_Mouse_Off = 45,
 	Blue_Mouse_On = 46,
 	Blue_Mouse_Off = 47,

@@ -52,7 +52,11 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.Green_button_type_1, true);
 		// In a running level tournament: its newest level.
 		UserProfile.SetCurrentLevel(TournamentManager.Instance.IsTournamentLevelRunning ? UserProfile.Theme_LastUnlokedLevel : UserProfile.LastUnlokedLevel);
-		EpisodeScreenManager.instance.CallOpenBoostScreen(true);
+		// While a seasonal theme runs, its banner offers the theme's episode first.
+		if (UserProfile.ThemeAvailble && !TournamentManager.Instance.IsTournamentLevelRunning)
+			StackManager.instance.SpawnUIScreen("Halloween_banner", false, 0.5f);
+		else
+			EpisodeScreenManager.instance.CallOpenBoostScreen(true);
 	}
 
 	/// <summary>A level button of the map ("Level-N"); locked levels do nothing.</summary>
@@ -114,6 +118,43 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 		EpisodeScreenManager.instance.RestartStateManager();
 	}
 
+	/// <summary>
+	/// The lives button: with the lives full (or unlimited) the screen to ask friends for lives or send
+	/// them; else the shop, to buy what the missing lives cost.
+	/// </summary>
+	public void OnLifeButtonPressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		LifeController lives = LifeController.instance;
+		if (lives.livesCount >= lives.maxLives || lives.CheckForInfiniteEnergyTimer() > 0f)
+			StackManager.instance.SpawnUIScreen("FullLifeScreen", false, 0.5f);
+		else
+			StackManager.instance.OpenShopScreen("LifeScreen");
+	}
+
+	/// <summary>The sale button: the running super sale's screen.</summary>
+	public void OnSaleButtonPressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		StackManager.instance.SpawnUIScreen("SuperSaleShopScreen", false, 0.5f);
+	}
+
+	/// <summary>The season (candy) tournament's button: its standings.</summary>
+	public void OnCandyTournamentButtonPressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		StackManager.instance.SpawnUIScreen("CandyTournamentLeaderboard", false, 0.5f);
+	}
+
 	public void OnShopButtonPressed(Transform clickedButton)
 	{
 		if (!InputController.canInput)
@@ -121,6 +162,16 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 		InputController.instance.DisableInputForDelay(0.5f);
 		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
 		StackManager.instance.OpenShopScreen("EpisodeScreen");
+	}
+
+	/// <summary>The Facebook inbox: the lives friends sent or asked for.</summary>
+	public void OnInboxButtonPressed(Transform clickedButton)
+	{
+		if (!InputController.canInput)
+			return;
+		InputController.instance.DisableInputForDelay(0.5f);
+		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		StackManager.instance.SpawnUIScreen("Facebook-Inbox", false, 0.5f);
 	}
 
 	public void OnCloseButtonPressed(Transform clickedButton)

@@ -8,34 +8,38 @@ using UnityEngine;
 /// Reads the current level's XML and builds the board: one BlockManager per cell in
 /// GamePlay._BlockList, the cells' types and layers from the BlockTag rows, the candies from the
 /// candy1..candy7 cell lists and the RandomCandySeed colours, the level's objectives, orders and
-/// moves; then starts GamePlay.SetGamePlay.
+/// moves; then starts GamePlay.SetGamePlay, and the level's timer once it is done.
 /// </summary>
 public partial class LevelReader : MonoBehaviour
 {
 	XDocument levelDoc;
 
-	void Start ()
+	IEnumerator Start ()
 	{
 		if (instance != this)
-			return;
+			yield break;
 		levelDoc = LoadLevelXML ();
 		if (levelDoc == null) {
 			Debug.LogError ("Level " + UserProfile.CurrentLevel + " has no level file");
-			return;
+			yield break;
 		}
 		ReadLevel (levelDoc.Root);
 		BuildBoard (levelDoc.Root);
 		ReadFeatures (levelDoc.Root);
-		StartCoroutine (GamePlay.instance.SetGamePlay ());
+		yield return StartCoroutine (GamePlay.instance.SetGamePlay ());
+		// A timed level's clock (and a moving level's slides) run from the player's first turn.
+		GamePlay.instance.startTimer ();
 	}
 
-	/// <summary>The level file: a downloaded episode's Level-N.xml, else Resources "Xmls/Levels/Level-N",
-	/// else a creator file Level-N.xml in the persistent folder.</summary>
+	/// <summary>The level file: a downloaded episode's Level-N.xml, else Resources "Xmls/Levels/Level-N"
+	/// (the theme episode's "Xmls/Levels/ThemeLevels/Level-N_THM_1"), else a creator file Level-N.xml in
+	/// the persistent folder.</summary>
 	XDocument LoadLevelXML ()
 	{
 		if (UserProfile.isRuntimeEpisode)
 			return XMLParser.ParseXML (DataEncryptor.Encrypt ("Level-" + UserProfile.CurrentLevel + ".xml").Replace ('/', '#'), XMLParser.FileLocation.PersistantResource, true, true);
-		TextAsset asset = Resources.Load ("Xmls/Levels/Level-" + GameLevelNumber ()) as TextAsset;
+		bool theme = EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode;
+		TextAsset asset = Resources.Load (theme ? "Xmls/Levels/ThemeLevels/Level-" + UserProfile.CurrentLevel + "_THM_1" : "Xmls/Levels/Level-" + GameLevelNumber ()) as TextAsset;
 		if (asset != null)
 			return XDocument.Parse (asset.text);
 		string path = Application.persistentDataPath + "/Level-" + UserProfile.CurrentLevel + ".xml";
@@ -84,6 +88,9 @@ public partial class LevelReader : MonoBehaviour
 			gp.orderNo = IntList (root.Element ("Orders").Element ("No"));
 			gp.orderCounts = IntList (root.Element ("Orders").Element ("Counts"));
 		}
+		// The boss (objective 8 or 10) is beaten by BossHealth hits.
+		if (gp.objectives [8] || gp.objectives [10])
+			gp.totalBoss = IntValue (root, "BossHealth", 1);
 		gp.targetScore = IntValue (root, "TargetScore", 0);
 		gp.starScores = IntList (root.Element ("Stars")).ToArray ();
 		if (gp.starScores.Length == 0 && gp.targetScore > 0)
@@ -274,7 +281,7 @@ public partial class LevelReader : MonoBehaviour
 	int RandomColourFor (int[,] colours, int r, int c)
 	{
 		// sameCandy collects the colours that would complete a line of three with the cells
-		// already coloured on either side, along the row and along the column.
+		// already coloured on either side, along the row and along the column, or a 2x2 square.
 		sameCandy.Clear ();
 		int rows = colours.GetLength (0), cols = colours.GetLength (1);
 		System.Func<int, int, int> at = (i, j) => (i >= 0 && i < rows && j >= 0 && j < cols) ? colours [i, j] : 0;
@@ -285,6 +292,11 @@ public partial class LevelReader : MonoBehaviour
 		foreach (int[] p in pairs) {
 			int a = at (r + p [0], c + p [1]);
 			if (a != 0 && a == at (r + p [2], c + p [3]) && !sameCandy.Contains (a))
+				sameCandy.Add (a);
+		}
+		foreach (int[] d in new[] { new[] { -1, -1 }, new[] { -1, 1 }, new[] { 1, -1 }, new[] { 1, 1 } }) {
+			int a = at (r + d [0], c);
+			if (a != 0 && a == at (r, c + d [1]) && a == at (r + d [0], c + d [1]) && !sameCandy.Contains (a))
 				sameCandy.Add (a);
 		}
 		List<int> choices = RandomCandySeed.Where (x => !sameCandy.Contains (x)).ToList ();

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using Amazon.DynamoDBv2;
+using Amazon.DynamoDBv2.Model;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -116,4 +119,128 @@ public class ShopTests
 			Assert.InRange(UserProfile.instance.GetInfiniteLifeSecondsLeft(), 7000, 7200);
 		}
 	}
+
+	[Fact]
+	public void ThePlayersSuperSaleStartsOnTheRescueAndItsButtonOpensItThenLeadsBack()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			// Short of coins for the rescue, the player goes to the shop and back.
+			RescueTests.StartLevel(5);
+			string panel = RescueTests.RunOutOfMoves();
+			Host.Tap(panel + "/btn-playon");
+			Host.RunUntil(() => Host.TopName == "ShopScreen" && InputController.canInput, 5f);
+			Host.Tap("ShopScreen/ShopContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "Rescue" && InputController.canInput, 5f);
+
+			// A player who never bought gets the 80% sale, shown on the rescue.
+			Assert.Equal(InAppoffersManager.NonPayingOffer, InAppoffersManager.instance.IsOfferActive());
+			Rescue rescue = StackManager.instance.PeekScreen().GetComponent<Rescue>();
+			string layout = "Rescue/MainContent/" + (rescue.NormalContainer.activeSelf ? "NormalContainer" : "SoCloseContainer");
+			Host.Tap(layout + "/btn-sale");
+			Host.RunUntil(() => Host.TopName == "SuperSaleShopScreen" && InputController.canInput, 5f);
+			Assert.Equal("$ 0.99", GameObject.Find("SuperSaleShopScreen/MainContent/btn-buy/Text").GetComponent<Text>().text);
+			Assert.Equal("80 Coins", GameObject.Find("SuperSaleShopScreen/MainContent/txt-coins").GetComponent<Text>().text);
+			Assert.Equal("Special offer ends in 48 hours", GameObject.Find("SuperSaleShopScreen/MainContent/txt-offertime").GetComponent<Text>().text);
+
+			Host.Tap("SuperSaleShopScreen/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "Rescue", 5f);
+			Assert.Equal(0, GamePlayUI.instance.moveCount);
+		}
+	}
+
+	[Fact]
+	public void TheStartupOfferShowsOnTheMapEveryOtherSessionWithItsBundlesNumbers()
+	{
+		// A player of several sessions who has not bought yet and has seen the offer's two coin packs.
+		string folder = Host.NewDataFolder();
+		Host.Boot(folder);
+		PlayerPrefs.SetInt("SessionCount", 3);
+		PlayerPrefs.SetInt("StartupOfferShowCount", 2);
+
+		Host.OpenMap(2, null, "StartupScreen", folder);
+
+		Assert.Equal("500 Coins + 9 Boosters", GameObject.Find("StartupScreen/Content/BundleContent/Text").GetComponent<Text>().text);
+		Host.Tap("StartupScreen/Content/btn-close");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen", 5f);
+		Player.Step(2f);
+		Assert.Equal("EpisodeScreen", Host.TopName);
+	}
+
+	[Theory]
+	[InlineData(16, true, 1)]
+	[InlineData(16, false, 0)]
+	[InlineData(14, true, 0)]
+	public void AWonLevelShowsAnInterstitialToAPlayerPastLevel15WhenOneIsReady(int lastUnlockedLevel, bool ready, int shown)
+	{
+		Host.OpenMap(lastUnlockedLevel, () => Constants.showHelp = false, beforeScene: () => PlayerPrefs.SetInt("TotalLevels", 40));
+		Ads.AdNetwork.InterstitialReady = ready;
+		Host.StartLevel1();
+		GamePlay gp = GamePlay.instance;
+		gp.AddScore(System.Linq.Enumerable.Max(gp.starScores), Vector3.zero);
+		gp.gameComplete = true;
+		gp.sugerCrushComplete = true;
+		Host.RunUntil(() => Host.TopName == "LevelComplete", 10f);
+
+		// Once the score has counted up.
+		Player.Step(5f);
+		Assert.Equal(shown, PlayerPrefs.GetInt("TotalShownAds", 0));
+		Assert.Equal(ready && shown == 0, Ads.AdNetwork.InterstitialReady);
+	}
+
+	static void PutBanner(string game, string priority, string package = null)
+	{
+		Dictionary<string, AttributeValue> row = new Dictionary<string, AttributeValue> { { "GameName", new AttributeValue { S = game } } };
+		if (priority != null)
+			row["OtherGamePriority"] = new AttributeValue { S = priority };
+		if (package != null)
+		{
+			row["PackageName"] = new AttributeValue { S = package };
+			row["IconName"] = new AttributeValue { S = game + "-icon-0-1.png" };
+			row["BannerName"] = new AttributeValue { S = game + "-banner-0-1-big.png" };
+		}
+		LocalTables.Put("other_game_banner", row);
+	}
+
+	[Fact]
+	public void TheOtherGamesOfTheBannerTableAreFetchedAtStartAndListedByTheMenusButtonToTheirStorePage()
+	{
+		// The banner table lists two other games in this game's order, their art in the banners bucket.
+		string s3 = Host.NewDataFolder();
+		string bucket = System.IO.Path.Combine(s3, "spotadbanner", "banners&icons");
+		System.IO.Directory.CreateDirectory(bucket);
+		foreach (string file in new[] { "BS-icon-0-1.png", "BS-banner-0-1-big.png", "AB-icon-0-1.png", "AB-banner-0-1-big.png" })
+			System.IO.File.WriteAllBytes(System.IO.Path.Combine(bucket, file), new byte[] { 1, 2, 3 });
+		Environment.SetEnvironmentVariable("GAME_S3_FOLDER", s3);
+		try
+		{
+			using (PhpServer server = new PhpServer())
+			{
+				Host.Boot(null, () => {
+					PutBanner(Constants.ShortGameName, "BS,AB");
+					PutBanner("AB", null, "com.example.ab");
+					PutBanner("BS", null, "com.example.bs");
+				});
+				Host.RunRealTime(() => SpotAdsManager.Instance.IsBannerDownloaded, 10f);
+				Assert.Equal(new[] { "BS", "AB" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(UserProfile.SpotAdPriorityList, o => o.GameName)));
+				Host.RunUntil(() => Host.TopName == "DailyRewards", 5f);
+				StackManager.instance.OnBackButtonPressed();
+				Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
+
+				Host.Tap("MainMenu/MainMenu-Content/btn-othergames");
+				Host.RunUntil(() => Host.TopName == "TryOtherGameScreen" && InputController.canInput, 5f);
+				// The screen loads the last banner saved and lists them again.
+				Player.Step(0.5f);
+				Transform panel = GameObject.Find("TryOtherGameScreen/MainContent/ScrollView/GamePanel").transform;
+				Assert.Equal(new[] { "BS", "AB" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<Transform>(panel), o => o.name)));
+				Host.Tap("TryOtherGameScreen/MainContent/ScrollView/GamePanel/AB/btn-download");
+				Host.RunUntil(() => Host.TopName == "MainMenu", 5f);
+			}
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_S3_FOLDER", null);
+		}
+	}
 }
+

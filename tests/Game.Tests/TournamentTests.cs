@@ -72,6 +72,7 @@ public class TournamentTests
 			// The map found the running tournament: the league's entry counts down.
 			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
 			Assert.Equal(LeaderBoardTournaments.Star, LeagueManager.CurrentTournament);
+			CloseLeagueEntry("League_Entry_Star");
 
 			// Three stars reach the entry minimum: the player gets a slot with them, among the rivals.
 			Host.WinLevel();
@@ -107,7 +108,62 @@ public class TournamentTests
 			Host.RunRealTime(() => Host.TopName == "EpisodeScreen", 10f);
 			Assert.Equal("1", Slot(UserProfile.uniqueId)["isClaim"].N);
 			Assert.Equal(hammers + 2, UserProfile.instance.GetPowerCount(1));
+			// Then the player's league after it: second of three is promoted from Bronze to Silver.
+			Host.RunUntil(() => Host.TopName == "League_Upgrade", 5f);
+			Assert.Equal(LeagueType.Silver, LeagueManager.Instance.CurrentLeagueType);
 		}
+	}
+
+	[Fact]
+	public void AStarLeaguesEntryShowsOnTheMapAndOnceEnteredItsRewardStartScreenFirstLeagueAndAGuestsNameFollow()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			// The first league entry a player sees opens with the leagues' intro, whose OK opens the entry itself.
+			OpenMap(2, () => PutLeagueTournament("7", "Star", TimeSpan.FromHours(3), 3));
+			CloseLeagueEntry("League_Entry_Star");
+
+			// Three stars enter the league: back on the map its entry reward gives a hammer.
+			int hammers = UserProfile.instance.GetPowerCount(2);
+			Host.WinLevel();
+			LeaveLevel();
+			Host.RunRealTime(() => Host.TopName == "League_EntryRewards", 10f);
+			Assert.Equal(hammers + 1, UserProfile.instance.GetPowerCount(2));
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("League_EntryRewards/MainContent/btn-ok");
+
+			// Then the tournament's start screen; after it the league the player starts in, then a
+			// guest is asked for the name the standings show, which goes into the player's slot.
+			Host.RunRealTime(() => Host.TopName == "StarTournamentStartScreen" && InputController.canInput, 10f);
+			Assert.True(StarTournamentController.Instance.isTournamentStarted);
+			Host.Tap("StarTournamentStartScreen/MainContent/btn-play");
+			Host.RunUntil(() => Host.TopName == "League_Upgrade" && InputController.canInput, 5f);
+			Assert.Equal("Bronze League", GameObject.Find("League_Upgrade/MainContent/badge/txt-league").GetComponent<UnityEngine.UI.Text>().text);
+			Host.Tap("League_Upgrade/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "StarTournamentSetName" && InputController.canInput, 5f);
+			GameObject.Find("StarTournamentSetName/MainContent/input-name").GetComponent<UnityEngine.UI.InputField>().text = "Ann";
+			Host.Tap("StarTournamentSetName/MainContent/btn-send");
+			Host.RunRealTime(() => Host.TopName == "EpisodeScreen" && Slot(UserProfile.uniqueId)["UserName"].S == "Ann", 10f);
+			// The running league is kept in a static, which the next boot in this process keeps.
+			StarTournamentController.Instance.ResetTournamentData();
+		}
+	}
+
+	/// <summary>The map shows a first league entry with the leagues' intro, whose OK opens the entry: both are closed.</summary>
+	static void CloseLeagueEntry(string entry)
+	{
+		Host.RunRealTime(() => Host.TopName == "League_Intro" && InputController.canInput, 10f);
+		Host.Tap("League_Intro/MainContent/btn-ok");
+		Host.RunUntil(() => Host.TopName == entry && InputController.canInput, 5f);
+		Host.Tap(entry + "/MainContent/btn-ok");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+	}
+
+	/// <summary>Leaves a won level's screens for the map, whose popups then show.</summary>
+	static void LeaveLevel()
+	{
+		while (Host.TopName == "LevelComplete" || Host.TopName == "LeaderBoardScreen")
+			BackKey();
 	}
 
 	[Fact]
@@ -125,6 +181,7 @@ public class TournamentTests
 			}, () => PlayerPrefs.SetInt("TotalLevels", 40));
 			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
 			Assert.Equal(LeaderBoardTournaments.Blast, LeagueManager.CurrentTournament);
+			CloseLeagueEntry("League_Entry_Blast");
 
 			// A won level's points enter the league: the player's slot holds them.
 			Host.WinLevel();
@@ -162,9 +219,78 @@ public class TournamentTests
 			Host.RunRealTime(() => Host.TopName == "EpisodeScreen", 10f);
 			Assert.Equal("1", Slot(UserProfile.uniqueId)["isClaim"].N);
 			Assert.Equal(hammers + 2, UserProfile.instance.GetPowerCount(1));
+			// Then the player's league after it: second of two is promoted from Bronze to Silver.
+			Host.RunUntil(() => Host.TopName == "League_Upgrade" && InputController.canInput, 5f);
+			Assert.Equal(LeagueType.Silver, LeagueManager.Instance.CurrentLeagueType);
+			Assert.Equal("Silver League", GameObject.Find("League_Upgrade/MainContent/badge/txt-league").GetComponent<UnityEngine.UI.Text>().text);
+			// The player is in it after a restart too.
+			Host.Boot(Application.persistentDataPath);
+			Assert.Equal(LeagueType.Silver, LeagueManager.Instance.CurrentLeagueType);
 			// The running league is kept in a static, which the next boot in this process keeps
 			// (the game clears it when it next finds the slot claimed).
 			blast.ResetTournamentData();
+		}
+	}
+
+	[Fact]
+	public void TheBlastLeaguesStartScreenFollowsItsEntryAndItsEndWithoutARewardShowsOverTheMainMenu()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			OpenMap(2, () => {
+				PutLeagueTournament("9", "Blast", TimeSpan.FromHours(3), 1);
+				string start = LocalTables.Items(TournamentsTable)[0]["StartDate"].S;
+				for (int i = 0; i < 11; i++)
+					PutRival("rival-" + i, "9", "Blast", start, 1000000);
+			}, () => PlayerPrefs.SetInt("TotalLevels", 40));
+			CloseLeagueEntry("League_Entry_Blast");
+
+			// A won level enters the league: back on the map its entry reward, then its start screen,
+			// then the league the player starts in.
+			Host.WinLevel();
+			LeaveLevel();
+			Host.RunRealTime(() => Host.TopName == "League_EntryRewards", 10f);
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("League_EntryRewards/MainContent/btn-ok");
+			Host.RunRealTime(() => Host.TopName == "TournamentStartScreen" && InputController.canInput, 10f);
+			Assert.True(TournamentController.instance.isTournamentStarted);
+			Host.Tap("TournamentStartScreen/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "League_Upgrade" && InputController.canInput, 5f);
+			Host.Tap("League_Upgrade/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+			// The player goes back to the main menu and waits there for its end: twelfth of twelve
+			// wins nothing, and its closed screen shows over the menu; closing it clears the
+			// tournament and shows the player's league after it.
+			BackKey();
+			Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
+			Player.Background((float)TournamentTimerController.instance.TournamentRemainingTime + 1f);
+			Host.RunRealTime(() => Host.TopName == "TournamentClosedScreen" && InputController.canInput, 10f);
+			Assert.Equal(12, TournamentController.instance.lstTournamentPlayersDetails.Count);
+			Host.Tap("TournamentClosedScreen/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "League_Upgrade", 5f);
+			Assert.False(TournamentController.instance.isTournamentCompleted);
+			Assert.Equal(LeaderBoardTournaments.None, LeagueManager.CurrentTournament);
+		}
+	}
+
+	[Fact]
+	public void ALevelWonWhenTheLeaguesEntryHasUnderTwoHoursLeftCountsNotAndItsEntryIsOverOnTheMap()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			OpenMap(2, () => PutLeagueTournament("7", "Star", TimeSpan.FromHours(2) + TimeSpan.FromMinutes(1), 3));
+			CloseLeagueEntry("League_Entry_Star");
+			Player.Background(120f);
+			Host.WinLevel();
+			LeaveLevel();
+			Host.RunUntil(() => Host.TopName == "League_Over_Star" && InputController.canInput, 5f);
+			Assert.Equal(0, PlayerPrefs.GetInt("League_EntryScore", 0));
+			Host.Tap("League_Over_Star/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+			Assert.False(LeagueManager.Instance.doShowEntryCloseScreen);
+			// The running league is kept in a static, which the next boot in this process keeps.
+			LeagueManager.Instance.ResetCurrentTournamentDetails();
 		}
 	}
 
@@ -186,8 +312,9 @@ public class TournamentTests
 	{
 		using (PhpServer server = new PhpServer())
 		{
-			OpenMap(4, () => PutLeagueTournament("7", "Star", TimeSpan.FromHours(3), 3));
+			OpenMap(20, () => PutLeagueTournament("7", "Star", TimeSpan.FromHours(3), 3));
 			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
+			CloseLeagueEntry("League_Entry_Star");
 			Host.WinLevel();
 			float until = Time.time + 2f;
 			Host.RunRealTime(() => Time.time > until, 5f);
@@ -205,7 +332,7 @@ public class TournamentTests
 			OpenMap(2, () => { }, () => {
 				GameOn.GameOnService.Prize coins = new GameOn.GameOnService.Prize("first", "Coins", "DEVELOPER", 1, 1);
 				coins.Description = "Coin_100";
-				GameOn.GameOnService.SetTournament("blast-1", "Blast", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(40), coins);
+				GameOn.GameOnService.SetTournament("blast-1", "Blast", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(15), coins);
 				GameOn.GameOnService.AddRival("rival", 10);
 			}, "GameOnBlastTournament");
 			// The running tournament's start popup shows on the map; Participate joins it.
@@ -220,18 +347,22 @@ public class TournamentTests
 			Host.RunUntil(() => PlayerPrefs.GetInt("GameOnCurrentScore", 0) == score, 5f);
 			Assert.True(score > 10);
 
-			// Back on the map, the tournament ends: the first rank's prize is awarded and the winner
-			// screen shows over the map, whose Claim gives the prize's rewards.
+			// Back on the map, the tournament runs to its end: the first rank's prize is awarded, its
+			// standings show the player first over the map, and closing them opens the winner
+			// screen on the first place's stage, whose Claim gives the prize's rewards.
 			while (Host.TopName != "EpisodeScreen")
 				BackKey();
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 			int coins = UserProfile.GetFreeGold();
-			GameOn.GameOnService.EndTournament();
-			Host.RunUntil(() => GameOnController.instance.doShowRewardScreen, 60f);
+			Host.RunRealTime(() => GameOnController.instance.doShowRewardScreen, 60f);
 			RewardDetails reward = Assert.Single(GameOnController.instance.RewardListData);
 			Assert.Equal(GameRewardType.Coin, reward.Id);
 			Assert.Equal(100, reward.Value);
+			Host.RunRealTime(() => Host.TopName == "GameOnTournamentLeaderboard" && GameOnController.instance.GameOnCurrentRank == 1 && InputController.canInput, 10f);
+			Host.Tap("GameOnTournamentLeaderboard/MainContent/btn-close");
 			Host.RunUntil(() => Host.TopName == "GameOnTournament_WinnerNew" && InputController.canInput, 5f);
+			Player.Step(1f);
+			Assert.True(GameObject.Find("GameOnTournament_WinnerNew/MainContent/First").activeSelf);
 			Host.Tap("GameOnTournament_WinnerNew/MainContent/btn-claim");
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen", 5f);
 			Assert.Equal(coins + 100, UserProfile.GetFreeGold());
