@@ -36,7 +36,7 @@ public class FeatureTests : IDisposable
 		Swipe(FindSwap(line => line.All(b => b._RowID < 6)));
 		Assert.Equal("0", far.transform.GetChild(0).GetComponent<TextMesh>().text);
 		Assert.True(gp.gameOver);
-		Host.RunUntil(() => Host.TopName == "Rescue", 10f);
+		Host.RunUntil(() => Host.TopName == "RescueScreen", 10f);
 	}
 
 	[Fact]
