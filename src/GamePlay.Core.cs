@@ -2242,12 +2242,13 @@ public partial class GamePlay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A collected candy of the boss's colours (ColorToDisplayForBoss) hits the mole: its health
-	/// (totalBoss) goes down by one, and the mole strikes back at the end of the move.
+	/// A collected candy of the boss's colours (ColorToDisplayForBoss) hits the mole or the yeti:
+	/// its health (totalBoss) goes down by one, and it strikes back at the end of the move.
 	/// </summary>
 	public void HitBoss (BlockManager b)
 	{
-		if (isSmallYetiMode || !(objectives.Length > 8 && objectives [8]) || !ColorToDisplayForBoss.Contains (CandyColour (b._Candy)))
+		bool boss = (objectives.Length > 8 && objectives [8]) || (objectives.Length > 10 && objectives [10]);
+		if (isSmallYetiMode || !boss || !ColorToDisplayForBoss.Contains (CandyColour (b._Candy)))
 			return;
 		totalBoss = Mathf.Max (0, totalBoss - 1);
 		TotalAddedMoleHealth++;
@@ -2299,6 +2300,23 @@ public partial class GamePlay : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The yeti, as the mole, attacks every bossAttackInterval moves when it was not hit; a stunned
+	/// yeti sits its stunned moves out.
+	/// </summary>
+	public IEnumerator CheckForYeti (bool attacked)
+	{
+		if (stunnedMove > 0) {
+			stunnedMove--;
+			yield break;
+		}
+		int used = GamePlayUI.instance.totalMoves - GamePlayUI.instance.moveCount;
+		if (attacked || bossAttackInterval.Count == 0 || bossAttackInterval [0] <= 0 || used == 0 || used % bossAttackInterval [0] != 0)
+			yield break;
+		YetiCharacterContainer.GetComponent<YetiAnimationController> ().PlayYetiAnimation ("Yeti_Object_Throw_Small");
+		yield return StartCoroutine (selectRandomBlock ());
+	}
+
 	public IEnumerator case18 (BlockManager b, GameObject obj, int layers) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case19 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public IEnumerator case37 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
@@ -2313,7 +2331,6 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator MoveMovingObject () { yield break; }
 	public IEnumerator MoveSmallYeti () { yield break; }
 	public IEnumerator MoveRock () { yield break; }
-	public IEnumerator CheckForYeti (bool attacked) { yield break; }
 	public IEnumerator CounterBigGeneration (BlockManager b, string number) { yield break; }
 	public IEnumerator CounterObjectAsPerPro (BlockManager b) { yield break; }
 	public IEnumerator placeIceCream (GameObject filler, int kind, BlockManager block) { yield break; }

@@ -185,6 +185,23 @@ public class FeatureTests : IDisposable
 		Assert.NotNull(middle._Candy);
 	}
 
+	[Fact]
+	public void TheYetiAttacksOnAMoveThatMissesItAndGreenLinesBeatIt()
+	{
+		// Level 501: green candies hit the yeti, 6 hits beat it; unhit, it turns a candy into licorice each move.
+		StartLevel(501);
+		GamePlay gp = GamePlay.instance;
+
+		Swipe(FindSwap(line => Colour(line[0]) != 2));
+		Host.RunUntil(() => gp._BlockList.SelectMany(r => r).Any(b => b._Candy != null && b._Candy.tag == "8"), 5f);
+
+		for (int i = 0; i < 15 && !gp.gameComplete && !gp.gameOver; i++)
+			Swipe(FindSwap(line => Colour(line[0]) == 2) ?? FindSwap(line => true));
+		Assert.Equal(0, gp.totalBoss);
+		Assert.False(gp.objectives[10]);
+		Assert.True(gp.gameComplete);
+	}
+
 	// ---- the level and the moves ----
 
 	static string TestLevels([CallerFilePath] string here = "")
