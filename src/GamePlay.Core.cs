@@ -2317,6 +2317,33 @@ public partial class GamePlay : MonoBehaviour
 		yield return StartCoroutine (selectRandomBlock ());
 	}
 
+	/// <summary>
+	/// A candy becomes a party pack (tag 25, its colour kept): its "main" text counts the hits it
+	/// still takes from matches beside or on it, "total" keeps the start; at 0 it opens into a
+	/// power and counts for its order (39).
+	/// </summary>
+	public void GeneratePartypackObj (GameObject candy, bool anim, int count)
+	{
+		if (candy == null)
+			return;
+		candy.tag = "25";
+		candy.GetComponent<tk2dSprite> ().SetSprite ("party-pack");
+		foreach (string part in new[] { "main", "total" }) {
+			GameObject text = new GameObject (part);
+			text.transform.SetParent (candy.transform, false);
+			text.transform.localPosition = new Vector3 (0.2f, -0.25f, -0.5f);
+			text.AddComponent<EasyFontTextMesh> ().text = count.ToString ();
+			text.SetActive (part == "main");
+		}
+		GameObject splash = StackManager.instance.SpawnPrefabFromResources ("GamePlay/gift", true);
+		splash.name = "spleshObj";
+		splash.transform.SetParent (candy.transform, false);
+		splash.transform.localPosition = new Vector3 (0.2f, -0.25f, -0.5f);
+		if (anim)
+			iTween.PunchScale (candy, iTween.Hash ("amount", Vector3.one * 0.3f, "time", 0.4f));
+		partypackContainer.Add (candy);
+	}
+
 	public IEnumerator case18 (BlockManager b, GameObject obj, int layers) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case19 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public IEnumerator case37 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
@@ -2337,7 +2364,6 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator robotFromOutSide (BlockManager b, int id, bool fromBottom) { yield break; }
 	public void GenerateMovingObj (GameObject candy, int id, bool anim, bool fromBottom) { }
 	public void GenerateColorBlastCandy (GameObject candy, int colour, bool anim, int count, bool fromAttack) { if (candy != null) colorBlastContainer.Add (candy); }
-	public void GeneratePartypackObj (GameObject candy, bool anim, int count) { if (candy != null) partypackContainer.Add (candy); }
 	public void GeneratePlusPower (GameObject candy) { if (candy != null) candy.tag = "27"; }
 	#endregion
 }

@@ -309,11 +309,11 @@ public partial class LevelReader : MonoBehaviour
 	/// <summary>
 	/// The board pieces a level file may add, each a list of cells numbered as the candyN lists:
 	/// Bombs (with BombMoves, the moves each bomb starts with), Licorice and Licorice2 (one and two
-	/// layers). Spread jam (18 to 20), clouds over popsicles (50 to 52), six-layer covers (35, 34,
-	/// 33, 17, 16, 15) and snow (21, of SnowLayers layers) are cell types in BlockTag: a candy is
-	/// put under them. SwipeRows
-	/// and SwipeCols give the rows and columns that slide; Boss the mole's colours, health and
-	/// attacks (the attack ids of bossAttacksAsPerPro, with their chances out of 100).
+	/// layers), PartyPacks (with PartyPackCount, the hits each takes). Spread jam (18 to 20), clouds
+	/// over popsicles (50 to 52), six-layer covers (35, 34, 33, 17, 16, 15) and snow (21, of
+	/// SnowLayers layers) are cell types in BlockTag: a candy is put under them. SwipeRows and
+	/// SwipeCols give the rows and columns that slide; Boss the mole's colours, health and attacks
+	/// (the attack ids of bossAttacksAsPerPro, with their chances out of 100).
 	/// </summary>
 	void ReadFeatures (XElement root)
 	{
@@ -321,6 +321,8 @@ public partial class LevelReader : MonoBehaviour
 		List<int> bombs = IntList (root.Element ("Bombs"));
 		List<int> licorice = IntList (root.Element ("Licorice"));
 		List<int> licorice2 = IntList (root.Element ("Licorice2"));
+		List<int> packs = IntList (root.Element ("PartyPacks"));
+		gp.partypackCount = IntValue (root, "PartyPackCount", 3);
 		gp.bombMoves = bombs.Count > 0 ? IntValue (root, "BombMoves", 10) : 0;
 		List<BlockManager> snow = new List<BlockManager> ();
 		foreach (List<BlockManager> row in gp._BlockList) {
@@ -336,6 +338,8 @@ public partial class LevelReader : MonoBehaviour
 					counter.transform.localPosition = new Vector3 (0f, 0f, -0.1f);
 					counter.GetComponent<TextMesh> ().text = gp.bombMoves.ToString ();
 					gp.allBombCounter.Add (counter);
+				} else if (bm._Candy != null && packs.Contains (cellIndex)) {
+					gp.GeneratePartypackObj (bm._Candy, false, gp.partypackCount);
 				} else if (bm._Candy != null && (licorice.Contains (cellIndex) || licorice2.Contains (cellIndex))) {
 					gp.GenerateObjectBreak (bm._Candy, licorice2.Contains (cellIndex));
 				} else if (bm._BlockType >= 18 && bm._BlockType <= 20) {

@@ -202,6 +202,26 @@ public class FeatureTests : IDisposable
 		Assert.True(gp.gameComplete);
 	}
 
+	[Fact]
+	public void APartyPackCountsTheLinesBesideItAndOpensIntoAPowerForItsOrder()
+	{
+		// Level 51: a party pack taking two hits at row 5 column 2; the order is the pack opened.
+		StartLevel(51);
+		GamePlay gp = GamePlay.instance;
+		GameObject pack = gp._BlockList[5][2]._Candy;
+		Assert.Equal("25", pack.tag);
+
+		Swipe(new[] { 3, 2, 1, 0 });
+		Assert.Equal("1", pack.transform.Find("main").GetComponent<EasyFontTextMesh>().text);
+		Assert.Equal(0, gp.partypackObjCounter);
+
+		BlockManager cell = gp.GetBlockFromCandy(pack);
+		Swipe(FindSwap(line => line.Any(b => b._AdjacentBlocks.Contains(cell))));
+		Assert.Equal(1, gp.partypackObjCounter);
+		Assert.DoesNotContain(pack, gp.partypackContainer);
+		Assert.True(gp.gameComplete);
+	}
+
 	// ---- the level and the moves ----
 
 	static string TestLevels([CallerFilePath] string here = "")
