@@ -2313,12 +2313,13 @@ public partial class GamePlay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A collected candy of the boss's colours (ColorToDisplayForBoss) hits the mole: its health
-	/// (totalBoss) goes down by one, and the mole strikes back at the end of the move.
+	/// A collected candy of the boss's colours (ColorToDisplayForBoss) hits the mole or the yeti:
+	/// its health (totalBoss) goes down by one, and it strikes back at the end of the move.
 	/// </summary>
 	public void HitBoss (BlockManager b)
 	{
-		if (isSmallYetiMode || !(objectives.Length > 8 && objectives [8]) || !ColorToDisplayForBoss.Contains (CandyColour (b._Candy)))
+		bool boss = (objectives.Length > 8 && objectives [8]) || (objectives.Length > 10 && objectives [10]);
+		if (isSmallYetiMode || !boss || !ColorToDisplayForBoss.Contains (CandyColour (b._Candy)))
 			return;
 		totalBoss = Mathf.Max (0, totalBoss - 1);
 		TotalAddedMoleHealth++;
@@ -2345,6 +2346,75 @@ public partial class GamePlay : MonoBehaviour
 		yield return StartCoroutine (selectRandomBlock ());
 	}
 
+	/// <summary>
+	/// Snow of the given layers freezes each candy cell of the list but the centre (where a small
+	/// yeti landed): the cell becomes type 21, its candy held under "root/SnowObject", which keeps
+	/// the layers left and the type the cell goes back to when the last one breaks.
+	/// </summary>
+	public void generateFreezeSnow (List<BlockManager> blocks, int layers, BlockManager centre)
+	{
+		foreach (BlockManager b in blocks) {
+			if (b == null || b == centre || b._Candy == null || b._BlockType < 42 || b._BlockType > 47)
+				continue;
+			GameObject snow = new GameObject ("SnowObject");
+			snow.AddComponent<tk2dSprite> ().SetSprite ("snow");
+			snow.transform.SetParent (b._Block.Find ("root"), false);
+			snow.transform.localPosition = new Vector3 (0f, 0f, -0.3f);
+			GameObject crack = new GameObject ("crack");
+			crack.AddComponent<tk2dSprite> ().SetSprite ("crack-1");
+			crack.transform.SetParent (snow.transform, false);
+			crack.SetActive (false);
+			SnowObjectInfo info = snow.AddComponent<SnowObjectInfo> ();
+			info.curruntLayer = layers;
+			info.formarBlockType = b._BlockType;
+			b._BlockType = 21;
+		}
+	}
+
+	/// <summary>
+	/// The yeti, as the mole, attacks every bossAttackInterval moves when it was not hit; a stunned
+	/// yeti sits its stunned moves out.
+	/// </summary>
+	public IEnumerator CheckForYeti (bool attacked)
+	{
+		if (stunnedMove > 0) {
+			stunnedMove--;
+			yield break;
+		}
+		int used = GamePlayUI.instance.totalMoves - GamePlayUI.instance.moveCount;
+		if (attacked || bossAttackInterval.Count == 0 || bossAttackInterval [0] <= 0 || used == 0 || used % bossAttackInterval [0] != 0)
+			yield break;
+		YetiCharacterContainer.GetComponent<YetiAnimationController> ().PlayYetiAnimation ("Yeti_Object_Throw_Small");
+		yield return StartCoroutine (selectRandomBlock ());
+	}
+
+	/// <summary>
+	/// A candy becomes a party pack (tag 25, its colour kept): its "main" text counts the hits it
+	/// still takes from matches beside or on it, "total" keeps the start; at 0 it opens into a
+	/// power and counts for its order (39).
+	/// </summary>
+	public void GeneratePartypackObj (GameObject candy, bool anim, int count)
+	{
+		if (candy == null)
+			return;
+		candy.tag = "25";
+		candy.GetComponent<tk2dSprite> ().SetSprite ("party-pack");
+		foreach (string part in new[] { "main", "total" }) {
+			GameObject text = new GameObject (part);
+			text.transform.SetParent (candy.transform, false);
+			text.transform.localPosition = new Vector3 (0.2f, -0.25f, -0.5f);
+			text.AddComponent<EasyFontTextMesh> ().text = count.ToString ();
+			text.SetActive (part == "main");
+		}
+		GameObject splash = StackManager.instance.SpawnPrefabFromResources ("GamePlay/gift", true);
+		splash.name = "spleshObj";
+		splash.transform.SetParent (candy.transform, false);
+		splash.transform.localPosition = new Vector3 (0.2f, -0.25f, -0.5f);
+		if (anim)
+			iTween.PunchScale (candy, iTween.Hash ("amount", Vector3.one * 0.3f, "time", 0.4f));
+		partypackContainer.Add (candy);
+	}
+
 	public IEnumerator case18 (BlockManager b, GameObject obj, int layers) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case19 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public IEnumerator case37 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
@@ -2359,15 +2429,12 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator MoveMovingObject () { yield break; }
 	public IEnumerator MoveSmallYeti () { yield break; }
 	public IEnumerator MoveRock () { yield break; }
-	public IEnumerator CheckForYeti (bool attacked) { yield break; }
 	public IEnumerator CounterBigGeneration (BlockManager b, string number) { yield break; }
 	public IEnumerator CounterObjectAsPerPro (BlockManager b) { yield break; }
 	public IEnumerator placeIceCream (GameObject filler, int kind, BlockManager block) { yield break; }
 	public IEnumerator robotFromOutSide (BlockManager b, int id, bool fromBottom) { yield break; }
 	public void GenerateMovingObj (GameObject candy, int id, bool anim, bool fromBottom) { }
 	public void GenerateColorBlastCandy (GameObject candy, int colour, bool anim, int count, bool fromAttack) { if (candy != null) colorBlastContainer.Add (candy); }
-	public void generateFreezeSnow (List<BlockManager> blocks, int layers, BlockManager centre) { }
-	public void GeneratePartypackObj (GameObject candy, bool anim, int count) { if (candy != null) partypackContainer.Add (candy); }
 	public void GeneratePlusPower (GameObject candy) { if (candy != null) candy.tag = "27"; }
 	#endregion
 }
