@@ -239,7 +239,11 @@ public class ShopTests
 				Transform panel = GameObject.Find("TryOtherGameScreen/MainContent/ScrollView/GamePanel").transform;
 				Assert.Equal(new[] { "BS", "AB" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<Transform>(panel), o => o.name)));
 				Host.Tap("TryOtherGameScreen/MainContent/ScrollView/GamePanel/AB/btn-download");
-				Host.RunUntil(() => Host.TopName == "MainMenu", 5f);
+				Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
+
+				// The spot ad button opens the same screen.
+				Host.Tap("MainMenu/MainMenu-Content/btn-spotad");
+				Host.RunUntil(() => Host.TopName == "TryOtherGameScreen", 5f);
 			}
 		}
 		finally
