@@ -23,6 +23,42 @@ public class LevelPackTests
 			{ "TotalLevels", new AttributeValue { N = totalLevels.ToString() } } });
 	}
 
+	[Fact]
+	public void APackInTheS3FolderIsEpisode2OnTheMapAndItsLevelsArePlayedFromItsFiles()
+	{
+		Environment.SetEnvironmentVariable("GAME_S3_FOLDER", S3Folder);
+		try
+		{
+			using (PhpServer server = new PhpServer())
+			{
+				// The map reads the row and fetches the pack after the 20 shipped levels: levels 21 to 40.
+				Host.OpenMap(20, () => PutEpisodeUpdate(40));
+				Host.RunRealTime(() => UserProfile.TotalLevels == 40, 10f);
+				Assert.Equal(2, UserProfile.instance.InGameEpisodes);
+				Assert.Equal("Frosty Hills", UpdateManager.instance.EpisodeDetails.Single(o => o.EpisodeNumber == 2).EpisodeName);
+
+				// The last shipped level won, the pack's first is next, read from its downloaded file.
+				Host.WinLevel();
+				if (Host.TopName == "LeaderBoardScreen")
+					Host.CloseLeaderBoard();
+				Host.RunUntil(() => InputController.canInput, 5f);
+				Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+				Assert.Equal(21, UserProfile.LastUnlokedLevel);
+				Host.Tap("EpisodeScreen/btn-play");
+				Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+				Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+				Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
+				Assert.Equal(21, UserProfile.CurrentLevel);
+				Assert.Equal(16, GamePlayUI.instance.totalMoves);
+			}
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_S3_FOLDER", null);
+		}
+	}
+
 	/// <summary>A row for a version with no new levels, or a pack that isn't in the S3 folder.</summary>
 	[Theory]
 	[InlineData(20, true)]

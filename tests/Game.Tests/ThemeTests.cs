@@ -18,11 +18,11 @@ public class ThemeTests
 			{ "Value", new AttributeValue { S = theme } } });
 	}
 
-	/// <summary>A returning player at level 11 of a 40-level game boots with the theme running.</summary>
+	/// <summary>A returning player at level 11 boots with the theme running.</summary>
 	static void BootPastTheThemesUnlockLevel(string folder)
 	{
-		Host.OpenMap(11, null, "EpisodeScreen", folder, () => PlayerPrefs.SetInt("TotalLevels", 40));
-		Host.Boot(folder, () => { PlayerPrefs.SetInt("TotalLevels", 40); PutTheme("Halloween"); });
+		Host.OpenMap(11, null, "EpisodeScreen", folder);
+		Host.Boot(folder, () => PutTheme("Halloween"));
 		Host.RunRealTime(() => UserProfile.ThemeAvailble, 10f);
 		Assert.Equal("Halloween", UserProfile.CurrentTheme);
 	}
