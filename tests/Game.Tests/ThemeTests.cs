@@ -64,6 +64,10 @@ public class ThemeTests
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
 			Host.Tap("EpisodeScreen/btn-play");
 			Host.RunUntil(() => Host.TopName == "Halloween_banner" && InputController.canInput, 5f);
+			// Its header wears the theme: the Halloween colour and the bat's eyes.
+			Transform header = GameObject.Find("Halloween_banner/MainContent/Header").transform;
+			Assert.Equal(new Color(1, 1, 0.411f), header.Find("Text").GetComponent<Text>().color);
+			Assert.Contains(System.Linq.Enumerable.Cast<Transform>(header), child => child.name.StartsWith(StackManager.instance.Theme_batEye.name));
 
 			// OK: the theme's episode at its first level, read from its theme level file.
 			Host.Tap("Halloween_banner/MainContent/btn-ok");
