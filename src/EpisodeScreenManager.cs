@@ -36,6 +36,7 @@ public class EpisodeScreenManager : MonoBehaviour
 	public Transform btn_10LevelTournament;
 	public Transform btn_TrophyTournament;
 	public GameObject btnCandyTournament;
+	public Transform btn_LevelGiftTheme;
 	public Transform btn_nextEpisode;
 	public Transform btn_previousEpisode;
 
@@ -66,6 +67,9 @@ public class EpisodeScreenManager : MonoBehaviour
 		StarTournamentController.OnTournamentDataFetched += OnLeagueChanged;
 		StarTournamentController.OnTournamentScreenStatus += OnStarLeagueScreen;
 		LevelTournamentManager.OnTournamentStartEvent += OnLevelTournament;
+		LeagueManager.Instance.OnTournamentEntryStart += OnLeagueEntry;
+		LeagueManager.Instance.OnTournamentEntryRewardScreen += OnLeagueEntry;
+		LeagueManager.Instance.OnTournamentEntryCloseScreen += OnLeagueEntry;
 		RestartStateManager();
 	}
 
@@ -74,6 +78,15 @@ public class EpisodeScreenManager : MonoBehaviour
 		StarTournamentController.OnTournamentDataFetched -= OnLeagueChanged;
 		StarTournamentController.OnTournamentScreenStatus -= OnStarLeagueScreen;
 		LevelTournamentManager.OnTournamentStartEvent -= OnLevelTournament;
+		LeagueManager.Instance.OnTournamentEntryStart -= OnLeagueEntry;
+		LeagueManager.Instance.OnTournamentEntryRewardScreen -= OnLeagueEntry;
+		LeagueManager.Instance.OnTournamentEntryCloseScreen -= OnLeagueEntry;
+	}
+
+	/// <summary>A league's entry opened, was reached or closed: its popup shows when the map is on top.</summary>
+	void OnLeagueEntry(bool show)
+	{
+		CheckForTournamentPopup();
 	}
 
 	/// <summary>A level tournament started (or closed): its map button shows (or hides), and a new
@@ -138,6 +151,11 @@ public class EpisodeScreenManager : MonoBehaviour
 			EpisodeData._currentEpisodeNumber = Math.Max(1, UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.LastUnlokedLevel, string.Empty));
 		if (OnThemeChanged != null)
 			OnThemeChanged(EpisodeData._isSpecialEpisode);
+		// The theme's gift button shows on the theme's episode.
+		if (btn_LevelGiftTheme != null)
+			btn_LevelGiftTheme.gameObject.SetActive(EpisodeData._isSpecialEpisode);
+		// Friends fetched while the map was hidden (a login from the menu) show on it.
+		GetComponent<FacebookEpisodeFriendsData>().ShowFriendsData();
 		// The running league tournament (a row of the tournaments table) is looked up each time the map shows.
 		if (DataBaseManager.instance != null)
 		{
@@ -149,11 +167,14 @@ public class EpisodeScreenManager : MonoBehaviour
 			// And the trophy and candy tournaments.
 			DataBaseManager.instance.GetTrophyTournamentDetails();
 			DataBaseManager.instance.GetCandyTournamentDetails();
+			// And the level packs past the shipped levels.
+			DataBaseManager.instance.GetEpisodeUpdateDetails();
 		}
 		EnableNavigationbutton();
 		SetStatusForSaleButton();
 		SetLeagueButtons();
 
+		SetLevelButtons();
 		// The level frame: moved to the newly unlocked level, else placed on the newest one.
 		EpisodeScreenFrameMove frame = FindFrame();
 		if (frame != null)
@@ -173,7 +194,16 @@ public class EpisodeScreenManager : MonoBehaviour
 
 		if (EpisodeData._unlockEpisode)
 		{
-			yield return StartCoroutine(ShowAndWait("EpisodeUnlockPopup", true));
+			// The won episode's box: its claim gives the episode's rewards and opens the next
+			// episode's unlock popup, which shows the new episode.
+			int episode = EpisodeData._currentEpisodeNumber;
+			EpisodeData._currentEpisodeNumber = Math.Max(episode, UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.LastUnlokedLevel, string.Empty));
+			while (!MapOnTop())
+				yield return null;
+			GameObject box = StackManager.instance.SpawnUIScreen("EpisodeCompleteReward", false, 0.5f);
+			box.GetComponent<coinCollectAnimation>().RewardToShow = episode;
+			while (box != null && StackManager.instance.IsInStack(box))
+				yield return null;
 			EpisodeData._unlockEpisode = false;
 		}
 
@@ -195,6 +225,16 @@ public class EpisodeScreenManager : MonoBehaviour
 		if (last != null && last.LevelScore > 0 && LevelTournamentManager.Instance.IsTournamentActivated)
 			AddDetailsInPopupList(new PopupQueue("LevelTournament_Complete", true, PopupPriority.RuntimeCondition));
 
+		// The startup offer flagged for the map shows over it once, as the shop shows its own; the
+		// queued popups go on when it closes.
+		StartupOfferController offer = StartupOfferController.instance;
+		if (offer != null && offer.isStartupOfferAvailable && offer.doShowOnEpisodeScreen && MapOnTop())
+		{
+			offer.doShowOnEpisodeScreen = false;
+			offer.ShowStartupOffer("EpisodeScreen");
+			yield break;
+		}
+
 		CheckForTournamentPopup();
 	}
 
@@ -206,6 +246,33 @@ public class EpisodeScreenManager : MonoBehaviour
 			.Where(details => details._episodeNumber < EpisodeData._currentEpisodeNumber)
 			.Sum(details => details._totalLevelsInEpisode);
 		return level - previousLevels;
+	}
+
+	/// <summary>
+	/// Each level of the shown episode: an open one shows its button ("enable") with the stars won,
+	/// a locked one its lock ("disable"). A level just unlocked stays locked until the frame reaches it.
+	/// </summary>
+	void SetLevelButtons()
+	{
+		if (_container_episodeLevel == null)
+			return;
+		int firstLevel = UserProfile.LastUnlokedLevel - LevelInEpisode(UserProfile.LastUnlokedLevel);
+		int newest = LevelInEpisode(UserProfile.LastUnlokedLevel) - (EpisodeData._unlockLevel ? 1 : 0);
+		foreach (Transform level in _container_episodeLevel)
+		{
+			if (!level.name.StartsWith("Level-"))
+				continue;
+			int levelNo = ExtentionMenthods.TryParseInt(level.name.Replace("Level-", string.Empty), 0);
+			LevelData data = UserProfile.instance.GetLevelData(firstLevel + levelNo, string.Empty);
+			int stars = data != null ? data.LevelStar : 0;
+			level.Find("enable").gameObject.SetActive(levelNo <= newest);
+			level.Find("disable").gameObject.SetActive(levelNo > newest);
+			level.Find("txt-level-" + levelNo).gameObject.SetActive(levelNo <= newest);
+			Transform star = level.Find("enable/star");
+			star.gameObject.SetActive(stars > 0);
+			for (int i = 1; i <= 3; i++)
+				star.Find("star" + i).gameObject.SetActive(i <= stars);
+		}
 	}
 
 	EpisodeScreenFrameMove FindFrame()
@@ -221,24 +288,19 @@ public class EpisodeScreenManager : MonoBehaviour
 		return null;
 	}
 
-	IEnumerator ShowAndWait(string screenName, bool isPopup)
-	{
-		while (!MapOnTop())
-			yield return null;
-		GameObject screen = StackManager.instance.SpawnUIScreen(screenName, !isPopup, 0.5f);
-		while (screen != null && StackManager.instance.IsInStack(screen))
-			yield return null;
-	}
-
 	/// <summary>Shows the next queued popup (highest priority first) when the map is on top.</summary>
 	public void CheckForTournamentPopup()
 	{
 		if (shownPopup != null && StackManager.instance.IsInStack(shownPopup))
 			return;
 		shownPopup = null;
-		if (popupQueue.Count == 0 || !MapOnTop())
+		if (!MapOnTop())
 			return;
 		if (EpisodeScreen.instance != null && EpisodeScreen.instance.shouldWaitTillAnimationCompletion)
+			return;
+		if (ShowLeaguePopup())
+			return;
+		if (popupQueue.Count == 0)
 			return;
 		PopupQueue next = popupQueue.OrderBy(item => (int)item.priority).First();
 		popupQueue.Remove(next);
@@ -248,6 +310,30 @@ public class EpisodeScreenManager : MonoBehaviour
 			return;
 		}
 		shownPopup = StackManager.instance.SpawnUIScreen(next.name, !next.isPopup, 0.5f);
+	}
+
+	/// <summary>
+	/// The league's popups come before the queue, each going on with it when closed: its entry's
+	/// reward, its entry's close, its entry (the first time its intro), the start screen of the
+	/// league tournament just entered, the player's league after one ended. True when one opened.
+	/// </summary>
+	bool ShowLeaguePopup()
+	{
+		LeagueManager league = LeagueManager.Instance;
+		if (league.doShowEntryRewardScreen)
+			league.DisplayEntryRewardScreen();
+		else if (league.doShowEntryCloseScreen)
+			league.DisplayEntryClosePopup();
+		else if (league.doShowEntryScreen)
+			league.DisplayEntryScreen();
+		else if (StarTournamentController.Instance.doShowStartScreen)
+			StackManager.instance.SpawnUIScreen("StarTournamentStartScreen", false, 0.5f);
+		else if (TournamentController.instance != null && TournamentController.instance.doShowStartScreen)
+			StackManager.instance.SpawnUIScreen("TournamentStartScreen", false, 0.5f);
+		// A league tournament ended ("League_DisaplyChangePopup"): once its rewards are claimed, the league the player goes to.
+		else if (PlayerPrefs.GetInt("League_DisaplyChangePopup", 0) == 1 && (!StarTournamentController.Instance.doShowRewardScreen || StarTournamentController.Instance.TournamentRewardClaimStatus == 1) && (TournamentController.instance == null || !TournamentController.instance.doShowRewardScreen))
+			league.DisplayLeagueStatusChangeScreen();
+		return !MapOnTop();
 	}
 
 	/// <summary>Goes on with the queued popups after one closed.</summary>
@@ -285,10 +371,11 @@ public class EpisodeScreenManager : MonoBehaviour
 			StackManager.instance.SpawnUIScreen("BoostScreen", false, 0.5f);
 	}
 
-	/// <summary>Shows the special (theme) episode.</summary>
+	/// <summary>Shows the special (theme) episode, at the theme's furthest level.</summary>
 	public void callThemeEpisode()
 	{
 		EpisodeData._isSpecialEpisode = true;
+		UserProfile.SetCurrentLevel(UserProfile.instance.GetThemeLastLevel(UserProfile.CurrentTheme));
 		RestartStateManager();
 	}
 

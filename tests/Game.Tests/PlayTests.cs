@@ -51,7 +51,10 @@ public class PlayTests : System.IDisposable
 
 		Assert.True(gp.gameComplete && !gp.gameOver);
 		Assert.True(gp.levelScore >= gp.targetScore);
-		Host.RunUntil(() => Host.TopName == "LevelComplete", 30f);
+		// The level's leaderboard shows first; its button opens the result screen.
+		Host.RunUntil(() => Host.TopName == "LeaderBoardScreen" && InputController.canInput, 30f);
+		Host.Tap("LeaderBoardScreen/MainContent/btn-gotit");
+		Host.RunUntil(() => Host.TopName == "LevelComplete", 5f);
 		int score = gp.levelScore, stars = gp.starsInLevel;
 		Assert.Equal(2, UserProfile.LastUnlokedLevel);
 		Assert.Equal(score, UserProfile.instance.GetLevelData(1).LevelScore);
@@ -114,8 +117,8 @@ public class PlayTests : System.IDisposable
 		Swipe(swap[0], swap[1], swap[2], swap[3]);
 		Assert.True(GamePlay.instance.gameOver);
 		Assert.Equal(0, GamePlayUI.instance.moveCount);
-		Host.RunUntil(() => Host.TopName == "Rescue" && InputController.canInput, 10f);
-		Host.Tap("Rescue/MainContent/NormalContainer/btn-close");
+		Host.RunUntil(() => Host.TopName == "RescueScreen" && InputController.canInput, 10f);
+		Host.Tap("RescueScreen/MainContent/btn-close");
 		Host.RunUntil(() => Host.TopName == "LevelFail" && InputController.canInput, 10f);
 	}
 
@@ -239,7 +242,7 @@ public class PlayTests : System.IDisposable
 		Assert.InRange(GamePlay.instance.timeCounter, seconds - 9, seconds - 7);
 		Assert.Equal(GamePlay.instance.timeCounter.ToString(), GamePlayUI.instance.txtMoves.text);
 
-		Host.RunUntil(() => Host.TopName == "Rescue", seconds);
+		Host.RunUntil(() => Host.TopName == "RescueScreen", seconds);
 		Assert.Equal(0, GamePlay.instance.timeCounter);
 		Assert.True(GamePlay.instance.gameOver);
 	}
@@ -362,7 +365,7 @@ public class PlayTests : System.IDisposable
 			System.IO.File.Copy(file, copy);
 		}
 		for (int n = 5; n <= upTo; n++)
-			System.IO.File.Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Levels", name + ".xml"), System.IO.Path.Combine(root, "Xmls", "Levels", "Level-" + n + ".xml"));
+			System.IO.File.Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Levels", name + ".xml"), System.IO.Path.Combine(root, "Xmls", "Levels", "Level-" + n + ".xml"), true);
 		Resources.Root = root;
 	}
 
