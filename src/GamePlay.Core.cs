@@ -307,16 +307,16 @@ public partial class GamePlay : MonoBehaviour
 	void OnEnable ()
 	{
 		IT_Gesture.onSwipeE += OnBoardSwipe;
-		IT_Gesture.onTouchUpE += OnBoardTap;
 		IT_Gesture.onTouchDownE += OnBoardTouch;
+		IT_Gesture.onTouchUpE += OnBoardTap;
 		AudioManager.OnMusicChangeEvent += OnMusicChangeEvent;
 	}
 
 	void OnDisable ()
 	{
 		IT_Gesture.onSwipeE -= OnBoardSwipe;
-		IT_Gesture.onTouchUpE -= OnBoardTap;
 		IT_Gesture.onTouchDownE -= OnBoardTouch;
+		IT_Gesture.onTouchUpE -= OnBoardTap;
 		AudioManager.OnMusicChangeEvent -= OnMusicChangeEvent;
 	}
 
@@ -421,74 +421,6 @@ public partial class GamePlay : MonoBehaviour
 		return true;
 	}
 
-	#region In-game powers
-	/// <summary>The in-game power (1-6, 11) chosen on the power panel and waiting for its cell; 0 when none.</summary>
-	public int chosenPower;
-
-	/// <summary>A tap on the board while a chosen power waits: the power is used on that cell.</summary>
-	void OnBoardTap (Vector2 pos)
-	{
-		if (chosenPower == 0 || !InputController.canInput || gameOver || gameComplete)
-			return;
-		BlockManager cell = GetBlockAtScreenPoint (pos);
-		if (cell != null && cell._Candy != null && cell.IsCandyBlock)
-			StartCoroutine (UseChosenPower (cell));
-	}
-
-	/// <summary>
-	/// Uses the chosen power on a cell, as startTapToGeneratePowerAnim marked the candies it takes:
-	/// 1 makes the candy a striped one, 6 a plus power, 3 blasts the cells around it, any other
-	/// takes the candy off. The power leaves the player's stock and its count on the panel goes
-	/// down; the board refills and matches without taking a move.
-	/// </summary>
-	IEnumerator UseChosenPower (BlockManager cell)
-	{
-		int power = chosenPower;
-		chosenPower = 0;
-		InputController.instance.DisableInput ();
-		UserProfile.instance.SetPowerCount (power, UserProfile.instance.GetPowerCount (power) - 1);
-		GamePlayUI.instance.setGamePowerTextCount (power);
-		StartCoroutine (endTapToGeneratePowerAnim ());
-		if (power == 1 || power == 6) {
-			yield return StartCoroutine (AddPowerEffectToCandy (cell, power == 1 ? UnityEngine.Random.Range (1, 3) : 5, false, false));
-		} else {
-			addToMatchedBlock (power == 3 ? GetSquareMatrix (cell, 3, true, false) : new List<BlockManager> { cell }, false);
-			yield return StartCoroutine (UpdateMatchBlocks ());
-			yield return StartCoroutine (CheckAllAffectedColumns (false));
-		}
-		GamePlayUI.instance.isPowerInUse = false;
-		InputController.instance.EnableInput ();
-		PowerLessonStep (true);
-	}
-
-	/// <summary>
-	/// A power lesson on the board moves on: once its power is chosen it points at the cell to use
-	/// it on (finish1Start2), once the power is used it ends (finishHelp1).
-	/// </summary>
-	public void PowerLessonStep (bool used)
-	{
-		string step = used ? "finishHelp1" : "finish1Start2";
-		int at = used ? 2 : 1;
-		// The stage is read first: a lesson component is only asked for while it runs.
-		if (helpCountPowerStage == at) {
-			helpCountPowerStage++;
-			GetComponent<HelpCountPower> ().Invoke (step, 0f);
-		} else if (helpSwapPowerStage == at) {
-			helpSwapPowerStage++;
-			GetComponent<HelpSwapPower> ().Invoke (step, 0f);
-		} else if (helpIceCubePowerStage == at) {
-			helpIceCubePowerStage++;
-			GetComponent<HelpIceCubePower> ().Invoke (step, 0f);
-		} else if (helpBombPowerStage == at) {
-			helpBombPowerStage++;
-			GetComponent<HelpBombPower> ().Invoke (step, 0f);
-		} else if (helpCookieBreakerPowerStage == at) {
-			helpCookieBreakerPowerStage++;
-			GetComponent<HelpCookieManPower> ().Invoke (step, 0f);
-		}
-	}
-	#endregion
-
 	/// <summary>
 	/// The other lessons of the first episode take, at each swipe step, only the swipe their hand
 	/// shows (the two cells the step leaves lit); it moves the lesson on to its next stage and step.
@@ -564,6 +496,74 @@ public partial class GamePlay : MonoBehaviour
 		helpMatch5Stage = 3;
 		match5.finish3Start4 ();
 	}
+
+	#region In-game powers
+	/// <summary>The in-game power (1-6, 11) chosen on the power panel and waiting for its cell; 0 when none.</summary>
+	public int chosenPower;
+
+	/// <summary>A tap on the board while a chosen power waits: the power is used on that cell.</summary>
+	void OnBoardTap (Vector2 pos)
+	{
+		if (chosenPower == 0 || !InputController.canInput || gameOver || gameComplete)
+			return;
+		BlockManager cell = GetBlockAtScreenPoint (pos);
+		if (cell != null && cell._Candy != null && cell.IsCandyBlock)
+			StartCoroutine (UseChosenPower (cell));
+	}
+
+	/// <summary>
+	/// Uses the chosen power on a cell, as startTapToGeneratePowerAnim marked the candies it takes:
+	/// 1 makes the candy a striped one, 6 a plus power, 3 blasts the cells around it, any other
+	/// takes the candy off. The power leaves the player's stock and its count on the panel goes
+	/// down; the board refills and matches without taking a move.
+	/// </summary>
+	IEnumerator UseChosenPower (BlockManager cell)
+	{
+		int power = chosenPower;
+		chosenPower = 0;
+		InputController.instance.DisableInput ();
+		UserProfile.instance.SetPowerCount (power, UserProfile.instance.GetPowerCount (power) - 1);
+		GamePlayUI.instance.setGamePowerTextCount (power);
+		StartCoroutine (endTapToGeneratePowerAnim ());
+		if (power == 1 || power == 6) {
+			yield return StartCoroutine (AddPowerEffectToCandy (cell, power == 1 ? UnityEngine.Random.Range (1, 3) : 5, false, false));
+		} else {
+			addToMatchedBlock (power == 3 ? GetSquareMatrix (cell, 3, true, false) : new List<BlockManager> { cell }, false);
+			yield return StartCoroutine (UpdateMatchBlocks ());
+			yield return StartCoroutine (CheckAllAffectedColumns (false));
+		}
+		GamePlayUI.instance.isPowerInUse = false;
+		InputController.instance.EnableInput ();
+		PowerLessonStep (true);
+	}
+
+	/// <summary>
+	/// A power lesson on the board moves on: once its power is chosen it points at the cell to use
+	/// it on (finish1Start2), once the power is used it ends (finishHelp1).
+	/// </summary>
+	public void PowerLessonStep (bool used)
+	{
+		string step = used ? "finishHelp1" : "finish1Start2";
+		int at = used ? 2 : 1;
+		// The stage is read first: a lesson component is only asked for while it runs.
+		if (helpCountPowerStage == at) {
+			helpCountPowerStage++;
+			GetComponent<HelpCountPower> ().Invoke (step, 0f);
+		} else if (helpSwapPowerStage == at) {
+			helpSwapPowerStage++;
+			GetComponent<HelpSwapPower> ().Invoke (step, 0f);
+		} else if (helpIceCubePowerStage == at) {
+			helpIceCubePowerStage++;
+			GetComponent<HelpIceCubePower> ().Invoke (step, 0f);
+		} else if (helpBombPowerStage == at) {
+			helpBombPowerStage++;
+			GetComponent<HelpBombPower> ().Invoke (step, 0f);
+		} else if (helpCookieBreakerPowerStage == at) {
+			helpCookieBreakerPowerStage++;
+			GetComponent<HelpCookieManPower> ().Invoke (step, 0f);
+		}
+	}
+	#endregion
 
 	// Candies fixed in place by a layer on them (the tags DowngradeBlockEnergy leaves standing)
 	// cannot be swapped.
@@ -1421,6 +1421,7 @@ public partial class GamePlay : MonoBehaviour
 		if (TournamentController.instance != null)
 			TournamentController.instance.onLeagueScoreUpdateInGameplay (levelScore);
 		GameOnController.instance.onTournamentScoreUpdateInGameplay (levelScore);
+		CandyTournamentController.Instance.onLeagueScoreUpdateInGameplay (levelScore);
 		int stars = 0;
 		for (int i = 0; i < starScores.Length; i++) {
 			if (levelScore >= starScores [i])
@@ -2312,12 +2313,13 @@ public partial class GamePlay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A collected candy of the boss's colours (ColorToDisplayForBoss) hits the mole: its health
-	/// (totalBoss) goes down by one, and the mole strikes back at the end of the move.
+	/// A collected candy of the boss's colours (ColorToDisplayForBoss) hits the mole or the yeti:
+	/// its health (totalBoss) goes down by one, and it strikes back at the end of the move.
 	/// </summary>
 	public void HitBoss (BlockManager b)
 	{
-		if (isSmallYetiMode || !(objectives.Length > 8 && objectives [8]) || !ColorToDisplayForBoss.Contains (CandyColour (b._Candy)))
+		bool boss = (objectives.Length > 8 && objectives [8]) || (objectives.Length > 10 && objectives [10]);
+		if (isSmallYetiMode || !boss || !ColorToDisplayForBoss.Contains (CandyColour (b._Candy)))
 			return;
 		totalBoss = Mathf.Max (0, totalBoss - 1);
 		TotalAddedMoleHealth++;
@@ -2344,6 +2346,75 @@ public partial class GamePlay : MonoBehaviour
 		yield return StartCoroutine (selectRandomBlock ());
 	}
 
+	/// <summary>
+	/// Snow of the given layers freezes each candy cell of the list but the centre (where a small
+	/// yeti landed): the cell becomes type 21, its candy held under "root/SnowObject", which keeps
+	/// the layers left and the type the cell goes back to when the last one breaks.
+	/// </summary>
+	public void generateFreezeSnow (List<BlockManager> blocks, int layers, BlockManager centre)
+	{
+		foreach (BlockManager b in blocks) {
+			if (b == null || b == centre || b._Candy == null || b._BlockType < 42 || b._BlockType > 47)
+				continue;
+			GameObject snow = new GameObject ("SnowObject");
+			snow.AddComponent<tk2dSprite> ().SetSprite ("snow");
+			snow.transform.SetParent (b._Block.Find ("root"), false);
+			snow.transform.localPosition = new Vector3 (0f, 0f, -0.3f);
+			GameObject crack = new GameObject ("crack");
+			crack.AddComponent<tk2dSprite> ().SetSprite ("crack-1");
+			crack.transform.SetParent (snow.transform, false);
+			crack.SetActive (false);
+			SnowObjectInfo info = snow.AddComponent<SnowObjectInfo> ();
+			info.curruntLayer = layers;
+			info.formarBlockType = b._BlockType;
+			b._BlockType = 21;
+		}
+	}
+
+	/// <summary>
+	/// The yeti, as the mole, attacks every bossAttackInterval moves when it was not hit; a stunned
+	/// yeti sits its stunned moves out.
+	/// </summary>
+	public IEnumerator CheckForYeti (bool attacked)
+	{
+		if (stunnedMove > 0) {
+			stunnedMove--;
+			yield break;
+		}
+		int used = GamePlayUI.instance.totalMoves - GamePlayUI.instance.moveCount;
+		if (attacked || bossAttackInterval.Count == 0 || bossAttackInterval [0] <= 0 || used == 0 || used % bossAttackInterval [0] != 0)
+			yield break;
+		YetiCharacterContainer.GetComponent<YetiAnimationController> ().PlayYetiAnimation ("Yeti_Object_Throw_Small");
+		yield return StartCoroutine (selectRandomBlock ());
+	}
+
+	/// <summary>
+	/// A candy becomes a party pack (tag 25, its colour kept): its "main" text counts the hits it
+	/// still takes from matches beside or on it, "total" keeps the start; at 0 it opens into a
+	/// power and counts for its order (39).
+	/// </summary>
+	public void GeneratePartypackObj (GameObject candy, bool anim, int count)
+	{
+		if (candy == null)
+			return;
+		candy.tag = "25";
+		candy.GetComponent<tk2dSprite> ().SetSprite ("party-pack");
+		foreach (string part in new[] { "main", "total" }) {
+			GameObject text = new GameObject (part);
+			text.transform.SetParent (candy.transform, false);
+			text.transform.localPosition = new Vector3 (0.2f, -0.25f, -0.5f);
+			text.AddComponent<EasyFontTextMesh> ().text = count.ToString ();
+			text.SetActive (part == "main");
+		}
+		GameObject splash = StackManager.instance.SpawnPrefabFromResources ("GamePlay/gift", true);
+		splash.name = "spleshObj";
+		splash.transform.SetParent (candy.transform, false);
+		splash.transform.localPosition = new Vector3 (0.2f, -0.25f, -0.5f);
+		if (anim)
+			iTween.PunchScale (candy, iTween.Hash ("amount", Vector3.one * 0.3f, "time", 0.4f));
+		partypackContainer.Add (candy);
+	}
+
 	public IEnumerator case18 (BlockManager b, GameObject obj, int layers) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case19 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public IEnumerator case37 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
@@ -2358,15 +2429,12 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator MoveMovingObject () { yield break; }
 	public IEnumerator MoveSmallYeti () { yield break; }
 	public IEnumerator MoveRock () { yield break; }
-	public IEnumerator CheckForYeti (bool attacked) { yield break; }
 	public IEnumerator CounterBigGeneration (BlockManager b, string number) { yield break; }
 	public IEnumerator CounterObjectAsPerPro (BlockManager b) { yield break; }
 	public IEnumerator placeIceCream (GameObject filler, int kind, BlockManager block) { yield break; }
 	public IEnumerator robotFromOutSide (BlockManager b, int id, bool fromBottom) { yield break; }
 	public void GenerateMovingObj (GameObject candy, int id, bool anim, bool fromBottom) { }
 	public void GenerateColorBlastCandy (GameObject candy, int colour, bool anim, int count, bool fromAttack) { if (candy != null) colorBlastContainer.Add (candy); }
-	public void generateFreezeSnow (List<BlockManager> blocks, int layers, BlockManager centre) { }
-	public void GeneratePartypackObj (GameObject candy, bool anim, int count) { if (candy != null) partypackContainer.Add (candy); }
 	public void GeneratePlusPower (GameObject candy) { if (candy != null) candy.tag = "27"; }
 	#endregion
 }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Amazon.DynamoDBv2;
+using Amazon.DynamoDBv2.Model;
 using System.Linq;
 using LannoLin.Controllers;
 using UnityEngine;
@@ -71,6 +73,18 @@ public class MapTests
 		Assert.Equal(0, LifeController.instance.livesCount);
 	}
 
+	/// <summary>From a won level's result (its leaderboard first, when it shows) back to the map with Next.</summary>
+	static void NextToTheMap()
+	{
+		Host.RunUntil(() => InputController.canInput, 10f);
+		if (Host.TopName == "LeaderBoardScreen")
+		{
+			Host.Tap("LeaderBoardScreen/MainContent/btn-gotit");
+			Host.RunUntil(() => Host.TopName == "LevelComplete" && InputController.canInput, 5f);
+		}
+		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+	}
+
 	/// <summary>A part of the map's level container, found also while the map is hidden.</summary>
 	static Transform MapLevel(string path)
 	{
@@ -88,8 +102,7 @@ public class MapTests
 		Assert.False(MapLevel("Level-3/enable").gameObject.activeSelf);
 
 		Host.WinLevel();
-		Host.RunUntil(() => InputController.canInput, 10f);
-		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		NextToTheMap();
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && MapLevel("Level-3/enable").gameObject.activeSelf, 10f);
 		Assert.False(MapLevel("Level-3/disable").gameObject.activeSelf);
 		Assert.True(MapLevel("Level-3/txt-level-3").gameObject.activeSelf);
@@ -206,8 +219,7 @@ public class MapTests
 		Host.OpenMap(20);
 		Assert.Equal(UserProfile.instance.AllEpisodeLastLevelDetails[0]._lastLevelNumber, UserProfile.LastUnlokedLevel);
 		Host.WinLevel();
-		Host.RunUntil(() => InputController.canInput, 10f);
-		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		NextToTheMap();
 		Host.RunUntil(() => Host.TopName == "EpisodeCompleteReward" && InputController.canInput, 15f);
 	}
 
@@ -233,8 +245,7 @@ public class MapTests
 		// Won again, the episode gives no second box.
 		Host.RunUntil(() => InputController.canInput, 5f);
 		Host.WinLevel();
-		Host.RunUntil(() => InputController.canInput, 10f);
-		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		NextToTheMap();
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
 		Player.Step(3f);
 		Assert.Equal("EpisodeScreen", Host.TopName);
@@ -254,5 +265,61 @@ public class MapTests
 		Host.Tap("EpisodeCompleteReward/MegaBonus-Content/MainContent/btn-close");
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen", 5f);
 		Assert.Equal(sugar, UserProfile.instance.GetPowerCount(2));
+	}
+
+	[Fact]
+	public void TheEpisodesOverviewShowsTheStarsWonAndThePlayerOnThePathAndLeadsBackToTheMap()
+	{
+		Host.OpenMap();
+		Host.WinLevel();
+		NextToTheMap();
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+
+		Host.Tap("EpisodeScreen/btn-map");
+		Host.RunUntil(() => Host.TopName == "MapProgress" && InputController.canInput, 5f);
+		Host.RunUntil(() => GameObject.Find("MapProgress/MainContent/MapContainer/MapLevel-3") != null, 3f);
+		Assert.Equal("3/60", GameObject.Find("MapProgress/MainContent/MapContainer/map-1/map/star/Text").GetComponent<Text>().text);
+		Assert.Equal(LocaleManager.instance.GetTextFromID("txt_Episode_1_Name"), GameObject.Find("MapProgress/MainContent/MapContainer/map-1/map/txt-mapname").GetComponent<Text>().text);
+
+		Host.Tap("MapProgress/MainContent/MapContainer/map-1/map");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+		Assert.Equal(1, EpisodeScreenManager.instance.EpisodeData._currentEpisodeNumber);
+	}
+
+	[Fact]
+	public void InAStarLeaguesEntryThePreLevelScreenOfAPlayedLevelShowsTheStarsItCanStillWin()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			Host.OpenMap(3, () => {
+				LocalTables.Put("icp_tournaments", new Dictionary<string, AttributeValue> {
+					{ "Id", new AttributeValue { S = "7" } },
+					{ "TournamentName", new AttributeValue { S = "Star" } },
+					{ "StartDate", new AttributeValue { S = System.DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH':'mm':'ss") } },
+					{ "EndDate", new AttributeValue { S = System.DateTime.UtcNow.AddHours(3).ToString("yyyy-MM-dd HH':'mm':'ss") } },
+					{ "MinimumScore", new AttributeValue { N = "3" } },
+					{ "UpgradeValue", new AttributeValue { S = "Bronze_10;Silver_10" } },
+					{ "DegradeValue", new AttributeValue { S = "Bronze_50;Silver_50" } },
+					{ "UserCount", new AttributeValue { N = "0" } },
+					{ "UserLimit", new AttributeValue { N = "100" } } });
+				UserProfile.instance.SaveLevelData(new LevelData { LevelNo = 1, LevelStar = 2, LevelScore = 5000, EpisodeNumber = 1 });
+			});
+			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
+			// The map shows the first league entry with the leagues' intro first.
+			Host.RunRealTime(() => Host.TopName == "League_Intro" && InputController.canInput, 10f);
+			Host.Tap("League_Intro/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "League_Entry_Star" && InputController.canInput, 5f);
+			Host.Tap("League_Entry_Star/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+			Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-1");
+			Host.RunUntil(() => Host.TopName == "StarTournament_Help" && InputController.canInput, 5f);
+			Transform help = StackManager.instance.PeekScreen().transform;
+			Text text = help.Find("MainContent/txt-help").GetComponent<Text>();
+			Host.RunUntil(() => text.text == LocaleManager.instance.GetTextFromID("txt_STR_Tournament_Help2"), 1f);
+			Assert.True(help.Find("MainContent/StarContent/Star_3").gameObject.activeSelf);
+			Host.Tap("BoostScreen/BoostScreen-Content/MainContent/Stars-Content/StarTournament_Help/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "BoostScreen", 5f);
+		}
 	}
 }

@@ -346,7 +346,7 @@ public class PlayTests : System.IDisposable
 
 	/// <summary>
 	/// Plays a level written for a test (Levels/&lt;name&gt;.xml here) from the map as the game's
-	/// level 5, in a copy of the game's Resources.
+	/// level 5, in place of the shipped one in a copy of the game's Resources.
 	/// </summary>
 	internal static void StartTestLevel(string name)
 	{

@@ -27,6 +27,12 @@ public class RescueTests
 	{
 		GamePlayUI.instance.moveCount = 0;
 		GamePlay.instance.gameOver = true;
+		return WaitForRescue();
+	}
+
+	/// <summary>Waits for the rescue; returns its shown panel.</summary>
+	static string WaitForRescue()
+	{
 		Host.RunUntil(() => Host.TopName == "RescueScreen" && InputController.canInput, 10f);
 		Transform main = GameObject.Find("RescueScreen/MainContent").transform;
 		foreach (string panel in new[] { "Content", "Content-withOutObj", "Content-Boss" })
@@ -59,6 +65,25 @@ public class RescueTests
 		Assert.Equal(88, UserProfile.CurrencyBalance);
 		Assert.Equal(5, GamePlayUI.instance.moveCount);
 		Assert.False(GamePlay.instance.gameOver);
+	}
+
+	[Fact]
+	public void TheRescueIsSetAsideToSeeTheBoardAndBroughtBackAndItsWheelExplained()
+	{
+		StartLevel(100);
+		string panel = RunOutOfMoves();
+
+		Host.Tap("RescueScreen/MainContent/btn-minimize");
+		Host.RunUntil(() => Host.TopName == "RescueMinimize" && InputController.canInput, 5f);
+		Assert.Null(GameObject.Find("RescueScreen"));
+		Host.Tap("RescueMinimize/btn-gameplay");
+		panel = WaitForRescue();
+
+		Host.Tap(panel + "/Spin/btn-help");
+		Host.RunUntil(() => Host.TopName == "Spin_Help" && InputController.canInput, 5f);
+		Host.Tap("Spin_Help/MainContent/btn-close");
+		Host.RunUntil(() => Host.TopName == "RescueScreen", 5f);
+		Assert.Equal(0, GamePlayUI.instance.moveCount);
 	}
 
 	[Fact]
@@ -141,8 +166,8 @@ public class RescueTests
 	}
 
 	/// <summary>A five-level tournament runs on the server; the player, past its minimum level in a game of 40, joins it
-	/// and plays its first level.</summary>
-	static void PlayFiveLevelTournament()
+	/// and plays its first level (or stops at its pre-level screen).</summary>
+	internal static void PlayFiveLevelTournament(bool play = true)
 	{
 		Host.OpenMap(Constants.LevelTournamentMinlevel + 1, () => { Constants.showHelp = false; LocalTables.Put("icp_level_tournament", new Dictionary<string, AttributeValue> {
 			{ "Id", new AttributeValue { N = "5" } },
@@ -155,7 +180,8 @@ public class RescueTests
 		Host.Tap("LevelTournament_5_Start/MainContent/btn-ok");
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 		Host.Tap("EpisodeScreen/btn-play");
-		PlayTournamentLevel();
+		if (play)
+			PlayTournamentLevel();
 	}
 
 	static void PlayTournamentLevel()
@@ -190,7 +216,7 @@ public class RescueTests
 		using (PhpServer server = new PhpServer())
 		{
 			// The Blast league runs on the server (for players 20 levels short of the game's 40); a won level enters it.
-			Host.OpenMap(2, () => { Constants.showHelp = false; LocalTables.Put("icp_tournaments", new Dictionary<string, AttributeValue> {
+			Host.OpenMap(2, () => { Constants.showHelp = false; PlayerPrefs.SetInt("League_startScreen", 1); LocalTables.Put("icp_tournaments", new Dictionary<string, AttributeValue> {
 				{ "Id", new AttributeValue { S = "9" } },
 				{ "TournamentName", new AttributeValue { S = "Blast" } },
 				{ "StartDate", new AttributeValue { S = DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH':'mm':'ss") } },
@@ -201,6 +227,7 @@ public class RescueTests
 				{ "UserCount", new AttributeValue { N = "0" } },
 				{ "UserLimit", new AttributeValue { N = "100" } } }); }, beforeScene: () => PlayerPrefs.SetInt("TotalLevels", 40));
 			Host.RunRealTime(() => LeagueManager.Instance.DoEntryCountStarted, 10f);
+			TournamentTests.CloseLeagueEntry("League_Entry_Blast");
 			Host.WinLevel();
 			Host.RunRealTime(() => TournamentController.instance.isTournamentStarted, 10f);
 			while (Host.TopName != "EpisodeScreen")

@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using Facebook.Unity;
 using LannoLin.Controllers;
 using UnityEngine;
 using UnityEngine.UI;
@@ -180,7 +181,7 @@ public class ShopTests
 		gp.AddScore(System.Linq.Enumerable.Max(gp.starScores), Vector3.zero);
 		gp.gameComplete = true;
 		gp.sugerCrushComplete = true;
-		Host.RunUntil(() => Host.TopName == "LevelComplete", 10f);
+		Host.CloseLeaderBoard();
 
 		// Once the score has counted up.
 		Player.Step(5f);
@@ -234,7 +235,11 @@ public class ShopTests
 				Transform panel = GameObject.Find("TryOtherGameScreen/MainContent/ScrollView/GamePanel").transform;
 				Assert.Equal(new[] { "BS", "AB" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<Transform>(panel), o => o.name)));
 				Host.Tap("TryOtherGameScreen/MainContent/ScrollView/GamePanel/AB/btn-download");
-				Host.RunUntil(() => Host.TopName == "MainMenu", 5f);
+				Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
+
+				// The spot ad button opens the same screen.
+				Host.Tap("MainMenu/MainMenu-Content/btn-spotad");
+				Host.RunUntil(() => Host.TopName == "TryOtherGameScreen", 5f);
 			}
 		}
 		finally
@@ -242,5 +247,79 @@ public class ShopTests
 			Environment.SetEnvironmentVariable("GAME_S3_FOLDER", null);
 		}
 	}
-}
 
+	[Fact]
+	public void ThePlayersDynamicOfferFromTheServerShowsOnTheMapWithItsCoinsAndDiscount()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			// The server holds the player's profile, given offer 7: a coin pack, on sale for a day since an hour ago.
+			Host.Boot();
+			MegaBonusManager.instance.ShowDailyBonus = false;
+			PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
+			server.PutProfile("offer-player", 100, 2, "fb-me");
+			Dictionary<string, AttributeValue> profile = LocalTables.Items(PhpServer.ProfileTable)[0];
+			profile["UserOfferId"] = new AttributeValue { N = "7" };
+			LocalTables.Put(PhpServer.ProfileTable, profile);
+			LocalTables.Put("icp_dynamic_offers", new Dictionary<string, AttributeValue> {
+				{ "OfferId", new AttributeValue { N = "7" } },
+				{ "Type", new AttributeValue { S = "Coin" } },
+				{ "Sku", new AttributeValue { S = "com.icecream.match.3.puzzle.spuseroffercoin1" } },
+				{ "Title", new AttributeValue { S = "Big coin sale" } },
+				{ "DynamoDBName", new AttributeValue { S = "CoinSale" } },
+				{ "Coins", new AttributeValue { N = "1500" } },
+				{ "CoinDiscountValue", new AttributeValue { N = "60" } },
+				{ "Hours", new AttributeValue { N = "24" } },
+				{ "CountdownHours", new AttributeValue { N = "1" } } });
+			LocalTables.Put("icp_dynamic_offers_individuals_data", new Dictionary<string, AttributeValue> {
+				{ "UniqueId", new AttributeValue { S = "offer-player" } },
+				{ "OfferDate", new AttributeValue { S = DateTime.UtcNow.ToString("yyyy-MM-dd") } },
+				{ "OfferId", new AttributeValue { N = "7" } },
+				{ "OfferStartDate", new AttributeValue { S = DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH':'mm':'ss") } } });
+
+			// Signing in reads the profile, and with it the offer.
+			FB.SetTestUser("fb-me", "Me Player");
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("MainMenu/MainMenu-Content/btn-connect");
+			Host.RunRealTime(() => OfferController.instance.isOfferAvailable, 10f);
+			Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
+
+			Host.Tap("MainMenu/MainMenu-Content/btn-play");
+			Host.RunUntil(() => Host.TopName == "OfferScreen" && InputController.canInput, 10f);
+			Assert.Equal("Big coin sale", GameObject.Find("OfferScreen/Content/txt-title").GetComponent<Text>().text);
+			Assert.Equal("1,500", GameObject.Find("OfferScreen/Content/CoinsContent/Text-Content/Text-coins-value").GetComponent<Text>().text);
+			Assert.Equal("60%", GameObject.Find("OfferScreen/Content/Sale-Container/Image-sale-tag/Text-offer").GetComponent<Text>().text);
+			Assert.Equal("com.icecream.match.3.puzzle.spuseroffercoin1", GameObject.Find("OfferScreen/Content/btn-buy").GetComponent<StoreSKU>().sku);
+		}
+	}
+
+	[Fact]
+	public void APreLevelPowerTheShopDidNotSellIsOfferedForCoinsWhenTheShopCloses()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			// The rainbow booster is open to the player, who has none, on a level tournament's pre-level screen.
+			RescueTests.PlayFiveLevelTournament(false);
+			Host.RunUntil(() => Host.TopName == "LevelTournament_5_Boost" && InputController.canInput, 5f);
+			PlayerPrefs.SetInt("Power_7_Status", 1);
+			UserProfile.instance.SetPowerCount(7, 0);
+			UserProfile.ResetCurrency(100, false);
+			StackManager.instance.PeekScreen().GetComponent<LevelTournament_Boost>().GetPowerData();
+
+			// The shop opens, and over it the startup offer of a player at this level who never bought.
+			Host.Tap("LevelTournament_5_Boost/MainContent/powerContainer/power-7");
+			Host.RunUntil(() => Host.TopName == "StartupScreen" && InputController.canInput, 5f);
+			Host.Tap("StartupScreen/Content/btn-close");
+			Host.RunUntil(() => Host.TopName == "ShopScreen" && InputController.canInput, 5f);
+			Host.Tap("ShopScreen/ShopContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "PowerPurchase" && InputController.canInput, 5f);
+			Assert.True(GameObject.Find("PowerPurchase/Content/PowerContainer/Content_07").activeSelf);
+			Assert.Equal("35", GameObject.Find("PowerPurchase/Content/btn-buy/Reward-Panel/Text").GetComponent<Text>().text);
+
+			Host.Tap("PowerPurchase/Content/btn-buy");
+			Host.RunUntil(() => Host.TopName == "LevelTournament_5_Boost", 5f);
+			Assert.Equal(3, UserProfile.instance.GetPowerCount(7));
+			Assert.Equal(65, UserProfile.CurrencyBalance);
+		}
+	}
+}

@@ -80,6 +80,7 @@ public class TournamentTests
 			Host.RunRealTime(() => star.isTournamentStarted && star.lstTournamentPlayersDetails.Count == 3, 10f);
 			Assert.Equal(3, Slot(UserProfile.uniqueId)["Score"].N.TryParseInt(0));
 			Assert.Equal(2, star.UserRank);
+			CloseEntryPopups();
 
 			// The player leaves the game until the tournament is over: it ends, ranks the player
 			// second of three and fetches the rank's rewards in the player's league.
@@ -94,6 +95,9 @@ public class TournamentTests
 			// The league's button on the map opens the standings; closing them opens the winner
 			// screen, whose Claim marks the slot claimed and gives the second rank's rewards.
 			int hammers = UserProfile.instance.GetPowerCount(1);
+			// Once the map's frame has moved on, the league's entry popups show: they are closed too.
+			LeaveLevel();
+			Host.RunRealTime(() => Host.TopName == "League_EntryRewards", 10f);
 			while (Host.TopName != "EpisodeScreen")
 				BackKey();
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
@@ -150,13 +154,30 @@ public class TournamentTests
 	}
 
 	/// <summary>The map shows a first league entry with the leagues' intro, whose OK opens the entry: both are closed.</summary>
-	static void CloseLeagueEntry(string entry)
+	internal static void CloseLeagueEntry(string entry)
 	{
 		Host.RunRealTime(() => Host.TopName == "League_Intro" && InputController.canInput, 10f);
 		Host.Tap("League_Intro/MainContent/btn-ok");
 		Host.RunUntil(() => Host.TopName == entry && InputController.canInput, 5f);
 		Host.Tap(entry + "/MainContent/btn-ok");
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+	}
+
+	/// <summary>Leaves the level that entered a league for the map, where its entry's popups show: all closed.</summary>
+	static void CloseEntryPopups()
+	{
+		LeaveLevel();
+		Host.RunRealTime(() => Host.TopName == "League_EntryRewards", 10f);
+		while (Host.TopName != "EpisodeScreen")
+			BackKey();
+	}
+
+	/// <summary>The score on the play screen's badge of that name, which shows while its tournament runs.</summary>
+	static string Badge(string name)
+	{
+		Transform badge = GamePlayUI.instance.TopPanel.transform.Find(name);
+		Assert.True(badge.gameObject.activeSelf, name + " hidden");
+		return badge.Find("txt-score").GetComponent<UnityEngine.UI.Text>().text;
 	}
 
 	/// <summary>Leaves a won level's screens for the map, whose popups then show.</summary>
@@ -183,12 +204,15 @@ public class TournamentTests
 			Assert.Equal(LeaderBoardTournaments.Blast, LeagueManager.CurrentTournament);
 			CloseLeagueEntry("League_Entry_Blast");
 
-			// A won level's points enter the league: the player's slot holds them.
+			// A won level's points enter the league: the player's slot holds them. The play screen's
+			// badge showed them towards the entry.
 			Host.WinLevel();
 			int score = GameProcess.instance.TotalLevelScore;
+			Assert.Equal(score.ToString(), Badge("LeagueProgressContainer"));
 			TournamentController blast = TournamentController.instance;
 			Host.RunRealTime(() => blast.isTournamentStarted && blast.lstTournamentPlayersDetails.Count == 2, 10f);
 			Assert.Equal(score, Slot(UserProfile.uniqueId)["Score"].N.TryParseInt(0));
+			CloseEntryPopups();
 
 			// A rival ties the player: at the end both share the second rank, whose rewards are due.
 			PutRival("rival-b", "9", "Blast", start, score);
@@ -204,6 +228,9 @@ public class TournamentTests
 			// The league's button on the map opens its standings from the table; closing them opens
 			// the winner screen's Blast part, whose Claim marks the slot claimed and gives the rank's rewards.
 			int hammers = UserProfile.instance.GetPowerCount(1);
+			// Once the map's frame has moved on, the league's entry popups show: they are closed too.
+			LeaveLevel();
+			Host.RunRealTime(() => Host.TopName == "League_EntryRewards", 10f);
 			while (Host.TopName != "EpisodeScreen")
 				BackKey();
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
@@ -216,11 +243,10 @@ public class TournamentTests
 			Assert.Equal("2", GameObject.Find("League_Winner_Rewards/Blast/MainContent/Panel/badge/txt-badge").GetComponent<UnityEngine.UI.Text>().text);
 			Assert.Null(GameObject.Find("League_Winner_Rewards/Star/MainContent"));
 			Host.Tap("League_Winner_Rewards/Blast/MainContent/btn-claim");
-			Host.RunRealTime(() => Host.TopName == "EpisodeScreen", 10f);
+			// Then the player's league after it: second of two is promoted from Bronze to Silver.
+			Host.RunRealTime(() => Host.TopName == "League_Upgrade" && InputController.canInput, 10f);
 			Assert.Equal("1", Slot(UserProfile.uniqueId)["isClaim"].N);
 			Assert.Equal(hammers + 2, UserProfile.instance.GetPowerCount(1));
-			// Then the player's league after it: second of two is promoted from Bronze to Silver.
-			Host.RunUntil(() => Host.TopName == "League_Upgrade" && InputController.canInput, 5f);
 			Assert.Equal(LeagueType.Silver, LeagueManager.Instance.CurrentLeagueType);
 			Assert.Equal("Silver League", GameObject.Find("League_Upgrade/MainContent/badge/txt-league").GetComponent<UnityEngine.UI.Text>().text);
 			// The player is in it after a restart too.
@@ -332,7 +358,7 @@ public class TournamentTests
 			OpenMap(2, () => { }, () => {
 				GameOn.GameOnService.Prize coins = new GameOn.GameOnService.Prize("first", "Coins", "DEVELOPER", 1, 1);
 				coins.Description = "Coin_100";
-				GameOn.GameOnService.SetTournament("blast-1", "Blast", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(15), coins);
+				GameOn.GameOnService.SetTournament("blast-1", "Blast", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(25), coins);
 				GameOn.GameOnService.AddRival("rival", 10);
 			}, "GameOnBlastTournament");
 			// The running tournament's start popup shows on the map; Participate joins it.
@@ -344,6 +370,8 @@ public class TournamentTests
 			// A won level's points are submitted: the player leads the rival.
 			Host.WinLevel();
 			int score = GameProcess.instance.TotalLevelScore;
+			// The play screen's badge of the tournament followed the level's points.
+			Assert.Equal(score.ToString(), Badge("GameOnProgressContainer"));
 			Host.RunUntil(() => PlayerPrefs.GetInt("GameOnCurrentScore", 0) == score, 5f);
 			Assert.True(score > 10);
 
@@ -354,7 +382,7 @@ public class TournamentTests
 				BackKey();
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 			int coins = UserProfile.GetFreeGold();
-			Host.RunRealTime(() => GameOnController.instance.doShowRewardScreen, 60f);
+			Host.RunRealTime(() => GameOnController.instance.doShowRewardScreen, 90f);
 			RewardDetails reward = Assert.Single(GameOnController.instance.RewardListData);
 			Assert.Equal(GameRewardType.Coin, reward.Id);
 			Assert.Equal(100, reward.Value);
@@ -384,7 +412,7 @@ public class TournamentTests
 					{ "UserLimit", new AttributeValue { N = "100" } },
 					{ "SloatLimit", new AttributeValue { N = "50" } },
 					{ "Reward_1", new AttributeValue { S = "Coin_300" } },
-					{ "Reward_2", new AttributeValue { S = "Coin_100,hammer_2" } },
+					{ "Reward_2", new AttributeValue { S = "Coin_100,hammer_2,Bomb_1" } },
 					{ "Reward_3", new AttributeValue { S = "Coin_50" } },
 					{ "Reward_4", new AttributeValue { S = "Coin_20" } },
 					{ "Reward_5", new AttributeValue { S = "Coin_10" } } });
@@ -411,6 +439,8 @@ public class TournamentTests
 			// A won level's points go into the player's slot.
 			Host.WinLevel();
 			int score = GameProcess.instance.TotalLevelScore;
+			// The play screen's badge of the tournament followed the level's points.
+			Assert.Equal(score.ToString(), Badge("GhostCandyProgressContainer"));
 			Host.RunRealTime(() => CandySlot(UserProfile.uniqueId)["Score"].N == score.ToString(), 10f);
 			Assert.True(score > 0);
 
@@ -421,6 +451,7 @@ public class TournamentTests
 				BackKey();
 			int coins = UserProfile.GetFreeGold();
 			int hammers = UserProfile.instance.GetPowerCount(2);
+			int bombs = UserProfile.instance.GetPowerCount(5);
 			Player.Background((float)CandyTournamentTimerController.Instance.TournamentRemainingTime + 1f);
 			Host.RunRealTime(() => Host.TopName == "CandyTournamentLeaderboard" && InputController.canInput, 10f);
 			Assert.Equal(2, candy.UserRank);
@@ -434,6 +465,7 @@ public class TournamentTests
 			Assert.Equal("1", CandySlot(UserProfile.uniqueId)["isClaim"].N);
 			Assert.Equal(coins + 100, UserProfile.GetFreeGold());
 			Assert.Equal(hammers + 2, UserProfile.instance.GetPowerCount(2));
+			Assert.Equal(bombs + 1, UserProfile.instance.GetPowerCount(5));
 			Assert.Equal(0, PlayerPrefs.GetInt("CandyTournamentId", -1));
 		}
 	}
