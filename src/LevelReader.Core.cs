@@ -111,9 +111,6 @@ public partial class LevelReader : MonoBehaviour
 			gp.orderNo = IntList (root.Element ("Orders").Element ("No"));
 			gp.orderCounts = IntList (root.Element ("Orders").Element ("Counts"));
 		}
-		// The boss (objective 8 or 10) is beaten by BossHealth hits.
-		if (gp.objectives [8] || gp.objectives [10])
-			gp.totalBoss = IntValue (root, "BossHealth", 1);
 		gp.targetScore = IntValue (root, "TargetScore", 0);
 		gp.starScores = IntList (root.Element ("Stars")).ToArray ();
 		if (gp.starScores.Length == 0 && gp.targetScore > 0)

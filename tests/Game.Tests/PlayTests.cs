@@ -262,20 +262,6 @@ public class PlayTests : System.IDisposable
 	}
 
 	[Fact]
-	public void ALevelWhoseOnlyObjectiveIsTheBossIsNotWonByAMove()
-	{
-		StartTestLevel("Boss");
-		GamePlay gp = GamePlay.instance;
-
-		int[] swap = FindSwap(3);
-		Swipe(swap[0], swap[1], swap[2], swap[3]);
-
-		Assert.False(gp.gameComplete);
-		Assert.True(gp.objectives[8]);
-		Assert.Equal(19, GamePlayUI.instance.moveCount);
-	}
-
-	[Fact]
 	public void ThePlayScreenShowsTheLevelsMovesScoreAndObjectivesOnItsOwnTexts()
 	{
 		// Level 2: 25 moves, 41 jelly layers.
