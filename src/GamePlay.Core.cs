@@ -500,22 +500,34 @@ public partial class GamePlay : MonoBehaviour
 	#region In-game powers
 	/// <summary>The in-game power (1-6, 11) chosen on the power panel and waiting for its cell; 0 when none.</summary>
 	public int chosenPower;
+	// The swap power's first cell, until the second is tapped.
+	BlockManager swapPowerCell;
 
-	/// <summary>A tap on the board while a chosen power waits: the power is used on that cell.</summary>
+	/// <summary>
+	/// A tap on the board while a chosen power waits: the power is used on that cell; the swap
+	/// power (3), as its lesson teaches, takes a first cell and then the one to swap it with.
+	/// </summary>
 	void OnBoardTap (Vector2 pos)
 	{
 		if (chosenPower == 0 || !InputController.canInput || gameOver || gameComplete)
 			return;
 		BlockManager cell = GetBlockAtScreenPoint (pos);
-		if (cell != null && cell._Candy != null && cell.IsCandyBlock)
-			StartCoroutine (UseChosenPower (cell));
+		if (cell == null || cell._Candy == null || !cell.IsCandyBlock || cell == swapPowerCell)
+			return;
+		if (chosenPower == 3 && swapPowerCell == null) {
+			swapPowerCell = cell;
+			if (helpSwapPowerStage == 2)
+				GetComponent<HelpSwapPower> ().Invoke ("secondHandCall", 0f);
+			return;
+		}
+		StartCoroutine (UseChosenPower (cell));
 	}
 
 	/// <summary>
 	/// Uses the chosen power on a cell, as startTapToGeneratePowerAnim marked the candies it takes:
-	/// 1 makes the candy a striped one, 6 a plus power, 3 blasts the cells around it, any other
-	/// takes the candy off. The power leaves the player's stock and its count on the panel goes
-	/// down; the board refills and matches without taking a move.
+	/// 1 makes the candy a striped one, 6 a plus power, 3 swaps it with the first cell tapped, any
+	/// other takes the candy off. The power leaves the player's stock and its count on the panel
+	/// goes down; the board refills and matches without taking a move.
 	/// </summary>
 	IEnumerator UseChosenPower (BlockManager cell)
 	{
@@ -527,8 +539,15 @@ public partial class GamePlay : MonoBehaviour
 		StartCoroutine (endTapToGeneratePowerAnim ());
 		if (power == 1 || power == 6) {
 			yield return StartCoroutine (AddPowerEffectToCandy (cell, power == 1 ? UnityEngine.Random.Range (1, 3) : 5, false, false));
+		} else if (power == 3) {
+			BlockManager first = swapPowerCell;
+			swapPowerCell = null;
+			yield return StartCoroutine (SwipeThisCandys (first, cell, false, false));
+			affectedBlock.Add (first);
+			affectedBlock.Add (cell);
+			yield return StartCoroutine (CheckAllAffectedColumns (false));
 		} else {
-			addToMatchedBlock (power == 3 ? GetSquareMatrix (cell, 3, true, false) : new List<BlockManager> { cell }, false);
+			addToMatchedBlock (new List<BlockManager> { cell }, false);
 			yield return StartCoroutine (UpdateMatchBlocks ());
 			yield return StartCoroutine (CheckAllAffectedColumns (false));
 		}

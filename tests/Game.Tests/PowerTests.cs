@@ -61,6 +61,25 @@ public class PowerTests : System.IDisposable
 	}
 
 	[Fact]
+	public void TheSwapPowerSwapsTheFirstCandyTappedWithTheSecond()
+	{
+		PlayWithPowers(3, 1);
+		BlockManager first = GamePlay.instance._BlockList[1][2], second = GamePlay.instance._BlockList[5][3];
+		GameObject firstCandy = first._Candy, secondCandy = second._Candy;
+
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-3");
+		TapCell(first);
+		Player.Step(0.5f);
+		Assert.Same(firstCandy, first._Candy);
+		bool swapped = false;
+		TapCell(second);
+		Host.RunUntil(() => (swapped |= first._Candy == secondCandy && second._Candy == firstCandy) && !GamePlayUI.instance.isPowerInUse && InputController.canInput, 10f);
+
+		Assert.Equal(0, UserProfile.instance.GetPowerCount(3));
+		Assert.Equal("0", CountText(3));
+	}
+
+	[Fact]
 	public void APowerWithNoneLeftOpensItsOfferAndTheOfferSellsIt()
 	{
 		PlayWithPowers(5, 0);
