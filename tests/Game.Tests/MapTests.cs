@@ -322,4 +322,41 @@ public class MapTests
 			Host.RunUntil(() => Host.TopName == "BoostScreen", 5f);
 		}
 	}
+
+	[Fact]
+	public void AWonEpisodeWithANextOneItsBoxClaimedOpensTheNextEpisodeWhichTheMapThenShows()
+	{
+		// The back end holds the second episode's pack and counts its levels.
+		System.Environment.SetEnvironmentVariable("GAME_S3_FOLDER", System.IO.Path.Combine(System.AppContext.BaseDirectory, "S3"));
+		try
+		{
+			using (PhpServer server = new PhpServer())
+			{
+				Host.OpenMap(20, () => LocalTables.Put("icecreame_paradise_episodeupdate", new Dictionary<string, AttributeValue> {
+					{ "AppVersion", new AttributeValue { S = UserProfile.GameVersion } },
+					{ "Platform", new AttributeValue { S = "Google" } },
+					{ "TotalLevels", new AttributeValue { N = "40" } } }));
+				Host.RunRealTime(() => UserProfile.TotalLevels == 40, 30f);
+				Host.WinLevel();
+				NextToTheMap();
+				Host.RunUntil(() => Host.TopName == "EpisodeCompleteReward" && InputController.canInput, 15f);
+				Host.RunUntil(() => GameObject.Find("EpisodeCompleteReward/MegaBonus-Content/MainContent/reward-Panel/panel-1/MegaBonus-9") != null, 5f);
+				Host.Tap("EpisodeCompleteReward/MegaBonus-Content/MainContent/Reward0/BgObject/Bottom-Panel/btn-claim");
+				Host.RunUntil(() => Host.TopName == "EpisodeUnlockPopup", 5f);
+				Host.RunUntil(() => GameObject.Find("EpisodeUnlockPopup/MainContent/Top-Panel/Image-Header/Text").GetComponent<Text>().text == "Unlocked Frosty Hills", 3f);
+
+				Host.RunUntil(() => InputController.canInput, 5f);
+				Host.Tap("EpisodeUnlockPopup/MainContent/btn-close");
+				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+				Assert.Equal(2, EpisodeScreenManager.instance.EpisodeData._currentEpisodeNumber);
+				// Its first level is open, the next locked.
+				Host.RunUntil(() => MapLevel("Level-2/disable").gameObject.activeSelf, 3f);
+				Assert.True(MapLevel("Level-1/enable").gameObject.activeSelf);
+			}
+		}
+		finally
+		{
+			System.Environment.SetEnvironmentVariable("GAME_S3_FOLDER", null);
+		}
+	}
 }
