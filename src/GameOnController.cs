@@ -368,6 +368,7 @@ public class GameOnController : Singleton<GameOnController>
 	{
 		yield return OpenSession();
 		bool answered = false;
+		DateTime asked = DateTime.UtcNow;
 		yield return Call(GameOnService.GetAwardedPrizes, (r) => {
 			if (r.IsError)
 				return;
@@ -376,7 +377,7 @@ public class GameOnController : Singleton<GameOnController>
 			awardedPricesList = list != null ? list.ToObject<List<AwardedPrizes>>().FindAll(p => p.status != "CLAIMED") : new List<AwardedPrizes>();
 		});
 		// Prizes are settled by the service at the end time; an early answer is asked again a second later.
-		if (answered && awardedPricesList.Count == 0 && DateTime.UtcNow < tournamentEnd)
+		if (answered && awardedPricesList.Count == 0 && asked <= tournamentEnd)
 		{
 			yield return new WaitForSeconds(1f);
 			StartCoroutine(GetAwardedPrizes());

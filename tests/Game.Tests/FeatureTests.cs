@@ -36,7 +36,7 @@ public class FeatureTests : IDisposable
 		Swipe(FindSwap(line => line.All(b => b._RowID < 6)));
 		Assert.Equal("0", far.transform.GetChild(0).GetComponent<TextMesh>().text);
 		Assert.True(gp.gameOver);
-		Host.RunUntil(() => Host.TopName == "Rescue", 10f);
+		Host.RunUntil(() => Host.TopName == "RescueScreen", 10f);
 	}
 
 	[Fact]
@@ -127,21 +127,20 @@ public class FeatureTests : IDisposable
 	}
 
 	[Fact]
-	public void LayeredCoversBesideALineLoseALayerAndCountWhenClearedToTheWin()
+	public void ALayeredCoverBesideALineLosesALayerAndCountsWhenClearedToTheWin()
 	{
-		// Level 121: one-layer covers (15) at row 5 columns 1 and 3, a two-layer cover (16) at column 2; the order is 3.
+		// Level 121, as its lesson: a two-layer cover (16) at row 2 column 3; the order is 1.
 		StartLevel(121);
 		GamePlay gp = GamePlay.instance;
-		BlockManager two = gp._BlockList[5][2];
+		BlockManager cover = gp._BlockList[2][3];
 
-		Swipe(new[] { 3, 2, 1, 0 });
-		Assert.Equal(2, gp.sixLayerCounter);
-		Assert.Equal(15, two._BlockType);
-		Assert.Equal("1", gp.sixLayerTxt.text);
+		Swipe(new[] { 2, 4, -1, 0 });
+		Assert.Equal(15, cover._BlockType);
+		Assert.Equal(0, gp.sixLayerCounter);
 
-		Swipe(FindSwap(line => line.Any(b => b._AdjacentBlocks.Contains(two))));
-		Assert.Equal(3, gp.sixLayerCounter);
-		Assert.True(two.IsCandyBlock);
+		Swipe(FindSwap(line => line.Any(b => b._AdjacentBlocks.Contains(cover))));
+		Assert.Equal(1, gp.sixLayerCounter);
+		Assert.True(cover.IsCandyBlock);
 		Assert.True(gp.gameComplete);
 	}
 
@@ -161,6 +160,65 @@ public class FeatureTests : IDisposable
 			Swipe(FindSwap(line => Colour(line[0]) == 1));
 		Assert.Equal(0, gp.totalBoss);
 		Assert.False(gp.objectives[8]);
+		Assert.True(gp.gameComplete);
+	}
+
+	[Fact]
+	public void SnowBesideALineCracksLayerByLayerAndItsLastLayerFreesTheCandyUnderIt()
+	{
+		// Level 83: two-layer snow (21) over candies at row 5 columns 1 to 3.
+		StartLevel(83);
+		GamePlay gp = GamePlay.instance;
+		BlockManager middle = gp._BlockList[5][2];
+		GameObject candy = middle._Candy;
+		SnowObjectInfo snow = middle._Block.Find("root/SnowObject").GetComponent<SnowObjectInfo>();
+		Assert.Equal(21, middle._BlockType);
+
+		Swipe(new[] { 3, 2, 1, 0 });
+		Assert.Equal(1, snow.curruntLayer);
+		Assert.True(snow.transform.Find("crack").gameObject.activeSelf);
+		Assert.Same(candy, middle._Candy);
+
+		Swipe(FindSwap(line => line.Any(b => b._AdjacentBlocks.Contains(middle))));
+		Assert.True(middle.IsCandyBlock);
+		Assert.True(snow == null);
+		Assert.NotNull(middle._Candy);
+	}
+
+	[Fact]
+	public void TheYetiAttacksOnAMoveThatMissesItAndGreenLinesBeatIt()
+	{
+		// Level 501: green candies hit the yeti, 6 hits beat it; unhit, it turns a candy into licorice each move.
+		StartLevel(501);
+		GamePlay gp = GamePlay.instance;
+
+		Swipe(FindSwap(line => Colour(line[0]) != 2));
+		Host.RunUntil(() => gp._BlockList.SelectMany(r => r).Any(b => b._Candy != null && b._Candy.tag == "8"), 5f);
+
+		for (int i = 0; i < 15 && !gp.gameComplete && !gp.gameOver; i++)
+			Swipe(FindSwap(line => Colour(line[0]) == 2) ?? FindSwap(line => true));
+		Assert.Equal(0, gp.totalBoss);
+		Assert.False(gp.objectives[10]);
+		Assert.True(gp.gameComplete);
+	}
+
+	[Fact]
+	public void APartyPackCountsTheLinesBesideItAndOpensIntoAPowerForItsOrder()
+	{
+		// Level 51: a party pack taking two hits at row 5 column 2; the order is the pack opened.
+		StartLevel(51);
+		GamePlay gp = GamePlay.instance;
+		GameObject pack = gp._BlockList[5][2]._Candy;
+		Assert.Equal("25", pack.tag);
+
+		Swipe(new[] { 3, 2, 1, 0 });
+		Assert.Equal("1", pack.transform.Find("main").GetComponent<EasyFontTextMesh>().text);
+		Assert.Equal(0, gp.partypackObjCounter);
+
+		BlockManager cell = gp.GetBlockFromCandy(pack);
+		Swipe(FindSwap(line => line.Any(b => b._AdjacentBlocks.Contains(cell))));
+		Assert.Equal(1, gp.partypackObjCounter);
+		Assert.DoesNotContain(pack, gp.partypackContainer);
 		Assert.True(gp.gameComplete);
 	}
 

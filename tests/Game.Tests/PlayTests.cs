@@ -242,7 +242,7 @@ public class PlayTests : System.IDisposable
 		Assert.InRange(GamePlay.instance.timeCounter, seconds - 9, seconds - 7);
 		Assert.Equal(GamePlay.instance.timeCounter.ToString(), GamePlayUI.instance.txtMoves.text);
 
-		Host.RunUntil(() => Host.TopName == "Rescue", seconds);
+		Host.RunUntil(() => Host.TopName == "RescueScreen", seconds);
 		Assert.Equal(0, GamePlay.instance.timeCounter);
 		Assert.True(GamePlay.instance.gameOver);
 	}
@@ -273,6 +273,27 @@ public class PlayTests : System.IDisposable
 		Assert.False(gp.gameComplete);
 		Assert.True(gp.objectives[8]);
 		Assert.Equal(19, GamePlayUI.instance.moveCount);
+	}
+
+	[Fact]
+	public void ThePlayScreenShowsTheLevelsMovesScoreAndObjectivesOnItsOwnTexts()
+	{
+		// Level 2: 25 moves, 41 jelly layers.
+		StartLevelFromMap(2);
+		System.Func<string, string> text = path => GameObject.Find("GamePlay/" + path).GetComponent<UnityEngine.UI.Text>().text;
+		Assert.Equal("25", text("Top-Panel/Cart/Moves-Panel/txt-Moves"));
+		Assert.Equal("2", text("Level-No-Container/level-name-bg-P/txt-level-no"));
+		Assert.Equal("41", text("Top-Panel/Objective-Root/ObjectiveContainer/ObjJelly/txt-Count"));
+		Assert.Null(GameObject.Find("GamePlay/Top-Panel/Objective-Root/ObjectiveContainer/ObjStone"));
+
+		int[] swap = FindSwap(3, line => line.Any(b => b._BlockType == 42 || b._BlockType == 43));
+		Swipe(swap[0], swap[1], swap[2], swap[3]);
+
+		GamePlay gp = GamePlay.instance;
+		Assert.Equal("24", text("Top-Panel/Cart/Moves-Panel/txt-Moves"));
+		Assert.Equal(gp.levelScore.ToString("##,#", System.Globalization.CultureInfo.InvariantCulture), text("Level-No-Container/level-name-bg-P/txt-Score"));
+		Assert.Equal(gp.jellyCounter.ToString(), text("Top-Panel/Objective-Root/ObjectiveContainer/ObjJelly/txt-Count"));
+		Assert.True(gp.jellyCounter < 41);
 	}
 
 	static bool IsSingleStone(BlockManager b)
@@ -325,9 +346,16 @@ public class PlayTests : System.IDisposable
 
 	/// <summary>
 	/// Plays a level written for a test (Levels/&lt;name&gt;.xml here) from the map as the game's
-	/// level 5, in a copy of the game's Resources.
+	/// level 5, in place of the shipped one in a copy of the game's Resources.
 	/// </summary>
 	internal static void StartTestLevel(string name)
+	{
+		CopyResourcesWithTestLevel(name, 5);
+		StartLevelFromMap(5);
+	}
+
+	/// <summary>The game's Resources in a copy whose levels 5 up to the given one are the test level.</summary>
+	internal static void CopyResourcesWithTestLevel(string name, int upTo)
 	{
 		string root = Host.NewDataFolder();
 		foreach (string file in System.IO.Directory.GetFiles(Resources.Root, "*", System.IO.SearchOption.AllDirectories))
@@ -336,9 +364,9 @@ public class PlayTests : System.IDisposable
 			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(copy));
 			System.IO.File.Copy(file, copy);
 		}
-		System.IO.File.Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Levels", name + ".xml"), System.IO.Path.Combine(root, "Xmls", "Levels", "Level-5.xml"));
+		for (int n = 5; n <= upTo; n++)
+			System.IO.File.Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Levels", name + ".xml"), System.IO.Path.Combine(root, "Xmls", "Levels", "Level-" + n + ".xml"), true);
 		Resources.Root = root;
-		StartLevelFromMap(5);
 	}
 
 	static void Settle()

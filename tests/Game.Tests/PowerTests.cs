@@ -1,0 +1,124 @@
+using System.Linq;
+using LannoLin.Controllers;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The in-game powers of the play screen's power panel.</summary>
+public class PowerTests : System.IDisposable
+{
+	public void Dispose()
+	{
+		Resources.Root = null;
+	}
+
+	static string CountText(int power)
+	{
+		return GameObject.Find("GamePlay/Power-Panel-Bottom/Power-" + power + "/count-button/txt-count").GetComponent<Text>().text;
+	}
+
+	/// <summary>A player with this many of a power, and lessons off, plays level 3 from the map.</summary>
+	static void PlayWithPowers(int power, int count)
+	{
+		Host.OpenMap(3, () =>
+		{
+			Constants.showHelp = false;
+			UserProfile.instance.SetPowerCount(power, count);
+			UserProfile.ResetCurrency(100, false);
+		});
+		Random.InitState(3);
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && InputController.canInput && !GamePlay.instance.isAutoMatchOn, 20f);
+	}
+
+	static void TapCell(BlockManager cell)
+	{
+		Vector3 at = GameProcess.instance.boardCam.WorldToScreenPoint(cell._Block.position);
+		Input.HostTap(new Vector2(at.x, at.y));
+	}
+
+	[Fact]
+	public void APowerFromThePanelIsUsedOnTheTappedCellTakenFromStockAndItsCountShown()
+	{
+		PlayWithPowers(2, 2);
+		Assert.Equal("2", CountText(2));
+		int moves = GamePlayUI.instance.moveCount;
+		BlockManager cell = GamePlay.instance._BlockList[4][4];
+		GameObject candy = cell._Candy;
+
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-2");
+		Assert.True(GamePlayUI.instance.isPowerInUse);
+		bool emptied = false;
+		TapCell(cell);
+		Host.RunUntil(() => (emptied |= cell._Candy != candy) && !GamePlayUI.instance.isPowerInUse && InputController.canInput, 10f);
+
+		Assert.Equal(1, UserProfile.instance.GetPowerCount(2));
+		Assert.Equal("1", CountText(2));
+		Assert.Equal(moves, GamePlayUI.instance.moveCount);
+		Assert.NotNull(cell._Candy);
+	}
+
+	[Fact]
+	public void APowerWithNoneLeftOpensItsOfferAndTheOfferSellsIt()
+	{
+		PlayWithPowers(5, 0);
+
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-5");
+		Host.RunUntil(() => Host.TopName == "PowerPurchase_Gameplay" && InputController.canInput, 3f);
+		Assert.False(GamePlayUI.instance.isPowerInUse);
+		Assert.Equal(5, StackManager.instance.PeekScreen().GetComponent<PowerPurchase_Gameplay>().Power_Id);
+
+		Host.Tap("PowerPurchase_Gameplay/Content/PowerContainer/layer-1/btn-buy");
+		Host.RunUntil(() => Host.TopName == "GamePlay", 3f);
+		Assert.Equal(3, UserProfile.instance.GetPowerCount(5));
+		Assert.Equal("3", CountText(5));
+	}
+
+	[Fact]
+	public void ThePowerLessonMovesOnAsItsPowerIsUsedThenTheChosenBoosterIsPlacedAndPlayGoesOn()
+	{
+		// Level 10 teaches power 1 on the cell at row 3, column 3; booster 10 (a wrapped and a
+		// striped candy side by side) is chosen before it and waits for the lesson's end.
+		PlayTests.CopyResourcesWithTestLevel("Square", 10);
+		Host.OpenMap(10, () =>
+		{
+			UserProfile.instance.SetPowerCount(1, 1);
+			PlayerPrefs.SetInt("Power_10_Status", 1);
+			UserProfile.instance.SetPowerCount(10, 1);
+		});
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/powerContainer/power-10");
+		Host.RunUntil(() => InputController.canInput, 2f);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GamePlay.instance.helpCountPowerStage == 1 && InputController.canInput, 20f);
+		Player.Step(1.5f);
+		GamePlay gp = GamePlay.instance;
+
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-1");
+		Assert.Equal(2, gp.helpCountPowerStage);
+		// The lesson's next step points at the cell.
+		Player.Step(1.5f);
+		BlockManager cell = gp._BlockList[3][3];
+		TapCell(cell);
+		Host.RunUntil(() => gp.GetComponents<HelpCountPower>().Length == 0, 10f);
+
+		Assert.Equal(0, gp.helpCountPowerStage);
+		Assert.Equal(0, UserProfile.instance.GetPowerCount(1));
+		Assert.True(cell._Candy.tag == "1" || cell._Candy.tag == "2");
+
+		// The booster's candies are placed; swapping them is the next move.
+		System.Func<BlockManager, bool> isStriped = b => b != null && b._Candy != null && (b._Candy.tag == "1" || b._Candy.tag == "2");
+		System.Func<BlockManager> placed = () => gp._BlockList.SelectMany(row => row).FirstOrDefault(b => b._Candy != null && b._Candy.tag == "3" && b._AdjacentBlocks.Any(isStriped));
+		Host.RunUntil(() => placed() != null && InputController.canInput && DataBaseManager.allowTouch, 10f);
+		BlockManager wrapped = placed();
+		BlockManager striped = wrapped._AdjacentBlocks.First(isStriped);
+		int moves = GamePlayUI.instance.moveCount;
+		Vector3 from = GameProcess.instance.boardCam.WorldToScreenPoint(wrapped._Block.position);
+		Vector3 to = GameProcess.instance.boardCam.WorldToScreenPoint(striped._Block.position);
+		Input.HostSwipe(new Vector2(from.x, from.y), new Vector2(to.x - from.x, to.y - from.y));
+		Host.RunUntil(() => GamePlayUI.instance.moveCount == moves - 1, 10f);
+	}
+}
