@@ -418,8 +418,17 @@ public class EpisodeScreenManager : MonoBehaviour
 			int levelNo = ExtentionMenthods.TryParseInt(level.name.Replace("Level-", string.Empty), 0);
 			foreach (Transform child in level)
 			{
-				if (child.name == "giftbox")
-					child.gameObject.SetActive(show && levelNo >= UserProfile.LastUnlokedLevel);
+				if (child.name != "giftbox")
+					continue;
+				// The gift event's boxes lie on its levels still to be won, each with its button ("Gift-<level>").
+				bool box = show && levelNo >= UserProfile.LastUnlokedLevel && LevelGiftEventController.Instance.GiftEventLevels.Split(',').Contains(levelNo.ToString());
+				child.gameObject.SetActive(box);
+				if (box && child.childCount == 0)
+				{
+					GameObject button = StackManager.instance.SpawnPrefabFromResources("LevelGiftButton", true);
+					button.transform.SetParent(child, false);
+					button.name = "Gift-" + levelNo;
+				}
 			}
 		}
 	}

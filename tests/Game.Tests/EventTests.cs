@@ -93,6 +93,17 @@ public class EventTests
 			Host.Tap("LevelGiftEventStart/MainContent/btn-ok");
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 
+			// The boxes lie on their levels of the map: the first one's shows what it holds, and the
+			// tap is counted on the server.
+			Assert.Null(GameObject.Find("EpisodeScreen/EpisodeZoom/Container/Level-15/giftbox/Gift-15"));
+			Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-16/giftbox/Gift-16");
+			Host.RunUntil(() => Host.TopName == "LevelGiftEventScreen" && InputController.canInput, 5f);
+			Assert.True(GameObject.Find("LevelGiftEventScreen/MainContent/Box-1/Giftbox").activeSelf);
+			Assert.True(GameObject.Find("LevelGiftEventScreen/MainContent/Rewards/hammer").activeSelf);
+			Host.RunRealTime(() => Counter(GiftTable, "ButtonClicks") == 1, 5f);
+			Host.Tap("LevelGiftEventScreen/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
 			// Winning the first box's level opens the wood box on the map: its two hammers are given.
 			int hammers = UserProfile.instance.GetPowerCount(2);
 			WinLevel();
