@@ -145,6 +145,9 @@ public class TournamentTests
 			GameObject.Find("StarTournamentSetName/MainContent/input-name").GetComponent<UnityEngine.UI.InputField>().text = "Ann";
 			Host.Tap("StarTournamentSetName/MainContent/btn-send");
 			Host.RunRealTime(() => Host.TopName == "EpisodeScreen" && Slot(UserProfile.uniqueId)["UserName"].S == "Ann", 10f);
+			// The league's button on the map counts its tournament down.
+			Player.Step(1f);
+			Assert.StartsWith("02:5", GameObject.Find("EpisodeScreen/left-side-panel/btn-startournament/txt-timer").GetComponent<UnityEngine.UI.Text>().text);
 			// The running league is kept in a static, which the next boot in this process keeps.
 			StarTournamentController.Instance.ResetTournamentData();
 		}
@@ -274,6 +277,7 @@ public class TournamentTests
 			Host.Tap("League_EntryRewards/MainContent/btn-ok");
 			Host.RunRealTime(() => Host.TopName == "TournamentStartScreen" && InputController.canInput, 10f);
 			Assert.True(TournamentController.instance.isTournamentStarted);
+			Assert.StartsWith("02:5", GameObject.Find("EpisodeScreen/left-side-panel/btn-tournament/txt-timer").GetComponent<UnityEngine.UI.Text>().text);
 			Host.Tap("TournamentStartScreen/MainContent/btn-close");
 			Host.RunUntil(() => Host.TopName == "League_Upgrade" && InputController.canInput, 5f);
 			Host.Tap("League_Upgrade/MainContent/btn-ok");
