@@ -356,10 +356,15 @@ public class TournamentTests
 			OpenMap(2, () => { }, () => {
 				GameOn.GameOnService.Prize coins = new GameOn.GameOnService.Prize("first", "Coins", "DEVELOPER", 1, 1);
 				coins.Description = "Coin_100";
-				GameOn.GameOnService.SetTournament("blast-1", "Blast", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(25), coins);
+				GameOn.GameOnService.SetTournament("blast-1", "Blast", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(15), coins);
 				GameOn.GameOnService.AddRival("rival", 10);
 			}, "GameOnBlastTournament");
-			// The running tournament's start popup shows on the map; Participate joins it.
+			// The running tournament's start popup shows on the map; its info tells how it works,
+			// and Participate joins it.
+			Host.Tap("GameOnBlastTournament/MainContent/btn-info");
+			Host.RunUntil(() => Host.TopName == "GameOnInfoScreen" && InputController.canInput, 5f);
+			Host.Tap("GameOnInfoScreen/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "GameOnBlastTournament" && InputController.canInput, 5f);
 			Host.Tap("GameOnBlastTournament/MainContent/btn-participate");
 			Host.RunUntil(() => GameOnController.instance.isGameOnTournamentRunning, 5f);
 			while (Host.TopName != "EpisodeScreen")
