@@ -946,6 +946,9 @@ public partial class DataBaseManager : MonoBehaviour
 			if (!giftEventRestored)
 				gift.InitLevelGiftEvent();
 			giftEventRestored = true;
+			// Its boxes lie on the map's levels while it runs.
+			if (EpisodeScreenManager.instance != null && !gift.doShowStartScreen)
+				EpisodeScreenManager.instance.SetLevelGiftboxes(0f, true);
 			QueueLevelGiftPopups();
 			return;
 		}

@@ -285,6 +285,8 @@ public class EventTests
 			Assert.InRange(LevelGiftEventTimerController.Instance.RemainingTime, 3 * 3600 - 60, 3 * 3600);
 			Assert.Equal(hammers + 2, UserProfile.instance.GetPowerCount(2));
 			Assert.Equal("0,17,17", LevelGiftEventController.Instance.GiftEventLevels);
+			// The boxes still to open lie on the map again.
+			Assert.NotNull(GameObject.Find("EpisodeScreen/EpisodeZoom/Container/Level-17/giftbox/Gift-17"));
 		}
 	}
 
