@@ -26,6 +26,7 @@ public partial class LevelReader : MonoBehaviour
 		ReadLevel (levelDoc.Root);
 		BuildBoard (levelDoc.Root);
 		ReadFeatures (levelDoc.Root);
+		ShowObjectives (GamePlay.instance);
 		yield return StartCoroutine (GamePlay.instance.SetGamePlay ());
 		// A timed level's clock (and a moving level's slides) run from the player's first turn.
 		GamePlay.instance.startTimer ();
@@ -61,6 +62,28 @@ public partial class LevelReader : MonoBehaviour
 		if (!TournamentManager.Instance.RandomlevelDetails.TryGetValue (UserProfile.CurrentLevel, out slotLevel))
 			slotLevel = UserProfile.CurrentLevel;
 		return (slotLevel - 1) % UserProfile.TotalLevels + 1;
+	}
+
+	/// <summary>
+	/// The play screen's icons of the level's objectives, each with the count to reach: the jelly
+	/// and stone layers and the orders. The icons of other objectives stay hidden.
+	/// </summary>
+	static void ShowObjectives (GamePlay gp)
+	{
+		Transform icons = GamePlayUI.instance.ObjectiveRoot;
+		if (gp.objectives [1])
+			ShowObjective (icons, "ObjJelly", gp.jellyCounter);
+		if (gp.objectives [3])
+			ShowObjective (icons, "ObjStone", gp.stoneCounter);
+		for (int i = 0; gp.objectives [2] && i < gp.orderNo.Count && i < gp.orderCounts.Count; i++)
+			ShowObjective (icons, "img-gameobjective-" + gp.orderNo [i], gp.orderCounts [i]);
+	}
+
+	static void ShowObjective (Transform icons, string name, int count)
+	{
+		Transform icon = icons.Find (name);
+		icon.gameObject.SetActive (true);
+		icon.Find ("txt-Count").GetComponent<UnityEngine.UI.Text> ().text = count.ToString ();
 	}
 
 	static List<int> IntList (XElement e)
@@ -309,10 +332,11 @@ public partial class LevelReader : MonoBehaviour
 	/// <summary>
 	/// The board pieces a level file may add, each a list of cells numbered as the candyN lists:
 	/// Bombs (with BombMoves, the moves each bomb starts with), Licorice and Licorice2 (one and two
-	/// layers). Spread jam (18 to 20), clouds over popsicles (50 to 52) and six-layer covers (35, 34,
-	/// 33, 17, 16, 15) are cell types in BlockTag: a candy is put under them. SwipeRows
-	/// and SwipeCols give the rows and columns that slide; Boss the mole's colours, health and
-	/// attacks (the attack ids of bossAttacksAsPerPro, with their chances out of 100).
+	/// layers), PartyPacks (with PartyPackCount, the hits each takes). Spread jam (18 to 20), clouds
+	/// over popsicles (50 to 52), six-layer covers (35, 34, 33, 17, 16, 15) and snow (21, of
+	/// SnowLayers layers) are cell types in BlockTag: a candy is put under them. SwipeRows and
+	/// SwipeCols give the rows and columns that slide; Boss the mole's colours, health and attacks
+	/// (the attack ids of bossAttacksAsPerPro, with their chances out of 100).
 	/// </summary>
 	void ReadFeatures (XElement root)
 	{
@@ -320,7 +344,10 @@ public partial class LevelReader : MonoBehaviour
 		List<int> bombs = IntList (root.Element ("Bombs"));
 		List<int> licorice = IntList (root.Element ("Licorice"));
 		List<int> licorice2 = IntList (root.Element ("Licorice2"));
+		List<int> packs = IntList (root.Element ("PartyPacks"));
+		gp.partypackCount = IntValue (root, "PartyPackCount", 3);
 		gp.bombMoves = bombs.Count > 0 ? IntValue (root, "BombMoves", 10) : 0;
+		List<BlockManager> snow = new List<BlockManager> ();
 		foreach (List<BlockManager> row in gp._BlockList) {
 			foreach (BlockManager bm in row) {
 				int cellIndex = bm._RowID * gp.TotalColumnCount + bm._ColumnID;
@@ -334,6 +361,8 @@ public partial class LevelReader : MonoBehaviour
 					counter.transform.localPosition = new Vector3 (0f, 0f, -0.1f);
 					counter.GetComponent<TextMesh> ().text = gp.bombMoves.ToString ();
 					gp.allBombCounter.Add (counter);
+				} else if (bm._Candy != null && packs.Contains (cellIndex)) {
+					gp.GeneratePartypackObj (bm._Candy, false, gp.partypackCount);
 				} else if (bm._Candy != null && (licorice.Contains (cellIndex) || licorice2.Contains (cellIndex))) {
 					gp.GenerateObjectBreak (bm._Candy, licorice2.Contains (cellIndex));
 				} else if (bm._BlockType >= 18 && bm._BlockType <= 20) {
@@ -345,10 +374,15 @@ public partial class LevelReader : MonoBehaviour
 				} else if (System.Array.IndexOf (sixLayerTypes, bm._BlockType) >= 0) {
 					PutCandyUnder (bm);
 					PutLayers (bm);
+				} else if (bm._BlockType == 21) {
+					bm._BlockType = (int)BlockType.EMPTY;
+					PutCandyUnder (bm);
+					snow.Add (bm);
 				}
 			}
 		}
 		gp.infect = gp.InfectedBlocks.Count > 0;
+		gp.generateFreezeSnow (snow, IntValue (root, "SnowLayers", 4), null);
 		XElement boss = root.Element ("Boss");
 		if (boss != null) {
 			gp.ColorToDisplayForBoss = IntList (boss.Element ("Colors"));

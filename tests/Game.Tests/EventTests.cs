@@ -92,6 +92,7 @@ public class EventTests
 			Host.RunUntil(() => InputController.canInput, 5f);
 			Host.Tap("LevelGiftEventStart/MainContent/btn-ok");
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+			Assert.True(EpisodeScreenManager.instance._container_episodeLevel.Find("Level-16/giftbox").gameObject.activeSelf && !EpisodeScreenManager.instance._container_episodeLevel.Find("Level-15/giftbox").gameObject.activeSelf);
 
 			// The boxes lie on their levels of the map: the first one's shows what it holds, and the
 			// tap is counted on the server.
