@@ -148,6 +148,9 @@ public class TournamentTests
 			GameObject.Find("StarTournamentSetName/MainContent/input-name").GetComponent<UnityEngine.UI.InputField>().text = "Ann";
 			Host.Tap("StarTournamentSetName/MainContent/btn-send");
 			Host.RunRealTime(() => Host.TopName == "EpisodeScreen" && Slot(UserProfile.uniqueId)["UserName"].S == "Ann", 10f);
+			// The league's button on the map counts its tournament down.
+			Player.Step(1f);
+			Assert.StartsWith("02:5", GameObject.Find("EpisodeScreen/left-side-panel/btn-startournament/txt-timer").GetComponent<UnityEngine.UI.Text>().text);
 			// The running league is kept in a static, which the next boot in this process keeps.
 			StarTournamentController.Instance.ResetTournamentData();
 		}
@@ -280,6 +283,7 @@ public class TournamentTests
 			Host.Tap("League_EntryRewards/MainContent/btn-ok");
 			Host.RunRealTime(() => Host.TopName == "TournamentStartScreen" && InputController.canInput, 10f);
 			Assert.True(TournamentController.instance.isTournamentStarted);
+			Assert.StartsWith("02:5", GameObject.Find("EpisodeScreen/left-side-panel/btn-tournament/txt-timer").GetComponent<UnityEngine.UI.Text>().text);
 			Host.Tap("TournamentStartScreen/MainContent/btn-close");
 			Host.RunUntil(() => Host.TopName == "League_Upgrade" && InputController.canInput, 5f);
 			Host.Tap("League_Upgrade/MainContent/btn-ok");
@@ -358,10 +362,15 @@ public class TournamentTests
 			OpenMap(2, () => { }, () => {
 				GameOn.GameOnService.Prize coins = new GameOn.GameOnService.Prize("first", "Coins", "DEVELOPER", 1, 1);
 				coins.Description = "Coin_100";
-				GameOn.GameOnService.SetTournament("blast-1", "Blast", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(25), coins);
+				GameOn.GameOnService.SetTournament("blast-1", "Blast", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(15), coins);
 				GameOn.GameOnService.AddRival("rival", 10);
 			}, "GameOnBlastTournament");
-			// The running tournament's start popup shows on the map; Participate joins it.
+			// The running tournament's start popup shows on the map; its info tells how it works,
+			// and Participate joins it.
+			Host.Tap("GameOnBlastTournament/MainContent/btn-info");
+			Host.RunUntil(() => Host.TopName == "GameOnInfoScreen" && InputController.canInput, 5f);
+			Host.Tap("GameOnInfoScreen/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "GameOnBlastTournament" && InputController.canInput, 5f);
 			Host.Tap("GameOnBlastTournament/MainContent/btn-participate");
 			Host.RunUntil(() => GameOnController.instance.isGameOnTournamentRunning, 5f);
 			while (Host.TopName != "EpisodeScreen")
