@@ -862,7 +862,7 @@ public partial class GamePlay : MonoBehaviour
 	}
 
 	// Tags whose pieces never join a colour line: rainbows (4), licorice (8), blockers and collectable objects.
-	static readonly string[] nonMatchingTags = { "4", "8", "10", "11", "13", "15", "21", "23", "26", "30", "33", "34", "35", "36", "37", "38", "39", "40" };
+	static readonly string[] nonMatchingTags = { "4", "8", "10", "11", "13", "15", "21", "23", "26", "30", "34", "35", "36", "37", "38", "39", "40" };
 
 	bool CanMatch (GameObject candy)
 	{
@@ -2114,9 +2114,13 @@ public partial class GamePlay : MonoBehaviour
 			Destroy (cherry.gameObject);
 	}
 
+	/// <summary>A line took an ice cream (tag 33): its cone leaves the candy, which is then
+	/// recycled, and the caller counts it for order 43.</summary>
 	public void CollectIceCreamFiller (BlockManager block)
 	{
 		AddScore (500, block._Block.position, "-1");
+		if (block._Candy != null && block._Candy.transform.Find ("iceCream") != null)
+			Destroy (block._Candy.transform.Find ("iceCream").gameObject);
 	}
 
 	public void ConvertToCookieDoll (BlockManager block, BlockManager other = null)
@@ -2415,6 +2419,26 @@ public partial class GamePlay : MonoBehaviour
 		partypackContainer.Add (candy);
 	}
 
+	/// <summary>
+	/// The filler serves an ice cream onto a plain candy: the cone flies from the machine to the
+	/// cell, and the candy takes the ice cream's colour (kind) and tag 33. It stays where it is,
+	/// and a line of its colour through it collects it (DestroyThisCandy, order 43).
+	/// </summary>
+	public IEnumerator placeIceCream (GameObject filler, int kind, BlockManager block)
+	{
+		GameObject candy = block._Candy;
+		if (candy == null || candy.tag != "0")
+			yield break;
+		candy.tag = "33";
+		changeCandyColor (candy, kind, false);
+		GameObject cone = new GameObject ("iceCream");
+		cone.AddComponent<tk2dSprite> ().SetSprite ("iceCream" + kind);
+		cone.transform.SetParent (candy.transform, false);
+		cone.transform.position = filler.transform.position;
+		iTween.MoveTo (cone, iTween.Hash ("position", new Vector3 (candy.transform.position.x, candy.transform.position.y, candy.transform.position.z - 0.1f), "time", 0.5f));
+		yield return new WaitForSeconds (0.5f);
+	}
+
 	public IEnumerator case18 (BlockManager b, GameObject obj, int layers) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case19 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public IEnumerator case37 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
@@ -2431,7 +2455,6 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator MoveRock () { yield break; }
 	public IEnumerator CounterBigGeneration (BlockManager b, string number) { yield break; }
 	public IEnumerator CounterObjectAsPerPro (BlockManager b) { yield break; }
-	public IEnumerator placeIceCream (GameObject filler, int kind, BlockManager block) { yield break; }
 	public IEnumerator robotFromOutSide (BlockManager b, int id, bool fromBottom) { yield break; }
 	public void GenerateMovingObj (GameObject candy, int id, bool anim, bool fromBottom) { }
 	public void GenerateColorBlastCandy (GameObject candy, int colour, bool anim, int count, bool fromAttack) { if (candy != null) colorBlastContainer.Add (candy); }

@@ -345,6 +345,8 @@ public partial class LevelReader : MonoBehaviour
 		List<int> licorice = IntList (root.Element ("Licorice"));
 		List<int> licorice2 = IntList (root.Element ("Licorice2"));
 		List<int> packs = IntList (root.Element ("PartyPacks"));
+		List<int> fillers = IntList (root.Element ("IceCreamFillers"));
+		gp.iceCreamProbability = IntList (root.Element ("IceCreamProb"));
 		gp.partypackCount = IntValue (root, "PartyPackCount", 3);
 		gp.bombMoves = bombs.Count > 0 ? IntValue (root, "BombMoves", 10) : 0;
 		List<BlockManager> snow = new List<BlockManager> ();
@@ -363,6 +365,8 @@ public partial class LevelReader : MonoBehaviour
 					gp.allBombCounter.Add (counter);
 				} else if (bm._Candy != null && packs.Contains (cellIndex)) {
 					gp.GeneratePartypackObj (bm._Candy, false, gp.partypackCount);
+				} else if (bm._Candy != null && fillers.Contains (cellIndex)) {
+					PutIceCreamFiller (bm._Candy, IntValue (root, "IceCreamInterval", 3));
 				} else if (bm._Candy != null && (licorice.Contains (cellIndex) || licorice2.Contains (cellIndex))) {
 					gp.GenerateObjectBreak (bm._Candy, licorice2.Contains (cellIndex));
 				} else if (bm._BlockType >= 18 && bm._BlockType <= 20) {
@@ -400,6 +404,27 @@ public partial class LevelReader : MonoBehaviour
 	{
 		bm._Candy = GamePlay.instance.GetNewCandy (null);
 		bm._Candy.transform.position = new Vector3 (bm._Block.position.x, bm._Block.position.y, bm._Block.position.z - 0.1f);
+	}
+
+	/// <summary>An ice-cream filler machine stands in its cell (tag 34, colourless, fixed): every
+	/// "interval" moves it serves an ice cream, its orange light on the move before.</summary>
+	void PutIceCreamFiller (GameObject candy, int interval)
+	{
+		candy.tag = "34";
+		candy.name = "Candy_0";
+		candy.GetComponent<tk2dSprite> ().SetSprite ("IceCreamFiller");
+		GameObject text = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
+		text.name = "interval";
+		text.transform.SetParent (candy.transform, false);
+		text.GetComponent<TextMesh> ().text = interval.ToString ();
+		text.GetComponent<Renderer> ().enabled = false;
+		GameObject machine = new GameObject ("IceCreamFillerMachine");
+		machine.transform.SetParent (candy.transform, false);
+		GameObject light = new GameObject ("orange-light");
+		light.transform.SetParent (machine.transform, false);
+		light.AddComponent<tk2dSprite> ().SetSprite ("orange-light");
+		light.SetActive (false);
+		GamePlay.instance.iceCreamFillerContainer.Add (candy);
 	}
 
 	/// <summary>A cloud of 1 to 3 layers (types 50 to 52) with a popsicle under it, collected when

@@ -222,6 +222,26 @@ public class FeatureTests : IDisposable
 		Assert.True(gp.gameComplete);
 	}
 
+	[Fact]
+	public void TheFillerServesAnIceCreamEachIntervalWhichALineOfItsColourCollectsToTheWin()
+	{
+		// Level 381: the filler at row 2 column 3 serves every move; its first ice cream is at row 5 column 2.
+		StartLevel(381);
+		GamePlay gp = GamePlay.instance;
+		Assert.Equal("34", gp._BlockList[2][3]._Candy.tag);
+
+		Swipe(FindSwap(line => line.All(b => b._RowID < 2)));
+		GameObject iceCream = gp._BlockList[5][2]._Candy;
+		Assert.Equal("33", iceCream.tag);
+		Assert.Equal(2, GamePlay.CandyColour(iceCream));
+
+		Swipe(new[] { 4, 4, 1, 0 });
+		Assert.Equal(1, gp.icecreamCounter);
+		Assert.NotSame(iceCream, gp._BlockList[5][2]._Candy);
+		Assert.Equal("34", gp._BlockList[2][3]._Candy.tag);
+		Assert.True(gp.gameComplete);
+	}
+
 	// ---- the level and the moves ----
 
 	static string TestLevels([CallerFilePath] string here = "")
