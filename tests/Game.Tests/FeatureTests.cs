@@ -237,7 +237,7 @@ public class FeatureTests : IDisposable
 
 		Swipe(new[] { 4, 4, 1, 0 });
 		Assert.Equal(1, gp.icecreamCounter);
-		Assert.NotSame(iceCream, gp._BlockList[5][2]._Candy);
+		Assert.DoesNotContain(gp._BlockList.SelectMany(r => r), b => b._Candy != null && b._Candy.tag == "33");
 		Assert.Equal("34", gp._BlockList[2][3]._Candy.tag);
 		Assert.True(gp.gameComplete);
 	}
