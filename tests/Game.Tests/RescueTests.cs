@@ -216,7 +216,7 @@ public class RescueTests
 		using (PhpServer server = new PhpServer())
 		{
 			// The Blast league runs on the server (for players 20 levels short of the game's 40); a won level enters it.
-			Host.OpenMap(2, () => { Constants.showHelp = false; PlayerPrefs.SetInt("League_startScreen", 1); LocalTables.Put("icp_tournaments", new Dictionary<string, AttributeValue> {
+			Host.OpenMap(2, () => { Constants.showHelp = false; LocalTables.Put("icp_tournaments", new Dictionary<string, AttributeValue> {
 				{ "Id", new AttributeValue { S = "9" } },
 				{ "TournamentName", new AttributeValue { S = "Blast" } },
 				{ "StartDate", new AttributeValue { S = DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH':'mm':'ss") } },

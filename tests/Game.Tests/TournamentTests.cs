@@ -95,9 +95,6 @@ public class TournamentTests
 			// The league's button on the map opens the standings; closing them opens the winner
 			// screen, whose Claim marks the slot claimed and gives the second rank's rewards.
 			int hammers = UserProfile.instance.GetPowerCount(1);
-			// Once the map's frame has moved on, the league's entry popups show: they are closed too.
-			LeaveLevel();
-			Host.RunRealTime(() => Host.TopName == "League_EntryRewards", 10f);
 			while (Host.TopName != "EpisodeScreen")
 				BackKey();
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
@@ -231,9 +228,6 @@ public class TournamentTests
 			// The league's button on the map opens its standings from the table; closing them opens
 			// the winner screen's Blast part, whose Claim marks the slot claimed and gives the rank's rewards.
 			int hammers = UserProfile.instance.GetPowerCount(1);
-			// Once the map's frame has moved on, the league's entry popups show: they are closed too.
-			LeaveLevel();
-			Host.RunRealTime(() => Host.TopName == "League_EntryRewards", 10f);
 			while (Host.TopName != "EpisodeScreen")
 				BackKey();
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
