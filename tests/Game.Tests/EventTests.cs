@@ -94,6 +94,17 @@ public class EventTests
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 			Assert.True(EpisodeScreenManager.instance._container_episodeLevel.Find("Level-16/giftbox").gameObject.activeSelf && !EpisodeScreenManager.instance._container_episodeLevel.Find("Level-15/giftbox").gameObject.activeSelf);
 
+			// The boxes lie on their levels of the map: the first one's shows what it holds, and the
+			// tap is counted on the server.
+			Assert.Null(GameObject.Find("EpisodeScreen/EpisodeZoom/Container/Level-15/giftbox/Gift-15"));
+			Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-16/giftbox/Gift-16");
+			Host.RunUntil(() => Host.TopName == "LevelGiftEventScreen" && InputController.canInput, 5f);
+			Assert.True(GameObject.Find("LevelGiftEventScreen/MainContent/Box-1/Giftbox").activeSelf);
+			Assert.True(GameObject.Find("LevelGiftEventScreen/MainContent/Rewards/hammer").activeSelf);
+			Host.RunRealTime(() => Counter(GiftTable, "ButtonClicks") == 1, 5f);
+			Host.Tap("LevelGiftEventScreen/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
 			// Winning the first box's level opens the wood box on the map: its two hammers are given.
 			int hammers = UserProfile.instance.GetPowerCount(2);
 			WinLevel();
@@ -275,6 +286,8 @@ public class EventTests
 			Assert.InRange(LevelGiftEventTimerController.Instance.RemainingTime, 3 * 3600 - 60, 3 * 3600);
 			Assert.Equal(hammers + 2, UserProfile.instance.GetPowerCount(2));
 			Assert.Equal("0,17,17", LevelGiftEventController.Instance.GiftEventLevels);
+			// The boxes still to open lie on the map again.
+			Assert.NotNull(GameObject.Find("EpisodeScreen/EpisodeZoom/Container/Level-17/giftbox/Gift-17"));
 		}
 	}
 

@@ -95,9 +95,6 @@ public class TournamentTests
 			// The league's button on the map opens the standings; closing them opens the winner
 			// screen, whose Claim marks the slot claimed and gives the second rank's rewards.
 			int hammers = UserProfile.instance.GetPowerCount(1);
-			// Once the map's frame has moved on, the league's entry popups show: they are closed too.
-			LeaveLevel();
-			Host.RunRealTime(() => Host.TopName == "League_EntryRewards", 10f);
 			while (Host.TopName != "EpisodeScreen")
 				BackKey();
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
@@ -148,6 +145,9 @@ public class TournamentTests
 			GameObject.Find("StarTournamentSetName/MainContent/input-name").GetComponent<UnityEngine.UI.InputField>().text = "Ann";
 			Host.Tap("StarTournamentSetName/MainContent/btn-send");
 			Host.RunRealTime(() => Host.TopName == "EpisodeScreen" && Slot(UserProfile.uniqueId)["UserName"].S == "Ann", 10f);
+			// The league's button on the map counts its tournament down.
+			Player.Step(1f);
+			Assert.StartsWith("02:5", GameObject.Find("EpisodeScreen/left-side-panel/btn-startournament/txt-timer").GetComponent<UnityEngine.UI.Text>().text);
 			// The running league is kept in a static, which the next boot in this process keeps.
 			StarTournamentController.Instance.ResetTournamentData();
 		}
@@ -228,9 +228,6 @@ public class TournamentTests
 			// The league's button on the map opens its standings from the table; closing them opens
 			// the winner screen's Blast part, whose Claim marks the slot claimed and gives the rank's rewards.
 			int hammers = UserProfile.instance.GetPowerCount(1);
-			// Once the map's frame has moved on, the league's entry popups show: they are closed too.
-			LeaveLevel();
-			Host.RunRealTime(() => Host.TopName == "League_EntryRewards", 10f);
 			while (Host.TopName != "EpisodeScreen")
 				BackKey();
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
@@ -280,6 +277,7 @@ public class TournamentTests
 			Host.Tap("League_EntryRewards/MainContent/btn-ok");
 			Host.RunRealTime(() => Host.TopName == "TournamentStartScreen" && InputController.canInput, 10f);
 			Assert.True(TournamentController.instance.isTournamentStarted);
+			Assert.StartsWith("02:5", GameObject.Find("EpisodeScreen/left-side-panel/btn-tournament/txt-timer").GetComponent<UnityEngine.UI.Text>().text);
 			Host.Tap("TournamentStartScreen/MainContent/btn-close");
 			Host.RunUntil(() => Host.TopName == "League_Upgrade" && InputController.canInput, 5f);
 			Host.Tap("League_Upgrade/MainContent/btn-ok");
@@ -358,10 +356,15 @@ public class TournamentTests
 			OpenMap(2, () => { }, () => {
 				GameOn.GameOnService.Prize coins = new GameOn.GameOnService.Prize("first", "Coins", "DEVELOPER", 1, 1);
 				coins.Description = "Coin_100";
-				GameOn.GameOnService.SetTournament("blast-1", "Blast", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(25), coins);
+				GameOn.GameOnService.SetTournament("blast-1", "Blast", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(15), coins);
 				GameOn.GameOnService.AddRival("rival", 10);
 			}, "GameOnBlastTournament");
-			// The running tournament's start popup shows on the map; Participate joins it.
+			// The running tournament's start popup shows on the map; its info tells how it works,
+			// and Participate joins it.
+			Host.Tap("GameOnBlastTournament/MainContent/btn-info");
+			Host.RunUntil(() => Host.TopName == "GameOnInfoScreen" && InputController.canInput, 5f);
+			Host.Tap("GameOnInfoScreen/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "GameOnBlastTournament" && InputController.canInput, 5f);
 			Host.Tap("GameOnBlastTournament/MainContent/btn-participate");
 			Host.RunUntil(() => GameOnController.instance.isGameOnTournamentRunning, 5f);
 			while (Host.TopName != "EpisodeScreen")
