@@ -105,13 +105,22 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 		StackManager.instance.SpawnUIScreen("TrophyTournament", false, 0.5f);
 	}
 
-	/// <summary>A running level tournament's button: back into its levels (counted on the server).</summary>
+	/// <summary>A running level tournament's button: back into its levels (counted on the server). Between a
+	/// won tournament and its repeat round: the rematch, the next round's rewards and the time until it starts.</summary>
 	public void OnLevelTournamentButtonPressed(Transform clickedButton)
 	{
-		if (!InputController.canInput || !LevelTournamentManager.Instance.IsTournamentActivated)
+		if (!InputController.canInput)
+			return;
+		LevelTournament waiting = LevelTournamentManager.Instance.IsTournamentActivated ? null : LevelTournamentManager.Instance.CurrentTournamentDetails;
+		if (!LevelTournamentManager.Instance.IsTournamentActivated && (waiting == null || LevelTournamentTimer_Repeat.Instance.RemainingTime_Repeat <= 0))
 			return;
 		InputController.instance.DisableInputForDelay(0.5f);
 		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
+		if (waiting != null)
+		{
+			StackManager.instance.SpawnUIScreen("LevelTournament_" + waiting.totalLevels + "_Rematch", false, 0.5f);
+			return;
+		}
 		DataBaseManager.instance.UpdateLevelTournamenrtButtonClick(PlayerPrefs.GetString("LevelTournamentId", "0"));
 		LevelTournamentManager.Instance.StartTournamentLevels();
 		EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode = false;

@@ -200,6 +200,19 @@ public class EventTests
 			Assert.Equal(string.Empty, UserProfile.instance.GetCurrentRunningSpecialTheme());
 			Assert.Equal(21, UserProfile.LastUnlokedLevel);
 			Assert.False(PlayerPrefs.HasKey("LevelTournamentDetails"));
+
+			// Won with hours left: a repeat round starts in an hour. Meanwhile its button opens the rematch,
+			// the round's rewards and the time to it; the rematch closes as the round starts with its popup.
+			Host.Tap("EpisodeScreen/left-side-panel/btn-5LevelTournament");
+			Host.RunUntil(() => Host.TopName == "LevelTournament_5_Rematch" && InputController.canInput, 5f);
+			Assert.Equal("100", GameObject.Find("LevelTournament_5_Rematch/MainContent/Rewards/Coin/Image/Text").GetComponent<UnityEngine.UI.Text>().text);
+			UnityEngine.UI.Text timer = GameObject.Find("LevelTournament_5_Rematch/MainContent/txt-timer").GetComponent<UnityEngine.UI.Text>();
+			Host.RunUntil(() => timer.text != "00:00:00", 2f);
+			Assert.StartsWith("00:5", timer.text);
+			Player.Background((float)LevelTournamentTimer_Repeat.Instance.RemainingTime_Repeat + 1f);
+			Host.RunUntil(() => Host.TopName == "LevelTournament_5_Start", 5f);
+			Assert.True(tournament.IsTournamentActivated);
+			Assert.False(StackManager.instance.IsInStack(GameObject.Find("LevelTournament_5_Rematch")));
 		}
 	}
 
