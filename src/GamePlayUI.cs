@@ -157,14 +157,19 @@ public class GamePlayUI : MonoBehaviour
 
 	#region Panels
 
+	/// <summary>
+	/// The panel is hidden from view but stays enabled: PowerPanel forgets its powers when it is
+	/// disabled, and a power lesson shows them all again through that list when it ends.
+	/// </summary>
 	public void HidePowerPanel()
 	{
-		PowerPanelBottom.SetActive(false);
+		PowerPanelBottom.transform.localScale = Vector3.zero;
 	}
 
 	public void ShowPowerPanel()
 	{
 		PowerPanelBottom.SetActive(true);
+		PowerPanelBottom.transform.localScale = Vector3.one;
 		SetPowerCounts();
 	}
 

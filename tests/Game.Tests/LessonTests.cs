@@ -163,6 +163,34 @@ public class LessonTests
 		Host.RunUntil(() => Help("HelpMatchDrop/HelpBox1(Clone)") != null && InputController.canInput, 5f);
 	}
 
+	[Fact]
+	public void TheHammerLessonOfLevelSixteenMovesOnAsTheHammerIsChosenAndUsedAndEnds()
+	{
+		// A player with one hammer (power 2); the lesson points at it, then at the cell at row 3, column 3.
+		Host.OpenMap(16, () => { Random.InitState(16); UserProfile.instance.SetPowerCount(2, 1); });
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GamePlay.instance.helpSwapPowerStage == 1 && InputController.canInput, 20f);
+		GamePlay gp = GamePlay.instance;
+		Host.RunUntil(() => Help("HelpSwapPower/HelpBox1(Clone)/HelpText") != null && GameObject.Find("GamePlay/Power-Panel-Bottom/Power-2/handParent") != null, 5f);
+		Assert.False(GamePlayUI.instance.PowerPanelBottom.transform.Find("Power-3").gameObject.activeSelf);
+
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-2");
+		Assert.Equal(2, gp.helpSwapPowerStage);
+		BlockManager cell = gp._BlockList[3][3];
+		Host.RunUntil(() => cell._Block.Find("handParent") != null, 5f);
+		GameObject candy = cell._Candy;
+		TapOn(cell._Block.gameObject);
+		Host.RunUntil(() => gp.GetComponents<HelpSwapPower>().Length == 0 && InputController.canInput, 10f);
+
+		Assert.Equal(0, gp.helpSwapPowerStage);
+		Assert.Null(Help("HelpSwapPower"));
+		Assert.NotSame(candy, cell._Candy);
+		Assert.Equal(0, UserProfile.instance.GetPowerCount(2));
+		Assert.True(GamePlayUI.instance.PowerPanelBottom.transform.Find("Power-3").gameObject.activeSelf);
+	}
+
 	// ---- driving the game as the player ----
 
 	/// <summary>Boots a returning player whose furthest level is this one, lessons on, and plays it from the map until its lesson hands over input.</summary>
