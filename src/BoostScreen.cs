@@ -1150,7 +1150,7 @@ public class BoostScreen : MonoBehaviour, INavigationController
                 {
                     // Lookup order is "_1" with false, then "_1" with true, then the base name
                     // with false, then the base name with true. A file found through a false
-                    // lookup clears isSpecialLevel, which is passed inverted to ParseXML.
+                    // lookup clears isSpecialLevel; a set one reads the file from the episode folder.
                     if (UserProfile.instance.CheckIfLevelExists("Level-" + UserProfile.CurrentLevel.ToString() + "_1", false))
                     {
                         _hasLvl = true;
@@ -1197,7 +1197,7 @@ public class BoostScreen : MonoBehaviour, INavigationController
                     // The file name is stored encrypted, and '/' becomes '#' so that the name
                     // cannot act as a path separator.
                     encrpItem = DataEncryptor.Encrypt(_LevelName + ".xml").Replace('/', '#');
-                    xDoc = XMLParser.ParseXML(encrpItem, XMLParser.FileLocation.PersistantResource, encrypt, !isSpecialLevel);
+                    xDoc = XMLParser.ParseXML(encrpItem, XMLParser.FileLocation.PersistantResource, encrypt, isSpecialLevel);
                 }
                 else
                 {

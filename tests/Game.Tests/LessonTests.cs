@@ -191,6 +191,56 @@ public class LessonTests
 		Assert.True(GamePlayUI.instance.PowerPanelBottom.transform.Find("Power-3").gameObject.activeSelf);
 	}
 
+	[Fact]
+	public void ThePowerLessonOfAPackLevelShowsOnItsDownloadedLevelMovesOnAsItsPowerIsUsedAndEnds()
+	{
+		// The episode-update row counts 40 levels; the map fetches the pack (levels 21-40) from the S3 folder.
+		System.Action episodeUpdate = () => Amazon.DynamoDBv2.LocalTables.Put("icecreame_paradise_episodeupdate", new System.Collections.Generic.Dictionary<string, Amazon.DynamoDBv2.Model.AttributeValue> {
+			{ "AppVersion", new Amazon.DynamoDBv2.Model.AttributeValue { S = UserProfile.GameVersion } },
+			{ "Platform", new Amazon.DynamoDBv2.Model.AttributeValue { S = "Google" } },
+			{ "TotalLevels", new Amazon.DynamoDBv2.Model.AttributeValue { N = "40" } } });
+		System.Environment.SetEnvironmentVariable("GAME_S3_FOLDER", System.IO.Path.Combine(System.AppContext.BaseDirectory, "S3"));
+		try
+		{
+			using (PhpServer server = new PhpServer())
+			{
+				string data = Host.NewDataFolder();
+				Host.OpenMap(20, episodeUpdate, dataPath: data);
+				Host.RunRealTime(() => UserProfile.TotalLevels == 40, 10f);
+
+				// The player comes back at level 22, the pack's lesson of power 4, with one of it.
+				Host.OpenMap(22, () => { Random.InitState(22); UserProfile.instance.SetPowerCount(4, 1); }, dataPath: data, beforeScene: episodeUpdate);
+				// The pre-level screen reads the level's downloaded file: it opens without an error.
+				var thrown = new System.Collections.Generic.List<string>();
+				System.Action<LogType, string> watch = (type, text) => { if (type == LogType.Exception) thrown.Add(text); };
+				Debug.Logged += watch;
+				Host.Tap("EpisodeScreen/btn-play");
+				Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+				Debug.Logged -= watch;
+				Assert.Empty(thrown);
+				Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+				Host.RunUntil(() => GamePlay.instance != null && GamePlay.instance.helpIceCubePowerStage == 1 && InputController.canInput, 20f);
+				GamePlay gp = GamePlay.instance;
+				Host.RunUntil(() => GameObject.Find("GamePlay/Power-Panel-Bottom/Power-4/handParent") != null, 5f);
+				Assert.Equal("Ice cubes block the candies under them.", Help("HelpIceCubePower/HelpBox1(Clone)/HelpText").GetComponent<Text>().text);
+
+				Host.Tap("GamePlay/Power-Panel-Bottom/Power-4");
+				Assert.Equal(2, gp.helpIceCubePowerStage);
+				BlockManager cell = gp._BlockList[1][2];
+				Host.RunUntil(() => cell._Block.Find("handParent") != null, 5f);
+				TapOn(cell._Block.gameObject);
+				Host.RunUntil(() => gp.GetComponents<HelpIceCubePower>().Length == 0 && InputController.canInput, 10f);
+				Assert.Equal(0, gp.helpIceCubePowerStage);
+				Assert.Null(Help("HelpIceCubePower"));
+				Assert.Equal(0, UserProfile.instance.GetPowerCount(4));
+			}
+		}
+		finally
+		{
+			System.Environment.SetEnvironmentVariable("GAME_S3_FOLDER", null);
+		}
+	}
+
 	// ---- driving the game as the player ----
 
 	/// <summary>Boots a returning player whose furthest level is this one, lessons on, and plays it from the map until its lesson hands over input.</summary>
