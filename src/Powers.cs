@@ -6,8 +6,8 @@ public enum Powers
 {
 	PlusOne = 1,
 	Hammer = 2,
-	FillTray = 3,
-	PlusPower = 4,
+	FillTray = 4,
+	PlusPower = 6,
 	Rainbow = 7,
 	BombPlus = 8,
 	Rocket = 9,
