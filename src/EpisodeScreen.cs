@@ -50,10 +50,11 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 			return;
 		InputController.instance.DisableInputForDelay(0.5f);
 		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.Green_button_type_1, true);
-		// In a running level tournament: its newest level.
-		UserProfile.SetCurrentLevel(TournamentManager.Instance.IsTournamentLevelRunning ? UserProfile.Theme_LastUnlokedLevel : UserProfile.LastUnlokedLevel);
+		// In a running level tournament or on the theme's episode: its newest level.
+		bool themed = TournamentManager.Instance.IsTournamentLevelRunning || EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode;
+		UserProfile.SetCurrentLevel(themed ? UserProfile.Theme_LastUnlokedLevel : UserProfile.LastUnlokedLevel);
 		// While a seasonal theme runs, its banner offers the theme's episode first.
-		if (UserProfile.ThemeAvailble && !TournamentManager.Instance.IsTournamentLevelRunning)
+		if (UserProfile.ThemeAvailble && !themed)
 			StackManager.instance.SpawnUIScreen("Halloween_banner", false, 0.5f);
 		else
 			EpisodeScreenManager.instance.CallOpenBoostScreen(true);

@@ -118,4 +118,51 @@ public class ThemeTests
 			UserProfile.ThemeAvailble = false;
 		}
 	}
+
+	[Fact]
+	public void FromTheThemesEpisodeTheMapsPlayStaysInItAndTheEpisodesOverviewLeadsBackToTheMainLevels()
+	{
+		using (PhpServer server = new PhpServer())
+		try
+		{
+			BootPastTheThemesUnlockLevel(Host.NewDataFolder());
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("MainMenu/MainMenu-Content/btn-play");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+			Host.Tap("EpisodeScreen/btn-play");
+			Host.RunUntil(() => Host.TopName == "Halloween_banner" && InputController.canInput, 5f);
+			Host.Tap("Halloween_banner/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+			Host.Tap("BoostScreen/BoostScreen-Content/btn-close");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+			// On the theme's episode the map's Play goes on with the theme's level.
+			Host.Tap("EpisodeScreen/btn-play");
+			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+			Assert.Equal(1, UserProfile.CurrentLevel);
+			Host.Tap("BoostScreen/BoostScreen-Content/btn-close");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+			// The episodes overview leads back to the main episode, whose level 11 the banner's close plays.
+			Host.Tap("EpisodeScreen/btn-map");
+			Host.RunUntil(() => Host.TopName == "MapProgress" && InputController.canInput, 5f);
+			Host.RunUntil(() => GameObject.Find("MapProgress/MainContent/MapContainer/map-1/map") != null, 3f);
+			Host.Tap("MapProgress/MainContent/MapContainer/map-1/map");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+			Host.Tap("EpisodeScreen/btn-play");
+			Host.RunUntil(() => Host.TopName == "Halloween_banner" && InputController.canInput, 5f);
+			Host.Tap("Halloween_banner/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+			Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+			Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
+			Assert.False(EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode);
+			Assert.Equal(11, UserProfile.CurrentLevel);
+			Assert.Equal(28, GamePlayUI.instance.totalMoves);
+		}
+		finally
+		{
+			UserProfile.CurrentTheme = string.Empty;
+			UserProfile.ThemeAvailble = false;
+		}
+	}
 }
