@@ -382,6 +382,8 @@ public class EpisodeScreenManager : MonoBehaviour
 	public void callThemeEpisode()
 	{
 		EpisodeData._isSpecialEpisode = true;
+		// The theme's results are kept apart from the main levels'.
+		UserProfile.instance.GetThemeLevelDetails(UserProfile.CurrentTheme);
 		UserProfile.SetCurrentLevel(UserProfile.instance.GetThemeLastLevel(UserProfile.CurrentTheme));
 		RestartStateManager();
 	}

@@ -635,14 +635,15 @@ public partial class UserProfile : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The theme of the themed tournament being played, or empty on the normal map.
+	/// The theme of the themed tournament being played (or of the seasonal theme's episode shown),
+	/// or empty on the normal map.
 	/// </summary>
 	public string GetCurrentRunningSpecialTheme()
 	{
 		if (runningSpecialTheme == string.Empty)
 			return string.Empty;
 		TournamentManager manager = FindObjectOfType<TournamentManager>();
-		if (manager != null && manager.IsTournamentLevelRunning)
+		if ((manager != null && manager.IsTournamentLevelRunning) || (EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode))
 			return runningSpecialTheme;
 		return string.Empty;
 	}

@@ -165,4 +165,35 @@ public class ThemeTests
 			UserProfile.ThemeAvailble = false;
 		}
 	}
+
+	[Fact]
+	public void AThemeLevelWonCountsInTheThemesOwnResultsNotInTheMainLevels()
+	{
+		using (PhpServer server = new PhpServer())
+		try
+		{
+			BootPastTheThemesUnlockLevel(Host.NewDataFolder());
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("MainMenu/MainMenu-Content/btn-play");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+			Host.Tap("EpisodeScreen/btn-play");
+			Host.RunUntil(() => Host.TopName == "Halloween_banner" && InputController.canInput, 5f);
+			Host.Tap("Halloween_banner/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+			Host.Tap("BoostScreen/BoostScreen-Content/btn-close");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+			Host.WinLevel();
+			Assert.Equal("LevelComplete", Host.TopName);
+			Assert.True(UserProfile.instance.GetLevelData(1, "Halloween").LevelScore > 0);
+			LevelData main = UserProfile.instance.GetLevelData(1);
+			Assert.True(main == null || main.LevelScore == 0);
+			Assert.Equal(11, UserProfile.LastUnlokedLevel);
+		}
+		finally
+		{
+			UserProfile.CurrentTheme = string.Empty;
+			UserProfile.ThemeAvailble = false;
+		}
+	}
 }
