@@ -136,6 +136,10 @@ public class GameProcess : MonoBehaviour
 		if (string.IsNullOrEmpty(theme) && UserProfile.CurrentLevel == UserProfile.LastUnlokedLevel && PlayerPrefs.GetInt("EpisdoeCompleteReward_" + episode, 0) == 0
 			&& UserProfile.instance.AllEpisodeLastLevelDetails.Exists(details => details._lastLevelNumber == UserProfile.CurrentLevel) && EpisodeScreenManager.instance != null)
 			EpisodeScreenManager.instance.EpisodeData._unlockEpisode = true;
+		// So does the seasonal theme's last level on its episode (the box gives the theme's rewards).
+		if (theme == UserProfile.CurrentTheme && UserProfile.CurrentLevel == UserProfile.TotalThemeLevles && PlayerPrefs.GetInt("ThemeEpisodeComplete_" + UserProfile.CurrentTheme + "_rewrads", 0) == 0
+			&& EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode)
+			EpisodeScreenManager.instance.EpisodeData._unlockEpisode = true;
 		if (string.IsNullOrEmpty(theme) && UserProfile.CurrentLevel == UserProfile.LastUnlokedLevel && UserProfile.CurrentLevel < UserProfile.TotalLevels)
 		{
 			UserProfile.SetLastUnlokedLevel(UserProfile.CurrentLevel + 1);

@@ -167,7 +167,7 @@ public class ThemeTests
 	}
 
 	[Fact]
-	public void AThemeLevelWonCountsInTheThemesOwnResultsNotInTheMainLevels()
+	public void AThemeLevelWonCountsInTheThemesOwnResultsAndItsLastOpensTheThemesBox()
 	{
 		using (PhpServer server = new PhpServer())
 		try
@@ -189,6 +189,19 @@ public class ThemeTests
 			LevelData main = UserProfile.instance.GetLevelData(1);
 			Assert.True(main == null || main.LevelScore == 0);
 			Assert.Equal(11, UserProfile.LastUnlokedLevel);
+
+			// The theme's episode won: back on its map, its box gives the theme's rewards, once.
+			int sugar = UserProfile.instance.GetPowerCount(2);
+			Host.RunUntil(() => InputController.canInput, 10f);
+			Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+			Host.RunUntil(() => Host.TopName == "EpisodeCompleteReward" && InputController.canInput, 15f);
+			Host.RunUntil(() => GameObject.Find("EpisodeCompleteReward/MegaBonus-Content/MainContent/Container-Reward-Theme") != null, 5f);
+			Assert.Equal(sugar + 3, UserProfile.instance.GetPowerCount(2));
+			Host.RunUntil(() => GameObject.Find("EpisodeCompleteReward/MegaBonus-Content/MainContent/btn-close") != null, 5f);
+			Host.Tap("EpisodeCompleteReward/MegaBonus-Content/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+			Assert.True(EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode);
+			Assert.Equal(1, PlayerPrefs.GetInt("ThemeEpisodeComplete_Halloween_rewrads", 0));
 		}
 		finally
 		{
