@@ -113,9 +113,12 @@ public class LessonTests
 		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
 		Host.RunUntil(() => GamePlay.instance != null && GamePlay.instance.helpBossStage == 1 && !GamePlay.instance.isAutoMatchOn && InputController.canInput, 10f);
 		GamePlay gp = GamePlay.instance;
+		Assert.Equal(15, gp.totalBoss);
 
+		// The taught line is of the boss's colours: it hits the boss, whose health counts down.
 		Swipe(4, 5, 0, 1);
 		Assert.Equal(2, gp.helpBossStage);
+		Assert.InRange(gp.totalBoss, 1, 12);
 		Host.RunUntil(() => Help("HelpBoss/HelpBox1(Clone)") != null && InputController.canInput, 10f);
 		// The second line's move, once over, shows the boss card; its OK ends the lesson.
 		Swipe(5, 6, 1, 0);
