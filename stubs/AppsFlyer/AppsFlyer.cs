@@ -14,12 +14,6 @@ public static class AppsFlyer
 
 	static string appsFlyerId = string.Empty;
 
-	/// <summary>Stand-in only: whether the game has started the SDK (init).</summary>
-	public static bool IsStarted
-	{
-		get { return appsFlyerId != string.Empty; }
-	}
-
 	/// <summary>Stand-in only: back to a device where the SDK was never started.</summary>
 	public static void Reset()
 	{

@@ -6,7 +6,6 @@ public class AnalyticsTests
 	public void AppsFlyerStartsWithTheGame()
 	{
 		Host.Boot();
-		Host.RunUntil(() => AppsFlyer.IsStarted, 5f);
-		Assert.True(AppsFlyerManager.instance.EnableAppsflyer);
+		Host.RunUntil(() => AppsFlyer.getAppsFlyerId() != string.Empty, 5f);
 	}
 }

@@ -307,7 +307,7 @@ public class EventTests
 			// was saved, its timer going on; it is not joined again nor its start popup shown again.
 			// (This second launch of a player past level 15 opens with the startup offer: closed.)
 			OpenMap(21, () => PutLevelTournament(5, "Level_10", TimeSpan.FromHours(3)), "StartupScreen", folder);
-			StackManager.instance.OnBackButtonPressed();
+			Host.Tap("StartupScreen/Content/btn-close");
 			SettleMap();
 			LevelTournamentManager tournament = LevelTournamentManager.Instance;
 			Assert.True(tournament.IsTournamentActivated);

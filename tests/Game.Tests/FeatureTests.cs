@@ -22,6 +22,10 @@ public class FeatureTests : IDisposable
 	{
 		// Level 41: bombs at row 4 column 1 (in the line of the first swap) and row 8 column 8, 3 moves each.
 		StartLevel(41);
+		// The level's story step comes first; its button closes it.
+		Host.RunUntil(() => Host.TopName == "StoryStep-5" && InputController.canInput, 5f);
+		Host.Tap("StoryStep-5/MainContent/Bottom-Panel/btn-replay");
+		Host.RunUntil(() => Host.TopName == "GamePlay" && InputController.canInput, 5f);
 		GamePlay gp = GamePlay.instance;
 		GameObject far = gp._BlockList[8][8]._Candy;
 		Assert.Equal(2, gp.allBombCounter.Count);
@@ -257,7 +261,7 @@ public class FeatureTests : IDisposable
 	/// <summary>
 	/// The back end holds the level packs up to the level's episode, every level of them the
 	/// level's file (a pack is taken whole), and the episode-update row that counts them; a
-	/// player whose furthest level it is opens the map, lessons off, and plays it.
+	/// player whose furthest level it is opens the map and plays it.
 	/// </summary>
 	static void StartLevel(int level)
 	{
@@ -276,7 +280,6 @@ public class FeatureTests : IDisposable
 		using (PhpServer server = new PhpServer())
 		{
 			Host.OpenMap(2, () => {
-				Constants.showHelp = false;
 				UnityEngine.Random.InitState(level);
 				LocalTables.Put("icecreame_paradise_episodeupdate", new Dictionary<string, AttributeValue> {
 					{ "AppVersion", new AttributeValue { S = UserProfile.GameVersion } },
@@ -289,7 +292,7 @@ public class FeatureTests : IDisposable
 		Host.Tap("EpisodeScreen/btn-play");
 		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
 		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
-		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && !GamePlayUI.instance.isHelpOnScreen, 10f);
+		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && InputController.canInput, 10f);
 		Host.RunUntil(() => TurnOver(), 20f);
 		Assert.Equal(level, UserProfile.CurrentLevel);
 	}

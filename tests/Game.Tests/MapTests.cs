@@ -117,7 +117,8 @@ public class MapTests
 		Host.Tap("EpisodeScreen/Top-Panel/btn-coins");
 		Host.RunUntil(() => Host.TopName == "ShopScreen", 5f);
 		Assert.Equal("EpisodeScreen", ShopScreen.lastScreen);
-		StackManager.instance.OnBackButtonPressed();
+		Host.RunUntil(() => InputController.canInput, 5f);
+		Host.Tap("ShopScreen/ShopContent/btn-close");
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 
 		Host.Tap("EpisodeScreen/left-side-panel/sale-container/btn-sale");

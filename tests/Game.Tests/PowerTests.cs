@@ -17,12 +17,11 @@ public class PowerTests : System.IDisposable
 		return GameObject.Find("GamePlay/Power-Panel-Bottom/Power-" + power + "/count-button/txt-count").GetComponent<Text>().text;
 	}
 
-	/// <summary>A player with this many of a power, and lessons off, plays level 3 from the map.</summary>
+	/// <summary>A player with this many of a power plays level 5 (no lesson) from the map.</summary>
 	static void PlayWithPowers(int power, int count)
 	{
-		Host.OpenMap(3, () =>
+		Host.OpenMap(5, () =>
 		{
-			Constants.showHelp = false;
 			UserProfile.instance.SetPowerCount(power, count);
 			UserProfile.ResetCurrency(100, false);
 		});

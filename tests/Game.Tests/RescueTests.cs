@@ -10,10 +10,10 @@ using Xunit;
 /// <summary>The rescue offered when a level's moves run out: coins, a video, the spin wheel.</summary>
 public class RescueTests
 {
-	/// <summary>Plays the furthest level (lessons off) with the given coins, up to its board.</summary>
+	/// <summary>Plays the furthest level with the given coins, up to its board.</summary>
 	internal static void StartLevel(int coins, int lastUnlockedLevel = 2, Action seed = null, Action beforeScene = null)
 	{
-		Host.OpenMap(lastUnlockedLevel, () => { Constants.showHelp = false; if (seed != null) seed(); }, beforeScene: beforeScene);
+		Host.OpenMap(lastUnlockedLevel, seed, beforeScene: beforeScene);
 		UserProfile.ResetCurrency(coins, false);
 		Host.Tap("EpisodeScreen/btn-play");
 		Host.RunUntil(() => Host.TopName.EndsWith("Boost") || Host.TopName == "BoostScreen", 5f);
@@ -167,9 +167,9 @@ public class RescueTests
 
 	/// <summary>A five-level tournament runs on the server; the player, past its minimum level in a game of 40, joins it
 	/// and plays its first level (or stops at its pre-level screen).</summary>
-	internal static void PlayFiveLevelTournament(bool play = true)
+	internal static void PlayFiveLevelTournament(bool play = true, Action seed = null)
 	{
-		Host.OpenMap(Constants.LevelTournamentMinlevel + 1, () => { Constants.showHelp = false; LocalTables.Put("icp_level_tournament", new Dictionary<string, AttributeValue> {
+		Host.OpenMap(Constants.LevelTournamentMinlevel + 1, () => { if (seed != null) seed(); LocalTables.Put("icp_level_tournament", new Dictionary<string, AttributeValue> {
 			{ "Id", new AttributeValue { N = "5" } },
 			{ "EventType", new AttributeValue { S = "Level_5" } },
 			{ "StartDate", new AttributeValue { S = DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH':'mm':'ss") } },
@@ -216,7 +216,7 @@ public class RescueTests
 		using (PhpServer server = new PhpServer())
 		{
 			// The Blast league runs on the server (for players 20 levels short of the game's 40); a won level enters it.
-			Host.OpenMap(2, () => { Constants.showHelp = false; LocalTables.Put("icp_tournaments", new Dictionary<string, AttributeValue> {
+			Host.OpenMap(2, () => { LocalTables.Put("icp_tournaments", new Dictionary<string, AttributeValue> {
 				{ "Id", new AttributeValue { S = "9" } },
 				{ "TournamentName", new AttributeValue { S = "Blast" } },
 				{ "StartDate", new AttributeValue { S = DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH':'mm':'ss") } },
@@ -230,12 +230,9 @@ public class RescueTests
 			TournamentTests.CloseLeagueEntry("League_Entry_Blast");
 			Host.WinLevel();
 			Host.RunRealTime(() => TournamentController.instance.isTournamentStarted, 10f);
-			while (Host.TopName != "EpisodeScreen")
-			{
-				StackManager.instance.OnBackButtonPressed();
-				Player.Step(1f);
-			}
-			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.CloseLeaderBoard();
+			Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
 			Host.Tap("EpisodeScreen/btn-play");
 			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
 			Host.Tap("BoostScreen/BoostScreen-Content/btn-play");

@@ -174,7 +174,7 @@ public class ShopTests
 	[InlineData(14, true, 0)]
 	public void AWonLevelShowsAnInterstitialToAPlayerPastLevel15WhenOneIsReady(int lastUnlockedLevel, bool ready, int shown)
 	{
-		Host.OpenMap(lastUnlockedLevel, () => Constants.showHelp = false, beforeScene: () => PlayerPrefs.SetInt("TotalLevels", 40));
+		Host.OpenMap(lastUnlockedLevel, null, beforeScene: () => PlayerPrefs.SetInt("TotalLevels", 40));
 		Ads.AdNetwork.InterstitialReady = ready;
 		Host.StartLevel1();
 		GamePlay gp = GamePlay.instance;
@@ -224,8 +224,8 @@ public class ShopTests
 				});
 				Host.RunRealTime(() => SpotAdsManager.Instance.IsBannerDownloaded, 10f);
 				Assert.Equal(new[] { "BS", "AB" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(UserProfile.SpotAdPriorityList, o => o.GameName)));
-				Host.RunUntil(() => Host.TopName == "DailyRewards", 5f);
-				StackManager.instance.OnBackButtonPressed();
+				Host.RunUntil(() => Host.TopName == "DailyRewards" && InputController.canInput, 5f);
+				Host.Tap("DailyRewards/MainContent/Top-Panel/btn-close");
 				Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
 
 				Host.Tap("MainMenu/MainMenu-Content/btn-othergames");
@@ -299,12 +299,12 @@ public class ShopTests
 		using (PhpServer server = new PhpServer())
 		{
 			// The rainbow booster is open to the player, who has none, on a level tournament's pre-level screen.
-			RescueTests.PlayFiveLevelTournament(false);
+			RescueTests.PlayFiveLevelTournament(false, () => {
+				PlayerPrefs.SetInt("Power_7_Status", 1);
+				UserProfile.instance.SetPowerCount(7, 0);
+				UserProfile.ResetCurrency(100, false);
+			});
 			Host.RunUntil(() => Host.TopName == "LevelTournament_5_Boost" && InputController.canInput, 5f);
-			PlayerPrefs.SetInt("Power_7_Status", 1);
-			UserProfile.instance.SetPowerCount(7, 0);
-			UserProfile.ResetCurrency(100, false);
-			StackManager.instance.PeekScreen().GetComponent<LevelTournament_Boost>().GetPowerData();
 
 			// The shop opens, and over it the startup offer of a player at this level who never bought.
 			Host.Tap("LevelTournament_5_Boost/MainContent/powerContainer/power-7");

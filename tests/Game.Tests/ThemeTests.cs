@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The seasonal theme: given by the server's constants, for players past its unlock level.</summary>
-public class ThemeTests
+public class ThemeTests : IDisposable
 {
 	/// <summary>The server's constant that names the running theme.</summary>
 	static void PutTheme(string theme)
@@ -18,25 +18,31 @@ public class ThemeTests
 			{ "Value", new AttributeValue { S = theme } } });
 	}
 
-	/// <summary>A returning player at level 11 boots with the theme running.</summary>
-	static void BootPastTheThemesUnlockLevel(string folder)
+	/// <summary>A returning player at level 11 boots with the theme running and opens the map.</summary>
+	static void OpenMapPastTheThemesUnlockLevel()
 	{
+		string folder = Host.NewDataFolder();
 		Host.OpenMap(11, null, "EpisodeScreen", folder);
 		Host.Boot(folder, () => PutTheme("Halloween"));
 		Host.RunRealTime(() => UserProfile.ThemeAvailble, 10f);
 		Assert.Equal("Halloween", UserProfile.CurrentTheme);
+		Host.RunUntil(() => InputController.canInput, 5f);
+		Host.Tap("MainMenu/MainMenu-Content/btn-play");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+	}
+
+	public void Dispose()
+	{
+		UserProfile.CurrentTheme = string.Empty;
+		UserProfile.ThemeAvailble = false;
 	}
 
 	[Fact]
 	public void TheRunningThemesSaleOpensOverTheShop()
 	{
 		using (PhpServer server = new PhpServer())
-		try
 		{
-			BootPastTheThemesUnlockLevel(Host.NewDataFolder());
-			Host.RunUntil(() => InputController.canInput, 5f);
-			Host.Tap("MainMenu/MainMenu-Content/btn-play");
-			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+			OpenMapPastTheThemesUnlockLevel();
 			Host.Tap("EpisodeScreen/btn-shop");
 			Host.RunUntil(() => Host.TopName == "ThemeSale_nonPaying_1", 5f);
 			Player.Step(0.1f);
@@ -45,23 +51,14 @@ public class ThemeTests
 			Assert.NotNull(GameObject.Find("ThemeSale_nonPaying_1/MainContent/BundleContent"));
 			Assert.Contains("salebundle", GameObject.Find("ThemeSale_nonPaying_1/MainContent/Bottom-Panel/btn-buy").GetComponent<StoreSKU>().sku);
 		}
-		finally
-		{
-			UserProfile.CurrentTheme = string.Empty;
-			UserProfile.ThemeAvailble = false;
-		}
 	}
 
 	[Fact]
 	public void TheRunningThemesBannerOnTheMapsPlayLeadsIntoTheThemesLevel()
 	{
 		using (PhpServer server = new PhpServer())
-		try
 		{
-			BootPastTheThemesUnlockLevel(Host.NewDataFolder());
-			Host.RunUntil(() => InputController.canInput, 5f);
-			Host.Tap("MainMenu/MainMenu-Content/btn-play");
-			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+			OpenMapPastTheThemesUnlockLevel();
 			Host.Tap("EpisodeScreen/btn-play");
 			Host.RunUntil(() => Host.TopName == "Halloween_banner" && InputController.canInput, 5f);
 
@@ -74,23 +71,14 @@ public class ThemeTests
 			Assert.Equal(1, UserProfile.CurrentLevel);
 			Assert.Equal(24, GamePlayUI.instance.totalMoves);
 		}
-		finally
-		{
-			UserProfile.CurrentTheme = string.Empty;
-			UserProfile.ThemeAvailble = false;
-		}
 	}
 
 	[Fact]
 	public void TheThemesEpisodeShowsItsGiftButtonWhichListsTheThemesRewards()
 	{
 		using (PhpServer server = new PhpServer())
-		try
 		{
-			BootPastTheThemesUnlockLevel(Host.NewDataFolder());
-			Host.RunUntil(() => InputController.canInput, 5f);
-			Host.Tap("MainMenu/MainMenu-Content/btn-play");
-			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+			OpenMapPastTheThemesUnlockLevel();
 			Assert.Null(GameObject.Find("EpisodeScreen/left-side-panel/btn-LevelGiftTheme"));
 
 			// Into the theme's episode through its banner; the pre-level screen left for the map.
@@ -107,11 +95,6 @@ public class ThemeTests
 			Assert.Equal("1", GameObject.Find("LevelGiftEventScreenTheme/MainContent/Rewards/hammer/Image/Text").GetComponent<Text>().text);
 			Assert.Equal("1 hr", GameObject.Find("LevelGiftEventScreenTheme/MainContent/Rewards/InfiniteLife/Image/Text").GetComponent<Text>().text);
 			Assert.Contains("10", GameObject.Find("LevelGiftEventScreenTheme/MainContent/txt-info").GetComponent<Text>().text);
-		}
-		finally
-		{
-			UserProfile.CurrentTheme = string.Empty;
-			UserProfile.ThemeAvailble = false;
 		}
 	}
 }
