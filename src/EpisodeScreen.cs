@@ -138,31 +138,19 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 	/// <summary>The episodes button: the overview of the episodes, whose buttons show an episode's map.</summary>
 	public void OnMapButtonPressed(Transform clickedButton)
 	{
-		if (!InputController.canInput)
-			return;
-		InputController.instance.DisableInputForDelay(0.5f);
-		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
-		StackManager.instance.SpawnUIScreen("MapProgress", false, 0.5f);
+		OpenPopup(clickedButton, "MapProgress");
 	}
 
 	/// <summary>The sale button: the running super sale's screen.</summary>
 	public void OnSaleButtonPressed(Transform clickedButton)
 	{
-		if (!InputController.canInput)
-			return;
-		InputController.instance.DisableInputForDelay(0.5f);
-		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
-		StackManager.instance.SpawnUIScreen("SuperSaleShopScreen", false, 0.5f);
+		OpenPopup(clickedButton, "SuperSaleShopScreen");
 	}
 
 	/// <summary>The season (candy) tournament's button: its standings.</summary>
 	public void OnCandyTournamentButtonPressed(Transform clickedButton)
 	{
-		if (!InputController.canInput)
-			return;
-		InputController.instance.DisableInputForDelay(0.5f);
-		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
-		StackManager.instance.SpawnUIScreen("CandyTournamentLeaderboard", false, 0.5f);
+		OpenPopup(clickedButton, "CandyTournamentLeaderboard");
 	}
 
 	public void OnShopButtonPressed(Transform clickedButton)
@@ -177,11 +165,17 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 	/// <summary>The Facebook inbox: the lives friends sent or asked for.</summary>
 	public void OnInboxButtonPressed(Transform clickedButton)
 	{
+		OpenPopup(clickedButton, "Facebook-Inbox");
+	}
+
+	/// <summary>A map button's popup, over the map.</summary>
+	void OpenPopup(Transform clickedButton, string screen)
+	{
 		if (!InputController.canInput)
 			return;
 		InputController.instance.DisableInputForDelay(0.5f);
 		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
-		StackManager.instance.SpawnUIScreen("Facebook-Inbox", false, 0.5f);
+		StackManager.instance.SpawnUIScreen(screen, false, 0.5f);
 	}
 
 	public void OnCloseButtonPressed(Transform clickedButton)

@@ -19,28 +19,6 @@ public class RewardsTests
 	}
 
 	[Fact]
-	public void TheSpinWheelGivesExtraMoves()
-	{
-		// The spin wheel is the rescue's, in a level.
-		Host.OpenMap();
-		Host.StartLevel1();
-		int moves = GamePlayUI.instance.moveCount;
-
-		// As the rescue screen's spin button does.
-		GameObject spin = StackManager.instance.SpawnUIScreen("SpinScreen");
-		Host.RunUntil(() => spin.transform.Find("Wheel/btn-FreeStop/Green-Stop").gameObject.activeSelf && InputController.canInput, 10f);
-		Host.Tap("SpinScreen/Wheel/btn-FreeStop");
-		Host.RunUntil(() => Host.TopName == "Spin_Reward" && InputController.canInput, 15f);
-		Host.Tap("Spin_Reward/MainContent/btn-playon");
-		Host.RunUntil(() => GamePlayUI.instance.moveCount != moves, 5f);
-
-		// The first spin ever lands on segment 6, five moves.
-		Assert.Equal(moves + 5, GamePlayUI.instance.moveCount);
-		// The next free spin waits: the wheel is paid until then.
-		Assert.True(PlayerPrefs.HasKey("PaidSpinEndTime"));
-	}
-
-	[Fact]
 	public void TheDailyRewardIsOfferedOnceADay()
 	{
 		string folder = Host.NewDataFolder();

@@ -169,7 +169,11 @@ public class TournamentTests
 		LeaveLevel();
 		Host.RunRealTime(() => Host.TopName == "League_EntryRewards", 10f);
 		while (Host.TopName != "EpisodeScreen")
-			BackKey();
+		{
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap(Host.TopName + "/MainContent/btn-close");
+			Player.Step(1f);
+		}
 	}
 
 	/// <summary>The score on the play screen's badge of that name, which shows while its tournament runs.</summary>
@@ -183,8 +187,8 @@ public class TournamentTests
 	/// <summary>Leaves a won level's screens for the map, whose popups then show.</summary>
 	static void LeaveLevel()
 	{
-		while (Host.TopName == "LevelComplete" || Host.TopName == "LeaderBoardScreen")
-			BackKey();
+		Host.CloseLeaderBoard();
+		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
 	}
 
 	[Fact]
@@ -286,7 +290,7 @@ public class TournamentTests
 			// The player goes back to the main menu and waits there for its end: twelfth of twelve
 			// wins nothing, and its closed screen shows over the menu; closing it clears the
 			// tournament and shows the player's league after it.
-			BackKey();
+			Host.Tap("EpisodeScreen/btn-close");
 			Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
 			Player.Background((float)TournamentTimerController.instance.TournamentRemainingTime + 1f);
 			Host.RunRealTime(() => Host.TopName == "TournamentClosedScreen" && InputController.canInput, 10f);
