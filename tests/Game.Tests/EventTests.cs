@@ -48,10 +48,10 @@ public class EventTests
 			{ "UserLimit", new AttributeValue { N = "100" } } });
 	}
 
-	/// <summary>Boots a returning player at the given level, lessons off, and opens the map, which looks up the events.</summary>
+	/// <summary>Boots a returning player at the given level and opens the map, which looks up the events.</summary>
 	static void OpenMap(int lastUnlockedLevel, Action seed, string firstScreen = "EpisodeScreen", string dataPath = null, Action beforeScene = null)
 	{
-		Host.OpenMap(lastUnlockedLevel, () => { seed(); Constants.showHelp = false; }, firstScreen, dataPath, beforeScene);
+		Host.OpenMap(lastUnlockedLevel, seed, firstScreen, dataPath, beforeScene);
 	}
 
 	/// <summary>The level tournaments are for players past level 20: downloaded episodes made the game 40 levels long.</summary>
@@ -64,12 +64,12 @@ public class EventTests
 	static void WinLevel()
 	{
 		Host.WinLevel();
+		if (Host.TopName == "LeaderBoardScreen")
+			Host.CloseLeaderBoard();
+		Host.RunUntil(() => InputController.canInput, 10f);
+		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
 		// Back to the map, unless an event's popup opens over it first.
-		while (Host.TopName != "EpisodeScreen" && !Host.TopName.StartsWith("LevelGift"))
-		{
-			StackManager.instance.OnBackButtonPressed();
-			Player.Step(1f);
-		}
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" || Host.TopName.StartsWith("LevelGift"), 10f);
 	}
 
 	static int Counter(string table, string name)

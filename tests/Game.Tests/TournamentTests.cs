@@ -47,10 +47,10 @@ public class TournamentTests
 			{ "isClaim", new AttributeValue { N = "0" } } });
 	}
 
-	/// <summary>Boots a returning player at the given level, lessons off, and opens the map (which looks up the tournaments).</summary>
+	/// <summary>Boots a returning player at the given level and opens the map (which looks up the tournaments).</summary>
 	static void OpenMap(int lastUnlockedLevel, Action seed, Action beforeScene = null, string firstScreen = "EpisodeScreen")
 	{
-		Host.OpenMap(lastUnlockedLevel, () => { seed(); Constants.showHelp = false; }, firstScreen, null, beforeScene);
+		Host.OpenMap(lastUnlockedLevel, seed, firstScreen, null, beforeScene);
 	}
 
 	[Fact]
@@ -96,7 +96,7 @@ public class TournamentTests
 			// screen, whose Claim marks the slot claimed and gives the second rank's rewards.
 			int hammers = UserProfile.instance.GetPowerCount(1);
 			while (Host.TopName != "EpisodeScreen")
-				BackKey();
+				CloseTop();
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 			Host.Tap("EpisodeScreen/left-side-panel/btn-startournament");
 			Host.RunUntil(() => Host.TopName == "StarTournamentScreen" && InputController.canInput, 5f);
@@ -233,7 +233,7 @@ public class TournamentTests
 			// the winner screen's Blast part, whose Claim marks the slot claimed and gives the rank's rewards.
 			int hammers = UserProfile.instance.GetPowerCount(1);
 			while (Host.TopName != "EpisodeScreen")
-				BackKey();
+				CloseTop();
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 			Host.Tap("EpisodeScreen/left-side-panel/btn-tournament");
 			Host.RunUntil(() => Host.TopName == "TournamentScreen" && InputController.canInput, 5f);
@@ -372,7 +372,7 @@ public class TournamentTests
 			Host.Tap("GameOnBlastTournament/MainContent/btn-participate");
 			Host.RunUntil(() => GameOnController.instance.isGameOnTournamentRunning, 5f);
 			while (Host.TopName != "EpisodeScreen")
-				BackKey();
+				CloseTop();
 
 			// A won level's points are submitted: the player leads the rival.
 			Host.WinLevel();
@@ -386,7 +386,7 @@ public class TournamentTests
 			// standings show the player first over the map, and closing them opens the winner
 			// screen on the first place's stage, whose Claim gives the prize's rewards.
 			while (Host.TopName != "EpisodeScreen")
-				BackKey();
+				CloseTop();
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 			int coins = UserProfile.GetFreeGold();
 			Host.RunRealTime(() => GameOnController.instance.doShowRewardScreen, 90f);
@@ -440,7 +440,7 @@ public class TournamentTests
 			// A guest is then asked for a name and avatar (UserAvatarSelection): left.
 			Host.Tap("CandyTournamentStartScreen/MainContent/btn-close");
 			Host.RunUntil(() => Host.TopName == "UserAvatarSelection", 5f);
-			BackKey();
+			CloseTop();
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 
 			// A won level's points go into the player's slot.
@@ -455,7 +455,7 @@ public class TournamentTests
 			// standings show the player second, and closing them opens the winner screen, whose
 			// Claim marks the slot claimed and gives the second rank's rewards.
 			while (Host.TopName != "EpisodeScreen")
-				BackKey();
+				CloseTop();
 			int coins = UserProfile.GetFreeGold();
 			int hammers = UserProfile.instance.GetPowerCount(2);
 			int bombs = UserProfile.instance.GetPowerCount(5);
@@ -530,7 +530,7 @@ public class TournamentTests
 			Host.WinLevel();
 			Assert.Equal("1_26", PlayerPrefs.GetString("TrophyStatus", ""));
 			while (Host.TopName != "EpisodeScreen" && Host.TopName != "TrophyTournament")
-				BackKey();
+				CloseTop();
 			Host.RunUntil(() => Host.TopName == "Trophy_Reward" && InputController.canInput, 10f);
 			Assert.Equal(1, TrophyTournamentManager.Instance.GetCurrentTrophyNO());
 			Host.Tap("Trophy_Reward/MainContent/btn-ok");
@@ -570,10 +570,19 @@ public class TournamentTests
 		}
 	}
 
-	/// <summary>The device's back key, as the player leaves the level's screens.</summary>
-	static void BackKey()
+	/// <summary>Closes the top screen over the map with its button: a won level's screens with theirs, a popup with its close.</summary>
+	static void CloseTop()
 	{
-		StackManager.instance.OnBackButtonPressed();
+		Host.RunUntil(() => InputController.canInput, 5f);
+		string top = Host.TopName;
+		if (top == "EpisodeScreen")
+			return;
+		if (top == "LeaderBoardScreen")
+			Host.Tap("LeaderBoardScreen/MainContent/btn-gotit");
+		else if (top == "LevelComplete")
+			Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		else
+			Host.Tap(top + "/MainContent/btn-close");
 		Player.Step(1f);
 	}
 
