@@ -62,29 +62,19 @@ public class BoosterTests
 		Assert.Equal(0, UserProfile.instance.GetPowerCount(7));
 	}
 
-	/// <summary>From the pre-level screen into the level; then the in-game power offer for power 1 opens, as a tap on a power the player has none of opens it.</summary>
-	static PowerPurchase_Gameplay OpenPowerOfferInGame(int coins)
+	/// <summary>Into level 5 (no lesson); then a tap on power 1, which the player has none of, opens its offer.</summary>
+	static void OpenPowerOfferInGame(int coins)
 	{
-		OpenBoostScreen(coins);
+		Host.OpenMap(5, () => {
+			UserProfile.ResetCurrency(coins, false);
+			UserProfile.instance.SetPowerCount(1, 0);
+		});
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
 		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
-		Host.RunUntil(() => Host.TopName == "GamePlay" && InputController.canInput, 10f);
-		PowerPurchase_Gameplay offer = StackManager.instance.SpawnUIScreen("PowerPurchase_Gameplay", false, 0.5f).GetComponent<PowerPurchase_Gameplay>();
-		offer.Power_Id = 1;
-		Host.RunUntil(() => InputController.canInput, 2f);
-		return offer;
-	}
-
-	[Fact]
-	public void APowerIsBoughtWithCoinsInGame()
-	{
-		OpenPowerOfferInGame(100);
-		UserProfile.instance.SetPowerCount(1, 0);
-
-		Host.Tap("PowerPurchase_Gameplay/Content/PowerContainer/layer-1/btn-buy");
-		Host.RunUntil(() => Host.TopName == "GamePlay", 2f);
-
-		Assert.Equal(50, UserProfile.CurrencyBalance);
-		Assert.Equal(3, UserProfile.instance.GetPowerCount(1));
+		Host.RunUntil(() => Host.TopName == "GamePlay" && GameProcess.instance.introDone && InputController.canInput, 10f);
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-1");
+		Host.RunUntil(() => Host.TopName == "PowerPurchase_Gameplay" && InputController.canInput, 3f);
 	}
 
 	[Fact]

@@ -44,7 +44,7 @@ public class RescueTests
 	}
 
 	/// <summary>The wheel turns and its stop button can be pressed.</summary>
-	static bool StopReady(string wheel)
+	internal static bool StopReady(string wheel)
 	{
 		GameObject stop = GameObject.Find("SpinScreen/Wheel/btn-" + wheel + "Stop/Green-Stop");
 		return stop != null && stop.activeSelf && InputController.canInput;

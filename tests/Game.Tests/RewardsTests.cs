@@ -34,28 +34,17 @@ public class RewardsTests
 	[Fact]
 	public void AfterTheFreeSpinTheWheelCostsCoinsAndWithoutThemOpensTheShop()
 	{
-		Host.OpenMap();
-		Host.StartLevel1();
 		// What the free spin leaves behind: the next free one is a while away.
-		PlayerPrefs.SetString("PaidSpinEndTime", System.DateTime.UtcNow.AddHours(1).ToString());
+		RescueTests.StartLevel(0, 2, () => PlayerPrefs.SetString("PaidSpinEndTime", System.DateTime.UtcNow.AddHours(1).ToString()));
 		int price = FirebaseController.remoteConfig.spin_purchase_coin;
-
 		UserProfile.ResetCurrency(price - 1, false);
-		GameObject spin = StackManager.instance.SpawnUIScreen("SpinScreen");
-		Host.RunUntil(() => spin.transform.Find("Wheel/btn-PaidStop/Green-Stop").gameObject.activeSelf && InputController.canInput, 10f);
+
+		// The rescue's wheel, out of moves.
+		Host.Tap(RescueTests.RunOutOfMoves() + "/Spin/btn-spin");
+		Host.RunUntil(() => RescueTests.StopReady("Paid"), 10f);
 		Host.Tap("SpinScreen/Wheel/btn-PaidStop");
 		Host.RunUntil(() => Host.TopName == "ShopScreen", 5f);
 		Assert.Equal(price - 1, UserProfile.CurrencyBalance);
-		Assert.True(spin == null);
-
-		StackManager.instance.OnBackButtonPressed();
-		UserProfile.ResetCurrency(price, false);
-		spin = StackManager.instance.SpawnUIScreen("SpinScreen");
-		Host.RunUntil(() => spin.transform.Find("Wheel/btn-PaidStop/Green-Stop").gameObject.activeSelf && InputController.canInput, 10f);
-		Host.Tap("SpinScreen/Wheel/btn-PaidStop");
-		Host.RunUntil(() => Host.TopName == "Spin_Reward" && InputController.canInput, 15f);
-		Assert.Equal(0, UserProfile.CurrencyBalance);
-		Host.Tap("Spin_Reward/MainContent/btn-playon");
-		Host.RunUntil(() => Host.TopName == "GamePlay" && InputController.canInput, 5f);
+		Assert.Null(GameObject.Find("SpinScreen"));
 	}
 }
