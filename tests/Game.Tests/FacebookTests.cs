@@ -50,7 +50,12 @@ public class FacebookTests
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 			Host.RunUntil(() => GameObject.Find("EpisodeScreen/EpisodeZoom/Container/Level-3/FBLevelFRImg_1_3") != null, 5f);
 
-			GameObject invite = StackManager.instance.SpawnUIScreen("Facebook-InviteFriends");
+			// With no requests in the inbox, its invite button opens the friends to invite.
+			Host.Tap("EpisodeScreen/btn-inbox");
+			Host.RunUntil(() => Host.TopName == "Facebook-Inbox" && InputController.canInput, 5f);
+			Host.Tap("Facebook-Inbox/MainContent/btn-invite");
+			Host.RunUntil(() => Host.TopName == "Facebook-InviteFriends", 5f);
+			GameObject invite = StackManager.instance.PeekScreen();
 			Transform panel = invite.transform.Find("MainContent/Scroll/FriendsPanel");
 			Func<List<string>> rows = () => Enumerable.Range(0, panel.childCount).Select(i => panel.GetChild(i))
 				.Where(o => o.gameObject.activeSelf).Select(o => o.name + ":" + o.Find("Text-name").GetComponent<Text>().text).ToList();
@@ -153,9 +158,7 @@ public class FacebookTests
 			Assert.Empty(FacebookManager.instance.lstAppRequestsData);
 
 			Assert.True(GameObject.Find("Facebook-Inbox/MainContent/NoMessage-Panel").activeSelf);
-			Host.RunUntil(() => InputController.canInput, 5f);
-			Host.Tap("Facebook-Inbox/MainContent/btn-invite");
-			Host.RunUntil(() => Host.TopName == "Facebook-InviteFriends", 5f);
+			Assert.True(GameObject.Find("Facebook-Inbox/MainContent/btn-invite").activeSelf);
 		}
 	}
 }
