@@ -31,6 +31,17 @@ public class ThemeTests : IDisposable
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
 	}
 
+	/// <summary>Into the theme's episode through the banner on the map's Play; the pre-level screen left for the map.</summary>
+	static void EnterTheThemesEpisode()
+	{
+		Host.Tap("EpisodeScreen/btn-play");
+		Host.RunUntil(() => Host.TopName == "Halloween_banner" && InputController.canInput, 5f);
+		Host.Tap("Halloween_banner/MainContent/btn-ok");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-close");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+	}
+
 	public void Dispose()
 	{
 		UserProfile.CurrentTheme = string.Empty;
@@ -85,13 +96,7 @@ public class ThemeTests : IDisposable
 			OpenMapPastTheThemesUnlockLevel();
 			Assert.Null(GameObject.Find("EpisodeScreen/left-side-panel/btn-LevelGiftTheme"));
 
-			// Into the theme's episode through its banner; the pre-level screen left for the map.
-			Host.Tap("EpisodeScreen/btn-play");
-			Host.RunUntil(() => Host.TopName == "Halloween_banner" && InputController.canInput, 5f);
-			Host.Tap("Halloween_banner/MainContent/btn-ok");
-			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
-			Host.Tap("BoostScreen/BoostScreen-Content/btn-close");
-			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+			EnterTheThemesEpisode();
 
 			Host.Tap("EpisodeScreen/left-side-panel/btn-LevelGiftTheme");
 			Host.RunUntil(() => Host.TopName == "LevelGiftEventScreenTheme", 5f);
@@ -106,18 +111,9 @@ public class ThemeTests : IDisposable
 	public void FromTheThemesEpisodeTheMapsPlayStaysInItAndTheEpisodesOverviewLeadsBackToTheMainLevels()
 	{
 		using (PhpServer server = new PhpServer())
-		try
 		{
-			BootPastTheThemesUnlockLevel(Host.NewDataFolder());
-			Host.RunUntil(() => InputController.canInput, 5f);
-			Host.Tap("MainMenu/MainMenu-Content/btn-play");
-			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
-			Host.Tap("EpisodeScreen/btn-play");
-			Host.RunUntil(() => Host.TopName == "Halloween_banner" && InputController.canInput, 5f);
-			Host.Tap("Halloween_banner/MainContent/btn-ok");
-			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
-			Host.Tap("BoostScreen/BoostScreen-Content/btn-close");
-			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+			OpenMapPastTheThemesUnlockLevel();
+			EnterTheThemesEpisode();
 
 			// On the theme's episode the map's Play goes on with the theme's level.
 			Host.Tap("EpisodeScreen/btn-play");
@@ -142,29 +138,15 @@ public class ThemeTests : IDisposable
 			Assert.Equal(11, UserProfile.CurrentLevel);
 			Assert.Equal(28, GamePlayUI.instance.totalMoves);
 		}
-		finally
-		{
-			UserProfile.CurrentTheme = string.Empty;
-			UserProfile.ThemeAvailble = false;
-		}
 	}
 
 	[Fact]
 	public void AThemeLevelWonCountsInTheThemesOwnResultsAndItsLastOpensTheThemesBox()
 	{
 		using (PhpServer server = new PhpServer())
-		try
 		{
-			BootPastTheThemesUnlockLevel(Host.NewDataFolder());
-			Host.RunUntil(() => InputController.canInput, 5f);
-			Host.Tap("MainMenu/MainMenu-Content/btn-play");
-			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
-			Host.Tap("EpisodeScreen/btn-play");
-			Host.RunUntil(() => Host.TopName == "Halloween_banner" && InputController.canInput, 5f);
-			Host.Tap("Halloween_banner/MainContent/btn-ok");
-			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
-			Host.Tap("BoostScreen/BoostScreen-Content/btn-close");
-			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+			OpenMapPastTheThemesUnlockLevel();
+			EnterTheThemesEpisode();
 
 			Host.WinLevel();
 			Assert.Equal("LevelComplete", Host.TopName);
@@ -185,11 +167,6 @@ public class ThemeTests : IDisposable
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 			Assert.True(EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode);
 			Assert.Equal(1, PlayerPrefs.GetInt("ThemeEpisodeComplete_Halloween_rewrads", 0));
-		}
-		finally
-		{
-			UserProfile.CurrentTheme = string.Empty;
-			UserProfile.ThemeAvailble = false;
 		}
 	}
 }
