@@ -94,13 +94,12 @@ public class BoosterTests
 	[Fact]
 	public void ABoosterSelectedBeforeTheLevelIsPlacedOnTheBoardFromStockAndFiresWhenMatched()
 	{
-		Host.OpenMap(2, () =>
+		Host.OpenMap(5, () =>
 		{
-			Constants.showHelp = false;
 			PlayerPrefs.SetInt("Power_7_Status", 1);
 			UserProfile.instance.SetPowerCount(7, 2);
 		});
-		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-2");
+		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-5");
 		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
 		Host.Tap("BoostScreen/BoostScreen-Content/powerContainer/power-7");
 		Host.RunUntil(() => InputController.canInput, 2f);

@@ -17,7 +17,7 @@ public class PlayTests : System.IDisposable
 	[Fact]
 	public void ASwipeMakingALineOfThreeClearsItRefillsScoresAndTakesAMove()
 	{
-		StartLevelFromMap(3);
+		StartLevelFromMap(5);
 		int moves = GamePlayUI.instance.moveCount;
 		int[] swap = FindSwap(3);
 		List<BlockManager> line = LineAfterSwap(swap);
@@ -79,12 +79,12 @@ public class PlayTests : System.IDisposable
 	[Fact]
 	public void RunningOutOfMovesOpensTheRescueThenTheFailScreenToRetryOrLeave()
 	{
-		StartLevelFromMap(2);
+		StartLevelFromMap(6);
 		int moves = GamePlayUI.instance.moveCount;
 		RunOutOfMovesAndRefuseTheRescue();
 		// The fail screen lists the objective left: the jelly still on the board.
 		LevelTournament_10_LevelFail fail = StackManager.instance.PeekScreen().GetComponent<LevelTournament_10_LevelFail>();
-		Assert.Equal("Level 2 failed", fail.transform.Find("LevelFailed-Content/MainContent/Top-Panel/Image-Header/Text").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal("Level 6 failed", fail.transform.Find("LevelFailed-Content/MainContent/Top-Panel/Image-Header/Text").GetComponent<UnityEngine.UI.Text>().text);
 		Assert.Contains(fail.ObjectiveTemplate.parent.Cast<Transform>(), o => o.gameObject.activeSelf && o.GetChild(1).GetComponent<UnityEngine.UI.Text>().text == GamePlay.instance.jellyCounter.ToString());
 
 		// Retry: the level's pre-level screen over the map, then the level again for one more life.
@@ -96,7 +96,7 @@ public class PlayTests : System.IDisposable
 		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
 		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && !GamePlayUI.instance.isHelpOnScreen, 10f);
 		Settle();
-		Assert.Equal(2, UserProfile.CurrentLevel);
+		Assert.Equal(6, UserProfile.CurrentLevel);
 		Assert.Equal(moves, GamePlayUI.instance.moveCount);
 		Assert.Equal(lives - 1, LifeController.instance.livesCount);
 
@@ -125,7 +125,7 @@ public class PlayTests : System.IDisposable
 	[Fact]
 	public void ASwapThatMakesNoLineSwapsBackAndTakesNoMove()
 	{
-		StartLevelFromMap(3);
+		StartLevelFromMap(5);
 		int moves = GamePlayUI.instance.moveCount;
 		int[] swap = FindSwap(0);
 		GameObject first = GamePlay.instance._BlockList[swap[0]][swap[1]]._Candy;
@@ -142,8 +142,8 @@ public class PlayTests : System.IDisposable
 	[Fact]
 	public void ALineOfFourLeavesAStripedCandyWhereTheSwipeEnded()
 	{
-		// Level 1 without its lesson: row 3 is red, red, blue, red with a red candy above the blue.
-		StartLevelFromMap(1);
+		// Level 1: row 3 is red, red, blue, red with a red candy above the blue; the lesson's first swipe moves it down.
+		StartFirstLevel();
 		GameObject swiped = GamePlay.instance._BlockList[2][4]._Candy;
 		BlockManager end = GamePlay.instance._BlockList[3][4];
 		bool striped = false;
@@ -158,7 +158,7 @@ public class PlayTests : System.IDisposable
 	[Fact]
 	public void JellyUnderALineLosesALayer()
 	{
-		StartLevelFromMap(2);
+		StartLevelFromMap(6);
 		GamePlay gp = GamePlay.instance;
 		int jelly = gp.jellyCounter;
 		int[] swap = FindSwap(3, line => line.Any(b => b._BlockType == 42 || b._BlockType == 43));
@@ -175,8 +175,8 @@ public class PlayTests : System.IDisposable
 	[Fact]
 	public void AnOrderCountsTheCandiesOfItsColourMatched()
 	{
-		// Level 3 orders 15 red (candy 1) and 15 yellow (candy 3).
-		StartLevelFromMap(3);
+		// Level 13 orders 20 red (candy 1) and 15 yellow (candy 3), among others.
+		StartLevelFromMap(13);
 		GamePlay gp = GamePlay.instance;
 		int[] swap = FindSwap(3, line => line.Count(b => GamePlay.CandyColour(b._Candy) == 1) >= 2)
 			?? FindSwap(3, line => line.Count(b => GamePlay.CandyColour(b._Candy) == 3) >= 2);
@@ -187,16 +187,16 @@ public class PlayTests : System.IDisposable
 
 		int counted = red ? gp.candy1Counter : gp.candy3Counter;
 		Assert.True(counted >= 3);
-		Assert.Equal((15 - counted).ToString(), (red ? gp.candy1Txt : gp.candy3Txt).text);
+		Assert.Equal(((red ? 20 : 15) - counted).ToString(), (red ? gp.candy1Txt : gp.candy3Txt).text);
 	}
 
 	[Fact]
 	public void AStoneNextToALineLosesALayerAndItsLastLayerFreesTheCell()
 	{
-		// Level 4: double stones (11) and single stones (14) on row 6, 7 layers in all.
-		StartLevelFromMap(4);
+		// Level 11: single stones (14) on row 5 and double stones (11) on row 6, 13 layers in all.
+		StartLevelFromMap(11);
 		GamePlay gp = GamePlay.instance;
-		Assert.Equal(7, gp.stoneCounter);
+		Assert.Equal(13, gp.stoneCounter);
 		int[] swap = FindSwap(3, line => line.Any(b => b._AdjacentBlocks.Any(IsSingleStone)));
 		BlockManager stone = LineAfterSwap(swap).SelectMany(b => b._AdjacentBlocks).First(IsSingleStone);
 
@@ -204,7 +204,7 @@ public class PlayTests : System.IDisposable
 
 		Assert.True(stone.IsCandyBlock, stone + " is still a stone");
 		Assert.NotNull(stone._Candy);
-		Assert.True(gp.stoneCounter <= 6);
+		Assert.True(gp.stoneCounter <= 12);
 		Assert.Equal(gp.stoneCounter.ToString(), gp.stoneTxt.text);
 	}
 
@@ -264,12 +264,12 @@ public class PlayTests : System.IDisposable
 	[Fact]
 	public void ThePlayScreenShowsTheLevelsMovesScoreAndObjectivesOnItsOwnTexts()
 	{
-		// Level 2: 25 moves, 41 jelly layers.
-		StartLevelFromMap(2);
+		// Level 6: 25 moves, 27 jelly layers.
+		StartLevelFromMap(6);
 		System.Func<string, string> text = path => GameObject.Find("GamePlay/" + path).GetComponent<UnityEngine.UI.Text>().text;
 		Assert.Equal("25", text("Top-Panel/Cart/Moves-Panel/txt-Moves"));
-		Assert.Equal("2", text("Level-No-Container/level-name-bg-P/txt-level-no"));
-		Assert.Equal("41", text("Top-Panel/Objective-Root/ObjectiveContainer/ObjJelly/txt-Count"));
+		Assert.Equal("6", text("Level-No-Container/level-name-bg-P/txt-level-no"));
+		Assert.Equal("27", text("Top-Panel/Objective-Root/ObjectiveContainer/ObjJelly/txt-Count"));
 		Assert.Null(GameObject.Find("GamePlay/Top-Panel/Objective-Root/ObjectiveContainer/ObjStone"));
 
 		int[] swap = FindSwap(3, line => line.Any(b => b._BlockType == 42 || b._BlockType == 43));
@@ -279,7 +279,7 @@ public class PlayTests : System.IDisposable
 		Assert.Equal("24", text("Top-Panel/Cart/Moves-Panel/txt-Moves"));
 		Assert.Equal(gp.levelScore.ToString("##,#", System.Globalization.CultureInfo.InvariantCulture), text("Level-No-Container/level-name-bg-P/txt-Score"));
 		Assert.Equal(gp.jellyCounter.ToString(), text("Top-Panel/Objective-Root/ObjectiveContainer/ObjJelly/txt-Count"));
-		Assert.True(gp.jellyCounter < 41);
+		Assert.True(gp.jellyCounter < 27);
 	}
 
 	static bool IsSingleStone(BlockManager b)
@@ -298,7 +298,6 @@ public class PlayTests : System.IDisposable
 	static void StartFirstLevel()
 	{
 		Host.Boot();
-		Constants.showHelp = true;
 		Random.InitState(1);
 		Host.RunUntil(() => InputController.canInput, 5f);
 		Host.Tap("MainMenu/MainMenu-Content/btn-play");
@@ -310,13 +309,12 @@ public class PlayTests : System.IDisposable
 		Host.RunUntil(() => GamePlay.instance != null && GamePlay.instance.GetComponents<HelpMatch4>().Length > 0 && !GamePlay.instance.boardGenerateMove && !GamePlay.instance.isAutoMatchOn && InputController.canInput, 10f);
 	}
 
-	/// <summary>Boots a player whose furthest level is this one, with lessons off, and plays it from the map.</summary>
+	/// <summary>Boots a player whose furthest level is this one (a level without a lesson) and plays it from the map.</summary>
 	static void StartLevelFromMap(int level)
 	{
 		Host.Boot();
 		Random.InitState(level);
 		MegaBonusManager.instance.ShowDailyBonus = false;
-		Constants.showHelp = false;
 		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
 		UserProfile.SetLastUnlokedLevel(level);
 		Host.RunUntil(() => InputController.canInput, 5f);
