@@ -1472,8 +1472,8 @@ public partial class GamePlay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Counts a cleared candy toward the colour orders: plain candies when isCandy is set, power
-	/// pieces when it is not, so each candy counts once.
+	/// Counts a cleared candy toward the colour orders (and the colour blast of its colour): plain
+	/// candies when isCandy is set, power pieces when it is not, so each candy counts once.
 	/// </summary>
 	public void UpdateCandyCounter (BlockManager block, bool isCandy)
 	{
@@ -1483,6 +1483,8 @@ public partial class GamePlay : MonoBehaviour
 		if (plain != isCandy)
 			return;
 		AddToColourCounter (CandyColour (block._Candy), 1);
+		if (colorBlastContainer.Count > 0)
+			FillColorBlast (block._Candy);
 	}
 
 	/// <summary>
@@ -2476,7 +2478,69 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator CounterObjectAsPerPro (BlockManager b) { yield break; }
 	public IEnumerator robotFromOutSide (BlockManager b, int id, bool fromBottom) { yield break; }
 	public void GenerateMovingObj (GameObject candy, int id, bool anim, bool fromBottom) { }
-	public void GenerateColorBlastCandy (GameObject candy, int colour, bool anim, int count, bool fromAttack) { if (candy != null) colorBlastContainer.Add (candy); }
+	/// <summary>
+	/// A candy becomes a colour blast (the mixer, tag 13, fixed in its cell): colour 1 to 7 gives
+	/// it that colour, 0 keeps its own. Its "hide" text holds how many candies of its colour it
+	/// still takes, shown on "main"; FillColorBlast lowers it as they are cleared, and once it is
+	/// full its "main" goes, so the end of the move blasts it (its 3x3 area, order 22).
+	/// </summary>
+	public void GenerateColorBlastCandy (GameObject candy, int colour, bool anim, int count, bool fromAttack)
+	{
+		if (candy == null)
+			return;
+		if (colour > 0)
+			changeCandyColor (candy, colour, false);
+		candy.tag = "13";
+		string kind = candy.name.Substring (6, 1);
+		GameObject mixer = new GameObject ("Candy_" + kind + "_Blast");
+		mixer.transform.SetParent (candy.transform, false);
+		mixer.transform.localPosition = new Vector3 (0f, 0f, -0.1f);
+		mixer.AddComponent<tk2dSprite> ().SetSprite ("mixer_" + kind);
+		mixer.AddComponent<Animator> ();
+		GameObject main = new GameObject ("main");
+		main.transform.SetParent (candy.transform, false);
+		main.transform.localPosition = new Vector3 (0.2f, -0.25f, -0.5f);
+		main.AddComponent<EasyFontTextMesh> ().text = count.ToString ();
+		GameObject hide = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
+		hide.name = "hide";
+		hide.transform.SetParent (candy.transform, false);
+		hide.GetComponent<TextMesh> ().text = count.ToString ();
+		hide.GetComponent<Renderer> ().enabled = false;
+		if (anim)
+			iTween.PunchScale (candy, iTween.Hash ("amount", Vector3.one * 0.3f, "time", 0.4f));
+		if (!colorBlastContainer.Contains (candy))
+			colorBlastContainer.Add (candy);
+	}
+
+	/// <summary>
+	/// A cleared candy fills the colour blast of its colour with the fewest candies left (as a key
+	/// opens the lock with the lowest count): its count goes down by one, and at 0 its "main" goes
+	/// and it is queued to blast.
+	/// </summary>
+	public void FillColorBlast (GameObject candy)
+	{
+		GameObject target = null;
+		int least = int.MaxValue;
+		foreach (GameObject mixer in colorBlastContainer) {
+			if (mixer == null || mixer == candy || !mixer.name.StartsWith (candy.name.Substring (0, 7)))
+				continue;
+			int left = int.Parse (mixer.transform.Find ("hide").GetComponent<TextMesh> ().text);
+			if (left > 0 && left < least) {
+				least = left;
+				target = mixer;
+			}
+		}
+		if (target == null)
+			return;
+		least--;
+		target.transform.Find ("hide").GetComponent<TextMesh> ().text = least.ToString ();
+		target.transform.Find ("main").GetComponent<EasyFontTextMesh> ().text = least.ToString ();
+		if (least == 0) {
+			Destroy (target.transform.Find ("main").gameObject);
+			if (!generateColorBlast.Contains (target))
+				generateColorBlast.Add (target);
+		}
+	}
 	public void GeneratePlusPower (GameObject candy) { if (candy != null) candy.tag = "27"; }
 	#endregion
 }

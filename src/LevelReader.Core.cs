@@ -394,6 +394,9 @@ public partial class LevelReader : MonoBehaviour
 		}
 		ReadSlides (root.Element ("SwipeRows"), gp.swipeRowId, gp.swipeRowInterval, gp.swipeRowDirection, "lightingRow");
 		ReadSlides (root.Element ("SwipeCols"), gp.swipeColId, gp.swipeColInterval, gp.swipeColDirection, "lightingCol");
+		// Colour blasts (the mixers) keep their cell's colour and take ColorBlastCount candies of it.
+		foreach (int cell in IntList (root.Element ("ColorBlasts")))
+			gp.GenerateColorBlastCandy (gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount]._Candy, 0, false, IntValue (root, "ColorBlastCount", 6), false);
 	}
 
 	/// <summary>A covered cell holds a candy under its cover, as a candy cell does.</summary>

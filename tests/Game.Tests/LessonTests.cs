@@ -133,6 +133,30 @@ public class LessonTests
 	}
 
 	[Fact]
+	public void TheMixerLessonOfLevelEighteenFillsItsColourBlastWithItsTwoLinesWhichThenBlastsForItsOrder()
+	{
+		PlayLessonLevel(18);
+		GamePlay gp = GamePlay.instance;
+		GameObject mixer = gp._BlockList[3][1]._Candy;
+		Assert.Equal("13", mixer.tag);
+		Assert.Equal("6", mixer.transform.Find("main").GetComponent<EasyFontTextMesh>().text);
+
+		// Each taught line of the mixer's colour fills it by three.
+		Swipe(1, 2, -1, 0);
+		Assert.Equal(2, gp.helpMatchMixtureStage);
+		Assert.Equal("3", mixer.transform.Find("main").GetComponent<EasyFontTextMesh>().text);
+		Host.RunUntil(() => Help("HelpMatchMixture/HelpBox1(Clone)") != null && InputController.canInput, 10f);
+		Swipe(1, 6, -1, 0);
+		Host.RunUntil(() => gp.GetComponents<HelpMatchMixture>().Length == 0, 5f);
+
+		// Full, it blasts at the end of the move: its order is met and its cell plays on.
+		Assert.Equal(1, gp.colorBlastCounter);
+		Assert.DoesNotContain(mixer, gp.colorBlastContainer);
+		Assert.False(GamePlayUI.instance.ObjectiveRoot.Find("img-gameobjective-22/txt-Count").gameObject.activeSelf);
+		Assert.NotEqual("13", gp._BlockList[3][1]._Candy.tag);
+	}
+
+	[Fact]
 	public void AReturningPlayerAtLevelFourteenFindsTheFirstThreeBoostersOpenAndTheFourthLocked()
 	{
 		Host.OpenMap(14);
