@@ -58,5 +58,7 @@ public enum BlockType
 	Right_Mouse_Off = 45,
 	Blue_Mouse_On = 46,
 	Blue_Mouse_Off = 47,
-	Key_Off = 76,
+	// A candy frozen under snow: its ice is held in the cell's "root" (root/SnowObject), which the
+	// Glacier Maker power (4) marks and breaks.
+	Key_Off = 21,
 }

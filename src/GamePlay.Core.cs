@@ -505,15 +505,25 @@ public partial class GamePlay : MonoBehaviour
 
 	/// <summary>
 	/// A tap on the board while a chosen power waits: the power is used on that cell; the swap
-	/// power (3), as its lesson teaches, takes a first cell and then the one to swap it with.
+	/// power (3), as its lesson teaches, takes a first cell and then the one to swap it with. A tap
+	/// where the power cannot work is let go, unless the board holds no cell it works on: then the
+	/// power goes back unused.
 	/// </summary>
 	void OnBoardTap (Vector2 pos)
 	{
 		if (chosenPower == 0 || !InputController.canInput || gameOver || gameComplete)
 			return;
 		BlockManager cell = GetBlockAtScreenPoint (pos);
-		if (cell == null || cell._Candy == null || !cell.IsCandyBlock || cell == swapPowerCell)
+		if (cell == swapPowerCell)
 			return;
+		if (!PowerWorksOn (cell)) {
+			if (!_BlockList.Any (row => row.Any (PowerWorksOn))) {
+				chosenPower = 0;
+				GamePlayUI.instance.isPowerInUse = false;
+				StartCoroutine (endTapToGeneratePowerAnim ());
+			}
+			return;
+		}
 		if (chosenPower == 3 && swapPowerCell == null) {
 			swapPowerCell = cell;
 			if (helpSwapPowerStage == 2)
@@ -524,8 +534,22 @@ public partial class GamePlay : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The cells the chosen power works on, as startTapToGeneratePowerAnim marks them: Glacier
+	/// Maker (4) a frozen candy (Key_Off), the cookie man (11) a cookie (tag 24), the others a candy.
+	/// </summary>
+	bool PowerWorksOn (BlockManager cell)
+	{
+		if (cell == null || cell._Candy == null)
+			return false;
+		if (chosenPower == 4)
+			return cell._BlockType == (int)BlockType.Key_Off;
+		return cell.IsCandyBlock && (chosenPower != 11 || cell._Candy.tag == "24");
+	}
+
+	/// <summary>
 	/// Uses the chosen power on a cell, as startTapToGeneratePowerAnim marked the candies it takes:
-	/// 1 makes the candy a striped one, 6 a plus power, 3 swaps it with the first cell tapped, any
+	/// 1 makes the candy a striped one, 6 a plus power, 3 swaps it with the first cell tapped, 4
+	/// breaks the frozen candy's ice, every layer at once, 11 makes the cookie a cookie doll; any
 	/// other takes the candy off. The power leaves the player's stock and its count on the panel
 	/// goes down; the board refills and matches without taking a move.
 	/// </summary>
@@ -546,7 +570,16 @@ public partial class GamePlay : MonoBehaviour
 			affectedBlock.Add (first);
 			affectedBlock.Add (cell);
 			yield return StartCoroutine (CheckAllAffectedColumns (false));
+		} else if (power == 4) {
+			while (cell._BlockType == (int)BlockType.Key_Off) {
+				downgradedBlocks.Remove (cell);
+				DowngradeBlockEnergy (cell, false, false);
+			}
+			affectedBlock.Add (cell);
+			yield return StartCoroutine (CheckAllAffectedColumns (false));
 		} else {
+			if (power == 11)
+				ConvertToCookieDoll (cell);
 			addToMatchedBlock (new List<BlockManager> { cell }, false);
 			yield return StartCoroutine (UpdateMatchBlocks ());
 			yield return StartCoroutine (CheckAllAffectedColumns (false));
@@ -2144,11 +2177,21 @@ public partial class GamePlay : MonoBehaviour
 			Destroy (block._Candy.transform.Find ("iceCream").gameObject);
 	}
 
+	/// <summary>
+	/// A line made through a cookie (tag 24) went into it: the cookie becomes a cookie doll, which
+	/// counts for its order (31) and leaves with the line (its clear breaks it). The first candy of
+	/// a line of four or more (other), kept out of the line, becomes the next cookie.
+	/// </summary>
 	public void ConvertToCookieDoll (BlockManager block, BlockManager other = null)
 	{
 		objACounter++;
-		if (block != null && block._Candy != null)
-			block._Candy.tag = "0";
+		addToMatchedBlock (new List<BlockManager> { block }, false);
+		if (other == null || other._Candy == null)
+			return;
+		iTween.Stop (other._Candy);
+		other._Candy.transform.position = new Vector3 (other._Block.position.x, other._Block.position.y, other._Block.position.z - 0.1f);
+		other._Candy.tag = "24";
+		other._Candy.GetComponent<tk2dSprite> ().SetSprite ("cookie_" + other._Candy.name.Substring (6, 1));
 	}
 
 	public IEnumerator callMatch5Togather (BlockManager block)

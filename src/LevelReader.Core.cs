@@ -397,6 +397,12 @@ public partial class LevelReader : MonoBehaviour
 		// Colour blasts (the mixers) keep their cell's colour and take ColorBlastCount candies of it.
 		foreach (int cell in IntList (root.Element ("ColorBlasts")))
 			gp.GenerateColorBlastCandy (gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount]._Candy, 0, false, IntValue (root, "ColorBlastCount", 6), false);
+		// Cookies (tag 24) keep their cell's colour: a line through one makes it a cookie doll.
+		foreach (int cell in IntList (root.Element ("Cookies"))) {
+			GameObject cookie = gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount]._Candy;
+			cookie.tag = "24";
+			cookie.GetComponent<tk2dSprite> ().SetSprite ("cookie_" + cookie.name.Substring (6, 1));
+		}
 	}
 
 	/// <summary>A covered cell holds a candy under its cover, as a candy cell does.</summary>

@@ -254,12 +254,14 @@ public class LessonTests
 				Host.Tap("GamePlay/Power-Panel-Bottom/Power-4");
 				Assert.Equal(2, gp.helpIceCubePowerStage);
 				BlockManager cell = gp._BlockList[1][2];
+				Assert.Equal((int)BlockType.Key_Off, cell._BlockType);
 				Host.RunUntil(() => cell._Block.Find("handParent") != null, 5f);
 				TapOn(cell._Block.gameObject);
 				Host.RunUntil(() => gp.GetComponents<HelpIceCubePower>().Length == 0 && InputController.canInput, 10f);
 				Assert.Equal(0, gp.helpIceCubePowerStage);
 				Assert.Null(Help("HelpIceCubePower"));
 				Assert.Equal(0, UserProfile.instance.GetPowerCount(4));
+				Assert.Equal((int)BlockType.EMPTY, cell._BlockType);
 			}
 		}
 		finally

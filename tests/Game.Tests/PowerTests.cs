@@ -79,6 +79,55 @@ public class PowerTests : System.IDisposable
 	}
 
 	[Fact]
+	public void TheGlacierMakerBreaksAllTheIceOfTheTappedFrozenCandyAndLetsGoOfATapElsewhere()
+	{
+		// Level 83's file: two-layer snow over the candies at row 5, columns 1 to 3.
+		PlayTests.CopyResourcesWithTestLevel("Level-83", 5);
+		PlayWithPowers(4, 1);
+		BlockManager frozen = GamePlay.instance._BlockList[5][2];
+		GameObject candy = frozen._Candy;
+		Assert.Equal((int)BlockType.Key_Off, frozen._BlockType);
+
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-4");
+		TapCell(GamePlay.instance._BlockList[2][2]);
+		Player.Step(0.5f);
+		Assert.True(GamePlayUI.instance.isPowerInUse);
+		Assert.Equal((int)BlockType.Key_Off, frozen._BlockType);
+		TapCell(frozen);
+		Host.RunUntil(() => !GamePlayUI.instance.isPowerInUse && InputController.canInput, 10f);
+
+		Assert.Equal((int)BlockType.EMPTY, frozen._BlockType);
+		Assert.Same(candy, frozen._Candy);
+		Assert.Equal((int)BlockType.Key_Off, GamePlay.instance._BlockList[5][1]._BlockType);
+		Assert.Equal("0", CountText(4));
+	}
+
+	[Fact]
+	public void ALineThroughACookieMakesItACookieDollLeavingTheNextCookieWhichTheCookieManPowerTurnsToo()
+	{
+		PlayTests.CopyResourcesWithTestLevel("Cookies", 5);
+		PlayWithPowers(11, 1);
+		GamePlay gp = GamePlay.instance;
+		GameObject cookie = gp._BlockList[3][4]._Candy;
+		Assert.Equal("24", cookie.tag);
+
+		// The line of five goes into the cookie, a doll for the order; its first candy is the next cookie.
+		Vector3 at = GameProcess.instance.boardCam.WorldToScreenPoint(gp._BlockList[3][4]._Block.position);
+		Input.HostSwipe(new Vector2(at.x, at.y), new Vector2(0f, -153.6f));
+		Host.RunUntil(() => gp.objACounter == 1 && !gp.isAutoMatchOn && InputController.canInput, 10f);
+		Assert.Null(gp.GetBlockFromCandy(cookie));
+		BlockManager next = gp._BlockList[4][2];
+		Assert.Equal("24", next._Candy.tag);
+
+		// The cookie man power makes the tapped cookie a doll as well: the order of two is met.
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-11");
+		TapCell(next);
+		Host.RunUntil(() => gp.gameComplete, 10f);
+		Assert.Equal(2, gp.objACounter);
+		Assert.Equal(0, UserProfile.instance.GetPowerCount(11));
+	}
+
+	[Fact]
 	public void APowerWithNoneLeftOpensItsOfferAndTheOfferSellsIt()
 	{
 		PlayWithPowers(5, 0);
