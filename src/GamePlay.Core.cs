@@ -2194,9 +2194,28 @@ public partial class GamePlay : MonoBehaviour
 		other._Candy.GetComponent<tk2dSprite> ().SetSprite ("cookie_" + other._Candy.name.Substring (6, 1));
 	}
 
+	/// <summary>
+	/// Two rainbows swapped together: from the cell they met in, the match-5 trails fly to every
+	/// candy that the board's sweep then clears, as one rainbow's trails fly to its colour.
+	/// </summary>
 	public IEnumerator callMatch5Togather (BlockManager block)
 	{
-		yield return new WaitForSeconds (0.2f);
+		if (block == null || block._Candy == null)
+			yield break;
+		StartCoroutine (PlayClip (GamePlaySounds.instance.match5TrailSound));
+		Vector3 from = new Vector3 (block._Candy.transform.position.x, block._Candy.transform.position.y, block._Candy.transform.position.z - 1);
+		foreach (List<BlockManager> row in _BlockList) {
+			foreach (BlockManager bm in row) {
+				if (bm == block || bm._Candy == null || !bm.IsCandyBlock)
+					continue;
+				Transform trail = ParticleSpawner.ParticlePool.Spawn ("five match trail-" + CandyColour (bm._Candy));
+				iTween.Init (trail.gameObject);
+				trail.position = from;
+				trail.gameObject.AddComponent<SlerpTest1> ().startAnimation (from, new Vector3 (bm._Candy.transform.position.x, bm._Candy.transform.position.y, from.z));
+				StartCoroutine (butterEndAnim (trail, CandyColour (bm._Candy).ToString (), bm, false, string.Empty));
+			}
+		}
+		yield return new WaitForSeconds (0.5f);
 	}
 	#endregion
 
