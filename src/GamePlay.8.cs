@@ -344,6 +344,7 @@ public partial class GamePlay : MonoBehaviour {
 						moveAddImg.layer=9;
 						moveAddImg.transform.position=new Vector3(b._Candy.transform.position.x*aspectDiff,b._Candy.transform.position.y*aspectDiff,-7.5f);
 						AddScore(750, b._Block.position, b._Candy.name.Substring(6, 1));
+						StartCoroutine(GamePlayUI.instance.MovesAddAnimation(true, true, int.Parse(cont)));
 						b._Candy=null;
 						if(b._BlockType==42)
 							b._BlockType=44;

@@ -397,6 +397,10 @@ public partial class LevelReader : MonoBehaviour
 		// Colour blasts (the mixers) keep their cell's colour and take ColorBlastCount candies of it.
 		foreach (int cell in IntList (root.Element ("ColorBlasts")))
 			gp.GenerateColorBlastCandy (gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount]._Candy, 0, false, IntValue (root, "ColorBlastCount", 6), false);
+		// Candies that carry ExtraMove moves (tag 7, "+1"): a line through one adds them to the moves.
+		gp.extraMove = IntValue (root, "ExtraMove", gp.extraMove);
+		foreach (int cell in IntList (root.Element ("PlusMoves")))
+			gp.StartCoroutine (gp.AddPowerEffectToCandy (gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount], 11, false, false, false, false, 0, "R", false, false, true));
 		// Cookies (tag 24) keep their cell's colour: a line through one makes it a cookie doll.
 		foreach (int cell in IntList (root.Element ("Cookies"))) {
 			GameObject cookie = gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount]._Candy;

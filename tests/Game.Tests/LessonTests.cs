@@ -133,6 +133,26 @@ public class LessonTests
 	}
 
 	[Fact]
+	public void ThePlusOneCandyOfLevelNinesLessonIsMatchedInItsSecondLineAndAddsAMove()
+	{
+		PlayLessonLevel(9);
+		GamePlay gp = GamePlay.instance;
+		GameObject plusOne = gp._BlockList[3][4]._Candy;
+		Assert.Equal("7", plusOne.tag);
+		int moves = GamePlayUI.instance.moveCount;
+
+		// The first line moves it aside and back; the second takes it, and its move is added.
+		Swipe(2, 4, 1, 0);
+		Assert.Equal(2, gp.helpMatchonePlusStage);
+		Assert.Same(plusOne, gp._BlockList[3][4]._Candy);
+		Host.RunUntil(() => Help("HelpMatchOnePlus/HelpBox1(Clone)") != null && InputController.canInput, 10f);
+		Swipe(3, 4, 1, 0);
+		Assert.Null(gp.GetBlockFromCandy(plusOne));
+		Host.RunUntil(() => GamePlayUI.instance.moveCount == moves - 1, 5f);
+		Assert.Equal(moves - 1, GamePlayUI.instance.moveCount);
+	}
+
+	[Fact]
 	public void TheMixerLessonOfLevelEighteenFillsItsColourBlastWithItsTwoLinesWhichThenBlastsForItsOrder()
 	{
 		PlayLessonLevel(18);
