@@ -47,7 +47,8 @@ public enum BlockType
 	FOUR_LAYER_COVER_GLASS = 63,
 	FIVE_LAYER_COVER_GLASS = 64,
 	SIX_LAYER_COVER_GLASS = 65,
-	FLOWER = 66,
+	// A tray (no candy), as the boss's attack 27 makes it (type 48), counted by the flower objective.
+	FLOWER = 48,
 
 	// The cells that hold a candy, as the play code names them: the range Left_Mouse_On ..
 	// Blue_Mouse_Off (42 .. 47) is tested as one, and each On type turns into its Off type when
@@ -58,7 +59,7 @@ public enum BlockType
 	Right_Mouse_Off = 45,
 	Blue_Mouse_On = 46,
 	Blue_Mouse_Off = 47,
-	// A candy frozen under snow: its ice is held in the cell's "root" (root/SnowObject), which the
-	// Glacier Maker power (4) marks and breaks.
-	Key_Off = 21,
+	// The tray (FLOWER) as the power panel names it: the Glacier Maker power (4, FillTray) marks
+	// it and fills it.
+	Key_Off = 48,
 }

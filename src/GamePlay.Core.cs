@@ -535,22 +535,22 @@ public partial class GamePlay : MonoBehaviour
 
 	/// <summary>
 	/// The cells the chosen power works on, as startTapToGeneratePowerAnim marks them: Glacier
-	/// Maker (4) a frozen candy (Key_Off), the cookie man (11) a cookie (tag 24), the others a candy.
+	/// Maker (4) a tray (Key_Off), the cookie man (11) a cookie (tag 24), the others a candy.
 	/// </summary>
 	bool PowerWorksOn (BlockManager cell)
 	{
+		if (cell != null && chosenPower == 4)
+			return cell._BlockType == (int)BlockType.Key_Off;
 		if (cell == null || cell._Candy == null)
 			return false;
-		if (chosenPower == 4)
-			return cell._BlockType == (int)BlockType.Key_Off;
 		return cell.IsCandyBlock && (chosenPower != 11 || cell._Candy.tag == "24");
 	}
 
 	/// <summary>
 	/// Uses the chosen power on a cell, as startTapToGeneratePowerAnim marked the candies it takes:
 	/// 1 makes the candy a striped one, 6 a plus power, 3 swaps it with the first cell tapped, 4
-	/// breaks the frozen candy's ice, every layer at once, 11 makes the cookie a cookie doll; any
-	/// other takes the candy off. The power leaves the player's stock and its count on the panel
+	/// fills the tray (it counts for the flower objective and the cell takes candies again), 11
+	/// makes the cookie a cookie doll; any other takes the candy off. The power leaves the player's stock and its count on the panel
 	/// goes down; the board refills and matches without taking a move.
 	/// </summary>
 	IEnumerator UseChosenPower (BlockManager cell)
@@ -571,11 +571,13 @@ public partial class GamePlay : MonoBehaviour
 			affectedBlock.Add (cell);
 			yield return StartCoroutine (CheckAllAffectedColumns (false));
 		} else if (power == 4) {
-			while (cell._BlockType == (int)BlockType.Key_Off) {
-				downgradedBlocks.Remove (cell);
-				DowngradeBlockEnergy (cell, false, false);
-			}
-			affectedBlock.Add (cell);
+			Destroy (cell._Block.Find ("hide").gameObject);
+			cell._BlockOuterSprite.gameObject.SetActive (false);
+			flowerContainer.Remove (cell._Block.gameObject);
+			totalFlower--;
+			updateFlowerTxt ();
+			cell._BlockType = (int)BlockType.EMPTY_NO_CANDY;
+			affectedColumns.Add (cell._ColumnID);
 			yield return StartCoroutine (CheckAllAffectedColumns (false));
 		} else {
 			if (power == 11)

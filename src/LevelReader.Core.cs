@@ -397,6 +397,17 @@ public partial class LevelReader : MonoBehaviour
 		// Colour blasts (the mixers) keep their cell's colour and take ColorBlastCount candies of it.
 		foreach (int cell in IntList (root.Element ("ColorBlasts")))
 			gp.GenerateColorBlastCandy (gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount]._Candy, 0, false, IntValue (root, "ColorBlastCount", 6), false);
+		// Trays (cell type 48, no candy) wait to be filled, each one for the flower objective.
+		foreach (BlockManager bm in gp._BlockList.SelectMany (row => row).Where (bm => bm._BlockType == (int)BlockType.FLOWER)) {
+			bm._BlockOuterSprite.gameObject.SetActive (true);
+			bm._BlockOuterSprite.SetSprite ("tray");
+			GameObject count = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
+			count.name = "hide";
+			count.transform.SetParent (bm._Block, false);
+			count.GetComponent<TextMesh> ().text = "12";
+			gp.totalFlower++;
+			gp.flowerContainer.Add (bm._Block.gameObject);
+		}
 		// Candies that carry ExtraMove moves (tag 7, "+1"): a line through one adds them to the moves.
 		gp.extraMove = IntValue (root, "ExtraMove", gp.extraMove);
 		foreach (int cell in IntList (root.Element ("PlusMoves")))

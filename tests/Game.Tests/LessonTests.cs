@@ -281,7 +281,7 @@ public class LessonTests
 				Assert.Equal(0, gp.helpIceCubePowerStage);
 				Assert.Null(Help("HelpIceCubePower"));
 				Assert.Equal(0, UserProfile.instance.GetPowerCount(4));
-				Assert.Equal((int)BlockType.EMPTY, cell._BlockType);
+				Assert.True(cell.IsCandyBlock);
 			}
 		}
 		finally

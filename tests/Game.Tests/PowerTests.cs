@@ -79,27 +79,33 @@ public class PowerTests : System.IDisposable
 	}
 
 	[Fact]
-	public void TheGlacierMakerBreaksAllTheIceOfTheTappedFrozenCandyAndLetsGoOfATapElsewhere()
+	public void TheGlacierMakerFillsTheTappedTrayForTheFlowerObjectiveAndLetsGoOfATapElsewhere()
 	{
-		// Level 83's file: two-layer snow over the candies at row 5, columns 1 to 3.
-		PlayTests.CopyResourcesWithTestLevel("Level-83", 5);
-		PlayWithPowers(4, 1);
-		BlockManager frozen = GamePlay.instance._BlockList[5][2];
-		GameObject candy = frozen._Candy;
-		Assert.Equal((int)BlockType.Key_Off, frozen._BlockType);
+		// Trays at row 4, columns 2 and 6; the flower objective is both filled.
+		PlayTests.CopyResourcesWithTestLevel("Trays", 5);
+		PlayWithPowers(4, 2);
+		GamePlay gp = GamePlay.instance;
+		BlockManager tray = gp._BlockList[4][2];
+		Assert.Equal((int)BlockType.Key_Off, tray._BlockType);
+		Assert.Null(tray._Candy);
+		Assert.Equal(2, gp.totalFlower);
 
 		Host.Tap("GamePlay/Power-Panel-Bottom/Power-4");
-		TapCell(GamePlay.instance._BlockList[2][2]);
+		TapCell(gp._BlockList[2][2]);
 		Player.Step(0.5f);
 		Assert.True(GamePlayUI.instance.isPowerInUse);
-		Assert.Equal((int)BlockType.Key_Off, frozen._BlockType);
-		TapCell(frozen);
+		TapCell(tray);
 		Host.RunUntil(() => !GamePlayUI.instance.isPowerInUse && InputController.canInput, 10f);
 
-		Assert.Equal((int)BlockType.EMPTY, frozen._BlockType);
-		Assert.Same(candy, frozen._Candy);
-		Assert.Equal((int)BlockType.Key_Off, GamePlay.instance._BlockList[5][1]._BlockType);
-		Assert.Equal("0", CountText(4));
+		// Filled, the tray's cell takes a candy from its column; one tray is left.
+		Assert.Equal(1, gp.totalFlower);
+		Assert.NotNull(tray._Candy);
+		Assert.True(tray.IsCandyBlock);
+		Assert.Equal("1", CountText(4));
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-4");
+		TapCell(gp._BlockList[4][6]);
+		Host.RunUntil(() => gp.gameComplete, 10f);
+		Assert.Equal(0, gp.totalFlower);
 	}
 
 	[Fact]
