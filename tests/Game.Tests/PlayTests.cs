@@ -262,6 +262,27 @@ public class PlayTests : System.IDisposable
 	}
 
 	[Fact]
+	public void TwoRainbowsSwappedTogetherSendTheirTrailsToEveryCandyAndClearTheBoard()
+	{
+		StartTestLevel("Rainbows");
+		GamePlay gp = GamePlay.instance;
+		Swipe(3, 2, 1, 0);
+		Swipe(6, 2, -1, 0);
+		Assert.Equal("4", gp._BlockList[4][2]._Candy.tag);
+		Assert.Equal("4", gp._BlockList[5][2]._Candy.tag);
+		int candies = Cells().Count(b => b.IsCandyBlock && b._Candy != null) - 1;
+		Transform pool = ParticleSpawner.ParticlePool.transform;
+		System.Func<int> trails = () => pool.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.name.StartsWith("five match trail"));
+		int before = trails();
+		int most = 0;
+
+		Swipe(4, 2, 1, 0, () => most = System.Math.Max(most, trails() - before));
+
+		Assert.Equal(candies, most);
+		Assert.Equal(1, gp.chocChoc);
+	}
+
+	[Fact]
 	public void ThePlayScreenShowsTheLevelsMovesScoreAndObjectivesOnItsOwnTexts()
 	{
 		// Level 6: 25 moves, 27 jelly layers.
