@@ -269,7 +269,7 @@ public class LessonTests
 				Host.RunUntil(() => GamePlay.instance != null && GamePlay.instance.helpIceCubePowerStage == 1 && InputController.canInput, 20f);
 				GamePlay gp = GamePlay.instance;
 				Host.RunUntil(() => GameObject.Find("GamePlay/Power-Panel-Bottom/Power-4/handParent") != null, 5f);
-				Assert.Equal("Ice cubes block the candies under them.", Help("HelpIceCubePower/HelpBox1(Clone)/HelpText").GetComponent<Text>().text);
+				Assert.Equal("The Glacier Maker fills a tray.", Help("HelpIceCubePower/HelpBox1(Clone)/HelpText").GetComponent<Text>().text);
 
 				Host.Tap("GamePlay/Power-Panel-Bottom/Power-4");
 				Assert.Equal(2, gp.helpIceCubePowerStage);
