@@ -384,6 +384,11 @@ public class EpisodeScreenManager : MonoBehaviour
 		EpisodeData._isSpecialEpisode = true;
 		// The theme's results are kept apart from the main levels'.
 		UserProfile.instance.GetThemeLevelDetails(UserProfile.CurrentTheme);
+		// The theme's levels are its shipped level files, Level-1_THM_1 on.
+		int themeLevels = 0;
+		while (Resources.Load<TextAsset>("Xmls/Levels/ThemeLevels/Level-" + (themeLevels + 1) + "_THM_1") != null)
+			themeLevels++;
+		UserProfile.SetTotalThemeLevels(themeLevels);
 		UserProfile.SetCurrentLevel(UserProfile.instance.GetThemeLastLevel(UserProfile.CurrentTheme));
 		RestartStateManager();
 	}

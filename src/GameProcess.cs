@@ -140,6 +140,13 @@ public class GameProcess : MonoBehaviour
 		if (theme == UserProfile.CurrentTheme && UserProfile.CurrentLevel == UserProfile.TotalThemeLevles && PlayerPrefs.GetInt("ThemeEpisodeComplete_" + UserProfile.CurrentTheme + "_rewrads", 0) == 0
 			&& EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode)
 			EpisodeScreenManager.instance.EpisodeData._unlockEpisode = true;
+		// The theme's gift level won on its episode: its rewards wait for the map, once.
+		if (theme == UserProfile.CurrentTheme && UserProfile.CurrentLevel == UserProfile.instance.themeRewardLevel && PlayerPrefs.GetInt("ThemeRewardsClaimed", 0) == 0
+			&& EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode)
+			EpisodeScreenManager.AddDetailsInPopupList(new PopupQueue("LevelGiftEventWinnerTheme", true, PopupPriority.RuntimeCondition));
+		// The theme's furthest level won opens its next one.
+		if (theme != string.Empty && theme == UserProfile.CurrentTheme && UserProfile.CurrentLevel == UserProfile.Theme_LastUnlokedLevel && UserProfile.CurrentLevel < UserProfile.TotalThemeLevles)
+			UserProfile.SetThemeLastUnlokedLevel(UserProfile.CurrentLevel + 1);
 		if (string.IsNullOrEmpty(theme) && UserProfile.CurrentLevel == UserProfile.LastUnlokedLevel && UserProfile.CurrentLevel < UserProfile.TotalLevels)
 		{
 			UserProfile.SetLastUnlokedLevel(UserProfile.CurrentLevel + 1);

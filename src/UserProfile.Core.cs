@@ -112,7 +112,7 @@ public partial class UserProfile : MonoBehaviour {
 
 	/// <summary>Rewards of the themed gift event and the level they are given at.</summary>
 	public string themeRewards = "hammer_1,PlusOne_1,InfiniteLife_1";
-	public int themeRewardLevel = 10;
+	public int themeRewardLevel = 2;
 
 	// Counts a new player starts with.
 	public int startCoins = 100;

@@ -103,7 +103,7 @@ public class ThemeTests : IDisposable
 			Player.Step(0.2f);
 			Assert.Equal("1", GameObject.Find("LevelGiftEventScreenTheme/MainContent/Rewards/hammer/Image/Text").GetComponent<Text>().text);
 			Assert.Equal("1 hr", GameObject.Find("LevelGiftEventScreenTheme/MainContent/Rewards/InfiniteLife/Image/Text").GetComponent<Text>().text);
-			Assert.Contains("10", GameObject.Find("LevelGiftEventScreenTheme/MainContent/txt-info").GetComponent<Text>().text);
+			Assert.Contains("2", GameObject.Find("LevelGiftEventScreenTheme/MainContent/txt-info").GetComponent<Text>().text);
 		}
 	}
 
@@ -141,7 +141,7 @@ public class ThemeTests : IDisposable
 	}
 
 	[Fact]
-	public void AThemeLevelWonCountsInTheThemesOwnResultsAndItsLastOpensTheThemesBox()
+	public void TheThemesLevelsFollowOneAnotherItsGiftLevelGivesTheThemesRewardsAndItsLastOpensItsBox()
 	{
 		using (PhpServer server = new PhpServer())
 		{
@@ -154,9 +154,26 @@ public class ThemeTests : IDisposable
 			LevelData main = UserProfile.instance.GetLevelData(1);
 			Assert.True(main == null || main.LevelScore == 0);
 			Assert.Equal(11, UserProfile.LastUnlokedLevel);
+			Next();
 
-			// The theme's episode won: back on its map, its box gives the theme's rewards, once.
+			// The theme's next level plays from its own file; it is the theme's gift level, whose
+			// gift shows on the map and gives the theme's rewards, once.
+			int hammer = UserProfile.instance.GetPowerCount((int)Powers.Hammer);
+			Host.WinLevel();
+			Assert.Equal(2, UserProfile.CurrentLevel);
+			Assert.Equal(26, GamePlayUI.instance.totalMoves);
+			Host.RunUntil(() => InputController.canInput, 10f);
+			Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+			Host.RunUntil(() => Host.TopName == "LevelGiftEventWinnerTheme" && InputController.canInput, 15f);
+			Assert.Equal(hammer + 1, UserProfile.instance.GetPowerCount((int)Powers.Hammer));
+			Assert.Equal("1 hr", GameObject.Find("LevelGiftEventWinnerTheme/MainContent/Rewards/InfiniteLife/Image/Text").GetComponent<Text>().text);
+			Host.Tap("LevelGiftEventWinnerTheme/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+			// The theme's last level won: back on its map, its box gives the theme's rewards, once.
 			int sugar = UserProfile.instance.GetPowerCount(2);
+			Host.WinLevel();
+			Assert.Equal(3, UserProfile.CurrentLevel);
 			Host.RunUntil(() => InputController.canInput, 10f);
 			Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
 			Host.RunUntil(() => Host.TopName == "EpisodeCompleteReward" && InputController.canInput, 15f);
@@ -167,6 +184,15 @@ public class ThemeTests : IDisposable
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 			Assert.True(EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode);
 			Assert.Equal(1, PlayerPrefs.GetInt("ThemeEpisodeComplete_Halloween_rewrads", 0));
+			Assert.Equal(1, PlayerPrefs.GetInt("ThemeRewardsClaimed", 0));
 		}
+	}
+
+	/// <summary>From a won level's result, Next goes back to the map.</summary>
+	static void Next()
+	{
+		Host.RunUntil(() => InputController.canInput, 10f);
+		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 15f);
 	}
 }
