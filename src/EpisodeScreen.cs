@@ -157,6 +157,14 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 		OpenPopup(clickedButton, "SuperSaleShopScreen");
 	}
 
+	/// <summary>The dynamic offer's count-down button: the coming offer's popup, opened by a tap.</summary>
+	public void OnOfferButtonPressed(Transform clickedButton)
+	{
+		GameObject popup = OpenPopup(clickedButton, "PreviousOfferScreen");
+		if (popup != null)
+			popup.GetComponent<PreviousOfferScreen>().isPopupClicked = true;
+	}
+
 	/// <summary>The season (candy) tournament's button: its standings.</summary>
 	public void OnCandyTournamentButtonPressed(Transform clickedButton)
 	{
@@ -179,13 +187,13 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 	}
 
 	/// <summary>A map button's popup, over the map.</summary>
-	void OpenPopup(Transform clickedButton, string screen)
+	GameObject OpenPopup(Transform clickedButton, string screen)
 	{
 		if (!InputController.canInput)
-			return;
+			return null;
 		InputController.instance.DisableInputForDelay(0.5f);
 		GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.None, true);
-		StackManager.instance.SpawnUIScreen(screen, false, 0.5f);
+		return StackManager.instance.SpawnUIScreen(screen, false, 0.5f);
 	}
 
 	public void OnCloseButtonPressed(Transform clickedButton)

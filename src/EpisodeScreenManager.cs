@@ -70,6 +70,8 @@ public class EpisodeScreenManager : MonoBehaviour
 		LeagueManager.Instance.OnTournamentEntryStart += OnLeagueEntry;
 		LeagueManager.Instance.OnTournamentEntryRewardScreen += OnLeagueEntry;
 		LeagueManager.Instance.OnTournamentEntryCloseScreen += OnLeagueEntry;
+		OfferController.OnOfferCountDownStarted += SetStatusForOfferButton;
+		OfferController.OnOfferCountDownCompleted += SetStatusForOfferButton;
 		RestartStateManager();
 	}
 
@@ -81,6 +83,8 @@ public class EpisodeScreenManager : MonoBehaviour
 		LeagueManager.Instance.OnTournamentEntryStart -= OnLeagueEntry;
 		LeagueManager.Instance.OnTournamentEntryRewardScreen -= OnLeagueEntry;
 		LeagueManager.Instance.OnTournamentEntryCloseScreen -= OnLeagueEntry;
+		OfferController.OnOfferCountDownStarted -= SetStatusForOfferButton;
+		OfferController.OnOfferCountDownCompleted -= SetStatusForOfferButton;
 	}
 
 	/// <summary>A league's entry opened, was reached or closed: its popup shows when the map is on top.</summary>
@@ -172,6 +176,7 @@ public class EpisodeScreenManager : MonoBehaviour
 		}
 		EnableNavigationbutton();
 		SetStatusForSaleButton();
+		SetStatusForOfferButton();
 		SetLeagueButtons();
 
 		SetLevelButtons();
@@ -464,6 +469,12 @@ public class EpisodeScreenManager : MonoBehaviour
 	{
 		Transform sale = transform.Find("left-side-panel/sale-container");
 		sale.gameObject.SetActive(PlayerPrefs.GetInt("offerFinishedFor", 0) == 0);
+	}
+
+	/// <summary>The player's dynamic offer's count-down button shows while its count-down runs.</summary>
+	public void SetStatusForOfferButton()
+	{
+		transform.Find("left-side-panel/offer-container").gameObject.SetActive(OfferController.instance.isOfferCountDownStarted);
 	}
 
 	/// <summary>Opens the running league's leaderboard over the map (the star league's while it runs

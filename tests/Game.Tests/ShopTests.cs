@@ -254,33 +254,7 @@ public class ShopTests
 		using (PhpServer server = new PhpServer())
 		{
 			// The server holds the player's profile, given offer 7: a coin pack, on sale for a day since an hour ago.
-			Host.Boot();
-			MegaBonusManager.instance.ShowDailyBonus = false;
-			PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
-			server.PutProfile("offer-player", 100, 2, "fb-me");
-			Dictionary<string, AttributeValue> profile = LocalTables.Items(PhpServer.ProfileTable)[0];
-			profile["UserOfferId"] = new AttributeValue { N = "7" };
-			LocalTables.Put(PhpServer.ProfileTable, profile);
-			LocalTables.Put("icp_dynamic_offers", new Dictionary<string, AttributeValue> {
-				{ "OfferId", new AttributeValue { N = "7" } },
-				{ "Type", new AttributeValue { S = "Coin" } },
-				{ "Sku", new AttributeValue { S = "com.icecream.match.3.puzzle.spuseroffercoin1" } },
-				{ "Title", new AttributeValue { S = "Big coin sale" } },
-				{ "DynamoDBName", new AttributeValue { S = "CoinSale" } },
-				{ "Coins", new AttributeValue { N = "1500" } },
-				{ "CoinDiscountValue", new AttributeValue { N = "60" } },
-				{ "Hours", new AttributeValue { N = "24" } },
-				{ "CountdownHours", new AttributeValue { N = "1" } } });
-			LocalTables.Put("icp_dynamic_offers_individuals_data", new Dictionary<string, AttributeValue> {
-				{ "UniqueId", new AttributeValue { S = "offer-player" } },
-				{ "OfferDate", new AttributeValue { S = DateTime.UtcNow.ToString("yyyy-MM-dd") } },
-				{ "OfferId", new AttributeValue { N = "7" } },
-				{ "OfferStartDate", new AttributeValue { S = DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH':'mm':'ss") } } });
-
-			// Signing in reads the profile, and with it the offer.
-			FB.SetTestUser("fb-me", "Me Player");
-			Host.RunUntil(() => InputController.canInput, 5f);
-			Host.Tap("MainMenu/MainMenu-Content/btn-connect");
+			SignInWithOffer(server, -1);
 			Host.RunRealTime(() => OfferController.instance.isOfferAvailable, 10f);
 			Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
 
@@ -290,6 +264,67 @@ public class ShopTests
 			Assert.Equal("1,500", GameObject.Find("OfferScreen/Content/CoinsContent/Text-Content/Text-coins-value").GetComponent<Text>().text);
 			Assert.Equal("60%", GameObject.Find("OfferScreen/Content/Sale-Container/Image-sale-tag/Text-offer").GetComponent<Text>().text);
 			Assert.Equal("com.icecream.match.3.puzzle.spuseroffercoin1", GameObject.Find("OfferScreen/Content/btn-buy").GetComponent<StoreSKU>().sku);
+		}
+	}
+
+	/// <summary>
+	/// Boots a player whose server profile is given offer 7 (a coin pack), whose sale starts
+	/// startsInHours from now (its count-down runs until then), and signs in, which reads it.
+	/// </summary>
+	static void SignInWithOffer(PhpServer server, int startsInHours)
+	{
+		Host.Boot();
+		MegaBonusManager.instance.ShowDailyBonus = false;
+		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
+		server.PutProfile("offer-player", 100, 2, "fb-me");
+		Dictionary<string, AttributeValue> profile = LocalTables.Items(PhpServer.ProfileTable)[0];
+		profile["UserOfferId"] = new AttributeValue { N = "7" };
+		LocalTables.Put(PhpServer.ProfileTable, profile);
+		LocalTables.Put("icp_dynamic_offers", new Dictionary<string, AttributeValue> {
+			{ "OfferId", new AttributeValue { N = "7" } },
+			{ "Type", new AttributeValue { S = "Coin" } },
+			{ "Sku", new AttributeValue { S = "com.icecream.match.3.puzzle.spuseroffercoin1" } },
+			{ "Title", new AttributeValue { S = "Big coin sale" } },
+			{ "DynamoDBName", new AttributeValue { S = "CoinSale" } },
+			{ "Coins", new AttributeValue { N = "1500" } },
+			{ "CoinDiscountValue", new AttributeValue { N = "60" } },
+			{ "Hours", new AttributeValue { N = "24" } },
+			{ "CountdownHours", new AttributeValue { N = "1" } } });
+		LocalTables.Put("icp_dynamic_offers_individuals_data", new Dictionary<string, AttributeValue> {
+			{ "UniqueId", new AttributeValue { S = "offer-player" } },
+			{ "OfferDate", new AttributeValue { S = DateTime.UtcNow.ToString("yyyy-MM-dd") } },
+			{ "OfferId", new AttributeValue { N = "7" } },
+			{ "OfferStartDate", new AttributeValue { S = DateTime.UtcNow.AddHours(startsInHours).ToString("yyyy-MM-dd HH':'mm':'ss") } } });
+
+		// Signing in reads the profile, and with it the offer.
+		FB.SetTestUser("fb-me", "Me Player");
+		Host.RunUntil(() => InputController.canInput, 5f);
+		Host.Tap("MainMenu/MainMenu-Content/btn-connect");
+	}
+
+	[Fact]
+	public void WhileTheOffersCountDownRunsTheMapsCountDownButtonOpensItsPopupAndTheTapIsCounted()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			SignInWithOffer(server, 1);
+			Host.RunRealTime(() => OfferController.instance.isOfferCountDownStarted, 10f);
+			Host.RunUntil(() => Host.TopName == "MainMenu" && InputController.canInput, 5f);
+			Host.Tap("MainMenu/MainMenu-Content/btn-play");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+
+			GameObject button = GameObject.Find("EpisodeScreen/left-side-panel/offer-container/btn-offer");
+			Assert.NotNull(button);
+			Host.RunUntil(() => button.transform.Find("txt-timer").GetComponent<Text>().text.StartsWith("00:59:"), 3f);
+			Host.Tap("EpisodeScreen/left-side-panel/offer-container/btn-offer");
+			Host.RunUntil(() => Host.TopName == "PreviousOfferScreen" && InputController.canInput, 5f);
+			Assert.Equal("Big coin sale", GameObject.Find("PreviousOfferScreen/MainContent/txt-header").GetComponent<Text>().text);
+			Host.RunUntil(() => GameObject.Find("PreviousOfferScreen/MainContent/txt-timer").GetComponent<Text>().text.StartsWith("00:59:"), 3f);
+
+			Host.Tap("PreviousOfferScreen/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen", 5f);
+			Host.RunRealTime(() => LocalTables.Items("icp_dynamic_offers_individuals_data")[0].ContainsKey("CountDownButtonClick"), 5f);
+			Assert.Equal("1", LocalTables.Items("icp_dynamic_offers_individuals_data")[0]["CountDownButtonClick"].N);
 		}
 	}
 
