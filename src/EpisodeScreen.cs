@@ -165,6 +165,14 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
 			popup.GetComponent<PreviousOfferScreen>().isPopupClicked = true;
 	}
 
+	/// <summary>The episode's treasure box: the rewards it holds (on the theme's episode, the theme's notice).</summary>
+	public void OnTreasureBoxPressed(Transform clickedButton)
+	{
+		GameObject popup = OpenPopup(clickedButton, "EpisodeLockedReward");
+		if (popup != null)
+			popup.GetComponent<EpisodeLockedReward>().EpisodeNumber = EpisodeScreenManager.instance.EpisodeData._currentEpisodeNumber;
+	}
+
 	/// <summary>The season (candy) tournament's button: its standings.</summary>
 	public void OnCandyTournamentButtonPressed(Transform clickedButton)
 	{

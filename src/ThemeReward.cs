@@ -38,6 +38,7 @@ public class ThemeReward : MonoBehaviour
         {
             InputController.instance.DisableInputForDelay(0.5f);
             GameUIController.instance.OnButtonTap(button.transform, GameUIController.ButtonTypes.Green_button_type_1, true);
+            Invoke("OkClick", 0.5f);
         }
     }
 

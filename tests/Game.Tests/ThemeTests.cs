@@ -108,6 +108,31 @@ public class ThemeTests : IDisposable
 	}
 
 	[Fact]
+	public void TheMapsTreasureBoxShowsTheEpisodesRewardsAndOnTheThemesEpisodeTheThemesNotice()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			OpenMapPastTheThemesUnlockLevel();
+			Host.Tap("EpisodeScreen/EpisodeZoom/Container/Treasure_Box_Animation");
+			Host.RunUntil(() => Host.TopName == "EpisodeLockedReward" && InputController.canInput, 5f);
+			Player.Step(0.1f);
+			Assert.Equal("1", GameObject.Find("EpisodeLockedReward/MainContent/Content/Objectives-Content/panel-1/MegaBonus-9/icon/text").GetComponent<Text>().text);
+			Assert.Null(GameObject.Find("EpisodeLockedReward/MainContent/Content/Objectives-Content-Theme"));
+			Host.Tap("EpisodeLockedReward/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+			EnterTheThemesEpisode();
+			Host.Tap("EpisodeScreen/EpisodeZoom/Container/Treasure_Box_Animation");
+			Host.RunUntil(() => Host.TopName == "EpisodeLockedReward" && InputController.canInput, 5f);
+			Player.Step(0.1f);
+			Assert.Null(GameObject.Find("EpisodeLockedReward/MainContent/Content/Objectives-Content"));
+			Assert.NotNull(GameObject.Find("EpisodeLockedReward/MainContent/Content/Objectives-Content-Theme/txt-reward"));
+			Host.Tap("EpisodeLockedReward/MainContent/Content/Objectives-Content-Theme/btn-ok");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+		}
+	}
+
+	[Fact]
 	public void FromTheThemesEpisodeTheMapsPlayStaysInItAndTheEpisodesOverviewLeadsBackToTheMainLevels()
 	{
 		using (PhpServer server = new PhpServer())
