@@ -230,6 +230,13 @@ public class EpisodeScreenManager : MonoBehaviour
 		if (last != null && last.LevelScore > 0 && LevelTournamentManager.Instance.IsTournamentActivated)
 			AddDetailsInPopupList(new PopupQueue("LevelTournament_Complete", true, PopupPriority.RuntimeCondition));
 
+		// Reached from a won level while the day's reward is due (the day turned since the menu
+		// offered it): the daily reward shows, with the win's prize (DailyRewards reads the flag).
+		if (isFromLevelComplete && MegaBonusManager.instance != null && MegaBonusManager.instance.ShowDailyBonus)
+			AddDetailsInPopupList(new PopupQueue("DailyRewards", true, PopupPriority.RuntimeCondition));
+		else
+			isFromLevelComplete = false;
+
 		// The startup offer flagged for the map shows over it once, as the shop shows its own; the
 		// queued popups go on when it closes.
 		StartupOfferController offer = StartupOfferController.instance;

@@ -130,6 +130,8 @@ public class GameProcess : MonoBehaviour
 		data.CompTime = System.DateTime.UtcNow.ToString("o");
 		UserProfile.instance.SaveLevelData(data, theme);
 		LevelTournament_LevelComplete.levData = data;
+		if (EpisodeScreenManager.instance != null)
+			EpisodeScreenManager.instance.isFromLevelComplete = true;
 
 		// The last level of an episode won for the first time: the map opens the episode's box.
 		int episode = UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.CurrentLevel, theme);

@@ -32,6 +32,25 @@ public class RewardsTests
 	}
 
 	[Fact]
+	public void ADailyRewardDueWhenAWonLevelReturnsToTheMapGivesTheWinsTenCoins()
+	{
+		Host.OpenMap(6);
+		// The day turns while the player is on the map: its reward is due again.
+		MegaBonusManager.instance.ShowDailyBonus = true;
+		Host.WinLevel();
+		Host.CloseLeaderBoard();
+		int coins = UserProfile.CurrencyBalance;
+		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
+		Host.RunUntil(() => Host.TopName == "DailyRewards" && InputController.canInput, 15f);
+
+		Host.Tap("DailyRewards/MainContent/BoxContainer/Box-2/btn-box");
+		Host.RunUntil(() => InputController.canInput, 10f);
+		Assert.Equal(coins + 10, UserProfile.CurrencyBalance);
+		Assert.False(EpisodeScreenManager.instance.isFromLevelComplete);
+		Assert.False(MegaBonusManager.instance.ShowDailyBonus);
+	}
+
+	[Fact]
 	public void AfterTheFreeSpinTheWheelCostsCoinsAndWithoutThemOpensTheShop()
 	{
 		// What the free spin leaves behind: the next free one is a while away.
