@@ -586,7 +586,7 @@ public partial class GamePlay : MonoBehaviour
 
 	// Candies fixed in place by a layer on them (the tags DowngradeBlockEnergy leaves standing)
 	// cannot be swapped.
-	static readonly string[] fixedCandyTags = { "10", "15", "26", "30", "21", "23", "33", "34", "38", "39" };
+	static readonly string[] fixedCandyTags = { "10", "15", "26", "30", "21", "23", "33", "34", "36", "38", "39" };
 
 	bool IsSwappable (GameObject candy)
 	{
@@ -2468,14 +2468,94 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator checkForCandyBag () { yield break; }
 	public IEnumerator MoveCandyBag () { yield break; }
 	public IEnumerator checkForFreezedObject () { yield break; }
-	public IEnumerator checkForMovingObject () { yield break; }
-	public IEnumerator MoveMovingObject () { yield break; }
+	/// <summary>
+	/// A moving object that stands at the far edge of its way (from the top it goes down, from the
+	/// bottom up: no cell is further on in its column) leaves the board and counts for its order
+	/// (47); its cell is refilled.
+	/// </summary>
+	public IEnumerator checkForMovingObject ()
+	{
+		bool collected = false;
+		foreach (List<GameObject> list in new[] { movingDownObjectList, movingUpObjectList }) {
+			foreach (GameObject obj in list.ToList ()) {
+				BlockManager b = GetBlockFromCandy (obj);
+				if (b == null) {
+					list.Remove (obj);
+				} else if ((list == movingDownObjectList ? b._DownAdjacentBlock : b._UpAdjacentBlock) == null) {
+					list.Remove (obj);
+					movingObjectCounter++;
+					RemoveCandyFromBlock (b, true);
+					collected = true;
+				}
+			}
+		}
+		if (collected)
+			yield return StartCoroutine (CheckAllAffectedColumns (true));
+	}
+
+	/// <summary>
+	/// Each moving object goes one cell on along its column, changing places with the candy there;
+	/// it waits while that cell holds no candy cell or a piece that cannot move.
+	/// </summary>
+	public IEnumerator MoveMovingObject ()
+	{
+		bool moved = false;
+		foreach (List<GameObject> list in new[] { movingDownObjectList, movingUpObjectList }) {
+			foreach (GameObject obj in list) {
+				BlockManager b = GetBlockFromCandy (obj);
+				BlockManager next = b == null ? null : (list == movingDownObjectList ? b._DownAdjacentBlock : b._UpAdjacentBlock);
+				if (next == null || !next.IsCandyBlock || (next._Candy != null && !IsSwappable (next._Candy)))
+					continue;
+				GameObject other = next._Candy;
+				if (other == null) {
+					MoveCandyToPosition (b, next, BlockMoveTime);
+					if (!affectedColumns.Contains (b._ColumnID))
+						affectedColumns.Add (b._ColumnID);
+				} else {
+					AddCandyToPosition (obj, next._RowID, next._ColumnID, false, BlockMoveTime);
+					AddCandyToPosition (other, b._RowID, b._ColumnID, false, BlockMoveTime);
+				}
+				moved = true;
+			}
+		}
+		if (!moved)
+			yield break;
+		yield return new WaitForSeconds (BlockMoveTime);
+		yield return StartCoroutine (CheckAllAffectedColumns (true));
+	}
 	public IEnumerator MoveSmallYeti () { yield break; }
 	public IEnumerator MoveRock () { yield break; }
 	public IEnumerator CounterBigGeneration (BlockManager b, string number) { yield break; }
 	public IEnumerator CounterObjectAsPerPro (BlockManager b) { yield break; }
-	public IEnumerator robotFromOutSide (BlockManager b, int id, bool fromBottom) { yield break; }
-	public void GenerateMovingObj (GameObject candy, int id, bool anim, bool fromBottom) { }
+	/// <summary>The robot of kind id comes in from outside the board, above its column (or below
+	/// it), to the cell where it stands as a moving object.</summary>
+	public IEnumerator robotFromOutSide (BlockManager b, int id, bool fromBottom)
+	{
+		GameObject robot = new GameObject ("robot");
+		robot.AddComponent<tk2dSprite> ().SetSprite ("robot" + id);
+		Vector3 target = CandyPosition (b);
+		Vector3 edge = _BlockList [fromBottom ? TotalRowCount - 1 : 0] [b._ColumnID]._Block.position;
+		robot.transform.position = new Vector3 (target.x, edge.y + (fromBottom ? -CellSize : CellSize), target.z - 0.5f);
+		iTween.MoveTo (robot, iTween.Hash ("position", target, "time", 0.5f));
+		yield return new WaitForSeconds (0.5f);
+		Destroy (robot);
+	}
+
+	/// <summary>
+	/// A candy becomes the moving object of kind id (tag 36, colourless, it makes no line and only
+	/// moves on its own): from the top it goes down the board, from the bottom up.
+	/// </summary>
+	public void GenerateMovingObj (GameObject candy, int id, bool anim, bool fromBottom)
+	{
+		if (candy == null)
+			return;
+		candy.tag = "36";
+		candy.name = "Candy_0";
+		candy.GetComponent<tk2dSprite> ().SetSprite ("robot" + id);
+		if (anim)
+			iTween.PunchScale (candy, iTween.Hash ("amount", Vector3.one * 0.3f, "time", 0.4f));
+		(fromBottom ? movingUpObjectList : movingDownObjectList).Add (candy);
+	}
 	public void GenerateColorBlastCandy (GameObject candy, int colour, bool anim, int count, bool fromAttack) { if (candy != null) colorBlastContainer.Add (candy); }
 	public void GeneratePlusPower (GameObject candy) { if (candy != null) candy.tag = "27"; }
 	#endregion

@@ -394,6 +394,26 @@ public partial class LevelReader : MonoBehaviour
 		}
 		ReadSlides (root.Element ("SwipeRows"), gp.swipeRowId, gp.swipeRowInterval, gp.swipeRowDirection, "lightingRow");
 		ReadSlides (root.Element ("SwipeCols"), gp.swipeColId, gp.swipeColInterval, gp.swipeColDirection, "lightingCol");
+		ReadMovingObjects (root.Element ("TopMovingObjects"), gp.topMovingObjId, gp.topMovingObjCount, gp.topMovingObjInterval, gp.topMovingObjAddMove, gp.topMovingObjAddCounter);
+		ReadMovingObjects (root.Element ("BottomMovingObjects"), gp.bottomMovingObjId, gp.bottomMovingObjCount, gp.bottomMovingObjInterval, gp.bottomMovingObjAddMove, gp.bottomMovingObjAddCounter);
+	}
+
+	/// <summary>
+	/// The moving objects robots bring in from the top or the bottom (Id, Count, Interval and
+	/// AddMove lists, read at the same index): Count objects of kind Id, one on each move that
+	/// Interval divides ("3"; "3/5/8" divides by 3, then by 5, then by 8), and, with AddMove, one
+	/// more once AddMove moves have gone by with none on the board.
+	/// </summary>
+	void ReadMovingObjects (XElement e, List<int> ids, List<int> counts, List<string> intervals, List<int> addMoves, List<int> addCounters)
+	{
+		if (e == null)
+			return;
+		ids.AddRange (IntList (e.Element ("Id")));
+		counts.AddRange (IntList (e.Element ("Count")));
+		intervals.AddRange (e.Element ("Interval").Value.Split (',').Select (s => s.Trim ()));
+		List<int> add = IntList (e.Element ("AddMove"));
+		addMoves.AddRange (ids.Select ((id, i) => i < add.Count ? add [i] : 0));
+		addCounters.AddRange (addMoves);
 	}
 
 	/// <summary>A covered cell holds a candy under its cover, as a candy cell does.</summary>
