@@ -384,6 +384,9 @@ public partial class GamePlay : MonoBehaviour
 			return false;
 		if (!IsSwappable (first._Candy) || !IsSwappable (second._Candy))
 			return false;
+		// Nothing swaps across a stick.
+		if (MatchIndicator.instance != null && MatchIndicator.instance.StickInbetween (first, second))
+			return false;
 		if (!HelpAllowsSwipe (first, second))
 			return false;
 		InputController.instance.DisableInput ();
@@ -466,6 +469,34 @@ public partial class GamePlay : MonoBehaviour
 				return TaughtSwipe (first, second, 0, 2, 1, 2, ref helpMatchMixtureStage, 2, mixture.finish1Start2);
 			if (helpMatchMixtureStage == 2)
 				return TaughtSwipe (first, second, 0, 6, 1, 6, ref helpMatchMixtureStage, 3, mixture.finish3Start4);
+			return false;
+		}
+		// The lesson's stage can outlive it: only a lesson still running is asked.
+		HelpWorm worm;
+		if (helpWormStage != 0 && TryGetComponent (out worm)) {
+			if (helpWormStage == 1)
+				return TaughtSwipe (first, second, 2, 6, 2, 7, ref helpWormStage, 2, worm.finish1Start2);
+			if (helpWormStage == 2)
+				return TaughtSwipe (first, second, 5, 0, 5, 1, ref helpWormStage, 3, worm.finish2Start3);
+			if (helpWormStage == 3)
+				return TaughtSwipe (first, second, 6, 0, 7, 0, ref helpWormStage, 4, worm.finish3Start4);
+			return false;
+		}
+		HelpStick stick;
+		if (helpStickStage != 0 && TryGetComponent (out stick)) {
+			if (helpStickStage == 1)
+				return TaughtSwipe (first, second, 3, 4, 3, 5, ref helpStickStage, 2, stick.finish1Start2);
+			// The second step leaves the cell its first line left lit, to be moved either way along its row.
+			if (helpStickStage == 2)
+				return TaughtSwipe (first, second, 4, 4, 4, 3, ref helpStickStage, 3, stick.finish2Start3) || TaughtSwipe (first, second, 4, 4, 4, 5, ref helpStickStage, 3, stick.finish2Start3);
+			return false;
+		}
+		HelpTeleporter teleporter;
+		if (helpTeleporterStage != 0 && TryGetComponent (out teleporter)) {
+			if (helpTeleporterStage == 1)
+				return TaughtSwipe (first, second, 7, 2, 7, 3, ref helpTeleporterStage, 2, teleporter.finish1Start2);
+			if (helpTeleporterStage == 2)
+				return TaughtSwipe (first, second, 3, 5, 3, 6, ref helpTeleporterStage, 3, teleporter.finish2Start3);
 			return false;
 		}
 		return true;
@@ -1329,26 +1360,40 @@ public partial class GamePlay : MonoBehaviour
 	/// <summary>
 	/// Lets the candies of a column fall into its empty cells. Above the topmost blocker the column
 	/// is topped up with new candies dropping in from above the board; an empty cell under a
-	/// blocker is queued in EmptyBlockTopStack for a side fill. Columns from 100 on are the
-	/// teleport columns, which refill like their board column.
+	/// blocker, or under a stick, is queued in EmptyBlockTopStack for a side fill. Columns from
+	/// 100 on are the teleport columns: the exit's column from its lowest cell up to the exit,
+	/// then the entrance's column from the entrance up, one column through the teleporter.
 	/// </summary>
 	public void UpdateThisColumn (int column)
 	{
+		// The cells the candies fall through, lowest first.
+		List<BlockManager> cells = new List<BlockManager> ();
 		if (column >= 100) {
 			int index = column - 100;
-			if (index < teleportColumns.Count)
-				column = teleportColumns [index];
-			else
+			if (index >= teleportColumns.Count)
 				return;
-		}
-		if (column < 0 || column >= TotalColumnCount)
+			BlockManager entrance = LevelReader.instance.TeleportEnd (index, false), exit = LevelReader.instance.TeleportEnd (index, true);
+			for (int i = TotalRowCount - 1; i >= exit._RowID; i--)
+				cells.Add (_BlockList [i] [exit._ColumnID]);
+			for (int i = entrance._RowID; i >= 0; i--)
+				cells.Add (_BlockList [i] [entrance._ColumnID]);
+		} else if (column >= 0 && column < TotalColumnCount) {
+			for (int i = TotalRowCount - 1; i >= 0; i--)
+				cells.Add (_BlockList [i] [column]);
+		} else
 			return;
 		// Empty cells waiting for a candy, lowest first.
 		List<BlockManager> empty = new List<BlockManager> ();
-		for (int i = TotalRowCount - 1; i >= 0; i--) {
-			BlockManager bm = _BlockList [i] [column];
+		BlockManager below = null;
+		foreach (BlockManager bm in cells) {
 			if (bm == null || bm._BlockType == (int)BlockType.None)
 				continue;
+			// Nothing falls across a stick.
+			if (below != null && MatchIndicator.instance != null && MatchIndicator.instance.StickInbetween (below, bm)) {
+				QueueSideFill (empty);
+				empty.Clear ();
+			}
+			below = bm;
 			if (IsEmptyCandyCell (bm)) {
 				empty.Add (bm);
 			} else if (bm.IsCandyBlock && bm._Candy != null) {
@@ -1368,11 +1413,7 @@ public partial class GamePlay : MonoBehaviour
 			}
 		}
 		// Top segment: new candies come in from above the top cell.
-		BlockManager top = null;
-		for (int i = 0; i < TotalRowCount && top == null; i++) {
-			if (IsBoardCell (i, column))
-				top = _BlockList [i] [column];
-		}
+		BlockManager top = cells.LastOrDefault (bm => bm != null && bm._BlockType != (int)BlockType.None);
 		for (int k = 0; k < empty.Count; k++) {
 			BlockManager to = empty [k];
 			GameObject candy = GetNewCandy (null);
@@ -1599,6 +1640,7 @@ public partial class GamePlay : MonoBehaviour
 	/// </summary>
 	public IEnumerator checkForBossObjectiveCompletion ()
 	{
+		ReleaseFreedWorms ();
 		bool bossLevel = (objectives.Length > 8 && objectives [8]) || (objectives.Length > 10 && objectives [10]);
 		if (!bossLevel)
 			yield break;
@@ -1612,6 +1654,27 @@ public partial class GamePlay : MonoBehaviour
 				objectives [8] = false;
 			if (objectives.Length > 10)
 				objectives [10] = false;
+		}
+	}
+
+	/// <summary>
+	/// A worm whose cells have lost all their layers (none is left of 42 to 45) is freed: it
+	/// leaves the board and hits the boss once, as a candy of the boss's colours does.
+	/// </summary>
+	void ReleaseFreedWorms ()
+	{
+		foreach (List<BlockManager> worm in wormsBlocksList.Where (w => w.All (b => b._BlockType < 42 || b._BlockType > 45)).ToList ()) {
+			wormsBlocksList.Remove (worm);
+			foreach (BlockManager b in worm) {
+				if (b._Block.Find ("worms") != null)
+					Destroy (b._Block.Find ("worms").gameObject);
+			}
+			bool boss = (objectives.Length > 8 && objectives [8]) || (objectives.Length > 10 && objectives [10]);
+			if (!boss || isSmallYetiMode)
+				continue;
+			totalBoss = Mathf.Max (0, totalBoss - 1);
+			TotalAddedMoleHealth++;
+			isWarmHit = true;
 		}
 	}
 

@@ -394,6 +394,9 @@ public partial class LevelReader : MonoBehaviour
 		}
 		ReadSlides (root.Element ("SwipeRows"), gp.swipeRowId, gp.swipeRowInterval, gp.swipeRowDirection, "lightingRow");
 		ReadSlides (root.Element ("SwipeCols"), gp.swipeColId, gp.swipeColInterval, gp.swipeColDirection, "lightingCol");
+		ReadWorms (root);
+		ReadSticks (root);
+		ReadTeleporters (root);
 	}
 
 	/// <summary>A covered cell holds a candy under its cover, as a candy cell does.</summary>
@@ -479,5 +482,94 @@ public partial class LevelReader : MonoBehaviour
 				light.AddComponent<tk2dSprite> ().SetSprite ("light-disable");
 			}
 		}
+	}
+
+	/// <summary>
+	/// Worms under jelly: each Worm of the level's Worms lists its cells head first, cells of the
+	/// jelly types (42/44 glass over a wrapper, 43/45 a wrapper only). A cell shows the worm's part
+	/// (1 head, 2 body, 3 tail) under its layers; the worm is freed once no layer is left on it.
+	/// </summary>
+	void ReadWorms (XElement root)
+	{
+		GamePlay gp = GamePlay.instance;
+		XElement worms = root.Element ("Worms");
+		if (worms == null)
+			return;
+		foreach (XElement worm in worms.Elements ("Worm")) {
+			List<int> cells = IntList (worm);
+			List<BlockManager> group = new List<BlockManager> ();
+			for (int i = 0; i < cells.Count; i++) {
+				BlockManager bm = gp._BlockList [cells [i] / gp.TotalColumnCount] [cells [i] % gp.TotalColumnCount];
+				int part = i == 0 ? 1 : (i == cells.Count - 1 ? 3 : 2);
+				GameObject body = new GameObject ("worms");
+				body.transform.SetParent (bm._Block, false);
+				body.transform.localPosition = new Vector3 (0f, 0f, 0.001f);
+				body.AddComponent<tk2dSprite> ().SetSprite ("big_worm_" + part);
+				bool glass = bm._BlockType == 42 || bm._BlockType == 44;
+				bm._BlockInnerSprite.gameObject.SetActive (true);
+				bm._BlockInnerSprite.SetSprite ((glass ? "big_worm_glass_" : "big_worm_wraper_") + part);
+				if (glass)
+					new GameObject ("glassObject").transform.SetParent (bm._BlockInnerSprite.transform, false);
+				group.Add (bm);
+			}
+			gp.wormsBlocksList.Add (group);
+		}
+	}
+
+	/// <summary>
+	/// Sticks on the edges between neighbouring cells: Sticks holds the two cells of each stick in
+	/// turn, StickLayers each stick's layers (1 or 2; 0 or none, a stick that does not break).
+	/// </summary>
+	void ReadSticks (XElement root)
+	{
+		GamePlay gp = GamePlay.instance;
+		List<int> cells = IntList (root.Element ("Sticks"));
+		List<int> layers = IntList (root.Element ("StickLayers"));
+		for (int i = 0; i + 1 < cells.Count; i += 2) {
+			StickManager stick = new StickManager ();
+			stick._FirstBlock = gp._BlockList [cells [i] / gp.TotalColumnCount] [cells [i] % gp.TotalColumnCount];
+			stick._SecondBlock = gp._BlockList [cells [i + 1] / gp.TotalColumnCount] [cells [i + 1] % gp.TotalColumnCount];
+			stick._BreakCount = i / 2 < layers.Count ? layers [i / 2] : 0;
+			stick._Breakable = stick._BreakCount > 0;
+			stick._Stick = new GameObject ("stick");
+			stick._Stick.transform.SetParent (GameProcess.instance.gameBoard.transform, false);
+			stick._Stick.transform.position = (stick._FirstBlock._Block.position + stick._SecondBlock._Block.position) / 2f + new Vector3 (0f, 0f, -0.2f);
+			if (stick._FirstBlock._ColumnID == stick._SecondBlock._ColumnID)
+				stick._Stick.transform.localEulerAngles = new Vector3 (0f, 0f, 90f);
+			stick._Stick.AddComponent<tk2dSprite> ().SetSprite (stick._Breakable ? "stickBreakable" + stick._BreakCount : "stick");
+			gp.groupOfStick.Add (stick);
+		}
+		gp.isStickUsed = gp.groupOfStick.Count > 0;
+	}
+
+	/// <summary>
+	/// Teleporters: Teleporters holds each one's entrance and exit cell in turn. Candies leave
+	/// through the bottom of the entrance (the lowest cell of its column) and come in at the top of
+	/// the exit, so the exit's column is filled from the entrance's instead of from above.
+	/// </summary>
+	void ReadTeleporters (XElement root)
+	{
+		GamePlay gp = GamePlay.instance;
+		List<int> cells = IntList (root.Element ("Teleporters"));
+		teleportObjectsPair.Clear ();
+		for (int i = 0; i + 1 < cells.Count; i += 2) {
+			BlockManager entrance = gp._BlockList [cells [i] / gp.TotalColumnCount] [cells [i] % gp.TotalColumnCount];
+			BlockManager exit = gp._BlockList [cells [i + 1] / gp.TotalColumnCount] [cells [i + 1] % gp.TotalColumnCount];
+			foreach (BlockManager end in new[] { entrance, exit }) {
+				GameObject gate = new GameObject (end == entrance ? "teleporterIn" : "teleporterOut");
+				gate.transform.SetParent (end._Block, false);
+				gate.transform.localPosition = new Vector3 (0f, (end == entrance ? -0.5f : 0.5f) * gp.CellSize, -0.2f);
+				gate.AddComponent<tk2dSprite> ().SetSprite (gate.name);
+			}
+			teleportObjectsPair.Add (entrance);
+			teleportObjectsPair.Add (exit);
+			gp.teleportColumns.Add (exit._ColumnID);
+		}
+	}
+
+	/// <summary>The entrance (or, with exit, the exit) of the level's teleporter at this index.</summary>
+	public BlockManager TeleportEnd (int index, bool exit)
+	{
+		return teleportObjectsPair [index * 2 + (exit ? 1 : 0)];
 	}
 }
