@@ -50,6 +50,44 @@ public class WormStickTeleporterTests : IDisposable
 		Assert.True(gp.gameComplete);
 	}
 
+	[Fact]
+	public void AStickBlocksTheSwapAcrossItAndLinesAtItsCellsBreakItLayerByLayer()
+	{
+		// Level 681: a two-layer stick between row 4 column 4 and row 5 column 4; the order is 20 red candies.
+		FeatureTests.StartLevel(681);
+		GamePlay gp = GamePlay.instance;
+		Host.RunUntil(() => Help("HelpStick/BgBoxMask(Clone)") != null && InputController.canInput, 5f);
+		StickManager stick = gp.groupOfStick.Single();
+		Assert.Same(gp._BlockList[5][4], stick._SecondBlock);
+		Assert.Equal("stickBreakable2", stick._Stick.GetComponent<tk2dSprite>().CurrentSprite.name);
+
+		// The lesson's line ends at the stick's upper cell: a layer goes.
+		FeatureTests.Swipe(new[] { 3, 5, 0, -1 });
+		Assert.Equal(1, stick._BreakCount);
+		Assert.Equal("stickBreakable1", stick._Stick.GetComponent<tk2dSprite>().CurrentSprite.name);
+		Host.RunUntil(() => Help("HelpStick/BgBoxMask(Clone)") != null && InputController.canInput, 5f);
+		FeatureTests.Swipe(new[] { 4, 4, 0, 1 });
+		Host.RunUntil(() => gp.GetComponents<HelpStick>().Length == 0 && InputController.canInput, 5f);
+		Assert.Null(Help("HelpStick"));
+
+		// The candy above the stick, moved down across it, would make a line of its colour: the swap is refused.
+		GameObject above = gp._BlockList[4][4]._Candy;
+		Assert.Equal(GamePlay.CandyColour(above), GamePlay.CandyColour(gp._BlockList[5][5]._Candy));
+		int moves = GamePlayUI.instance.moveCount;
+		FeatureTests.Swipe(new[] { 4, 4, 1, 0 });
+		Assert.Same(above, gp._BlockList[4][4]._Candy);
+		Assert.Equal(moves, GamePlayUI.instance.moveCount);
+
+		// A line at a cell of the stick takes its last layer: it is gone.
+		FeatureTests.Swipe(FeatureTests.FindSwap(line => line.Contains(stick._FirstBlock) || line.Contains(stick._SecondBlock)));
+		Assert.Empty(gp.groupOfStick);
+		Assert.True(stick._Stick == null);
+		// Red lines fill the order.
+		for (int i = 0; i < 20 && !gp.gameComplete; i++)
+			FeatureTests.Swipe(FeatureTests.FindSwap(line => FeatureTests.Colour(line[0]) == 1) ?? FeatureTests.FindSwap(line => true));
+		Assert.True(gp.gameComplete);
+	}
+
 	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable("GAME_S3_FOLDER", null);
