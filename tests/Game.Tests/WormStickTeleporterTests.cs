@@ -88,6 +88,37 @@ public class WormStickTeleporterTests : IDisposable
 		Assert.True(gp.gameComplete);
 	}
 
+	[Fact]
+	public void CandiesFallThroughTheTeleporterIntoItsExitsColumnAsItsLessonShows()
+	{
+		// Level 741: a teleporter from row 8 column 3 to row 0 column 6; the order is 10 green candies.
+		FeatureTests.StartLevel(741);
+		GamePlay gp = GamePlay.instance;
+		Host.RunUntil(() => Help("HelpTeleporter/BgBoxMask(Clone)") != null && InputController.canInput, 5f);
+		Assert.Equal(new[] { 6 }, gp.teleportColumns);
+		List<GameObject> exitColumn = gp._BlockList.Select(r => r[6]._Candy).ToList();
+
+		// A line at the entrance: its column falls and is topped up from above; the exit's column, full, takes nothing.
+		FeatureTests.Swipe(new[] { 7, 2, 0, 1 });
+		Assert.Equal(exitColumn, gp._BlockList.Select(r => r[6]._Candy));
+		Assert.All(gp._BlockList, r => Assert.NotNull(r[3]._Candy));
+		Host.RunUntil(() => Help("HelpTeleporter/BgBoxMask(Clone)") != null && InputController.canInput, 5f);
+
+		// A line down the exit's column: the candies above it fall, and the entrance's lowest three come through the teleporter.
+		List<GameObject> entrance = gp._BlockList.Skip(6).Select(r => r[3]._Candy).ToList();
+		List<GameObject> above = gp._BlockList.Take(2).Select(r => r[6]._Candy).ToList();
+		FeatureTests.Swipe(new[] { 3, 5, 0, 1 });
+		Assert.Equal(above, gp._BlockList.Skip(3).Take(2).Select(r => r[6]._Candy));
+		Assert.Equal(entrance, gp._BlockList.Take(3).Select(r => r[6]._Candy));
+		Host.RunUntil(() => gp.GetComponents<HelpTeleporter>().Length == 0 && InputController.canInput, 5f);
+		Assert.Null(Help("HelpTeleporter"));
+
+		// Green lines fill the order.
+		for (int i = 0; i < 20 && !gp.gameComplete; i++)
+			FeatureTests.Swipe(FeatureTests.FindSwap(line => FeatureTests.Colour(line[0]) == 3) ?? FeatureTests.FindSwap(line => true));
+		Assert.True(gp.gameComplete);
+	}
+
 	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable("GAME_S3_FOLDER", null);
