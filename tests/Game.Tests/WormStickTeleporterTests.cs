@@ -57,7 +57,7 @@ public class WormStickTeleporterTests : IDisposable
 		FeatureTests.StartLevel(681);
 		GamePlay gp = GamePlay.instance;
 		Host.RunUntil(() => Help("HelpStick/BgBoxMask(Clone)") != null && InputController.canInput, 5f);
-		StickManager stick = gp.groupOfStick.Single();
+		StickManager stick = gp.groupOfStick[0], fixedStick = gp.groupOfStick[1];
 		Assert.Same(gp._BlockList[5][4], stick._SecondBlock);
 		Assert.Equal("stickBreakable2", stick._Stick.GetComponent<tk2dSprite>().CurrentSprite.name);
 
@@ -78,9 +78,16 @@ public class WormStickTeleporterTests : IDisposable
 		Assert.Same(above, gp._BlockList[4][4]._Candy);
 		Assert.Equal(moves, GamePlayUI.instance.moveCount);
 
+		// A line under the stick that does not break: the candy above stays, the cell is filled from the side.
+		GameObject held = gp._BlockList[6][7]._Candy;
+		FeatureTests.Swipe(new[] { 7, 7, 1, 0 });
+		Assert.Same(held, gp._BlockList[6][7]._Candy);
+		Assert.NotNull(gp._BlockList[7][7]._Candy);
+		Assert.Contains(fixedStick, gp.groupOfStick);
+
 		// A line at a cell of the stick takes its last layer: it is gone.
 		FeatureTests.Swipe(FeatureTests.FindSwap(line => line.Contains(stick._FirstBlock) || line.Contains(stick._SecondBlock)));
-		Assert.Empty(gp.groupOfStick);
+		Assert.DoesNotContain(stick, gp.groupOfStick);
 		Assert.True(stick._Stick == null);
 		// Red lines fill the order.
 		for (int i = 0; i < 20 && !gp.gameComplete; i++)
