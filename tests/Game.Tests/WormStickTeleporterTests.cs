@@ -39,6 +39,7 @@ public class WormStickTeleporterTests : IDisposable
 		Assert.True(head == null);
 		Host.RunUntil(() => Help("HelpWorm/HelpBox2(Clone)/btnPurple(Clone)") != null && InputController.canInput, 10f);
 		Assert.True(Help("HelpWorm/HelpBox2(Clone)/worm").activeSelf);
+		Assert.Equal("Worm", Help("HelpWorm/HelpBox2(Clone)/title/title_text").GetComponent<UnityEngine.UI.Text>().text);
 		TapOn(Help("HelpWorm/HelpBox2(Clone)/btnPurple(Clone)"));
 		Host.RunUntil(() => gp.GetComponents<HelpWorm>().Length == 0 && InputController.canInput, 5f);
 		Assert.Null(Help("HelpWorm"));
