@@ -340,7 +340,7 @@ public class FeatureTests : IDisposable
 		return b != null && b.IsCandyBlock && b._Candy != null && b._Candy.tag == "0";
 	}
 
-	static int Colour(BlockManager b, Dictionary<BlockManager, int> swapped = null)
+	internal static int Colour(BlockManager b, Dictionary<BlockManager, int> swapped = null)
 	{
 		int c;
 		if (swapped != null && swapped.TryGetValue(b, out c))
