@@ -468,6 +468,9 @@ public partial class GamePlay : MonoBehaviour
 				return TaughtSwipe (first, second, 0, 6, 1, 6, ref helpMatchMixtureStage, 3, mixture.finish3Start4);
 			return false;
 		}
+		HelpPositiveArea positiveArea = helpPositiveAreaStage != 0 ? GetComponent<HelpPositiveArea> () : null;
+		if (positiveArea != null)
+			return TaughtSwipe (first, second, 2, 3, 2, 4, ref helpPositiveAreaStage, 0, positiveArea.finish1End);
 		return true;
 	}
 

@@ -26,6 +26,7 @@ public partial class LevelReader : MonoBehaviour
 		ReadLevel (levelDoc.Root);
 		BuildBoard (levelDoc.Root);
 		ReadFeatures (levelDoc.Root);
+		ReadBoardPieces (levelDoc.Root);
 		ShowObjectives (GamePlay.instance);
 		yield return StartCoroutine (GamePlay.instance.SetGamePlay ());
 		// A timed level's clock (and a moving level's slides) run from the player's first turn.
@@ -479,5 +480,19 @@ public partial class LevelReader : MonoBehaviour
 				light.AddComponent<tk2dSprite> ().SetSprite ("light-disable");
 			}
 		}
+	}
+
+	/// <summary>
+	/// The later lessons' pieces, each a list of cells numbered as the candyN lists: every
+	/// PositiveArea is one area, where a line of three wholly inside makes a power, one of
+	/// PositiveAreaPowers picked by the weights out of 100 in PositiveAreaProb.
+	/// </summary>
+	void ReadBoardPieces (XElement root)
+	{
+		GamePlay gp = GamePlay.instance;
+		foreach (XElement area in root.Elements ("PositiveArea"))
+			gp.positiveAreas.Add (IntList (area).Select (cell => gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount]).ToList ());
+		gp.posAreaPowersList = IntList (root.Element ("PositiveAreaPowers"));
+		gp.posAreaPowersProb = IntList (root.Element ("PositiveAreaProb"));
 	}
 }
