@@ -376,7 +376,7 @@ public partial class GamePlay : MonoBehaviour {
 						}
 						yield break;
 					case 14:
-						keyCounter++;
+						openCloseCounter++;
 						AddScore(500, b._Block.position, b._Candy.name.Substring(6, 1));
 						if(objectives[2])
 						{

@@ -471,6 +471,12 @@ public partial class GamePlay : MonoBehaviour
 		HelpPositiveArea positiveArea = helpPositiveAreaStage != 0 ? GetComponent<HelpPositiveArea> () : null;
 		if (positiveArea != null)
 			return TaughtSwipe (first, second, 2, 3, 2, 4, ref helpPositiveAreaStage, 0, positiveArea.finish1End);
+		HelpOpenClose openClose = helpOpenCloseStage != 0 ? GetComponent<HelpOpenClose> () : null;
+		if (openClose != null) {
+			if (helpOpenCloseStage == 1)
+				return TaughtSwipe (first, second, 2, 3, 3, 3, ref helpOpenCloseStage, 2, openClose.finish1Start2);
+			return TaughtSwipe (first, second, 4, 2, 4, 3, ref helpOpenCloseStage, 0, openClose.finish2End);
+		}
 		return true;
 	}
 

@@ -485,7 +485,8 @@ public partial class LevelReader : MonoBehaviour
 	/// <summary>
 	/// The later lessons' pieces, each a list of cells numbered as the candyN lists: every
 	/// PositiveArea is one area, where a line of three wholly inside makes a power, one of
-	/// PositiveAreaPowers picked by the weights out of 100 in PositiveAreaProb.
+	/// PositiveAreaPowers picked by the weights out of 100 in PositiveAreaProb; Locks, each opened
+	/// by LockKeys matched Keys of its colour.
 	/// </summary>
 	void ReadBoardPieces (XElement root)
 	{
@@ -494,5 +495,33 @@ public partial class LevelReader : MonoBehaviour
 			gp.positiveAreas.Add (IntList (area).Select (cell => gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount]).ToList ());
 		gp.posAreaPowersList = IntList (root.Element ("PositiveAreaPowers"));
 		gp.posAreaPowersProb = IntList (root.Element ("PositiveAreaProb"));
+		List<int> locks = IntList (root.Element ("Locks"));
+		List<int> keys = IntList (root.Element ("Keys"));
+		foreach (BlockManager bm in gp._BlockList.SelectMany (row => row)) {
+			int cellIndex = bm._RowID * gp.TotalColumnCount + bm._ColumnID;
+			if (bm._Candy != null && locks.Contains (cellIndex)) {
+				PutLock (bm._Candy, IntValue (root, "LockKeys", 1));
+			} else if (bm._Candy != null && keys.Contains (cellIndex)) {
+				bm._Candy.tag = "14";
+				bm._Candy.GetComponent<tk2dSprite> ().SetSprite (bm._Candy.name + "_key");
+			}
+		}
+	}
+
+	/// <summary>A lock (tag 13) holds its cell until "keys" keys of its colour are matched: its
+	/// padlock is the "main" child, the keys still wanted the "hide" count.</summary>
+	void PutLock (GameObject candy, int keys)
+	{
+		candy.tag = "13";
+		candy.GetComponent<tk2dSprite> ().SetSprite (candy.name + "_lock");
+		GameObject padlock = new GameObject ("main");
+		padlock.transform.SetParent (candy.transform, false);
+		padlock.AddComponent<tk2dSprite> ().SetSprite ("lock");
+		GameObject count = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
+		count.name = "hide";
+		count.transform.SetParent (candy.transform, false);
+		count.GetComponent<TextMesh> ().text = keys.ToString ();
+		count.GetComponent<Renderer> ().enabled = false;
+		GamePlay.instance.LockContainer.Add (candy);
 	}
 }

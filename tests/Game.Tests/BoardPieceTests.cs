@@ -37,6 +37,36 @@ public class BoardPieceTests : IDisposable
 		Assert.True(gp.gameComplete);
 	}
 
+	[Fact]
+	public void AMatchedKeyOpensTheLockOfItsColourAndKeysAndLocksCountToTheWin()
+	{
+		// Level 1761: red key at row 3 column 2, red lock under the lesson's first line; yellow key
+		// at row 5 column 3 in its second line, yellow lock at row 7 column 7.
+		FeatureTests.StartLevel(1761);
+		GamePlay gp = GamePlay.instance;
+		GameObject redLock = gp._BlockList[4][3]._Candy, yellowLock = gp._BlockList[7][7]._Candy;
+		Assert.Equal("13", redLock.tag);
+		Assert.Equal("14", gp._BlockList[3][2]._Candy.tag);
+		Assert.Single(gp.GetComponents<HelpOpenClose>());
+		// A swipe the lesson does not show is refused.
+		FeatureTests.Swipe(FeatureTests.FindSwap(line => line.All(b => b._RowID > 5)));
+		Assert.Equal(20, GamePlayUI.instance.moveCount);
+
+		FeatureTests.Swipe(new[] { 2, 3, 1, 0 });
+		Assert.Equal(1, gp.openCloseCounter);
+		Assert.Equal(1, gp.lockCounter);
+		Assert.Null(gp.GetBlockFromCandy(redLock));
+		Assert.Equal("13", yellowLock.tag);
+		Assert.Equal("1", gp.openCloseTxt.text);
+
+		FeatureTests.Swipe(new[] { 4, 2, 0, 1 });
+		Host.RunUntil(() => gp.GetComponents<HelpOpenClose>().Length == 0, 2f);
+		Assert.Equal(2, gp.openCloseCounter);
+		Assert.Equal(2, gp.lockCounter);
+		Assert.Null(gp.GetBlockFromCandy(yellowLock));
+		Assert.True(gp.gameComplete);
+	}
+
 	/// <summary>A swap of two colour candies (plain or striped) that makes a line through the cell.</summary>
 	static int[] SwapLining(BlockManager cell)
 	{
