@@ -2470,7 +2470,13 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator case18 (BlockManager b, GameObject obj, int layers) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case19 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public IEnumerator case37 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
-	public IEnumerator case39 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
+	/// <summary>A hit on a lock (tag 39) leaves it standing: only keys of its colour open it, and the
+	/// opened lock is cleared as a plain candy.</summary>
+	public IEnumerator case39 (BlockManager b, GameObject obj)
+	{
+		destroyedObject.Remove (obj);
+		yield break;
+	}
 	public IEnumerator case40 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case41 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public void checkForOpenClose () { }

@@ -508,11 +508,11 @@ public partial class LevelReader : MonoBehaviour
 		}
 	}
 
-	/// <summary>A lock (tag 13) holds its cell until "keys" keys of its colour are matched: its
-	/// padlock is the "main" child, the keys still wanted the "hide" count.</summary>
+	/// <summary>A lock (tag 39, fixed) holds its cell until "keys" keys of its colour are matched:
+	/// its padlock is the "main" child, the keys still wanted the "hide" count.</summary>
 	void PutLock (GameObject candy, int keys)
 	{
-		candy.tag = "13";
+		candy.tag = "39";
 		candy.GetComponent<tk2dSprite> ().SetSprite (candy.name + "_lock");
 		GameObject padlock = new GameObject ("main");
 		padlock.transform.SetParent (candy.transform, false);

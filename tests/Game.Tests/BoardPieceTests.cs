@@ -45,7 +45,7 @@ public class BoardPieceTests : IDisposable
 		FeatureTests.StartLevel(1761);
 		GamePlay gp = GamePlay.instance;
 		GameObject redLock = gp._BlockList[4][3]._Candy, yellowLock = gp._BlockList[7][7]._Candy;
-		Assert.Equal("13", redLock.tag);
+		Assert.Equal("39", redLock.tag);
 		Assert.Equal("14", gp._BlockList[3][2]._Candy.tag);
 		Assert.Single(gp.GetComponents<HelpOpenClose>());
 		// A swipe the lesson does not show is refused.
@@ -56,7 +56,7 @@ public class BoardPieceTests : IDisposable
 		Assert.Equal(1, gp.openCloseCounter);
 		Assert.Equal(1, gp.lockCounter);
 		Assert.Null(gp.GetBlockFromCandy(redLock));
-		Assert.Equal("13", yellowLock.tag);
+		Assert.Equal("39", yellowLock.tag);
 		Assert.Equal("1", gp.openCloseTxt.text);
 
 		FeatureTests.Swipe(new[] { 4, 2, 0, 1 });
