@@ -471,6 +471,17 @@ public partial class GamePlay : MonoBehaviour
 		HelpPositiveArea positiveArea = helpPositiveAreaStage != 0 ? GetComponent<HelpPositiveArea> () : null;
 		if (positiveArea != null)
 			return TaughtSwipe (first, second, 2, 3, 2, 4, ref helpPositiveAreaStage, 0, positiveArea.finish1End);
+		HelpJellyMonster jellyMonster = helpJellyMonsterStage != 0 ? GetComponent<HelpJellyMonster> () : null;
+		if (jellyMonster != null) {
+			if (helpJellyMonsterStage == 1)
+				return TaughtSwipe (first, second, 3, 1, 3, 2, ref helpJellyMonsterStage, 2, jellyMonster.finish1Start2);
+			if (helpJellyMonsterStage == 2)
+				return TaughtSwipe (first, second, 4, 5, 4, 6, ref helpJellyMonsterStage, 3, jellyMonster.finish2Start3);
+			return TaughtSwipe (first, second, 4, 0, 4, 1, ref helpJellyMonsterStage, 0, jellyMonster.finish3Start4);
+		}
+		HelpMysteryObj mysteryObj = helpMysteryObjStage != 0 ? GetComponent<HelpMysteryObj> () : null;
+		if (mysteryObj != null)
+			return TaughtSwipe (first, second, 3, 6, 4, 6, ref helpMysteryObjStage, 0, mysteryObj.finish1Start2);
 		HelpOpenClose openClose = helpOpenCloseStage != 0 ? GetComponent<HelpOpenClose> () : null;
 		if (openClose != null) {
 			if (helpOpenCloseStage == 1)

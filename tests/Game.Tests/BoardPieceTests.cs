@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using LannoLin.Controllers;
 using UnityEngine;
 using Xunit;
 
@@ -64,6 +65,26 @@ public class BoardPieceTests : IDisposable
 		Assert.Equal(2, gp.openCloseCounter);
 		Assert.Equal(2, gp.lockCounter);
 		Assert.Null(gp.GetBlockFromCandy(yellowLock));
+		Assert.True(gp.gameComplete);
+	}
+
+	[Fact]
+	public void TheJellyMonsterLessonTakesItsThreeTaughtLinesOverItsJellyAndEnds()
+	{
+		// Level 1021: double jelly under column 1 rows 3 to 5, single jelly under column 5 rows 3 to 5.
+		FeatureTests.StartLevel(1021);
+		GamePlay gp = GamePlay.instance;
+		Assert.Single(gp.GetComponents<HelpJellyMonster>());
+		Assert.Equal(9, gp.jellyCounter);
+
+		FeatureTests.Swipe(new[] { 3, 2, 0, -1 });
+		Assert.Equal(43, gp._BlockList[4][1]._BlockType);
+		Host.RunUntil(() => gp.helpJellyMonsterStage == 2 && InputController.canInput && GameObject.Find("HelpJellyMonster/HelpBox1(Clone)") != null, 5f);
+		FeatureTests.Swipe(new[] { 4, 6, 0, -1 });
+		Host.RunUntil(() => GameObject.Find("HelpJellyMonster/HelpBox1(Clone)") != null, 5f);
+		FeatureTests.Swipe(new[] { 4, 0, 0, 1 });
+		Host.RunUntil(() => gp.GetComponents<HelpJellyMonster>().Length == 0, 5f);
+		Assert.Equal(0, gp.jellyCounter);
 		Assert.True(gp.gameComplete);
 	}
 
