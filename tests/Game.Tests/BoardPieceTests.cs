@@ -88,6 +88,23 @@ public class BoardPieceTests : IDisposable
 		Assert.True(gp.gameComplete);
 	}
 
+	[Fact]
+	public void TheMysteryObjectLessonTakesOnlyItsTaughtLineAndEnds()
+	{
+		// Level 1601: the lesson lights the line that row 3 column 6 moved down makes in row 4.
+		FeatureTests.StartLevel(1601);
+		GamePlay gp = GamePlay.instance;
+		Assert.Single(gp.GetComponents<HelpMysteryObj>());
+		FeatureTests.Swipe(FeatureTests.FindSwap(line => line.All(b => b._RowID > 5)));
+		Assert.Equal(20, GamePlayUI.instance.moveCount);
+
+		FeatureTests.Swipe(new[] { 3, 6, 1, 0 });
+		Assert.Equal(19, GamePlayUI.instance.moveCount);
+		Host.RunUntil(() => gp.GetComponents<HelpMysteryObj>().Length == 0, 2f);
+		FeatureTests.Swipe(FeatureTests.FindSwap(line => line.All(b => b._RowID > 5)));
+		Assert.Equal(18, GamePlayUI.instance.moveCount);
+	}
+
 	/// <summary>A swap of two colour candies (plain or striped) that makes a line through the cell.</summary>
 	static int[] SwapLining(BlockManager cell)
 	{
