@@ -70,6 +70,8 @@ public class EpisodeScreenManager : MonoBehaviour
 		LeagueManager.Instance.OnTournamentEntryStart += OnLeagueEntry;
 		LeagueManager.Instance.OnTournamentEntryRewardScreen += OnLeagueEntry;
 		LeagueManager.Instance.OnTournamentEntryCloseScreen += OnLeagueEntry;
+		OfferController.OnOfferCountDownStarted += SetStatusForOfferButton;
+		OfferController.OnOfferCountDownCompleted += SetStatusForOfferButton;
 		RestartStateManager();
 	}
 
@@ -81,6 +83,8 @@ public class EpisodeScreenManager : MonoBehaviour
 		LeagueManager.Instance.OnTournamentEntryStart -= OnLeagueEntry;
 		LeagueManager.Instance.OnTournamentEntryRewardScreen -= OnLeagueEntry;
 		LeagueManager.Instance.OnTournamentEntryCloseScreen -= OnLeagueEntry;
+		OfferController.OnOfferCountDownStarted -= SetStatusForOfferButton;
+		OfferController.OnOfferCountDownCompleted -= SetStatusForOfferButton;
 	}
 
 	/// <summary>A league's entry opened, was reached or closed: its popup shows when the map is on top.</summary>
@@ -172,6 +176,7 @@ public class EpisodeScreenManager : MonoBehaviour
 		}
 		EnableNavigationbutton();
 		SetStatusForSaleButton();
+		SetStatusForOfferButton();
 		SetLeagueButtons();
 
 		SetLevelButtons();
@@ -224,6 +229,13 @@ public class EpisodeScreenManager : MonoBehaviour
 		LevelData last = theme == string.Empty ? null : UserProfile.instance.GetLevelData(UserProfile.TotalThemeLevles, theme);
 		if (last != null && last.LevelScore > 0 && LevelTournamentManager.Instance.IsTournamentActivated)
 			AddDetailsInPopupList(new PopupQueue("LevelTournament_Complete", true, PopupPriority.RuntimeCondition));
+
+		// Reached from a won level while the day's reward is due (the day turned since the menu
+		// offered it): the daily reward shows, with the win's prize (DailyRewards reads the flag).
+		if (isFromLevelComplete && MegaBonusManager.instance != null && MegaBonusManager.instance.ShowDailyBonus)
+			AddDetailsInPopupList(new PopupQueue("DailyRewards", true, PopupPriority.RuntimeCondition));
+		else
+			isFromLevelComplete = false;
 
 		// The startup offer flagged for the map shows over it once, as the shop shows its own; the
 		// queued popups go on when it closes.
@@ -384,6 +396,11 @@ public class EpisodeScreenManager : MonoBehaviour
 		EpisodeData._isSpecialEpisode = true;
 		// The theme's results are kept apart from the main levels'.
 		UserProfile.instance.GetThemeLevelDetails(UserProfile.CurrentTheme);
+		// The theme's levels are its shipped level files, Level-1_THM_1 on.
+		int themeLevels = 0;
+		while (Resources.Load<TextAsset>("Xmls/Levels/ThemeLevels/Level-" + (themeLevels + 1) + "_THM_1") != null)
+			themeLevels++;
+		UserProfile.SetTotalThemeLevels(themeLevels);
 		UserProfile.SetCurrentLevel(UserProfile.instance.GetThemeLastLevel(UserProfile.CurrentTheme));
 		RestartStateManager();
 	}
@@ -459,6 +476,12 @@ public class EpisodeScreenManager : MonoBehaviour
 	{
 		Transform sale = transform.Find("left-side-panel/sale-container");
 		sale.gameObject.SetActive(PlayerPrefs.GetInt("offerFinishedFor", 0) == 0);
+	}
+
+	/// <summary>The player's dynamic offer's count-down button shows while its count-down runs.</summary>
+	public void SetStatusForOfferButton()
+	{
+		transform.Find("left-side-panel/offer-container").gameObject.SetActive(OfferController.instance.isOfferCountDownStarted);
 	}
 
 	/// <summary>Opens the running league's leaderboard over the map (the star league's while it runs
