@@ -41,12 +41,12 @@ public class BoardPieceTests : IDisposable
 	[Fact]
 	public void AMatchedKeyOpensTheLockOfItsColourAndKeysAndLocksCountToTheWin()
 	{
-		// Level 1761: red key at row 3 column 2, red lock under the lesson's first line; yellow key
-		// at row 5 column 3 in its second line, yellow lock at row 7 column 7.
+		// Level 1761: a colour-1 key at row 3 column 2, its lock under the lesson's first line; a
+		// colour-3 key at row 5 column 3 in its second line, its lock at row 7 column 7.
 		FeatureTests.StartLevel(1761);
 		GamePlay gp = GamePlay.instance;
-		GameObject redLock = gp._BlockList[4][3]._Candy, yellowLock = gp._BlockList[7][7]._Candy;
-		Assert.Equal("39", redLock.tag);
+		GameObject firstLock = gp._BlockList[4][3]._Candy, secondLock = gp._BlockList[7][7]._Candy;
+		Assert.Equal("39", firstLock.tag);
 		Assert.Equal("14", gp._BlockList[3][2]._Candy.tag);
 		Assert.Single(gp.GetComponents<HelpOpenClose>());
 		// A swipe the lesson does not show is refused.
@@ -56,15 +56,15 @@ public class BoardPieceTests : IDisposable
 		FeatureTests.Swipe(new[] { 2, 3, 1, 0 });
 		Assert.Equal(1, gp.openCloseCounter);
 		Assert.Equal(1, gp.lockCounter);
-		Assert.Null(gp.GetBlockFromCandy(redLock));
-		Assert.Equal("39", yellowLock.tag);
+		Assert.Null(gp.GetBlockFromCandy(firstLock));
+		Assert.Equal("39", secondLock.tag);
 		Assert.Equal("1", gp.openCloseTxt.text);
 
 		FeatureTests.Swipe(new[] { 4, 2, 0, 1 });
 		Host.RunUntil(() => gp.GetComponents<HelpOpenClose>().Length == 0, 2f);
 		Assert.Equal(2, gp.openCloseCounter);
 		Assert.Equal(2, gp.lockCounter);
-		Assert.Null(gp.GetBlockFromCandy(yellowLock));
+		Assert.Null(gp.GetBlockFromCandy(secondLock));
 		Assert.True(gp.gameComplete);
 	}
 
