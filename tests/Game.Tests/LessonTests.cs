@@ -133,6 +133,50 @@ public class LessonTests
 	}
 
 	[Fact]
+	public void ThePlusOneCandyOfLevelNinesLessonIsMatchedInItsSecondLineAndAddsAMove()
+	{
+		PlayLessonLevel(9);
+		GamePlay gp = GamePlay.instance;
+		GameObject plusOne = gp._BlockList[3][4]._Candy;
+		Assert.Equal("7", plusOne.tag);
+		int moves = GamePlayUI.instance.moveCount;
+
+		// The first line moves it aside and back; the second takes it, and its move is added.
+		Swipe(2, 4, 1, 0);
+		Assert.Equal(2, gp.helpMatchonePlusStage);
+		Assert.Same(plusOne, gp._BlockList[3][4]._Candy);
+		Host.RunUntil(() => Help("HelpMatchOnePlus/HelpBox1(Clone)") != null && InputController.canInput, 10f);
+		Swipe(3, 4, 1, 0);
+		Assert.Null(gp.GetBlockFromCandy(plusOne));
+		Host.RunUntil(() => GamePlayUI.instance.moveCount == moves - 1, 5f);
+		Assert.Equal(moves - 1, GamePlayUI.instance.moveCount);
+	}
+
+	[Fact]
+	public void TheMixerLessonOfLevelEighteenFillsItsColourBlastWithItsTwoLinesWhichThenBlastsForItsOrder()
+	{
+		PlayLessonLevel(18);
+		GamePlay gp = GamePlay.instance;
+		GameObject mixer = gp._BlockList[3][1]._Candy;
+		Assert.Equal("13", mixer.tag);
+		Assert.Equal("6", mixer.transform.Find("main").GetComponent<EasyFontTextMesh>().text);
+
+		// Each taught line of the mixer's colour fills it by three.
+		Swipe(1, 2, -1, 0);
+		Assert.Equal(2, gp.helpMatchMixtureStage);
+		Assert.Equal("3", mixer.transform.Find("main").GetComponent<EasyFontTextMesh>().text);
+		Host.RunUntil(() => Help("HelpMatchMixture/HelpBox1(Clone)") != null && InputController.canInput, 10f);
+		Swipe(1, 6, -1, 0);
+		Host.RunUntil(() => gp.GetComponents<HelpMatchMixture>().Length == 0, 5f);
+
+		// Full, it blasts at the end of the move: its order is met and its cell plays on.
+		Assert.Equal(1, gp.colorBlastCounter);
+		Assert.DoesNotContain(mixer, gp.colorBlastContainer);
+		Assert.False(GamePlayUI.instance.ObjectiveRoot.Find("img-gameobjective-22/txt-Count").gameObject.activeSelf);
+		Assert.NotEqual("13", gp._BlockList[3][1]._Candy.tag);
+	}
+
+	[Fact]
 	public void AReturningPlayerAtLevelFourteenFindsTheFirstThreeBoostersOpenAndTheFourthLocked()
 	{
 		Host.OpenMap(14);
@@ -225,17 +269,19 @@ public class LessonTests
 				Host.RunUntil(() => GamePlay.instance != null && GamePlay.instance.helpIceCubePowerStage == 1 && InputController.canInput, 20f);
 				GamePlay gp = GamePlay.instance;
 				Host.RunUntil(() => GameObject.Find("GamePlay/Power-Panel-Bottom/Power-4/handParent") != null, 5f);
-				Assert.Equal("Ice cubes block the candies under them.", Help("HelpIceCubePower/HelpBox1(Clone)/HelpText").GetComponent<Text>().text);
+				Assert.Equal("The Glacier Maker fills a tray.", Help("HelpIceCubePower/HelpBox1(Clone)/HelpText").GetComponent<Text>().text);
 
 				Host.Tap("GamePlay/Power-Panel-Bottom/Power-4");
 				Assert.Equal(2, gp.helpIceCubePowerStage);
 				BlockManager cell = gp._BlockList[1][2];
+				Assert.Equal((int)BlockType.Key_Off, cell._BlockType);
 				Host.RunUntil(() => cell._Block.Find("handParent") != null, 5f);
 				TapOn(cell._Block.gameObject);
 				Host.RunUntil(() => gp.GetComponents<HelpIceCubePower>().Length == 0 && InputController.canInput, 10f);
 				Assert.Equal(0, gp.helpIceCubePowerStage);
 				Assert.Null(Help("HelpIceCubePower"));
 				Assert.Equal(0, UserProfile.instance.GetPowerCount(4));
+				Assert.True(cell.IsCandyBlock);
 			}
 		}
 		finally
