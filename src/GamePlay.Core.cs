@@ -499,6 +499,26 @@ public partial class GamePlay : MonoBehaviour
 				return TaughtSwipe (first, second, 3, 5, 3, 6, ref helpTeleporterStage, 3, teleporter.finish2Start3);
 			return false;
 		}
+		HelpPositiveArea positiveArea = helpPositiveAreaStage != 0 ? GetComponent<HelpPositiveArea> () : null;
+		if (positiveArea != null)
+			return TaughtSwipe (first, second, 2, 3, 2, 4, ref helpPositiveAreaStage, 0, positiveArea.finish1End);
+		HelpJellyMonster jellyMonster = helpJellyMonsterStage != 0 ? GetComponent<HelpJellyMonster> () : null;
+		if (jellyMonster != null) {
+			if (helpJellyMonsterStage == 1)
+				return TaughtSwipe (first, second, 3, 1, 3, 2, ref helpJellyMonsterStage, 2, jellyMonster.finish1Start2);
+			if (helpJellyMonsterStage == 2)
+				return TaughtSwipe (first, second, 4, 5, 4, 6, ref helpJellyMonsterStage, 3, jellyMonster.finish2Start3);
+			return TaughtSwipe (first, second, 4, 0, 4, 1, ref helpJellyMonsterStage, 0, jellyMonster.finish3Start4);
+		}
+		HelpMysteryObj mysteryObj = helpMysteryObjStage != 0 ? GetComponent<HelpMysteryObj> () : null;
+		if (mysteryObj != null)
+			return TaughtSwipe (first, second, 3, 6, 4, 6, ref helpMysteryObjStage, 0, mysteryObj.finish1Start2);
+		HelpOpenClose openClose = helpOpenCloseStage != 0 ? GetComponent<HelpOpenClose> () : null;
+		if (openClose != null) {
+			if (helpOpenCloseStage == 1)
+				return TaughtSwipe (first, second, 2, 3, 3, 3, ref helpOpenCloseStage, 2, openClose.finish1Start2);
+			return TaughtSwipe (first, second, 4, 2, 4, 3, ref helpOpenCloseStage, 0, openClose.finish2End);
+		}
 		return true;
 	}
 
@@ -2590,7 +2610,13 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator case18 (BlockManager b, GameObject obj, int layers) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case19 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public IEnumerator case37 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
-	public IEnumerator case39 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
+	/// <summary>A hit on a lock (tag 39) leaves it standing: only keys of its colour open it, and the
+	/// opened lock is cleared as a plain candy.</summary>
+	public IEnumerator case39 (BlockManager b, GameObject obj)
+	{
+		destroyedObject.Remove (obj);
+		yield break;
+	}
 	public IEnumerator case40 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case41 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public void checkForOpenClose () { }
