@@ -458,6 +458,9 @@ public partial class GamePlay : MonoBehaviour {
 						// 3 this adds 6000 and moves the combo to 4.
 						AddScore(2000*fishCollectCombo, b._Block.position, "-1");
 						fishCollectCombo++;
+						// A collectible taken counts for the turn's combo and the ingredients objective (5).
+						destroyedCollectibles++;
+						ingCounter--;
 						if(b._Candy!=null)
 							b._Candy.GetComponent<Renderer>().enabled=true;
 						if(thisObj!=null)

@@ -240,6 +240,8 @@ public partial class GamePlay : MonoBehaviour
 	public int YetiAttackMode = -1;
 	public int stunnedMove;
 	public bool isSmallYetiMode;
+	/// <summary>In small-yeti mode: the small yetis hop every this many moves.</summary>
+	public int smallYetiMoveCount;
 	public bool isCreatingAnimStarted;
 	public bool isMoleHitStart;
 	public bool isWarmHit;
@@ -466,6 +468,38 @@ public partial class GamePlay : MonoBehaviour
 				return TaughtSwipe (first, second, 0, 2, 1, 2, ref helpMatchMixtureStage, 2, mixture.finish1Start2);
 			if (helpMatchMixtureStage == 2)
 				return TaughtSwipe (first, second, 0, 6, 1, 6, ref helpMatchMixtureStage, 3, mixture.finish3Start4);
+			return false;
+		}
+		HelpSmallYeti smallYeti = helpSmallYetiStage != 0 ? GetComponent<HelpSmallYeti> () : null;
+		if (smallYeti != null) {
+			if (helpSmallYetiStage == 1)
+				return TaughtSwipe (first, second, 2, 1, 2, 2, ref helpSmallYetiStage, 2, smallYeti.finish1Start2);
+			if (helpSmallYetiStage == 2)
+				return TaughtSwipe (first, second, 5, 5, 5, 6, ref helpSmallYetiStage, 3, smallYeti.finish2Start3);
+			if (helpSmallYetiStage == 3)
+				return TaughtSwipe (first, second, 6, 5, 6, 4, ref helpSmallYetiStage, 4, smallYeti.finish3Start4);
+			return helpSmallYetiStage >= 4;
+		}
+		HelpCollectible collectible = helpCollectibleStage != 0 ? GetComponent<HelpCollectible> () : null;
+		if (collectible != null) {
+			// The first and last steps light a candy with one on each side: either one may be moved in.
+			if (helpCollectibleStage == 1)
+				return TaughtSwipe (first, second, 1, 4, 1, 3, ref helpCollectibleStage, 2, collectible.finish1Start2) || TaughtSwipe (first, second, 1, 4, 1, 5, ref helpCollectibleStage, 2, collectible.finish1Start2);
+			if (helpCollectibleStage == 2)
+				return TaughtSwipe (first, second, 6, 1, 6, 2, ref helpCollectibleStage, 3, collectible.finish2Start3);
+			if (helpCollectibleStage == 3)
+				return TaughtSwipe (first, second, 7, 3, 7, 2, ref helpCollectibleStage, 0, collectible.finish3Start4) || TaughtSwipe (first, second, 7, 3, 7, 4, ref helpCollectibleStage, 0, collectible.finish3Start4);
+			return false;
+		}
+		HelpPretzelJar jar = helpPretzelJarStage != 0 ? GetComponent<HelpPretzelJar> () : null;
+		if (jar != null) {
+			if (helpPretzelJarStage == 1)
+				return TaughtSwipe (first, second, 1, 4, 2, 4, ref helpPretzelJarStage, 2, jar.finish1Start2);
+			// The last step leaves only the candy above the jar to touch: a swipe of it ends the lesson.
+			if (helpPretzelJarStage == 4 && first == _BlockList [2] [4]) {
+				jar.finish3Start4 ();
+				return true;
+			}
 			return false;
 		}
 		return true;
@@ -881,7 +915,7 @@ public partial class GamePlay : MonoBehaviour
 	}
 
 	// Tags whose pieces never join a colour line: rainbows (4), licorice (8), blockers and collectable objects.
-	static readonly string[] nonMatchingTags = { "4", "8", "10", "11", "13", "15", "21", "23", "26", "30", "34", "35", "36", "37", "38", "39", "40" };
+	static readonly string[] nonMatchingTags = { "4", "8", "10", "11", "13", "15", "16", "21", "23", "26", "30", "34", "35", "36", "37", "38", "39", "40" };
 
 	bool CanMatch (GameObject candy)
 	{
@@ -1111,6 +1145,7 @@ public partial class GamePlay : MonoBehaviour
 		if (delay > 0)
 			yield return new WaitForSeconds (delay * 0.1f);
 		int guard = 0;
+		HashSet<GameObject> hitBeside = new HashSet<GameObject> ();
 		while (blocksToClear.Count > 0 && guard++ < 50) {
 			List<BlockManager> list = new List<BlockManager> (blocksToClear);
 			List<int> cases = new List<int> (blocksToClearCase);
@@ -1123,6 +1158,8 @@ public partial class GamePlay : MonoBehaviour
 				if (bm == null)
 					continue;
 				DowngradeBlockEnergy (bm, byMatch [i] && !fromBoardBlast, true);
+				if (byMatch [i] && !fromBoardBlast)
+					HitPiecesBeside (bm, hitBeside);
 				GameObject candy = bm._Candy;
 				if (candy != null) {
 					yield return StartCoroutine (DestroyThisCandy (bm, cases [i]));
@@ -2470,7 +2507,87 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator checkForFreezedObject () { yield break; }
 	public IEnumerator checkForMovingObject () { yield break; }
 	public IEnumerator MoveMovingObject () { yield break; }
-	public IEnumerator MoveSmallYeti () { yield break; }
+	/// <summary>
+	/// Every smallYetiMoveCount moves each small yeti hops onto a neighbouring plain candy, which it
+	/// takes the place of, and freezes the cells around it (SwipeYeti). The small-yeti lesson's
+	/// closing card shows at the end of the move that took its last swipe.
+	/// </summary>
+	public IEnumerator MoveSmallYeti ()
+	{
+		if (helpSmallYetiStage == 4) {
+			helpSmallYetiStage = 5;
+			GetComponent<HelpSmallYeti> ().StartCoroutine ("Start4");
+		}
+		int used = GamePlayUI.instance.totalMoves - GamePlayUI.instance.moveCount;
+		if (smallYetiMoveCount <= 0 || used == 0 || used % smallYetiMoveCount != 0)
+			yield break;
+		foreach (GameObject yeti in smallYetiContainer.ToList ()) {
+			BlockManager from = GetBlockFromCandy (yeti);
+			List<BlockManager> to = from == null ? new List<BlockManager> () : from._AdjacentBlocks.Where (b => b != null && b.IsCandyBlock && b._Candy != null && b._Candy.tag == "0").ToList ();
+			if (to.Count > 0)
+				yield return StartCoroutine (SwipeYeti (from, to [UnityEngine.Random.Range (0, to.Count)]));
+		}
+	}
+
+	/// <summary>
+	/// A matched cell hits the pieces beside it, each once a clear: a pretzel jar takes a pretzel,
+	/// a small yeti loses one of its health.
+	/// </summary>
+	void HitPiecesBeside (BlockManager bm, HashSet<GameObject> hit)
+	{
+		foreach (BlockManager adj in bm._AdjacentBlocks) {
+			if (adj == null || adj._Candy == null || hit.Contains (adj._Candy))
+				continue;
+			if (jarContainer.Contains (adj._Candy)) {
+				hit.Add (adj._Candy);
+				FillJar (adj);
+			} else if (smallYetiContainer.Contains (adj._Candy)) {
+				hit.Add (adj._Candy);
+				HitSmallYeti (adj);
+			}
+		}
+	}
+
+	/// <summary>
+	/// A pretzel drops into the jar: its "main" count (under pretzelJar/jar-1) of pretzels still
+	/// wanted goes down; the full jar loses its "main" and is queued to be collected for the jar
+	/// order (48).
+	/// </summary>
+	void FillJar (BlockManager b)
+	{
+		Transform main = b._Candy.transform.Find ("pretzelJar/jar-1/main");
+		TextMesh text = main.GetComponent<TextMesh> ();
+		int left = int.Parse (text.text) - 1;
+		text.text = left.ToString ();
+		AddScore (250, b._Block.position, "-1");
+		if (left > 0)
+			return;
+		Destroy (main.gameObject);
+		if (!destroyJar.Contains (b._Candy))
+			destroyJar.Add (b._Candy);
+	}
+
+	/// <summary>
+	/// A small yeti is hit: its "health" text goes down, and at 0 it is caught: it leaves the board,
+	/// and the small yetis left to catch (smallYetiCounter, the yeti objective) go down.
+	/// </summary>
+	void HitSmallYeti (BlockManager b)
+	{
+		GameObject yeti = b._Candy;
+		TextMesh health = yeti.transform.Find ("smallYeti/Small_Yeti/health").GetComponent<TextMesh> ();
+		int left = int.Parse (health.text) - 1;
+		health.text = left.ToString ();
+		yeti.transform.Find ("smallYeti/Small_Yeti").GetComponent<SmallYetiAnimationController> ().PlaySmallYetiAnimation ("Hit");
+		if (left > 0)
+			return;
+		smallYetiContainer.Remove (yeti);
+		smallYetiCounter--;
+		collectedSmallYetis++;
+		AddScore (1000, b._Block.position, "-1");
+		Destroy (yeti.transform.Find ("smallYeti").gameObject);
+		RemoveCandyFromBlock (b, true);
+		StartCoroutine (checkForBossObjectiveCompletion ());
+	}
 	public IEnumerator MoveRock () { yield break; }
 	public IEnumerator CounterBigGeneration (BlockManager b, string number) { yield break; }
 	public IEnumerator CounterObjectAsPerPro (BlockManager b) { yield break; }

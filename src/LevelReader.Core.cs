@@ -75,6 +75,8 @@ public partial class LevelReader : MonoBehaviour
 			ShowObjective (icons, "ObjJelly", gp.jellyCounter);
 		if (gp.objectives [3])
 			ShowObjective (icons, "ObjStone", gp.stoneCounter);
+		if (gp.objectives [5])
+			ShowObjective (icons, "ObjIng", gp.ingCounter);
 		for (int i = 0; gp.objectives [2] && i < gp.orderNo.Count && i < gp.orderCounts.Count; i++)
 			ShowObjective (icons, "img-gameobjective-" + gp.orderNo [i], gp.orderCounts [i]);
 	}
@@ -394,6 +396,7 @@ public partial class LevelReader : MonoBehaviour
 		}
 		ReadSlides (root.Element ("SwipeRows"), gp.swipeRowId, gp.swipeRowInterval, gp.swipeRowDirection, "lightingRow");
 		ReadSlides (root.Element ("SwipeCols"), gp.swipeColId, gp.swipeColInterval, gp.swipeColDirection, "lightingCol");
+		ReadPieces (root);
 	}
 
 	/// <summary>A covered cell holds a candy under its cover, as a candy cell does.</summary>
@@ -479,5 +482,99 @@ public partial class LevelReader : MonoBehaviour
 				light.AddComponent<tk2dSprite> ().SetSprite ("light-disable");
 			}
 		}
+	}
+
+	/// <summary>
+	/// The pieces a level may hold on candy cells, numbered as the candyN lists: Jars, pretzel jars
+	/// that take JarPretzels pretzels each (one a match beside them); SmallYetis, which take
+	/// SmallYetiHealth hits each from matches beside them and hop every smallYetiMoveCount moves
+	/// (the element also sets the small-yeti mode of the yeti objective); Collectibles, which fall
+	/// with the candies and are collected on the CollectibleExits cells (by default the lowest cell
+	/// of each column), Ingredient of them for the ingredients objective.
+	/// </summary>
+	void ReadPieces (XElement root)
+	{
+		GamePlay gp = GamePlay.instance;
+		List<int> jars = IntList (root.Element ("Jars"));
+		List<int> yetis = IntList (root.Element ("SmallYetis"));
+		List<int> collectibles = IntList (root.Element ("Collectibles"));
+		List<int> exits = IntList (root.Element ("CollectibleExits"));
+		gp.isSmallYetiMode = root.Element ("smallYetiMoveCount") != null;
+		gp.smallYetiMoveCount = IntValue (root, "smallYetiMoveCount", 0);
+		gp.ingCounter = IntValue (root, "Ingredient", collectibles.Count);
+		foreach (List<BlockManager> row in gp._BlockList) {
+			foreach (BlockManager bm in row) {
+				int cellIndex = bm._RowID * gp.TotalColumnCount + bm._ColumnID;
+				if (bm._Candy != null && jars.Contains (cellIndex))
+					PutJar (bm._Candy, IntValue (root, "JarPretzels", 3));
+				else if (bm._Candy != null && yetis.Contains (cellIndex))
+					PutSmallYeti (bm._Candy, IntValue (root, "SmallYetiHealth", 1));
+				else if (bm._Candy != null && collectibles.Contains (cellIndex))
+					PutCollectible (bm._Candy);
+				bool lowest = bm.IsCandyBlock && (bm._DownAdjacentBlock == null || !bm._DownAdjacentBlock.IsCandyBlock);
+				if (collectibles.Count > 0 && (exits.Count > 0 ? exits.Contains (cellIndex) : lowest))
+					PutCollectibleExit (bm);
+			}
+		}
+		gp.smallYetiCounter = gp.smallYetiContainer.Count;
+	}
+
+	/// <summary>A pretzel jar (tag 13, colourless): pretzelJar/jar-1/main counts the pretzels it still wants.</summary>
+	void PutJar (GameObject candy, int pretzels)
+	{
+		candy.tag = "13";
+		candy.name = "Candy_0";
+		candy.GetComponent<tk2dSprite> ().SetSprite ("pretzelJar");
+		GameObject jar = new GameObject ("pretzelJar");
+		jar.transform.SetParent (candy.transform, false);
+		GameObject part = new GameObject ("jar-1");
+		part.transform.SetParent (jar.transform, false);
+		GameObject main = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
+		main.name = "main";
+		main.transform.SetParent (part.transform, false);
+		main.transform.localPosition = new Vector3 (0f, 0f, -0.1f);
+		main.GetComponent<TextMesh> ().text = pretzels.ToString ();
+		GamePlay.instance.jarContainer.Add (candy);
+	}
+
+	/// <summary>A small yeti (tag 11, colourless): smallYeti/Small_Yeti with its "health" (hits left), and its hop trail.</summary>
+	void PutSmallYeti (GameObject candy, int health)
+	{
+		candy.tag = "11";
+		candy.name = "Candy_0";
+		candy.GetComponent<tk2dSprite> ().SetSprite ("small-yeti");
+		GameObject yeti = new GameObject ("smallYeti");
+		yeti.transform.SetParent (candy.transform, false);
+		GameObject body = new GameObject ("Small_Yeti");
+		body.transform.SetParent (yeti.transform, false);
+		body.AddComponent<SmallYetiAnimationController> ();
+		GameObject text = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
+		text.name = "health";
+		text.transform.SetParent (body.transform, false);
+		text.transform.localPosition = new Vector3 (0.25f, -0.25f, -0.1f);
+		text.GetComponent<TextMesh> ().text = health.ToString ();
+		GameObject trail = new GameObject ("small_yeti_trail");
+		trail.transform.SetParent (yeti.transform, false);
+		trail.SetActive (false);
+		GamePlay.instance.smallYetiContainer.Add (candy);
+	}
+
+	/// <summary>A collectible fish (tag 16, colourless): it makes no line and is taken on an exit cell.</summary>
+	void PutCollectible (GameObject candy)
+	{
+		candy.tag = "16";
+		candy.name = "Candy_0";
+		candy.GetComponent<tk2dSprite> ().SetSprite ("objFish");
+		GamePlay.instance.ingList.Add (candy);
+	}
+
+	/// <summary>An exit cell of the collectibles, with the trampoline they jump off from.</summary>
+	void PutCollectibleExit (BlockManager bm)
+	{
+		GameObject trampoline = new GameObject ("Fish_Trempoline(Clone)");
+		trampoline.transform.SetParent (bm._Block, false);
+		trampoline.transform.localPosition = new Vector3 (0f, -0.35f, -0.05f);
+		trampoline.AddComponent<Animator> ();
+		GamePlay.instance.ingExit.Add (bm);
 	}
 }

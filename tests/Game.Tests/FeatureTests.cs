@@ -263,7 +263,7 @@ public class FeatureTests : IDisposable
 	/// level's file (a pack is taken whole), and the episode-update row that counts them; a
 	/// player whose furthest level it is opens the map and plays it.
 	/// </summary>
-	static void StartLevel(int level)
+	internal static void StartLevel(int level)
 	{
 		string s3 = Host.NewDataFolder();
 		int episodes = (level - 1) / UserProfile.EpisodeTotalLevels + 1;
@@ -304,7 +304,7 @@ public class FeatureTests : IDisposable
 	}
 
 	/// <summary>Drags the candy at {row, column} one cell by {dr, dc} and lets the turn play out.</summary>
-	static void Swipe(int[] s)
+	internal static void Swipe(int[] s)
 	{
 		Assert.NotNull(s);
 		Vector3 start = GameProcess.instance.boardCam.WorldToScreenPoint(GamePlay.instance._BlockList[s[0]][s[1]]._Block.position);
@@ -314,7 +314,7 @@ public class FeatureTests : IDisposable
 	}
 
 	/// <summary>A swap of two plain candies that makes a line of three or more the filter accepts.</summary>
-	static int[] FindSwap(System.Func<List<BlockManager>, bool> filter)
+	internal static int[] FindSwap(System.Func<List<BlockManager>, bool> filter)
 	{
 		List<List<BlockManager>> board = GamePlay.instance._BlockList;
 		foreach (BlockManager a in board.SelectMany(r => r).Reverse())
