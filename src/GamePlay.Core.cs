@@ -476,8 +476,12 @@ public partial class GamePlay : MonoBehaviour
 				return TaughtSwipe (first, second, 2, 1, 2, 2, ref helpSmallYetiStage, 2, smallYeti.finish1Start2);
 			if (helpSmallYetiStage == 2)
 				return TaughtSwipe (first, second, 5, 5, 5, 6, ref helpSmallYetiStage, 3, smallYeti.finish2Start3);
-			if (helpSmallYetiStage == 3)
-				return TaughtSwipe (first, second, 6, 5, 6, 4, ref helpSmallYetiStage, 4, smallYeti.finish3Start4);
+			// The last step lights the yeti and the candy beside it, which alone may be touched.
+			if (helpSmallYetiStage == 3 && first == _BlockList [6] [5]) {
+				helpSmallYetiStage = 4;
+				smallYeti.finish3Start4 ();
+				return true;
+			}
 			return helpSmallYetiStage >= 4;
 		}
 		HelpCollectible collectible = helpCollectibleStage != 0 ? GetComponent<HelpCollectible> () : null;
@@ -619,8 +623,8 @@ public partial class GamePlay : MonoBehaviour
 	#endregion
 
 	// Candies fixed in place by a layer on them (the tags DowngradeBlockEnergy leaves standing)
-	// cannot be swapped.
-	static readonly string[] fixedCandyTags = { "10", "15", "26", "30", "21", "23", "33", "34", "38", "39" };
+	// cannot be swapped, nor can the small yetis (11), which move only by hopping.
+	static readonly string[] fixedCandyTags = { "10", "11", "15", "26", "30", "21", "23", "33", "34", "38", "39" };
 
 	bool IsSwappable (GameObject candy)
 	{
@@ -690,6 +694,7 @@ public partial class GamePlay : MonoBehaviour
 			finishMoveCalled = false;
 			isAutoMatchOn = true;
 			affectedBlock.Clear ();
+			hitThisMove.Clear ();
 		}
 		MoveCandyTo (firstCandy, second, SwapTime);
 		MoveCandyTo (secondCandy, first, SwapTime);
@@ -1145,7 +1150,6 @@ public partial class GamePlay : MonoBehaviour
 		if (delay > 0)
 			yield return new WaitForSeconds (delay * 0.1f);
 		int guard = 0;
-		HashSet<GameObject> hitBeside = new HashSet<GameObject> ();
 		while (blocksToClear.Count > 0 && guard++ < 50) {
 			List<BlockManager> list = new List<BlockManager> (blocksToClear);
 			List<int> cases = new List<int> (blocksToClearCase);
@@ -1159,7 +1163,7 @@ public partial class GamePlay : MonoBehaviour
 					continue;
 				DowngradeBlockEnergy (bm, byMatch [i] && !fromBoardBlast, true);
 				if (byMatch [i] && !fromBoardBlast)
-					HitPiecesBeside (bm, hitBeside);
+					HitPiecesBeside (bm);
 				GameObject candy = bm._Candy;
 				if (candy != null) {
 					yield return StartCoroutine (DestroyThisCandy (bm, cases [i]));
@@ -2529,20 +2533,23 @@ public partial class GamePlay : MonoBehaviour
 		}
 	}
 
+	// The jars and small yetis a match has hit since the player's last swap.
+	readonly HashSet<GameObject> hitThisMove = new HashSet<GameObject> ();
+
 	/// <summary>
-	/// A matched cell hits the pieces beside it, each once a clear: a pretzel jar takes a pretzel,
+	/// A matched cell hits the pieces beside it, each once a move: a pretzel jar takes a pretzel,
 	/// a small yeti loses one of its health.
 	/// </summary>
-	void HitPiecesBeside (BlockManager bm, HashSet<GameObject> hit)
+	void HitPiecesBeside (BlockManager bm)
 	{
 		foreach (BlockManager adj in bm._AdjacentBlocks) {
-			if (adj == null || adj._Candy == null || hit.Contains (adj._Candy))
+			if (adj == null || adj._Candy == null || hitThisMove.Contains (adj._Candy))
 				continue;
 			if (jarContainer.Contains (adj._Candy)) {
-				hit.Add (adj._Candy);
+				hitThisMove.Add (adj._Candy);
 				FillJar (adj);
 			} else if (smallYetiContainer.Contains (adj._Candy)) {
-				hit.Add (adj._Candy);
+				hitThisMove.Add (adj._Candy);
 				HitSmallYeti (adj);
 			}
 		}

@@ -791,7 +791,7 @@ public class HelpSmallYeti : MonoBehaviour
 	private void OnDisable ()
 	{
 		// Leaving the tutorial always puts GamePlay's stage counter back to 0.
-		GamePlay.instance.helpPopsticleStage = 0;
+		GamePlay.instance.helpSmallYetiStage = 0;
 		IT_Gesture.onTouchUpE -= OnTouchUpEvent;
 		IT_Gesture.onMouse1UpE -= OnTouchUpEvent;
 	}

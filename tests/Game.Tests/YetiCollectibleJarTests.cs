@@ -48,6 +48,47 @@ public class YetiCollectibleJarTests : IDisposable
 		Assert.True(gp.gameComplete);
 	}
 
+	[Fact]
+	public void SmallYetisHopEveryThirdMoveFreezingTheCellsAroundAndMatchesBesideThemCatchThemToTheWin()
+	{
+		// Level 881, as its lesson: a small yeti at row 6 column 4 and one at row 1 column 7, two hits each; they hop every 3 moves.
+		FeatureTests.StartLevel(881);
+		GamePlay gp = GamePlay.instance;
+		GameObject[] yetis = { gp._BlockList[6][4]._Candy, gp._BlockList[1][7]._Candy };
+		Assert.True(gp.isSmallYetiMode);
+		Assert.Equal(2, gp.smallYetiCounter);
+
+		// The lesson takes the swipes it lights; the line of four in column 5 hits the yeti beside it.
+		FeatureTests.Swipe(new[] { 2, 1, 0, 1 });
+		Assert.Equal(2, gp.helpSmallYetiStage);
+		Host.RunUntil(() => InputController.canInput, 5f);
+		FeatureTests.Swipe(new[] { 5, 6, 0, -1 });
+		Assert.Equal(3, gp.helpSmallYetiStage);
+		Assert.Equal("1", yetis[0].transform.Find("smallYeti/Small_Yeti/health").GetComponent<TextMesh>().text);
+		Host.RunUntil(() => InputController.canInput, 5f);
+		FeatureTests.Swipe(new[] { 6, 5, 1, 0 });
+		Assert.Equal(4, gp.helpSmallYetiStage);
+
+		// The third move: each yeti hops onto a candy beside it and freezes the cells around it; the lesson's card shows and its OK ends it.
+		FeatureTests.Swipe(FeatureTests.FindSwap(line => line.All(b => b._RowID > 6)));
+		BlockManager hopped = gp.GetBlockFromCandy(yetis[1]);
+		Assert.Contains(hopped, gp._BlockList[1][7]._AdjacentBlocks);
+		Assert.All(gp.getAdjecentBlockList(hopped, true).Where(b => b != gp._BlockList[1][7]), b => Assert.Equal(21, b._BlockType));
+		Host.RunUntil(() => Help("HelpSmallYeti/HelpBox1(Clone)/btnPurple(Clone)") != null && InputController.canInput, 10f);
+		TapOn(Help("HelpSmallYeti/HelpBox1(Clone)/btnPurple(Clone)"));
+		Host.RunUntil(() => gp.GetComponents<HelpSmallYeti>().Length == 0 && InputController.canInput, 5f);
+
+		for (int i = 0; i < 30 && !gp.gameComplete && !gp.gameOver; i++)
+		{
+			List<BlockManager> near = gp.smallYetiContainer.Select(gp.GetBlockFromCandy).SelectMany(y => gp.getAdjecentBlockList(y, true).Append(y)).ToList();
+			FeatureTests.Swipe(FeatureTests.FindSwap(line => line.Any(b => b._AdjacentBlocks.Any(a => gp.smallYetiContainer.Contains(a._Candy)))) ?? FeatureTests.FindSwap(line => line.Any(b => b._AdjacentBlocks.Any(near.Contains))) ?? FeatureTests.FindSwap(line => true));
+		}
+		Assert.Equal(0, gp.smallYetiCounter);
+		Assert.All(yetis, y => Assert.Null(gp.GetBlockFromCandy(y)));
+		Assert.False(gp.objectives[10]);
+		Assert.True(gp.gameComplete);
+	}
+
 	// ---- the lessons ----
 
 	public void Dispose()
