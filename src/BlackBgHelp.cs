@@ -42,12 +42,6 @@ public class BlackBgHelp : MonoBehaviour
 		OrientationDetector.OnOrientationChanged -= OnOrientationChanged;
 	}
 
-	void OnDestroy()
-	{
-		if (instance == this)
-			instance = null;
-	}
-
 	/// <summary>
 	/// Keeps the given cells lit: their background boxes come forward in front of the dim layer.
 	/// The step lifts the cells and their candies itself.

@@ -84,8 +84,45 @@ public class YetiCollectibleJarTests : IDisposable
 			FeatureTests.Swipe(FeatureTests.FindSwap(line => line.Any(b => b._AdjacentBlocks.Any(a => gp.smallYetiContainer.Contains(a._Candy)))) ?? FeatureTests.FindSwap(line => line.Any(b => b._AdjacentBlocks.Any(near.Contains))) ?? FeatureTests.FindSwap(line => true));
 		}
 		Assert.Equal(0, gp.smallYetiCounter);
-		Assert.All(yetis, y => Assert.Null(gp.GetBlockFromCandy(y)));
+		Assert.Empty(gp.smallYetiContainer);
 		Assert.False(gp.objectives[10]);
+		Assert.True(gp.gameComplete);
+	}
+
+	[Fact]
+	public void CollectiblesFallWithTheCandiesAndAreCollectedOnTheBottomRowToTheWin()
+	{
+		// Level 801, as its lesson: collectibles at rows 5 and 7 of column 3, the bottom row their exits; the level asks for both.
+		FeatureTests.StartLevel(801);
+		GamePlay gp = GamePlay.instance;
+		GameObject[] collectibles = { gp._BlockList[5][3]._Candy, gp._BlockList[7][3]._Candy };
+		Assert.All(collectibles, c => Assert.Equal("16", c.tag));
+		Assert.Equal(2, gp.ingCounter);
+		Assert.Equal("2", gp.ingTxt.text);
+		Assert.Equal(gp._BlockList[8], gp.ingExit);
+
+		// The lesson takes the swipes it lights and ends after the third.
+		FeatureTests.Swipe(new[] { 1, 3, 0, 1 });
+		Assert.Equal(2, gp.helpCollectibleStage);
+		Host.RunUntil(() => InputController.canInput, 5f);
+		FeatureTests.Swipe(new[] { 6, 1, 0, 1 });
+		Assert.Equal(3, gp.helpCollectibleStage);
+		Host.RunUntil(() => InputController.canInput, 5f);
+		FeatureTests.Swipe(new[] { 7, 3, 0, -1 });
+		Host.RunUntil(() => gp.GetComponents<HelpCollectible>().Length == 0 && InputController.canInput, 5f);
+		Assert.Equal(0, gp.helpCollectibleStage);
+
+		// Lines under them bring them down; one that reaches the bottom row is collected in that move.
+		for (int i = 0; i < 20 && !gp.gameComplete && !gp.gameOver; i++)
+		{
+			List<BlockManager> under = gp.ingList.Select(gp.GetBlockFromCandy).SelectMany(c => gp._BlockList.Skip(c._RowID + 1).Select(r => r[c._ColumnID])).ToList();
+			FeatureTests.Swipe(FeatureTests.FindSwap(line => line.Any(under.Contains)) ?? FeatureTests.FindSwap(line => true));
+			Assert.All(gp.ingList, c => Assert.True(gp.GetBlockFromCandy(c)._RowID < 8));
+			Assert.Equal(gp.ingList.Count, gp.ingCounter);
+		}
+		Assert.Empty(gp.ingList);
+		Assert.Equal(0, gp.ingCounter);
+		Assert.False(gp.objectives[5]);
 		Assert.True(gp.gameComplete);
 	}
 
