@@ -819,6 +819,7 @@ public partial class GamePlay : MonoBehaviour
 		destroyedObject.Remove (candy);
 		bombContainer.Remove (candy);
 		rainbowList.Remove (candy);
+		ingList.Remove (candy);
 		if (!recycledCandies.Contains (candy))
 			recycledCandies.Add (candy);
 	}
