@@ -79,6 +79,61 @@ public class PowerTests : System.IDisposable
 	}
 
 	[Fact]
+	public void TheGlacierMakerFillsTheTappedTrayForTheFlowerObjectiveAndLetsGoOfATapElsewhere()
+	{
+		// Trays at row 4, columns 2 and 6; the flower objective is both filled.
+		PlayTests.CopyResourcesWithTestLevel("Trays", 5);
+		PlayWithPowers(4, 2);
+		GamePlay gp = GamePlay.instance;
+		BlockManager tray = gp._BlockList[4][2];
+		Assert.Equal((int)BlockType.Key_Off, tray._BlockType);
+		Assert.Null(tray._Candy);
+		Assert.Equal(2, gp.totalFlower);
+
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-4");
+		TapCell(gp._BlockList[2][2]);
+		Player.Step(0.5f);
+		Assert.True(GamePlayUI.instance.isPowerInUse);
+		TapCell(tray);
+		Host.RunUntil(() => !GamePlayUI.instance.isPowerInUse && InputController.canInput, 10f);
+
+		// Filled, the tray's cell takes a candy from its column; one tray is left.
+		Assert.Equal(1, gp.totalFlower);
+		Assert.NotNull(tray._Candy);
+		Assert.True(tray.IsCandyBlock);
+		Assert.Equal("1", CountText(4));
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-4");
+		TapCell(gp._BlockList[4][6]);
+		Host.RunUntil(() => gp.gameComplete, 10f);
+		Assert.Equal(0, gp.totalFlower);
+	}
+
+	[Fact]
+	public void ALineThroughACookieMakesItACookieDollLeavingTheNextCookieWhichTheCookieManPowerTurnsToo()
+	{
+		PlayTests.CopyResourcesWithTestLevel("Cookies", 5);
+		PlayWithPowers(11, 1);
+		GamePlay gp = GamePlay.instance;
+		GameObject cookie = gp._BlockList[3][4]._Candy;
+		Assert.Equal("24", cookie.tag);
+
+		// The line of five goes into the cookie, a doll for the order; its first candy is the next cookie.
+		Vector3 at = GameProcess.instance.boardCam.WorldToScreenPoint(gp._BlockList[3][4]._Block.position);
+		Input.HostSwipe(new Vector2(at.x, at.y), new Vector2(0f, -153.6f));
+		Host.RunUntil(() => gp.objACounter == 1 && !gp.isAutoMatchOn && InputController.canInput, 10f);
+		Assert.Null(gp.GetBlockFromCandy(cookie));
+		BlockManager next = gp._BlockList[4][2];
+		Assert.Equal("24", next._Candy.tag);
+
+		// The cookie man power makes the tapped cookie a doll as well: the order of two is met.
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-11");
+		TapCell(next);
+		Host.RunUntil(() => gp.gameComplete, 10f);
+		Assert.Equal(2, gp.objACounter);
+		Assert.Equal(0, UserProfile.instance.GetPowerCount(11));
+	}
+
+	[Fact]
 	public void APowerWithNoneLeftOpensItsOfferAndTheOfferSellsIt()
 	{
 		PlayWithPowers(5, 0);
