@@ -507,6 +507,13 @@ namespace UnityEngine
 			else
 				Player.CallMethod(target, method, argument);
 		}
+
+		/// <summary>The call with the event's own value, as an input field's change passes its text.</summary>
+		public void InvokeWith(string value)
+		{
+			if (target != null)
+				Player.CallMethod(target, method, value);
+		}
 	}
 
 	internal sealed class RefComparer : IEqualityComparer<object>

@@ -142,7 +142,13 @@ public class TournamentTests
 			Assert.Equal("Bronze League", GameObject.Find("League_Upgrade/MainContent/badge/txt-league").GetComponent<UnityEngine.UI.Text>().text);
 			Host.Tap("League_Upgrade/MainContent/btn-ok");
 			Host.RunUntil(() => Host.TopName == "StarTournamentSetName" && InputController.canInput, 5f);
-			GameObject.Find("StarTournamentSetName/MainContent/input-name").GetComponent<UnityEngine.UI.InputField>().text = "Ann";
+			// Send waits for a name of two letters or more.
+			UnityEngine.UI.Button send = GameObject.Find("StarTournamentSetName/MainContent/btn-send").GetComponent<UnityEngine.UI.Button>();
+			UnityEngine.UI.InputField input = GameObject.Find("StarTournamentSetName/MainContent/input-name").GetComponent<UnityEngine.UI.InputField>();
+			input.text = "A ";
+			Assert.False(send.interactable);
+			input.text = "Ann";
+			Assert.True(send.interactable);
 			Host.Tap("StarTournamentSetName/MainContent/btn-send");
 			Host.RunRealTime(() => Host.TopName == "EpisodeScreen" && Slot(UserProfile.uniqueId)["UserName"].S == "Ann", 10f);
 			// The league's button on the map counts its tournament down.
