@@ -139,6 +139,7 @@ public class LevelTournamentManager : Singleton<LevelTournamentManager>
 
                 Singleton<LevelTournamentTimer_Repeat>.Instance.RemainingTime_Repeat = seconds;
                 Singleton<LevelTournamentTimer_Repeat>.Instance.StartTimer_Repeat();
+                InvokeTournamentStartEvent(CurrentTournamentDetails.tournamentType);
             }
             else
             {

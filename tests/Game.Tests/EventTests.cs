@@ -128,6 +128,7 @@ public class EventTests
 	[Fact]
 	public void ALevelTournamentIsStartedFromItsPopupOnTheMapItsLevelsPlayedAndItsRewardsGivenWhenAllAreWon()
 	{
+		string folder = Host.NewDataFolder();
 		using (PhpServer server = new PhpServer())
 		{
 			// The map finds the running tournament and shows its start popup: five levels of the first slot, its rewards,
@@ -136,7 +137,7 @@ public class EventTests
 				PutLevelTournament(5, "Level_5", TimeSpan.FromHours(3));
 				PlayerPrefs.SetInt("Power_7_Status", 1);
 				UserProfile.instance.SetPowerCount(7, 1);
-			}, "LevelTournament_5_Start", null, FortyLevels);
+			}, "LevelTournament_5_Start", folder, FortyLevels);
 			LevelTournamentManager tournament = LevelTournamentManager.Instance;
 			Assert.True(tournament.IsTournamentActivated);
 			Assert.Equal(TournamentTypes.Level_5, tournament.CurrentTournamentDetails.tournamentType);
@@ -200,9 +201,16 @@ public class EventTests
 			Assert.Equal(string.Empty, UserProfile.instance.GetCurrentRunningSpecialTheme());
 			Assert.Equal(21, UserProfile.LastUnlokedLevel);
 			Assert.False(PlayerPrefs.HasKey("LevelTournamentDetails"));
-
-			// Won with hours left: a repeat round starts in an hour. Meanwhile its button opens the rematch,
-			// the round's rewards and the time to it; the rematch closes as the round starts with its popup.
+		}
+		using (PhpServer server = new PhpServer())
+		{
+			// Won with hours left: a repeat round starts in an hour. After a restart meanwhile its button
+			// is on the map and opens the rematch, the round's rewards and the time to it; the rematch
+			// closes as the round starts with its popup.
+			OpenMap(21, null, "StartupScreen", folder);
+			Host.Tap("StartupScreen/Content/btn-close");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+			LevelTournamentManager tournament = LevelTournamentManager.Instance;
 			Host.Tap("EpisodeScreen/left-side-panel/btn-5LevelTournament");
 			Host.RunUntil(() => Host.TopName == "LevelTournament_5_Rematch" && InputController.canInput, 5f);
 			Assert.Equal("100", GameObject.Find("LevelTournament_5_Rematch/MainContent/Rewards/Coin/Image/Text").GetComponent<UnityEngine.UI.Text>().text);
