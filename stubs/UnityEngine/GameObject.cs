@@ -90,6 +90,20 @@ namespace UnityEngine
 			get { return this; }
 		}
 
+		/// <summary>A child renamed in play leaves its old name with its parent, whose Find of that name then
+		/// answers null as Unity's does: the child was written content, not missing art to stand in for.</summary>
+		public override string name
+		{
+			get { return base.name; }
+			set
+			{
+				Transform p = (object)m_transform != null ? m_transform.parent : null;
+				if ((object)p != null && value != base.name)
+					p.RenamedAway.Add(base.name);
+				base.name = value;
+			}
+		}
+
 		public Transform transform
 		{
 			get { return m_transform; }

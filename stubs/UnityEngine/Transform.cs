@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Transform and RectTransform: the object tree (parent, ordered children, Find by
 // path), local and world position/rotation/scale, and the UI rectangle values. Every GameObject here
 // carries a RectTransform, so casts and GetComponent<RectTransform>() work on any object. Find of a
-// missing child makes a blank child of that name (what the unwritten scene or prefab would hold).
+// missing child makes a blank child of that name (what the unwritten scene or prefab would hold), except
+// a name a child had before the game renamed it: that Find answers null, as in Unity.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,6 +18,8 @@ namespace UnityEngine
 	public class Transform : Component, IEnumerable
 	{
 		internal readonly List<Transform> ChildList = new List<Transform>();
+		/// <summary>Names that children of this object had before the game renamed them.</summary>
+		internal readonly HashSet<string> RenamedAway = new HashSet<string>();
 		Transform m_parent;
 		Vector3 m_localPosition;
 		Quaternion m_localRotation = Quaternion.identity;
@@ -164,6 +167,8 @@ namespace UnityEngine
 						break;
 					}
 				}
+				if (next == null && t.RenamedAway.Contains(part))
+					return null;
 				if (next == null)
 				{
 					GameObject g = new GameObject(part);

@@ -149,7 +149,7 @@ public class MapTests
 	static List<string> Goals()
 	{
 		Transform root = StackManager.instance.PeekScreen().GetComponent<BoostScreen>().ObjectiveRootContainer;
-		return Enumerable.Range(0, 5).Select(root.GetChild).Where(o => o.name != "ObjectiveContent" && o.gameObject.activeSelf)
+		return root.Cast<Transform>().Where(o => o.name != "ObjectiveContent" && o.gameObject.activeSelf)
 			.Select(o => o.name + ":" + o.Find("txt-Count").GetComponent<Text>().text).ToList();
 	}
 
