@@ -1,3 +1,5 @@
+using System.Linq;
+using Facebook.Unity;
 using LannoLin.Controllers;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,6 +26,31 @@ public class LivesTests
 		Host.Tap("EpisodeScreen/Top-Panel/life-button-panel");
 		Host.RunUntil(() => Host.TopName == "ShopScreen", 5f);
 		Assert.Equal(1, PlayerPrefs.GetInt("NotEnoughConditionTriggerd", 0));
+	}
+
+	[Fact]
+	public void ALoggedInPlayerAsksTheFriendsWhoPlayForALifeAndSendsThemOne()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			FacebookTests.BootAndConnect(server, 2, new FB.TestFriend("fb-ann", "Ann Lee", "https://pics.example/ann.png", true));
+			Host.Tap("MainMenu/MainMenu-Content/btn-play");
+			Host.RunRealTime(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+			foreach (string screen in new[] { "Facebook-Lives", "Facebook-SendLives" })
+			{
+				Host.Tap("EpisodeScreen/Top-Panel/life-button-panel");
+				Host.RunUntil(() => Host.TopName == "FullLifeScreen" && InputController.canInput, 5f);
+				Host.Tap(screen == "Facebook-Lives" ? "FullLifeScreen/MainContent/btn-asklives" : "FullLifeScreen/MainContent/btn-sendlives");
+				Host.RunUntil(() => Host.TopName == screen && InputController.canInput, 5f);
+				Assert.Equal("Ann Lee", GameObject.Find(screen + "/MainContent/Scroll/FriendsPanel/Friend_0/Text-name").GetComponent<Text>().text);
+				Host.Tap(screen + "/MainContent/btn-send");
+				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+				FB.SentAppRequest sent = FB.SentAppRequests.Last();
+				Assert.Equal(screen == "Facebook-Lives" ? "ask_life" : "send_life", sent.Data);
+				Assert.Equal(new[] { "fb-ann" }, sent.To);
+			}
+			Assert.Equal(2, FB.SentAppRequests.Count);
+		}
 	}
 
 	[Fact]
