@@ -154,7 +154,7 @@ public class GameOnController : Singleton<GameOnController>
 			PlayerPrefs.SetString("GameOnTournamentId", TournamentId);
 			PlayerPrefs.SetInt("GameOnCurrentScore", 0);
 			PlayerPrefs.SetInt("GameOnBlast_LevelScore", 0);
-			PlayerPrefs.SetInt("GameOnTournamentUserRank", 0);
+			PlayerPrefs.DeleteKey("GameOnTournamentUserRank");
 			PlayerPrefs.DeleteKey("GameOnTournamentEntered");
 			GameOnCurrentScore = 0;
 			GameOnCurrentRank = 0;

@@ -400,6 +400,7 @@ public class TournamentTests
 			Assert.Equal(GameRewardType.Coin, reward.Id);
 			Assert.Equal(100, reward.Value);
 			Host.RunRealTime(() => Host.TopName == "GameOnTournamentLeaderboard" && GameOnController.instance.GameOnCurrentRank == 1 && InputController.canInput, 10f);
+			Assert.Equal("Finished", GameObject.Find("GameOnTournamentLeaderboard/MainContent/Timer/txt-timer").GetComponent<UnityEngine.UI.Text>().text);
 			Host.Tap("GameOnTournamentLeaderboard/MainContent/btn-close");
 			Host.RunUntil(() => Host.TopName == "GameOnTournament_WinnerNew" && InputController.canInput, 5f);
 			Player.Step(1f);
