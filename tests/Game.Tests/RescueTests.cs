@@ -165,29 +165,29 @@ public class RescueTests
 		}
 	}
 
-	/// <summary>A five-level tournament runs on the server; the player, past its minimum level in a game of 40, joins it
-	/// and plays its first level (or stops at its pre-level screen).</summary>
-	internal static void PlayFiveLevelTournament(bool play = true, Action seed = null)
+	/// <summary>A five-level (or ten-level) tournament runs on the server; the player, past its minimum level in a game
+	/// of 40, joins it and plays its first level (or stops at its pre-level screen).</summary>
+	internal static void PlayFiveLevelTournament(bool play = true, Action seed = null, int levels = 5)
 	{
 		Host.OpenMap(Constants.LevelTournamentMinlevel + 1, () => { if (seed != null) seed(); LocalTables.Put("icp_level_tournament", new Dictionary<string, AttributeValue> {
 			{ "Id", new AttributeValue { N = "5" } },
-			{ "EventType", new AttributeValue { S = "Level_5" } },
+			{ "EventType", new AttributeValue { S = "Level_" + levels } },
 			{ "StartDate", new AttributeValue { S = DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH':'mm':'ss") } },
 			{ "EndDate", new AttributeValue { S = DateTime.UtcNow.AddHours(3).ToString("yyyy-MM-dd HH':'mm':'ss") } },
 			{ "Rewards", new AttributeValue { S = "Coin_100" } },
 			{ "TotalUsers", new AttributeValue { N = "0" } },
-			{ "UserLimit", new AttributeValue { N = "100" } } }); }, "LevelTournament_5_Start", beforeScene: () => PlayerPrefs.SetInt("TotalLevels", 40));
-		Host.Tap("LevelTournament_5_Start/MainContent/btn-ok");
+			{ "UserLimit", new AttributeValue { N = "100" } } }); }, "LevelTournament_" + levels + "_Start", beforeScene: () => PlayerPrefs.SetInt("TotalLevels", 40));
+		Host.Tap("LevelTournament_" + levels + "_Start/MainContent/btn-ok");
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 		Host.Tap("EpisodeScreen/btn-play");
 		if (play)
-			PlayTournamentLevel();
+			PlayTournamentLevel(levels);
 	}
 
-	static void PlayTournamentLevel()
+	static void PlayTournamentLevel(int levels = 5)
 	{
-		Host.RunUntil(() => Host.TopName == "LevelTournament_5_Boost" && InputController.canInput, 5f);
-		Host.Tap("LevelTournament_5_Boost/MainContent/btn-play");
+		Host.RunUntil(() => Host.TopName == "LevelTournament_" + levels + "_Boost" && InputController.canInput, 5f);
+		Host.Tap("LevelTournament_" + levels + "_Boost/MainContent/btn-play");
 		Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone && InputController.canInput, 10f);
 	}
 
@@ -207,6 +207,30 @@ public class RescueTests
 			Assert.True(track.Find("level-1/enable").gameObject.activeSelf);
 			Assert.False(track.Find("level-1/checkMark").gameObject.activeSelf);
 			Assert.False(track.Find("level-2/enable").gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void ATenLevelTournamentsRescueBackFromTheNoVideoPopupShowsItsOwnPanelWhosePlayOnGivesMoves()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			PlayFiveLevelTournament(true, () => LocalTables.Put("icp_constants_data", new Dictionary<string, AttributeValue> {
+				{ "ConstantName", new AttributeValue { S = "Rescue_Video_Count" } },
+				{ "Value", new AttributeValue { S = "2" } } }), 10);
+			UserProfile.ResetCurrency(100, false);
+			string panel = RunOutOfMoves();
+			Host.Tap(panel + "/btn-watch");
+			Host.RunUntil(() => Host.TopName == "CommonPopup_rescue" && InputController.canInput, 3f);
+			Host.Tap("CommonPopup_rescue/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "Rescue" && InputController.canInput, 3f);
+
+			// The rescue shows the ten-level tournament's own panel, whose play-on takes the coins.
+			Assert.False(StackManager.instance.PeekScreen().GetComponent<Rescue>().NormalContainer.activeSelf);
+			Host.Tap("Rescue/MainContent/MainContentTournamentLevel10/btn-playon");
+			Host.RunUntil(() => Host.TopName == "GamePlay", 3f);
+			Assert.Equal(5, GamePlayUI.instance.moveCount);
+			Assert.True(UserProfile.CurrencyBalance < 100);
 		}
 	}
 
