@@ -10,16 +10,25 @@ public class FullLifeScreen : MonoBehaviour
 
 	void OnEnable ()
 	{
+		FacebookManager.OnLoginCompleted += OnLoginCompleted;
 	}
 
 	void OnDisable()
 	{
-		
+		FacebookManager.OnLoginCompleted -= OnLoginCompleted;
 	}
 
+	/// <summary>
+	/// A login this screen asked for goes on with the button pressed, once the connection screen
+	/// has closed (0.5 s after the login).
+	/// </summary>
 	void OnLoginCompleted(bool isLoggedIn)
 	{
-
+		if (isLoggedIn && pressedButton == "AskLives")
+			Invoke("OnAskLives", 1f);
+		else if (isLoggedIn && pressedButton == "SendLives")
+			Invoke("OnSendLives", 1f);
+		pressedButton = string.Empty;
     }
 
 	public void OnCloseButtonPressed(Transform clickedButton)

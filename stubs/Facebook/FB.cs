@@ -177,10 +177,11 @@ namespace Facebook.Unity
 			testUser = new TestUser { Id = id, Name = name, Friends = new List<TestFriend>(friends ?? new TestFriend[0]) };
 		}
 
-		/// <summary>Stand-in only: removes the test user and logs out.</summary>
+		/// <summary>Stand-in only: removes the test user and the requests sent, and logs out.</summary>
 		public static void ClearTestUser()
 		{
 			testUser = null;
+			SentAppRequests.Clear();
 			AccessToken.CurrentAccessToken = null;
 		}
 

@@ -64,7 +64,7 @@ public class FacebookTests
 		}
 	}
 	/// <summary>Boots a returning player at the level, logs in the test user from the menu's connect button and waits for the friends; Ann (fb-ann) is at level 3 on the server.</summary>
-	internal static void BootAndConnect(PhpServer server, int lastUnlockedLevel, params FB.TestFriend[] friends)
+	static void BootAndConnect(PhpServer server, int lastUnlockedLevel, params FB.TestFriend[] friends)
 	{
 		Host.Boot();
 		MegaBonusManager.instance.ShowDailyBonus = false;

@@ -29,19 +29,21 @@ public class LivesTests
 	}
 
 	[Fact]
-	public void ALoggedInPlayerAsksTheFriendsWhoPlayForALifeAndSendsThemOne()
+	public void APlayerAsksTheFriendsWhoPlayForALifeLoggingInFirstAndSendsThemOne()
 	{
 		using (PhpServer server = new PhpServer())
 		{
-			FacebookTests.BootAndConnect(server, 2, new FB.TestFriend("fb-ann", "Ann Lee", "https://pics.example/ann.png", true));
-			Host.Tap("MainMenu/MainMenu-Content/btn-play");
-			Host.RunRealTime(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+			// Logged out, the ask logs in first; then the lives screen lists the friend who plays.
+			Host.OpenMap(2, () => {
+				server.PutProfile("friend-uid", 0, 3, "fb-ann");
+				FB.SetTestUser("fb-me", "Me Player", new FB.TestFriend("fb-ann", "Ann Lee", "https://pics.example/ann.png", true));
+			});
 			foreach (string screen in new[] { "Facebook-Lives", "Facebook-SendLives" })
 			{
 				Host.Tap("EpisodeScreen/Top-Panel/life-button-panel");
 				Host.RunUntil(() => Host.TopName == "FullLifeScreen" && InputController.canInput, 5f);
 				Host.Tap(screen == "Facebook-Lives" ? "FullLifeScreen/MainContent/btn-asklives" : "FullLifeScreen/MainContent/btn-sendlives");
-				Host.RunUntil(() => Host.TopName == screen && InputController.canInput, 5f);
+				Host.RunRealTime(() => Host.TopName == screen && InputController.canInput, 10f);
 				Assert.Equal("Ann Lee", GameObject.Find(screen + "/MainContent/Scroll/FriendsPanel/Friend_0/Text-name").GetComponent<Text>().text);
 				Host.Tap(screen + "/MainContent/btn-send");
 				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
