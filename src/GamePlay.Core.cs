@@ -194,6 +194,8 @@ public partial class GamePlay : MonoBehaviour
 	public List<int> ringggColours = new List<int>();
 	public List<int> candyBagToBringForceFully = new List<int>();
 	public bool bringCandybagForcefully;
+	/// <summary>The lines of its colour a candy bag takes to fill.</summary>
+	public int candyBagFill = 3;
 
 	// Pieces that fall from the top: kind, how many, every how many moves ("3" or "3/5/8").
 	public List<int> topNo = new List<int>();
@@ -586,7 +588,7 @@ public partial class GamePlay : MonoBehaviour
 
 	// Candies fixed in place by a layer on them (the tags DowngradeBlockEnergy leaves standing)
 	// cannot be swapped.
-	static readonly string[] fixedCandyTags = { "10", "15", "26", "30", "21", "23", "33", "34", "38", "39" };
+	static readonly string[] fixedCandyTags = { "10", "15", "26", "30", "21", "23", "33", "34", "38", "39", "60" };
 
 	bool IsSwappable (GameObject candy)
 	{
@@ -880,8 +882,9 @@ public partial class GamePlay : MonoBehaviour
 		return block._Candy.name.Substring (0, 7).Equals (candyName.Substring (0, 7));
 	}
 
-	// Tags whose pieces never join a colour line: rainbows (4), licorice (8), blockers and collectable objects.
-	static readonly string[] nonMatchingTags = { "4", "8", "10", "11", "13", "15", "21", "23", "26", "30", "34", "35", "36", "37", "38", "39", "40" };
+	// Tags whose pieces never join a colour line: rainbows (4), licorice (8), blockers and collectable objects
+	// (the ice bag, 60). A counter (35) joins the lines of its colour, which clear it.
+	static readonly string[] nonMatchingTags = { "4", "8", "10", "11", "13", "15", "21", "23", "26", "30", "34", "36", "37", "38", "39", "40", "60" };
 
 	bool CanMatch (GameObject candy)
 	{
@@ -1125,6 +1128,7 @@ public partial class GamePlay : MonoBehaviour
 				DowngradeBlockEnergy (bm, byMatch [i] && !fromBoardBlast, true);
 				GameObject candy = bm._Candy;
 				if (candy != null) {
+					FillBags (bm, byMatch [i]);
 					yield return StartCoroutine (DestroyThisCandy (bm, cases [i]));
 					// A power that fired stays on its cell until here.
 					if (bm._Candy != null && bm._Candy == candy && selfLeavingTags.Contains (candy.tag) && HasBlasted (candy))
@@ -1375,7 +1379,7 @@ public partial class GamePlay : MonoBehaviour
 		}
 		for (int k = 0; k < empty.Count; k++) {
 			BlockManager to = empty [k];
-			GameObject candy = GetNewCandy (null);
+			GameObject candy = PieceFromTop (GetNewCandy (null));
 			Vector3 start = top != null ? CandyPosition (top) : CandyPosition (to);
 			candy.transform.position = new Vector3 (start.x, start.y + CellSize * (k + 1), start.z);
 			AddCandyToPosition (candy, to._RowID, to._ColumnID, false, BlockMoveTime, k);
@@ -2465,15 +2469,193 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator case40 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case41 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public void checkForOpenClose () { }
-	public IEnumerator checkForCandyBag () { yield break; }
-	public IEnumerator MoveCandyBag () { yield break; }
+	/// <summary>
+	/// At the end of a move a full candy bag is collected for its order (45), and a full ice bag
+	/// that stands on its column's exit (the lowest cell of an IceBagExitColumns column) is
+	/// collected for its order (40); the next bag of a collected candy bag's colour is brought
+	/// in from the top at once, and the emptied cells refill.
+	/// </summary>
+	public IEnumerator checkForCandyBag ()
+	{
+		List<BlockManager> collected = new List<BlockManager> ();
+		foreach (GameObject bag in CandybagContainer.Concat (colorDiamondContainer).ToList ()) {
+			BlockManager b = GetBlockFromCandy (bag);
+			if (b == null || BagHitsLeft (bag) > 0)
+				continue;
+			if (CandybagContainer.Remove (bag)) {
+				candyBagCounter++;
+				int colour = CandyColour (bag);
+				if (topNo.Contains (70 + colour) && topCounts [topNo.IndexOf (70 + colour)] > 0 && !candyBagToBringForceFully.Contains (colour))
+					candyBagToBringForceFully.Add (colour);
+			} else if (IceBagExitColumns.Contains (b._ColumnID) && LowestCell (b._ColumnID) == b) {
+				colorDiamondContainer.Remove (bag);
+				colorDiamondCounter++;
+				StartCoroutine (PlayClip (GamePlaySounds.instance.iceBagCollect));
+			} else {
+				continue;
+			}
+			AddScore (2500, b._Block.position, "-1");
+			Destroy (bag.transform.Find ("main").gameObject);
+			bag.GetComponent<tk2dSprite> ().SetSprite ("Candy_" + CandyColour (bag));
+			collected.Add (b);
+		}
+		foreach (BlockManager b in collected) {
+			iTween.ScaleTo (b._Candy, iTween.Hash ("x", 1.4f, "y", 1.4f, "time", 0.3f));
+			RemoveCandyFromBlock (b, false);
+		}
+		if (collected.Count > 0) {
+			yield return new WaitForSeconds (0.4f);
+			yield return StartCoroutine (CheckAllAffectedColumns (false));
+		}
+	}
+
+	/// <summary>
+	/// Each move every candy bag and ice bag goes down a cell, changing places with the candy
+	/// under it (the lowest bags first); one on its column's last cell stays. Lines the moved
+	/// candies make are cleared.
+	/// </summary>
+	public IEnumerator MoveCandyBag ()
+	{
+		List<GameObject> bags = CandybagContainer.Concat (colorDiamondContainer).Where (g => GetBlockFromCandy (g) != null)
+			.OrderByDescending (g => GetBlockFromCandy (g)._RowID).ToList ();
+		bool moved = false;
+		foreach (GameObject bag in bags) {
+			BlockManager from = GetBlockFromCandy (bag), to = from._DownAdjacentBlock;
+			if (to == null || !to.IsCandyBlock || to._Candy == null || !IsSwappable (to._Candy) || to._Candy.tag == "45")
+				continue;
+			GameObject candy = to._Candy;
+			to._Candy = bag;
+			from._Candy = candy;
+			MoveCandyTo (bag, to, BlockMoveTime);
+			MoveCandyTo (candy, from, BlockMoveTime);
+			affectedBlock.Add (from);
+			affectedBlock.Add (to);
+			moved = true;
+		}
+		if (moved) {
+			yield return new WaitForSeconds (BlockMoveTime);
+			yield return StartCoroutine (CheckAllAffectedColumns (false));
+		}
+	}
+
+	/// <summary>
+	/// A line through a candy bag of its colour fills it by one; a line of a colour fills that
+	/// colour's ice bag nearest to full by one for each candy in it. Each bag's "main" text shows
+	/// the hits it still takes, and its sprite its fill.
+	/// </summary>
+	void FillBags (BlockManager bm, bool byMatch)
+	{
+		GameObject bag = bm._Candy;
+		if (!byMatch || (bag.tag != "45" && bag.tag != "0"))
+			return;
+		if (bag.tag == "0")
+			bag = colorDiamondContainer.Where (g => CandyColour (g) == CandyColour (bm._Candy) && BagHitsLeft (g) > 0).OrderBy (BagHitsLeft).FirstOrDefault ();
+		int left = bag == null ? -1 : BagHitsLeft (bag) - 1;
+		if (left < 0)
+			return;
+		bag.transform.Find ("main").GetComponent<EasyFontTextMesh> ().text = left.ToString ();
+		// The sprite shows the last three fills: "Candy_2_bag3" is a full bag.
+		bag.GetComponent<tk2dSprite> ().SetSprite ("Candy_" + CandyColour (bag) + (bag.tag == "45" ? "_bag" : "_iceBag") + (3 - Mathf.Min (3, left)));
+		if (bag.tag == "60")
+			StartCoroutine (PlayClip (GamePlaySounds.instance.iceBagCountUpdate));
+	}
+
+	int BagHitsLeft (GameObject bag)
+	{
+		Transform main = bag.transform.Find ("main");
+		int left;
+		return main != null && int.TryParse (main.GetComponent<EasyFontTextMesh> ().text, out left) ? left : 0;
+	}
+
+	BlockManager LowestCell (int column)
+	{
+		for (int i = TotalRowCount - 1; i >= 0; i--) {
+			if (IsBoardCell (i, column))
+				return _BlockList [i] [column];
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// A piece or bag that fills its cell: the bag is the candy (its colour kept) with tag 45 for
+	/// a candy bag, 60 for an ice bag (which no line takes and no swap moves), and a "main" text
+	/// of the hits it takes to fill.
+	/// </summary>
+	public void GenerateBag (GameObject candy, bool iceBag, int hits)
+	{
+		candy.tag = iceBag ? "60" : "45";
+		candy.GetComponent<tk2dSprite> ().SetSprite ("Candy_" + CandyColour (candy) + (iceBag ? "_iceBag0" : "_bag0"));
+		GameObject text = new GameObject ("main");
+		text.transform.SetParent (candy.transform, false);
+		text.transform.localPosition = new Vector3 (0.2f, -0.25f, -0.5f);
+		text.AddComponent<EasyFontTextMesh> ().text = hits.ToString ();
+		(iceBag ? colorDiamondContainer : CandybagContainer).Add (candy);
+	}
+
+	/// <summary>
+	/// A new candy that falls in from the top becomes the piece queued in fromTopIdToFall when
+	/// it is a candy bag (topNo 71 to 77, a bag of colour 1 to 7); a forced bag is queued first.
+	/// </summary>
+	GameObject PieceFromTop (GameObject candy)
+	{
+		System.Predicate<int> bagSlot = i => i >= 0 && i < topNo.Count && topNo [i] >= 71 && topNo [i] <= 77;
+		fromTopIdToFall.RemoveAll (i => bagSlot (i) && topCounts [i] <= 0);
+		int at = fromTopIdToFall.FindIndex (bagSlot);
+		if (at < 0)
+			return candy;
+		int slot = fromTopIdToFall [at];
+		fromTopIdToFall.RemoveAt (at);
+		topCounts [slot]--;
+		bringCandybagForcefully = false;
+		changeCandyColor (candy, topNo [slot] - 70, false);
+		GenerateBag (candy, false, candyBagFill);
+		return candy;
+	}
 	public IEnumerator checkForFreezedObject () { yield break; }
 	public IEnumerator checkForMovingObject () { yield break; }
 	public IEnumerator MoveMovingObject () { yield break; }
 	public IEnumerator MoveSmallYeti () { yield break; }
 	public IEnumerator MoveRock () { yield break; }
-	public IEnumerator CounterBigGeneration (BlockManager b, string number) { yield break; }
-	public IEnumerator CounterObjectAsPerPro (BlockManager b) { yield break; }
+	/// <summary>
+	/// A big counter that went off leaves candies of its own colour (number): one on its cell
+	/// and on each neighbour's plain candy, so that they line up.
+	/// </summary>
+	public IEnumerator CounterBigGeneration (BlockManager b, string number)
+	{
+		int colour = int.Parse (number);
+		generateBunchCandyNo.Add (colour);
+		foreach (BlockManager n in b._AdjacentBlocks) {
+			if (n._Candy != null && n._Candy.tag == "0" && n._BlockType > 41 && n._BlockType < 48)
+				changeCandyColor (n._Candy, colour);
+		}
+		yield return StartCoroutine (CounterCreates (b, colour));
+	}
+
+	/// <summary>A counter that went off leaves on its cell a candy of a colour drawn by the level's candy chances.</summary>
+	public IEnumerator CounterObjectAsPerPro (BlockManager b)
+	{
+		yield return StartCoroutine (CounterCreates (b, getCandyAsPerProb ()));
+	}
+
+	/// <summary>
+	/// The counter's cell gets back the type it had (FormerBlockType) and its new candy where the
+	/// counter stood; the refill leaves it be.
+	/// </summary>
+	IEnumerator CounterCreates (BlockManager b, int colour)
+	{
+		isCounterCreatedObject = true;
+		Transform former = b._Block.Find ("FormerBlockType");
+		if (former != null) {
+			b._BlockType = int.Parse (former.GetComponent<TextMesh> ().text);
+			Destroy (former.gameObject);
+		}
+		GameObject candy = GetNewCandy (null);
+		changeCandyColor (candy, colour, false);
+		candy.transform.localScale = Vector3.zero;
+		AddCandyToPosition (candy, b._RowID, b._ColumnID, true, 0f);
+		iTween.ScaleTo (candy, iTween.Hash ("x", 1f, "y", 1f, "time", 0.3f));
+		yield return new WaitForSeconds (0.3f);
+	}
 	public IEnumerator robotFromOutSide (BlockManager b, int id, bool fromBottom) { yield break; }
 	public void GenerateMovingObj (GameObject candy, int id, bool anim, bool fromBottom) { }
 	public void GenerateColorBlastCandy (GameObject candy, int colour, bool anim, int count, bool fromAttack) { if (candy != null) colorBlastContainer.Add (candy); }

@@ -394,6 +394,7 @@ public partial class LevelReader : MonoBehaviour
 		}
 		ReadSlides (root.Element ("SwipeRows"), gp.swipeRowId, gp.swipeRowInterval, gp.swipeRowDirection, "lightingRow");
 		ReadSlides (root.Element ("SwipeCols"), gp.swipeColId, gp.swipeColInterval, gp.swipeColDirection, "lightingCol");
+		ReadCountersAndBags (root);
 	}
 
 	/// <summary>A covered cell holds a candy under its cover, as a candy cell does.</summary>
@@ -422,6 +423,63 @@ public partial class LevelReader : MonoBehaviour
 		light.AddComponent<tk2dSprite> ().SetSprite ("orange-light");
 		light.SetActive (false);
 		GamePlay.instance.iceCreamFillerContainer.Add (candy);
+	}
+
+	/// <summary>
+	/// Counters (cells; CounterMoves, the moves each counts down, and BigCounters, the big ones),
+	/// candy bags (CandyBags cells, each of its candy's colour, filled by CandyBagFill lines of
+	/// it) and ice bags (IceBags cells, filled by IceBagFill candies of their colour, collected on
+	/// the lowest cell of an IceBagExits cell's column); Top gives the pieces that fall in from
+	/// the top (No, Counts and Interval lists at the same index, as topNo, topCounts and
+	/// topInterval: kind 71 to 77 is a candy bag of colour 1 to 7).
+	/// </summary>
+	void ReadCountersAndBags (XElement root)
+	{
+		GamePlay gp = GamePlay.instance;
+		List<int> counters = IntList (root.Element ("Counters"));
+		List<int> bigCounters = IntList (root.Element ("BigCounters"));
+		List<int> candyBags = IntList (root.Element ("CandyBags"));
+		List<int> iceBags = IntList (root.Element ("IceBags"));
+		List<int> exits = IntList (root.Element ("IceBagExits"));
+		gp.candyBagFill = IntValue (root, "CandyBagFill", 3);
+		foreach (List<BlockManager> row in gp._BlockList) {
+			foreach (BlockManager bm in row) {
+				int cellIndex = bm._RowID * gp.TotalColumnCount + bm._ColumnID;
+				if (exits.Contains (cellIndex))
+					gp.colorDiamondExitColumns.Add (bm);
+				if (bm._Candy == null)
+					continue;
+				if (counters.Contains (cellIndex) || bigCounters.Contains (cellIndex))
+					PutCounter (bm._Candy, IntValue (root, "CounterMoves", 5), bigCounters.Contains (cellIndex));
+				else if (candyBags.Contains (cellIndex))
+					gp.GenerateBag (bm._Candy, false, gp.candyBagFill);
+				else if (iceBags.Contains (cellIndex)) {
+					gp.GenerateBag (bm._Candy, true, IntValue (root, "IceBagFill", 3));
+					gp.IcebagColorsForPlusOne.Add (GamePlay.CandyColour (bm._Candy));
+				}
+			}
+		}
+		XElement top = root.Element ("Top");
+		if (top != null) {
+			gp.topNo = IntList (top.Element ("No"));
+			gp.topCounts = IntList (top.Element ("Counts"));
+			gp.topInterval = top.Element ("Interval").Value.Split (',').Select (s => s.Trim ()).ToList ();
+		}
+	}
+
+	/// <summary>A counter (tag 35, its colour kept): its "main" text counts the moves to its blast,
+	/// "counterObject" is its face; a big one carries a "BigCounter" mark.</summary>
+	void PutCounter (GameObject candy, int moves, bool big)
+	{
+		candy.tag = "35";
+		foreach (string part in big ? new[] { "main", "counterObject", "BigCounter" } : new[] { "main", "counterObject" }) {
+			GameObject child = new GameObject (part);
+			child.transform.SetParent (candy.transform, false);
+			child.transform.localPosition = new Vector3 (0f, 0f, -0.2f);
+		}
+		candy.transform.Find ("main").gameObject.AddComponent<EasyFontTextMesh> ().text = moves.ToString ();
+		candy.transform.Find ("counterObject").gameObject.AddComponent<Animator> ();
+		GamePlay.instance.counterObjContainer.Add (candy);
 	}
 
 	/// <summary>A cloud of 1 to 3 layers (types 50 to 52) with a popsicle under it, collected when
