@@ -2616,18 +2616,11 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator MoveMovingObject () { yield break; }
 	public IEnumerator MoveSmallYeti () { yield break; }
 	public IEnumerator MoveRock () { yield break; }
-	/// <summary>
-	/// A big counter that went off leaves candies of its own colour (number): one on its cell
-	/// and on each neighbour's plain candy, so that they line up.
-	/// </summary>
+	/// <summary>A big counter that went off leaves on its cell a candy of its own colour (number).</summary>
 	public IEnumerator CounterBigGeneration (BlockManager b, string number)
 	{
 		int colour = int.Parse (number);
 		generateBunchCandyNo.Add (colour);
-		foreach (BlockManager n in b._AdjacentBlocks) {
-			if (n._Candy != null && n._Candy.tag == "0" && n._BlockType > 41 && n._BlockType < 48)
-				changeCandyColor (n._Candy, colour);
-		}
 		yield return StartCoroutine (CounterCreates (b, colour));
 	}
 
@@ -2645,10 +2638,11 @@ public partial class GamePlay : MonoBehaviour
 	{
 		isCounterCreatedObject = true;
 		Transform former = b._Block.Find ("FormerBlockType");
-		if (former != null) {
-			b._BlockType = int.Parse (former.GetComponent<TextMesh> ().text);
+		int type;
+		if (former != null && int.TryParse (former.GetComponent<TextMesh> ().text, out type))
+			b._BlockType = type;
+		if (former != null)
 			Destroy (former.gameObject);
-		}
 		GameObject candy = GetNewCandy (null);
 		changeCandyColor (candy, colour, false);
 		candy.transform.localScale = Vector3.zero;

@@ -35,14 +35,12 @@ public class CounterAndBagTests : IDisposable
 		// The lesson's second line, down column 1 through the first counter.
 		int score = gp.levelScore;
 		Swipe(new[] { 3, 0, 0, 1 });
-		Assert.Null(gp.GetBlockFromCandy(counters[0]));
-		Assert.False(gp.gameComplete);
-		Host.RunUntil(() => gp.counterObjContainer.Count == 0 && gp.gameComplete, 10f);
-		// The counters that reached 0 went off, each leaving a plain candy on its cell.
+		Assert.Empty(gp.counterObjContainer);
+		// The others reached 0 and went off, each leaving a plain candy on its cell.
 		foreach (BlockManager b in new[] { gp._BlockList[3][2], gp._BlockList[3][4], gp._BlockList[5][5] })
 		{
 			Assert.NotNull(b._Candy);
-			Assert.Null(b._Candy.transform.Find("main"));
+			Assert.Equal("0", b._Candy.tag);
 		}
 		Assert.True(gp.levelScore - score >= 2500 + 3 * 500);
 		Assert.True(gp.gameComplete);
@@ -72,7 +70,8 @@ public class CounterAndBagTests : IDisposable
 		// The next bag falls in with the next move's new candies.
 		Swipe(FindSwap(line => true));
 		GameObject next = Assert.Single(gp.CandybagContainer);
-		Assert.Equal(0, gp.topCounts[0]);
+		Assert.Equal("3", next.transform.Find("main").GetComponent<EasyFontTextMesh>().text);
+		Assert.Empty(gp.topNo);
 		for (int i = 0; i < 15 && !gp.gameComplete && !gp.gameOver; i++)
 			Swipe(FindSwap(line => line.Contains(gp.GetBlockFromCandy(next))) ?? FindSwap(line => true));
 		Assert.Equal(2, gp.candyBagCounter);
