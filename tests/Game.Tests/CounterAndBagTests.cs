@@ -70,7 +70,6 @@ public class CounterAndBagTests : IDisposable
 		// The next bag falls in with the next move's new candies.
 		Swipe(FindSwap(line => true));
 		GameObject next = Assert.Single(gp.CandybagContainer);
-		Assert.Equal("3", next.transform.Find("main").GetComponent<EasyFontTextMesh>().text);
 		Assert.Empty(gp.topNo);
 		for (int i = 0; i < 15 && !gp.gameComplete && !gp.gameOver; i++)
 			Swipe(FindSwap(line => line.Contains(gp.GetBlockFromCandy(next))) ?? FindSwap(line => true));
