@@ -2585,10 +2585,18 @@ public partial class GamePlay : MonoBehaviour
 	{
 		candy.tag = iceBag ? "60" : "45";
 		candy.GetComponent<tk2dSprite> ().SetSprite ("Candy_" + CandyColour (candy) + (iceBag ? "_iceBag0" : "_bag0"));
-		GameObject text = new GameObject ("main");
-		text.transform.SetParent (candy.transform, false);
-		text.transform.localPosition = new Vector3 (0.2f, -0.25f, -0.5f);
-		text.AddComponent<EasyFontTextMesh> ().text = hits.ToString ();
+		// A reused candy may still carry the "main" text of the piece it was.
+		Transform main = candy.transform.Find ("main");
+		if (main == null) {
+			main = new GameObject ("main").transform;
+			main.SetParent (candy.transform, false);
+		}
+		main.localPosition = new Vector3 (0.2f, -0.25f, -0.5f);
+		main.gameObject.SetActive (true);
+		EasyFontTextMesh text = main.GetComponent<EasyFontTextMesh> ();
+		if (text == null)
+			text = main.gameObject.AddComponent<EasyFontTextMesh> ();
+		text.text = hits.ToString ();
 		(iceBag ? colorDiamondContainer : CandybagContainer).Add (candy);
 	}
 
