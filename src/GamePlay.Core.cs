@@ -2495,7 +2495,7 @@ public partial class GamePlay : MonoBehaviour
 				continue;
 			}
 			AddScore (2500, b._Block.position, "-1");
-			Destroy (bag.transform.Find ("main").gameObject);
+			Destroy (bag.transform.Find ("hide").gameObject);
 			bag.GetComponent<tk2dSprite> ().SetSprite ("Candy_" + CandyColour (bag));
 			collected.Add (b);
 		}
@@ -2540,8 +2540,9 @@ public partial class GamePlay : MonoBehaviour
 
 	/// <summary>
 	/// A line through a candy bag of its colour fills it by one; a line of a colour fills that
-	/// colour's ice bag nearest to full by one for each candy in it. Each bag's "main" text shows
-	/// the hits it still takes, and its sprite its fill.
+	/// colour's ice bag nearest to full by one for each candy in it (as checkForColorDiamond picks
+	/// it: the smallest "hide" count above 0). Each bag's hidden "hide" text keeps the hits it still
+	/// takes, and its sprite shows its fill.
 	/// </summary>
 	void FillBags (BlockManager bm, bool byMatch)
 	{
@@ -2553,7 +2554,7 @@ public partial class GamePlay : MonoBehaviour
 		int left = bag == null ? -1 : BagHitsLeft (bag) - 1;
 		if (left < 0)
 			return;
-		bag.transform.Find ("main").GetComponent<EasyFontTextMesh> ().text = left.ToString ();
+		bag.transform.Find ("hide").GetComponent<TextMesh> ().text = left.ToString ();
 		// The sprite shows the last three fills: "Candy_2_bag3" is a full bag.
 		bag.GetComponent<tk2dSprite> ().SetSprite ("Candy_" + CandyColour (bag) + (bag.tag == "45" ? "_bag" : "_iceBag") + (3 - Mathf.Min (3, left)));
 		if (bag.tag == "60")
@@ -2562,9 +2563,9 @@ public partial class GamePlay : MonoBehaviour
 
 	int BagHitsLeft (GameObject bag)
 	{
-		Transform main = bag.transform.Find ("main");
+		Transform hide = bag.transform.Find ("hide");
 		int left;
-		return main != null && int.TryParse (main.GetComponent<EasyFontTextMesh> ().text, out left) ? left : 0;
+		return hide != null && int.TryParse (hide.GetComponent<TextMesh> ().text, out left) ? left : 0;
 	}
 
 	BlockManager LowestCell (int column)
@@ -2578,25 +2579,23 @@ public partial class GamePlay : MonoBehaviour
 
 	/// <summary>
 	/// A piece or bag that fills its cell: the bag is the candy (its colour kept) with tag 45 for
-	/// a candy bag, 60 for an ice bag (which no line takes and no swap moves), and a "main" text
-	/// of the hits it takes to fill.
+	/// a candy bag, 60 for an ice bag (which no line takes and no swap moves), and a hidden "hide"
+	/// text of the hits it takes to fill.
 	/// </summary>
 	public void GenerateBag (GameObject candy, bool iceBag, int hits)
 	{
 		candy.tag = iceBag ? "60" : "45";
 		candy.GetComponent<tk2dSprite> ().SetSprite ("Candy_" + CandyColour (candy) + (iceBag ? "_iceBag0" : "_bag0"));
-		// A reused candy may still carry the "main" text of the piece it was.
-		Transform main = candy.transform.Find ("main");
-		if (main == null) {
-			main = new GameObject ("main").transform;
-			main.SetParent (candy.transform, false);
+		// A reused candy may still carry the "hide" text of the bag it was.
+		Transform hide = candy.transform.Find ("hide");
+		if (hide == null) {
+			hide = ((GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"))).transform;
+			hide.name = "hide";
+			hide.SetParent (candy.transform, false);
 		}
-		main.localPosition = new Vector3 (0.2f, -0.25f, -0.5f);
-		main.gameObject.SetActive (true);
-		EasyFontTextMesh text = main.GetComponent<EasyFontTextMesh> ();
-		if (text == null)
-			text = main.gameObject.AddComponent<EasyFontTextMesh> ();
-		text.text = hits.ToString ();
+		hide.gameObject.SetActive (true);
+		hide.GetComponent<Renderer> ().enabled = false;
+		hide.GetComponent<TextMesh> ().text = hits.ToString ();
 		(iceBag ? colorDiamondContainer : CandybagContainer).Add (candy);
 	}
 

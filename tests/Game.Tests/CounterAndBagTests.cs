@@ -57,7 +57,7 @@ public class CounterAndBagTests : IDisposable
 
 		Swipe(new[] { 2, 4, 0, -1 });
 		Assert.Same(bag, gp._BlockList[4][3]._Candy);
-		Assert.Equal("2", bag.transform.Find("main").GetComponent<EasyFontTextMesh>().text);
+		Assert.Equal("2", bag.transform.Find("hide").GetComponent<TextMesh>().text);
 
 		Swipe(new[] { 4, 3, 0, -1 });
 		Assert.Same(bag, gp._BlockList[5][2]._Candy);
@@ -91,7 +91,7 @@ public class CounterAndBagTests : IDisposable
 
 		Swipe(new[] { 1, 4, 0, 1 });
 		Assert.Same(bag, gp._BlockList[6][3]._Candy);
-		Assert.Equal("3", bag.transform.Find("main").GetComponent<EasyFontTextMesh>().text);
+		Assert.Equal("3", bag.transform.Find("hide").GetComponent<TextMesh>().text);
 
 		Swipe(new[] { 4, 3, -1, 0 });
 		Assert.Same(bag, gp._BlockList[7][3]._Candy);
