@@ -470,6 +470,30 @@ public partial class GamePlay : MonoBehaviour
 				return TaughtSwipe (first, second, 0, 6, 1, 6, ref helpMatchMixtureStage, 3, mixture.finish3Start4);
 			return false;
 		}
+		HelpCounterObject counter = helpCounterObjStage != 0 ? GetComponent<HelpCounterObject> () : null;
+		if (counter != null) {
+			if (helpCounterObjStage == 1)
+				return TaughtSwipe (first, second, 1, 5, 2, 5, ref helpCounterObjStage, 2, counter.finish1Start2);
+			if (helpCounterObjStage == 2)
+				return TaughtSwipe (first, second, 3, 0, 3, 1, ref helpCounterObjStage, 3, counter.finish2Start3);
+			return false;
+		}
+		HelpCandyBag candyBag = HelpCandyBagStage != 0 ? GetComponent<HelpCandyBag> () : null;
+		if (candyBag != null) {
+			if (HelpCandyBagStage == 1)
+				return TaughtSwipe (first, second, 2, 3, 2, 4, ref HelpCandyBagStage, 2, candyBag.finish1Start2);
+			if (HelpCandyBagStage == 2)
+				return TaughtSwipe (first, second, 4, 2, 4, 3, ref HelpCandyBagStage, 3, candyBag.finish2Start3);
+			if (HelpCandyBagStage == 3)
+				return TaughtSwipe (first, second, 6, 1, 6, 2, ref HelpCandyBagStage, 4, candyBag.finish3Start4);
+		}
+		HelpIceBag iceBag = helpIceBagStage != 0 ? GetComponent<HelpIceBag> () : null;
+		if (iceBag != null) {
+			if (helpIceBagStage == 1)
+				return TaughtSwipe (first, second, 1, 4, 1, 5, ref helpIceBagStage, 2, iceBag.finish1Start2);
+			if (helpIceBagStage == 2)
+				return TaughtSwipe (first, second, 3, 3, 4, 3, ref helpIceBagStage, 3, iceBag.finish2Start3);
+		}
 		return true;
 	}
 

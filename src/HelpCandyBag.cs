@@ -574,7 +574,7 @@ public class HelpCandyBag : MonoBehaviour
         block = GamePlay.instance._BlockList[7][2]._Block;
         block.gameObject.AddComponent<BoxCollider2D>();
         block.gameObject.GetComponent<BoxCollider2D>().size = new Vector2(0.75f, 0.75f);
-        StartCoroutine("finishHelp");
+        finishHelp();
 
     }
 

@@ -457,7 +457,7 @@ public class HelpIceBag : MonoBehaviour {
 		block.gameObject.AddComponent <BoxCollider2D>();
 		block.gameObject.GetComponent <BoxCollider2D>().size = new Vector2 (0.75f,0.75f);
 
-		StartCoroutine("finishHelp");
+		finishHelp();
 
 	}
 

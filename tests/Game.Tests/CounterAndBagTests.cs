@@ -28,7 +28,9 @@ public class CounterAndBagTests : IDisposable
 		Assert.Equal(counters, gp.counterObjContainer);
 		Assert.All(counters, c => Assert.Equal("35", c.tag));
 
+		// The lesson takes only its taught swipe, which moves it on.
 		Swipe(new[] { 2, 5, -1, 0 });
+		Assert.Equal(2, gp.helpCounterObjStage);
 		Assert.All(counters, c => Assert.Equal("1", c.transform.Find("main").GetComponent<EasyFontTextMesh>().text));
 		Assert.False(gp.gameComplete);
 
@@ -36,6 +38,8 @@ public class CounterAndBagTests : IDisposable
 		int score = gp.levelScore;
 		Swipe(new[] { 3, 0, 0, 1 });
 		Assert.Empty(gp.counterObjContainer);
+		// The lesson's last step is its card, at the end of the move.
+		Assert.Equal(4, gp.helpCounterObjStage);
 		// The others reached 0 and went off, each leaving a plain candy on its cell.
 		foreach (BlockManager b in new[] { gp._BlockList[3][2], gp._BlockList[3][4], gp._BlockList[5][5] })
 		{
@@ -56,6 +60,7 @@ public class CounterAndBagTests : IDisposable
 		Assert.Equal("45", bag.tag);
 
 		Swipe(new[] { 2, 4, 0, -1 });
+		Assert.Equal(2, gp.HelpCandyBagStage);
 		Assert.Same(bag, gp._BlockList[4][3]._Candy);
 		Assert.Equal("2", bag.transform.Find("hide").GetComponent<TextMesh>().text);
 
@@ -67,8 +72,9 @@ public class CounterAndBagTests : IDisposable
 		Assert.Empty(gp.CandybagContainer);
 		Assert.Equal("1", gp.candyBagTxt.text);
 
-		// The next bag falls in with the next move's new candies.
+		// The lesson has ended; the next bag falls in with the next move's new candies.
 		Swipe(FindSwap(line => true));
+		Assert.Equal(0, gp.HelpCandyBagStage);
 		GameObject next = Assert.Single(gp.CandybagContainer);
 		Assert.Empty(gp.topNo);
 		for (int i = 0; i < 15 && !gp.gameComplete && !gp.gameOver; i++)
@@ -90,12 +96,14 @@ public class CounterAndBagTests : IDisposable
 		Assert.Equal("60", bag.tag);
 
 		Swipe(new[] { 1, 4, 0, 1 });
+		Assert.Equal(2, gp.helpIceBagStage);
 		Assert.Same(bag, gp._BlockList[6][3]._Candy);
 		Assert.Equal("3", bag.transform.Find("hide").GetComponent<TextMesh>().text);
 
 		Swipe(new[] { 4, 3, -1, 0 });
 		Assert.Same(bag, gp._BlockList[7][3]._Candy);
 		Assert.Equal(0, gp.colorDiamondCounter);
+		Assert.Equal(0, gp.helpIceBagStage);
 
 		Swipe(FindSwap(line => true));
 		Assert.Equal(1, gp.colorDiamondCounter);
