@@ -424,9 +424,10 @@ public partial class GamePlay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The other lessons of the first episode take, at each swipe step, only the swipe their hand
-	/// shows (the two cells the step leaves lit); it moves the lesson on to its next stage and step.
-	/// A step that waits for a tap or for its OK button takes no swipe.
+	/// The other lessons of the first episode, and those of the counters and the candy and ice
+	/// bags, take, at each swipe step, only the swipe their hand shows (the two cells the step
+	/// leaves lit); it moves the lesson on to its next stage and step. A step that waits for a tap
+	/// or for its OK button takes no swipe.
 	/// </summary>
 	bool LessonAllowsSwipe (BlockManager first, BlockManager second)
 	{
