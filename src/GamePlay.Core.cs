@@ -532,15 +532,25 @@ public partial class GamePlay : MonoBehaviour
 
 	/// <summary>
 	/// A tap on the board while a chosen power waits: the power is used on that cell; the swap
-	/// power (3), as its lesson teaches, takes a first cell and then the one to swap it with.
+	/// power (3), as its lesson teaches, takes a first cell and then the one to swap it with. A tap
+	/// where the power cannot work is let go, unless the board holds no cell it works on: then the
+	/// power goes back unused.
 	/// </summary>
 	void OnBoardTap (Vector2 pos)
 	{
 		if (chosenPower == 0 || !InputController.canInput || gameOver || gameComplete)
 			return;
 		BlockManager cell = GetBlockAtScreenPoint (pos);
-		if (cell == null || cell._Candy == null || !cell.IsCandyBlock || cell == swapPowerCell)
+		if (cell == swapPowerCell)
 			return;
+		if (!PowerWorksOn (cell)) {
+			if (!_BlockList.Any (row => row.Any (PowerWorksOn))) {
+				chosenPower = 0;
+				GamePlayUI.instance.isPowerInUse = false;
+				StartCoroutine (endTapToGeneratePowerAnim ());
+			}
+			return;
+		}
 		if (chosenPower == 3 && swapPowerCell == null) {
 			swapPowerCell = cell;
 			if (helpSwapPowerStage == 2)
@@ -551,9 +561,23 @@ public partial class GamePlay : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The cells the chosen power works on, as startTapToGeneratePowerAnim marks them: Glacier
+	/// Maker (4) a tray (Key_Off), the cookie man (11) a cookie (tag 24), the others a candy.
+	/// </summary>
+	bool PowerWorksOn (BlockManager cell)
+	{
+		if (cell != null && chosenPower == 4)
+			return cell._BlockType == (int)BlockType.Key_Off;
+		if (cell == null || cell._Candy == null)
+			return false;
+		return cell.IsCandyBlock && (chosenPower != 11 || cell._Candy.tag == "24");
+	}
+
+	/// <summary>
 	/// Uses the chosen power on a cell, as startTapToGeneratePowerAnim marked the candies it takes:
-	/// 1 makes the candy a striped one, 6 a plus power, 3 swaps it with the first cell tapped, any
-	/// other takes the candy off. The power leaves the player's stock and its count on the panel
+	/// 1 makes the candy a striped one, 6 a plus power, 3 swaps it with the first cell tapped, 4
+	/// fills the tray (it counts for the flower objective and the cell takes candies again), 11
+	/// makes the cookie a cookie doll; any other takes the candy off. The power leaves the player's stock and its count on the panel
 	/// goes down; the board refills and matches without taking a move.
 	/// </summary>
 	IEnumerator UseChosenPower (BlockManager cell)
@@ -573,7 +597,18 @@ public partial class GamePlay : MonoBehaviour
 			affectedBlock.Add (first);
 			affectedBlock.Add (cell);
 			yield return StartCoroutine (CheckAllAffectedColumns (false));
+		} else if (power == 4) {
+			Destroy (cell._Block.Find ("hide").gameObject);
+			cell._BlockOuterSprite.gameObject.SetActive (false);
+			flowerContainer.Remove (cell._Block.gameObject);
+			totalFlower--;
+			updateFlowerTxt ();
+			cell._BlockType = (int)BlockType.EMPTY_NO_CANDY;
+			affectedColumns.Add (cell._ColumnID);
+			yield return StartCoroutine (CheckAllAffectedColumns (false));
 		} else {
+			if (power == 11)
+				ConvertToCookieDoll (cell);
 			addToMatchedBlock (new List<BlockManager> { cell }, false);
 			yield return StartCoroutine (UpdateMatchBlocks ());
 			yield return StartCoroutine (CheckAllAffectedColumns (false));
@@ -613,7 +648,7 @@ public partial class GamePlay : MonoBehaviour
 
 	// Candies fixed in place by a layer on them (the tags DowngradeBlockEnergy leaves standing)
 	// cannot be swapped.
-	static readonly string[] fixedCandyTags = { "10", "15", "26", "30", "21", "23", "33", "34", "38", "39", "60" };
+	static readonly string[] fixedCandyTags = { "10", "15", "26", "30", "21", "23", "33", "34", "36", "38", "39", "60" };
 
 	bool IsSwappable (GameObject candy)
 	{
@@ -1501,8 +1536,8 @@ public partial class GamePlay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Counts a cleared candy toward the colour orders: plain candies when isCandy is set, power
-	/// pieces when it is not, so each candy counts once.
+	/// Counts a cleared candy toward the colour orders (and the colour blast of its colour): plain
+	/// candies when isCandy is set, power pieces when it is not, so each candy counts once.
 	/// </summary>
 	public void UpdateCandyCounter (BlockManager block, bool isCandy)
 	{
@@ -1512,6 +1547,8 @@ public partial class GamePlay : MonoBehaviour
 		if (plain != isCandy)
 			return;
 		AddToColourCounter (CandyColour (block._Candy), 1);
+		if (colorBlastContainer.Count > 0)
+			FillColorBlast (block._Candy);
 	}
 
 	/// <summary>
@@ -2171,16 +2208,45 @@ public partial class GamePlay : MonoBehaviour
 			Destroy (block._Candy.transform.Find ("iceCream").gameObject);
 	}
 
+	/// <summary>
+	/// A line made through a cookie (tag 24) went into it: the cookie becomes a cookie doll, which
+	/// counts for its order (31) and leaves with the line (its clear breaks it). The first candy of
+	/// a line of four or more (other), kept out of the line, becomes the next cookie.
+	/// </summary>
 	public void ConvertToCookieDoll (BlockManager block, BlockManager other = null)
 	{
 		objACounter++;
-		if (block != null && block._Candy != null)
-			block._Candy.tag = "0";
+		addToMatchedBlock (new List<BlockManager> { block }, false);
+		if (other == null || other._Candy == null)
+			return;
+		iTween.Stop (other._Candy);
+		other._Candy.transform.position = new Vector3 (other._Block.position.x, other._Block.position.y, other._Block.position.z - 0.1f);
+		other._Candy.tag = "24";
+		other._Candy.GetComponent<tk2dSprite> ().SetSprite ("cookie_" + other._Candy.name.Substring (6, 1));
 	}
 
+	/// <summary>
+	/// Two rainbows swapped together: from the cell they met in, the match-5 trails fly to every
+	/// candy that the board's sweep then clears, as one rainbow's trails fly to its colour.
+	/// </summary>
 	public IEnumerator callMatch5Togather (BlockManager block)
 	{
-		yield return new WaitForSeconds (0.2f);
+		if (block == null || block._Candy == null)
+			yield break;
+		StartCoroutine (PlayClip (GamePlaySounds.instance.match5TrailSound));
+		Vector3 from = new Vector3 (block._Candy.transform.position.x, block._Candy.transform.position.y, block._Candy.transform.position.z - 1);
+		foreach (List<BlockManager> row in _BlockList) {
+			foreach (BlockManager bm in row) {
+				if (bm == block || bm._Candy == null || !bm.IsCandyBlock)
+					continue;
+				Transform trail = ParticleSpawner.ParticlePool.Spawn ("five match trail-" + CandyColour (bm._Candy));
+				iTween.Init (trail.gameObject);
+				trail.position = from;
+				trail.gameObject.AddComponent<SlerpTest1> ().startAnimation (from, new Vector3 (bm._Candy.transform.position.x, bm._Candy.transform.position.y, from.z));
+				StartCoroutine (butterEndAnim (trail, CandyColour (bm._Candy).ToString (), bm, false, string.Empty));
+			}
+		}
+		yield return new WaitForSeconds (0.5f);
 	}
 	#endregion
 
@@ -2644,8 +2710,61 @@ public partial class GamePlay : MonoBehaviour
 		return candy;
 	}
 	public IEnumerator checkForFreezedObject () { yield break; }
-	public IEnumerator checkForMovingObject () { yield break; }
-	public IEnumerator MoveMovingObject () { yield break; }
+	/// <summary>
+	/// A moving object that stands at the far edge of its way (from the top it goes down, from the
+	/// bottom up: no cell is further on in its column) leaves the board and counts for its order
+	/// (47); its cell is refilled.
+	/// </summary>
+	public IEnumerator checkForMovingObject ()
+	{
+		bool collected = false;
+		foreach (List<GameObject> list in new[] { movingDownObjectList, movingUpObjectList }) {
+			foreach (GameObject obj in list.ToList ()) {
+				BlockManager b = GetBlockFromCandy (obj);
+				if (b == null) {
+					list.Remove (obj);
+				} else if ((list == movingDownObjectList ? b._DownAdjacentBlock : b._UpAdjacentBlock) == null) {
+					list.Remove (obj);
+					movingObjectCounter++;
+					RemoveCandyFromBlock (b, true);
+					collected = true;
+				}
+			}
+		}
+		if (collected)
+			yield return StartCoroutine (CheckAllAffectedColumns (true));
+	}
+
+	/// <summary>
+	/// Each moving object goes one cell on along its column, changing places with the candy there;
+	/// it waits while that cell holds no candy cell or a piece that cannot move.
+	/// </summary>
+	public IEnumerator MoveMovingObject ()
+	{
+		bool moved = false;
+		foreach (List<GameObject> list in new[] { movingDownObjectList, movingUpObjectList }) {
+			foreach (GameObject obj in list) {
+				BlockManager b = GetBlockFromCandy (obj);
+				BlockManager next = b == null ? null : (list == movingDownObjectList ? b._DownAdjacentBlock : b._UpAdjacentBlock);
+				if (next == null || !next.IsCandyBlock || (next._Candy != null && !IsSwappable (next._Candy)))
+					continue;
+				GameObject other = next._Candy;
+				if (other == null) {
+					MoveCandyToPosition (b, next, BlockMoveTime);
+					if (!affectedColumns.Contains (b._ColumnID))
+						affectedColumns.Add (b._ColumnID);
+				} else {
+					AddCandyToPosition (obj, next._RowID, next._ColumnID, false, BlockMoveTime);
+					AddCandyToPosition (other, b._RowID, b._ColumnID, false, BlockMoveTime);
+				}
+				moved = true;
+			}
+		}
+		if (!moved)
+			yield break;
+		yield return new WaitForSeconds (BlockMoveTime);
+		yield return StartCoroutine (CheckAllAffectedColumns (true));
+	}
 	public IEnumerator MoveSmallYeti () { yield break; }
 	public IEnumerator MoveRock () { yield break; }
 	/// <summary>A big counter that went off leaves on its cell a candy of its own colour (number).</summary>
@@ -2682,9 +2801,98 @@ public partial class GamePlay : MonoBehaviour
 		iTween.ScaleTo (candy, iTween.Hash ("x", 1f, "y", 1f, "time", 0.3f));
 		yield return new WaitForSeconds (0.3f);
 	}
-	public IEnumerator robotFromOutSide (BlockManager b, int id, bool fromBottom) { yield break; }
-	public void GenerateMovingObj (GameObject candy, int id, bool anim, bool fromBottom) { }
-	public void GenerateColorBlastCandy (GameObject candy, int colour, bool anim, int count, bool fromAttack) { if (candy != null) colorBlastContainer.Add (candy); }
+	/// <summary>The robot of kind id comes in from outside the board, above its column (or below
+	/// it), to the cell where it stands as a moving object.</summary>
+	public IEnumerator robotFromOutSide (BlockManager b, int id, bool fromBottom)
+	{
+		GameObject robot = new GameObject ("robot");
+		robot.AddComponent<tk2dSprite> ().SetSprite ("robot" + id);
+		Vector3 target = CandyPosition (b);
+		Vector3 edge = _BlockList [fromBottom ? TotalRowCount - 1 : 0] [b._ColumnID]._Block.position;
+		robot.transform.position = new Vector3 (target.x, edge.y + (fromBottom ? -CellSize : CellSize), target.z - 0.5f);
+		iTween.MoveTo (robot, iTween.Hash ("position", target, "time", 0.5f));
+		yield return new WaitForSeconds (0.5f);
+		Destroy (robot);
+	}
+
+	/// <summary>
+	/// A candy becomes the moving object of kind id (tag 36, colourless, it makes no line and only
+	/// moves on its own): from the top it goes down the board, from the bottom up.
+	/// </summary>
+	public void GenerateMovingObj (GameObject candy, int id, bool anim, bool fromBottom)
+	{
+		if (candy == null)
+			return;
+		candy.tag = "36";
+		candy.name = "Candy_0";
+		candy.GetComponent<tk2dSprite> ().SetSprite ("robot" + id);
+		if (anim)
+			iTween.PunchScale (candy, iTween.Hash ("amount", Vector3.one * 0.3f, "time", 0.4f));
+		(fromBottom ? movingUpObjectList : movingDownObjectList).Add (candy);
+	}
+	/// <summary>
+	/// A candy becomes a colour blast (the mixer, tag 13, fixed in its cell): colour 1 to 7 gives
+	/// it that colour, 0 keeps its own. Its "hide" text holds how many candies of its colour it
+	/// still takes, shown on "main"; FillColorBlast lowers it as they are cleared, and once it is
+	/// full its "main" goes, so the end of the move blasts it (its 3x3 area, order 22).
+	/// </summary>
+	public void GenerateColorBlastCandy (GameObject candy, int colour, bool anim, int count, bool fromAttack)
+	{
+		if (candy == null)
+			return;
+		if (colour > 0)
+			changeCandyColor (candy, colour, false);
+		candy.tag = "13";
+		string kind = candy.name.Substring (6, 1);
+		GameObject mixer = new GameObject ("Candy_" + kind + "_Blast");
+		mixer.transform.SetParent (candy.transform, false);
+		mixer.transform.localPosition = new Vector3 (0f, 0f, -0.1f);
+		mixer.AddComponent<tk2dSprite> ().SetSprite ("mixer_" + kind);
+		mixer.AddComponent<Animator> ();
+		GameObject main = new GameObject ("main");
+		main.transform.SetParent (candy.transform, false);
+		main.transform.localPosition = new Vector3 (0.2f, -0.25f, -0.5f);
+		main.AddComponent<EasyFontTextMesh> ().text = count.ToString ();
+		GameObject hide = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
+		hide.name = "hide";
+		hide.transform.SetParent (candy.transform, false);
+		hide.GetComponent<TextMesh> ().text = count.ToString ();
+		hide.GetComponent<Renderer> ().enabled = false;
+		if (anim)
+			iTween.PunchScale (candy, iTween.Hash ("amount", Vector3.one * 0.3f, "time", 0.4f));
+		if (!colorBlastContainer.Contains (candy))
+			colorBlastContainer.Add (candy);
+	}
+
+	/// <summary>
+	/// A cleared candy fills the colour blast of its colour with the fewest candies left (as a key
+	/// opens the lock with the lowest count): its count goes down by one, and at 0 its "main" goes
+	/// and it is queued to blast.
+	/// </summary>
+	public void FillColorBlast (GameObject candy)
+	{
+		GameObject target = null;
+		int least = int.MaxValue;
+		foreach (GameObject mixer in colorBlastContainer) {
+			if (mixer == null || mixer == candy || !mixer.name.StartsWith (candy.name.Substring (0, 7)))
+				continue;
+			int left = int.Parse (mixer.transform.Find ("hide").GetComponent<TextMesh> ().text);
+			if (left > 0 && left < least) {
+				least = left;
+				target = mixer;
+			}
+		}
+		if (target == null)
+			return;
+		least--;
+		target.transform.Find ("hide").GetComponent<TextMesh> ().text = least.ToString ();
+		target.transform.Find ("main").GetComponent<EasyFontTextMesh> ().text = least.ToString ();
+		if (least == 0) {
+			Destroy (target.transform.Find ("main").gameObject);
+			if (!generateColorBlast.Contains (target))
+				generateColorBlast.Add (target);
+		}
+	}
 	public void GeneratePlusPower (GameObject candy) { if (candy != null) candy.tag = "27"; }
 	#endregion
 }

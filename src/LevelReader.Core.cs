@@ -394,7 +394,51 @@ public partial class LevelReader : MonoBehaviour
 		}
 		ReadSlides (root.Element ("SwipeRows"), gp.swipeRowId, gp.swipeRowInterval, gp.swipeRowDirection, "lightingRow");
 		ReadSlides (root.Element ("SwipeCols"), gp.swipeColId, gp.swipeColInterval, gp.swipeColDirection, "lightingCol");
+		// Colour blasts (the mixers) keep their cell's colour and take ColorBlastCount candies of it.
+		foreach (int cell in IntList (root.Element ("ColorBlasts")))
+			gp.GenerateColorBlastCandy (gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount]._Candy, 0, false, IntValue (root, "ColorBlastCount", 6), false);
+		// Trays (cell type 48, no candy) wait to be filled, each one for the flower objective.
+		foreach (BlockManager bm in gp._BlockList.SelectMany (row => row).Where (bm => bm._BlockType == (int)BlockType.FLOWER)) {
+			bm._BlockOuterSprite.gameObject.SetActive (true);
+			bm._BlockOuterSprite.SetSprite ("tray");
+			GameObject count = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
+			count.name = "hide";
+			count.transform.SetParent (bm._Block, false);
+			count.GetComponent<TextMesh> ().text = "12";
+			gp.totalFlower++;
+			gp.flowerContainer.Add (bm._Block.gameObject);
+		}
+		// Candies that carry ExtraMove moves (tag 7, "+1"): a line through one adds them to the moves.
+		gp.extraMove = IntValue (root, "ExtraMove", gp.extraMove);
+		foreach (int cell in IntList (root.Element ("PlusMoves")))
+			gp.StartCoroutine (gp.AddPowerEffectToCandy (gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount], 11, false, false, false, false, 0, "R", false, false, true));
+		// Cookies (tag 24) keep their cell's colour: a line through one makes it a cookie doll.
+		foreach (int cell in IntList (root.Element ("Cookies"))) {
+			GameObject cookie = gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount]._Candy;
+			cookie.tag = "24";
+			cookie.GetComponent<tk2dSprite> ().SetSprite ("cookie_" + cookie.name.Substring (6, 1));
+		}
+		ReadMovingObjects (root.Element ("TopMovingObjects"), gp.topMovingObjId, gp.topMovingObjCount, gp.topMovingObjInterval, gp.topMovingObjAddMove, gp.topMovingObjAddCounter);
+		ReadMovingObjects (root.Element ("BottomMovingObjects"), gp.bottomMovingObjId, gp.bottomMovingObjCount, gp.bottomMovingObjInterval, gp.bottomMovingObjAddMove, gp.bottomMovingObjAddCounter);
 		ReadCountersAndBags (root);
+	}
+
+	/// <summary>
+	/// The moving objects robots bring in from the top or the bottom (Id, Count, Interval and
+	/// AddMove lists, read at the same index): Count objects of kind Id, one on each move that
+	/// Interval divides ("3"; "3/5/8" divides by 3, then by 5, then by 8), and, with AddMove, one
+	/// more once AddMove moves have gone by with none on the board.
+	/// </summary>
+	void ReadMovingObjects (XElement e, List<int> ids, List<int> counts, List<string> intervals, List<int> addMoves, List<int> addCounters)
+	{
+		if (e == null)
+			return;
+		ids.AddRange (IntList (e.Element ("Id")));
+		counts.AddRange (IntList (e.Element ("Count")));
+		intervals.AddRange (e.Element ("Interval").Value.Split (',').Select (s => s.Trim ()));
+		List<int> add = IntList (e.Element ("AddMove"));
+		addMoves.AddRange (ids.Select ((id, i) => i < add.Count ? add [i] : 0));
+		addCounters.AddRange (addMoves);
 	}
 
 	/// <summary>A covered cell holds a candy under its cover, as a candy cell does.</summary>
