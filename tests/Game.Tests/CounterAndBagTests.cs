@@ -29,6 +29,10 @@ public class CounterAndBagTests : IDisposable
 		Assert.All(counters, c => Assert.Equal("35", c.tag));
 
 		// The lesson takes only its taught swipe, which moves it on.
+		int moves = GamePlayUI.instance.moveCount;
+		Swipe(FindSwap(line => line.All(b => b._RowID > 5)));
+		Assert.Equal(moves, GamePlayUI.instance.moveCount);
+		Assert.Equal(1, gp.helpCounterObjStage);
 		Swipe(new[] { 2, 5, -1, 0 });
 		Assert.Equal(2, gp.helpCounterObjStage);
 		Assert.All(counters, c => Assert.Equal("1", c.transform.Find("main").GetComponent<EasyFontTextMesh>().text));
