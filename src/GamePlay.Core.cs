@@ -194,6 +194,8 @@ public partial class GamePlay : MonoBehaviour
 	public List<int> ringggColours = new List<int>();
 	public List<int> candyBagToBringForceFully = new List<int>();
 	public bool bringCandybagForcefully;
+	/// <summary>The lines of its colour a candy bag takes to fill.</summary>
+	public int candyBagFill = 3;
 
 	// Pieces that fall from the top: kind, how many, every how many moves ("3" or "3/5/8").
 	public List<int> topNo = new List<int>();
@@ -427,9 +429,10 @@ public partial class GamePlay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The other lessons of the first episode take, at each swipe step, only the swipe their hand
-	/// shows (the two cells the step leaves lit); it moves the lesson on to its next stage and step.
-	/// A step that waits for a tap or for its OK button takes no swipe.
+	/// The other lessons of the first episode, and those of the counters and the candy and ice
+	/// bags, take, at each swipe step, only the swipe their hand shows (the two cells the step
+	/// leaves lit); it moves the lesson on to its next stage and step. A step that waits for a tap
+	/// or for its OK button takes no swipe.
 	/// </summary>
 	bool LessonAllowsSwipe (BlockManager first, BlockManager second)
 	{
@@ -556,6 +559,30 @@ public partial class GamePlay : MonoBehaviour
 				return true;
 			}
 			return false;
+		}
+		HelpCounterObject counter = helpCounterObjStage != 0 ? GetComponent<HelpCounterObject> () : null;
+		if (counter != null) {
+			if (helpCounterObjStage == 1)
+				return TaughtSwipe (first, second, 1, 5, 2, 5, ref helpCounterObjStage, 2, counter.finish1Start2);
+			if (helpCounterObjStage == 2)
+				return TaughtSwipe (first, second, 3, 0, 3, 1, ref helpCounterObjStage, 3, counter.finish2Start3);
+			return false;
+		}
+		HelpCandyBag candyBag = HelpCandyBagStage != 0 ? GetComponent<HelpCandyBag> () : null;
+		if (candyBag != null) {
+			if (HelpCandyBagStage == 1)
+				return TaughtSwipe (first, second, 2, 3, 2, 4, ref HelpCandyBagStage, 2, candyBag.finish1Start2);
+			if (HelpCandyBagStage == 2)
+				return TaughtSwipe (first, second, 4, 2, 4, 3, ref HelpCandyBagStage, 3, candyBag.finish2Start3);
+			if (HelpCandyBagStage == 3)
+				return TaughtSwipe (first, second, 6, 1, 6, 2, ref HelpCandyBagStage, 4, candyBag.finish3Start4);
+		}
+		HelpIceBag iceBag = helpIceBagStage != 0 ? GetComponent<HelpIceBag> () : null;
+		if (iceBag != null) {
+			if (helpIceBagStage == 1)
+				return TaughtSwipe (first, second, 1, 4, 1, 5, ref helpIceBagStage, 2, iceBag.finish1Start2);
+			if (helpIceBagStage == 2)
+				return TaughtSwipe (first, second, 3, 3, 4, 3, ref helpIceBagStage, 3, iceBag.finish2Start3);
 		}
 		return true;
 	}
@@ -710,7 +737,7 @@ public partial class GamePlay : MonoBehaviour
 
 	// Candies fixed in place by a layer on them (the tags DowngradeBlockEnergy leaves standing)
 	// cannot be swapped, nor can the small yetis (11), which move only by hopping.
-	static readonly string[] fixedCandyTags = { "10", "11", "15", "26", "30", "21", "23", "33", "34", "36", "38", "39" };
+	static readonly string[] fixedCandyTags = { "10", "11", "15", "26", "30", "21", "23", "33", "34", "36", "38", "39", "60" };
 
 	bool IsSwappable (GameObject candy)
 	{
@@ -1006,8 +1033,9 @@ public partial class GamePlay : MonoBehaviour
 		return block._Candy.name.Substring (0, 7).Equals (candyName.Substring (0, 7));
 	}
 
-	// Tags whose pieces never join a colour line: rainbows (4), licorice (8), blockers and collectable objects.
-	static readonly string[] nonMatchingTags = { "4", "8", "10", "11", "13", "15", "16", "21", "23", "26", "30", "34", "35", "36", "37", "38", "39", "40" };
+	// Tags whose pieces never join a colour line: rainbows (4), licorice (8), blockers and collectable objects
+	// (the ice bag, 60). A counter (35) joins the lines of its colour, which clear it.
+	static readonly string[] nonMatchingTags = { "4", "8", "10", "11", "13", "15", "16", "21", "23", "26", "30", "34", "36", "37", "38", "39", "40", "60" };
 
 	bool CanMatch (GameObject candy)
 	{
@@ -1253,6 +1281,7 @@ public partial class GamePlay : MonoBehaviour
 					HitPiecesBeside (bm);
 				GameObject candy = bm._Candy;
 				if (candy != null) {
+					FillBags (bm, byMatch [i]);
 					yield return StartCoroutine (DestroyThisCandy (bm, cases [i]));
 					// A power that fired stays on its cell until here.
 					if (bm._Candy != null && bm._Candy == candy && selfLeavingTags.Contains (candy.tag) && HasBlasted (candy))
@@ -1513,7 +1542,7 @@ public partial class GamePlay : MonoBehaviour
 		BlockManager top = cells.LastOrDefault (bm => bm != null && bm._BlockType != (int)BlockType.None);
 		for (int k = 0; k < empty.Count; k++) {
 			BlockManager to = empty [k];
-			GameObject candy = GetNewCandy (null);
+			GameObject candy = PieceFromTop (GetNewCandy (null));
 			Vector3 start = top != null ? CandyPosition (top) : CandyPosition (to);
 			candy.transform.position = new Vector3 (start.x, start.y + CellSize * (k + 1), start.z);
 			AddCandyToPosition (candy, to._RowID, to._ColumnID, false, BlockMoveTime, k);
@@ -2662,8 +2691,155 @@ public partial class GamePlay : MonoBehaviour
 	public IEnumerator case40 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case41 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public void checkForOpenClose () { }
-	public IEnumerator checkForCandyBag () { yield break; }
-	public IEnumerator MoveCandyBag () { yield break; }
+	/// <summary>
+	/// At the end of a move a full candy bag is collected for its order (45), and a full ice bag
+	/// that stands on its column's exit (the lowest cell of an IceBagExitColumns column) is
+	/// collected for its order (40); the next bag of a collected candy bag's colour is brought
+	/// in from the top at once, and the emptied cells refill.
+	/// </summary>
+	public IEnumerator checkForCandyBag ()
+	{
+		List<BlockManager> collected = new List<BlockManager> ();
+		foreach (GameObject bag in CandybagContainer.Concat (colorDiamondContainer).ToList ()) {
+			BlockManager b = GetBlockFromCandy (bag);
+			if (b == null || BagHitsLeft (bag) > 0)
+				continue;
+			if (CandybagContainer.Remove (bag)) {
+				candyBagCounter++;
+				int colour = CandyColour (bag);
+				if (topNo.Contains (70 + colour) && topCounts [topNo.IndexOf (70 + colour)] > 0 && !candyBagToBringForceFully.Contains (colour))
+					candyBagToBringForceFully.Add (colour);
+			} else if (IceBagExitColumns.Contains (b._ColumnID) && LowestCell (b._ColumnID) == b) {
+				colorDiamondContainer.Remove (bag);
+				colorDiamondCounter++;
+				StartCoroutine (PlayClip (GamePlaySounds.instance.iceBagCollect));
+			} else {
+				continue;
+			}
+			AddScore (2500, b._Block.position, "-1");
+			Destroy (bag.transform.Find ("hide").gameObject);
+			bag.GetComponent<tk2dSprite> ().SetSprite ("Candy_" + CandyColour (bag));
+			collected.Add (b);
+		}
+		foreach (BlockManager b in collected) {
+			iTween.ScaleTo (b._Candy, iTween.Hash ("x", 1.4f, "y", 1.4f, "time", 0.3f));
+			RemoveCandyFromBlock (b, false);
+		}
+		if (collected.Count > 0) {
+			yield return new WaitForSeconds (0.4f);
+			yield return StartCoroutine (CheckAllAffectedColumns (false));
+		}
+	}
+
+	/// <summary>
+	/// Each move every candy bag and ice bag goes down a cell, changing places with the candy
+	/// under it (the lowest bags first); one on its column's last cell stays. Lines the moved
+	/// candies make are cleared.
+	/// </summary>
+	public IEnumerator MoveCandyBag ()
+	{
+		List<GameObject> bags = CandybagContainer.Concat (colorDiamondContainer).Where (g => GetBlockFromCandy (g) != null)
+			.OrderByDescending (g => GetBlockFromCandy (g)._RowID).ToList ();
+		bool moved = false;
+		foreach (GameObject bag in bags) {
+			BlockManager from = GetBlockFromCandy (bag), to = from._DownAdjacentBlock;
+			if (to == null || !to.IsCandyBlock || to._Candy == null || !IsSwappable (to._Candy) || to._Candy.tag == "45")
+				continue;
+			GameObject candy = to._Candy;
+			to._Candy = bag;
+			from._Candy = candy;
+			MoveCandyTo (bag, to, BlockMoveTime);
+			MoveCandyTo (candy, from, BlockMoveTime);
+			affectedBlock.Add (from);
+			affectedBlock.Add (to);
+			moved = true;
+		}
+		if (moved) {
+			yield return new WaitForSeconds (BlockMoveTime);
+			yield return StartCoroutine (CheckAllAffectedColumns (false));
+		}
+	}
+
+	/// <summary>
+	/// A line through a candy bag of its colour fills it by one; a line of a colour fills that
+	/// colour's ice bag nearest to full by one for each candy in it (as checkForColorDiamond picks
+	/// it: the smallest "hide" count above 0). Each bag's hidden "hide" text keeps the hits it still
+	/// takes, and its sprite shows its fill.
+	/// </summary>
+	void FillBags (BlockManager bm, bool byMatch)
+	{
+		GameObject bag = bm._Candy;
+		if (!byMatch || (bag.tag != "45" && bag.tag != "0"))
+			return;
+		if (bag.tag == "0")
+			bag = colorDiamondContainer.Where (g => CandyColour (g) == CandyColour (bm._Candy) && BagHitsLeft (g) > 0).OrderBy (BagHitsLeft).FirstOrDefault ();
+		int left = bag == null ? -1 : BagHitsLeft (bag) - 1;
+		if (left < 0)
+			return;
+		bag.transform.Find ("hide").GetComponent<TextMesh> ().text = left.ToString ();
+		// The sprite shows the last three fills: "Candy_2_bag3" is a full bag.
+		bag.GetComponent<tk2dSprite> ().SetSprite ("Candy_" + CandyColour (bag) + (bag.tag == "45" ? "_bag" : "_iceBag") + (3 - Mathf.Min (3, left)));
+		if (bag.tag == "60")
+			StartCoroutine (PlayClip (GamePlaySounds.instance.iceBagCountUpdate));
+	}
+
+	int BagHitsLeft (GameObject bag)
+	{
+		Transform hide = bag.transform.Find ("hide");
+		int left;
+		return hide != null && int.TryParse (hide.GetComponent<TextMesh> ().text, out left) ? left : 0;
+	}
+
+	BlockManager LowestCell (int column)
+	{
+		for (int i = TotalRowCount - 1; i >= 0; i--) {
+			if (IsBoardCell (i, column))
+				return _BlockList [i] [column];
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// A piece or bag that fills its cell: the bag is the candy (its colour kept) with tag 45 for
+	/// a candy bag, 60 for an ice bag (which no line takes and no swap moves), and a hidden "hide"
+	/// text of the hits it takes to fill.
+	/// </summary>
+	public void GenerateBag (GameObject candy, bool iceBag, int hits)
+	{
+		candy.tag = iceBag ? "60" : "45";
+		candy.GetComponent<tk2dSprite> ().SetSprite ("Candy_" + CandyColour (candy) + (iceBag ? "_iceBag0" : "_bag0"));
+		// A reused candy may still carry the "hide" text of the bag it was.
+		Transform hide = candy.transform.Find ("hide");
+		if (hide == null) {
+			hide = ((GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"))).transform;
+			hide.name = "hide";
+			hide.SetParent (candy.transform, false);
+		}
+		hide.gameObject.SetActive (true);
+		hide.GetComponent<Renderer> ().enabled = false;
+		hide.GetComponent<TextMesh> ().text = hits.ToString ();
+		(iceBag ? colorDiamondContainer : CandybagContainer).Add (candy);
+	}
+
+	/// <summary>
+	/// A new candy that falls in from the top becomes the piece queued in fromTopIdToFall when
+	/// it is a candy bag (topNo 71 to 77, a bag of colour 1 to 7); a forced bag is queued first.
+	/// </summary>
+	GameObject PieceFromTop (GameObject candy)
+	{
+		System.Predicate<int> bagSlot = i => i >= 0 && i < topNo.Count && topNo [i] >= 71 && topNo [i] <= 77;
+		fromTopIdToFall.RemoveAll (i => bagSlot (i) && topCounts [i] <= 0);
+		int at = fromTopIdToFall.FindIndex (bagSlot);
+		if (at < 0)
+			return candy;
+		int slot = fromTopIdToFall [at];
+		fromTopIdToFall.RemoveAt (at);
+		topCounts [slot]--;
+		bringCandybagForcefully = false;
+		changeCandyColor (candy, topNo [slot] - 70, false);
+		GenerateBag (candy, false, candyBagFill);
+		return candy;
+	}
 	public IEnumerator checkForFreezedObject () { yield break; }
 	/// <summary>
 	/// A moving object that stands at the far edge of its way (from the top it goes down, from the
@@ -2807,8 +2983,40 @@ public partial class GamePlay : MonoBehaviour
 		StartCoroutine (checkForBossObjectiveCompletion ());
 	}
 	public IEnumerator MoveRock () { yield break; }
-	public IEnumerator CounterBigGeneration (BlockManager b, string number) { yield break; }
-	public IEnumerator CounterObjectAsPerPro (BlockManager b) { yield break; }
+	/// <summary>A big counter that went off leaves on its cell a candy of its own colour (number).</summary>
+	public IEnumerator CounterBigGeneration (BlockManager b, string number)
+	{
+		int colour = int.Parse (number);
+		generateBunchCandyNo.Add (colour);
+		yield return StartCoroutine (CounterCreates (b, colour));
+	}
+
+	/// <summary>A counter that went off leaves on its cell a candy of a colour drawn by the level's candy chances.</summary>
+	public IEnumerator CounterObjectAsPerPro (BlockManager b)
+	{
+		yield return StartCoroutine (CounterCreates (b, getCandyAsPerProb ()));
+	}
+
+	/// <summary>
+	/// The counter's cell gets back the type it had (FormerBlockType) and its new candy where the
+	/// counter stood; the refill leaves it be.
+	/// </summary>
+	IEnumerator CounterCreates (BlockManager b, int colour)
+	{
+		isCounterCreatedObject = true;
+		Transform former = b._Block.Find ("FormerBlockType");
+		int type;
+		if (former != null && int.TryParse (former.GetComponent<TextMesh> ().text, out type))
+			b._BlockType = type;
+		if (former != null)
+			Destroy (former.gameObject);
+		GameObject candy = GetNewCandy (null);
+		changeCandyColor (candy, colour, false);
+		candy.transform.localScale = Vector3.zero;
+		AddCandyToPosition (candy, b._RowID, b._ColumnID, true, 0f);
+		iTween.ScaleTo (candy, iTween.Hash ("x", 1f, "y", 1f, "time", 0.3f));
+		yield return new WaitForSeconds (0.3f);
+	}
 	/// <summary>The robot of kind id comes in from outside the board, above its column (or below
 	/// it), to the cell where it stands as a moving object.</summary>
 	public IEnumerator robotFromOutSide (BlockManager b, int id, bool fromBottom)
