@@ -2857,6 +2857,7 @@ public partial class GamePlay : MonoBehaviour
 				} else if ((list == movingDownObjectList ? b._DownAdjacentBlock : b._UpAdjacentBlock) == null) {
 					list.Remove (obj);
 					movingObjectCounter++;
+					obj.transform.Find ("jellyMonster/jellyMove").GetComponent<OnJellyMoveStart> ().DestroyObject ();
 					RemoveCandyFromBlock (b, true);
 					collected = true;
 				}
@@ -2888,6 +2889,7 @@ public partial class GamePlay : MonoBehaviour
 					AddCandyToPosition (obj, next._RowID, next._ColumnID, false, BlockMoveTime);
 					AddCandyToPosition (other, b._RowID, b._ColumnID, false, BlockMoveTime);
 				}
+				obj.transform.Find ("jellyMonster/jellyMove").GetComponent<OnJellyMoveStart> ().onstart ();
 				moved = true;
 			}
 		}
@@ -3032,8 +3034,10 @@ public partial class GamePlay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A candy becomes the moving object of kind id (tag 36, colourless, it makes no line and only
-	/// moves on its own): from the top it goes down the board, from the bottom up.
+	/// A candy becomes the moving object of kind id, the jelly monster (tag 36, colourless, it makes
+	/// no line and only moves on its own): from the top it goes down the board, from the bottom up.
+	/// Its "jellyMonster" body idles (jellyMonIdleAnim); its "jellyMove" starts the candy's
+	/// "JellyMove" when it moves and takes the body away when it leaves (OnJellyMoveStart).
 	/// </summary>
 	public void GenerateMovingObj (GameObject candy, int id, bool anim, bool fromBottom)
 	{
@@ -3042,6 +3046,11 @@ public partial class GamePlay : MonoBehaviour
 		candy.tag = "36";
 		candy.name = "Candy_0";
 		candy.GetComponent<tk2dSprite> ().SetSprite ("robot" + id);
+		GameObject body = new GameObject ("jellyMonster");
+		body.transform.SetParent (candy.transform, false);
+		new GameObject ("jelly_idle_particle").transform.SetParent (body.transform, false);
+		new GameObject ("jellyMove").AddComponent<OnJellyMoveStart> ().transform.SetParent (body.transform, false);
+		body.AddComponent<jellyMonIdleAnim> ();
 		if (anim)
 			iTween.PunchScale (candy, iTween.Hash ("amount", Vector3.one * 0.3f, "time", 0.4f));
 		(fromBottom ? movingUpObjectList : movingDownObjectList).Add (candy);

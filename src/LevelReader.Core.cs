@@ -421,8 +421,8 @@ public partial class LevelReader : MonoBehaviour
 			cookie.tag = "24";
 			cookie.GetComponent<tk2dSprite> ().SetSprite ("cookie_" + cookie.name.Substring (6, 1));
 		}
-		ReadMovingObjects (root.Element ("TopMovingObjects"), gp.topMovingObjId, gp.topMovingObjCount, gp.topMovingObjInterval, gp.topMovingObjAddMove, gp.topMovingObjAddCounter);
-		ReadMovingObjects (root.Element ("BottomMovingObjects"), gp.bottomMovingObjId, gp.bottomMovingObjCount, gp.bottomMovingObjInterval, gp.bottomMovingObjAddMove, gp.bottomMovingObjAddCounter);
+		ReadMovingObjects (root.Element ("TopMovingObjects"), gp.topMovingObjId, gp.topMovingObjCount, gp.topMovingObjInterval, gp.topMovingObjAddMove, gp.topMovingObjAddCounter, false);
+		ReadMovingObjects (root.Element ("BottomMovingObjects"), gp.bottomMovingObjId, gp.bottomMovingObjCount, gp.bottomMovingObjInterval, gp.bottomMovingObjAddMove, gp.bottomMovingObjAddCounter, true);
 		ReadWorms (root);
 		ReadSticks (root);
 		ReadTeleporters (root);
@@ -434,18 +434,23 @@ public partial class LevelReader : MonoBehaviour
 	/// The moving objects robots bring in from the top or the bottom (Id, Count, Interval and
 	/// AddMove lists, read at the same index): Count objects of kind Id, one on each move that
 	/// Interval divides ("3"; "3/5/8" divides by 3, then by 5, then by 8), and, with AddMove, one
-	/// more once AddMove moves have gone by with none on the board.
+	/// more once AddMove moves have gone by with none on the board. Those of Cells stand on the
+	/// board from the start, of the first Id's kind.
 	/// </summary>
-	void ReadMovingObjects (XElement e, List<int> ids, List<int> counts, List<string> intervals, List<int> addMoves, List<int> addCounters)
+	void ReadMovingObjects (XElement e, List<int> ids, List<int> counts, List<string> intervals, List<int> addMoves, List<int> addCounters, bool fromBottom)
 	{
 		if (e == null)
 			return;
 		ids.AddRange (IntList (e.Element ("Id")));
 		counts.AddRange (IntList (e.Element ("Count")));
-		intervals.AddRange (e.Element ("Interval").Value.Split (',').Select (s => s.Trim ()));
+		if (e.Element ("Interval") != null)
+			intervals.AddRange (e.Element ("Interval").Value.Split (',').Select (s => s.Trim ()));
 		List<int> add = IntList (e.Element ("AddMove"));
 		addMoves.AddRange (ids.Select ((id, i) => i < add.Count ? add [i] : 0));
 		addCounters.AddRange (addMoves);
+		GamePlay gp = GamePlay.instance;
+		foreach (int cell in IntList (e.Element ("Cells")))
+			gp.GenerateMovingObj (gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount]._Candy, (ids.Count > 0 ? ids [0] : 0) + 1, false, fromBottom);
 	}
 
 	/// <summary>A covered cell holds a candy under its cover, as a candy cell does.</summary>

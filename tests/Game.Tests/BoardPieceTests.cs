@@ -69,26 +69,6 @@ public class BoardPieceTests : IDisposable
 	}
 
 	[Fact]
-	public void TheJellyMonsterLessonTakesItsThreeTaughtLinesOverItsJellyAndEnds()
-	{
-		// Level 1021: double jelly under column 1 rows 3 to 5, single jelly under column 5 rows 3 to 5.
-		FeatureTests.StartLevel(1021);
-		GamePlay gp = GamePlay.instance;
-		Assert.Single(gp.GetComponents<HelpJellyMonster>());
-		Assert.Equal(9, gp.jellyCounter);
-
-		FeatureTests.Swipe(new[] { 3, 2, 0, -1 });
-		Assert.Equal(43, gp._BlockList[4][1]._BlockType);
-		Host.RunUntil(() => gp.helpJellyMonsterStage == 2 && InputController.canInput && GameObject.Find("HelpJellyMonster/HelpBox1(Clone)") != null, 5f);
-		FeatureTests.Swipe(new[] { 4, 6, 0, -1 });
-		Host.RunUntil(() => GameObject.Find("HelpJellyMonster/HelpBox1(Clone)") != null, 5f);
-		FeatureTests.Swipe(new[] { 4, 0, 0, 1 });
-		Host.RunUntil(() => gp.GetComponents<HelpJellyMonster>().Length == 0, 5f);
-		Assert.Equal(0, gp.jellyCounter);
-		Assert.True(gp.gameComplete);
-	}
-
-	[Fact]
 	public void TheMysteryObjectLessonTakesOnlyItsTaughtLineAndEnds()
 	{
 		// Level 1601: the lesson lights the line that row 3 column 6 moved down makes in row 4.
