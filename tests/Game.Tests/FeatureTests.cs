@@ -313,21 +313,25 @@ public class FeatureTests : IDisposable
 		Host.RunUntil(TurnOver, 20f);
 	}
 
-	/// <summary>A swap of two plain candies that makes a line of three or more the filter accepts.</summary>
-	internal static int[] FindSwap(System.Func<List<BlockManager>, bool> filter)
+	/// <summary>
+	/// A swap of two plain candies that makes a line of three or more the filter accepts. With
+	/// bags, a candy bag is swapped as a candy of its colour, and the filter sees the line's
+	/// candies at the cells they are swapped from.
+	/// </summary>
+	internal static int[] FindSwap(System.Func<List<BlockManager>, bool> filter, bool bags = false)
 	{
 		List<List<BlockManager>> board = GamePlay.instance._BlockList;
 		foreach (BlockManager a in board.SelectMany(r => r).Reverse())
 		{
 			foreach (BlockManager b in new[] { a._RightAdjacentBlock, a._DownAdjacentBlock })
 			{
-				if (!Plain(a) || !Plain(b) || Colour(a) == Colour(b))
+				if (!Plain(a, bags) || !Plain(b, bags) || Colour(a, null, bags) == Colour(b, null, bags))
 					continue;
-				Dictionary<BlockManager, int> swapped = new Dictionary<BlockManager, int> { { a, Colour(b) }, { b, Colour(a) } };
+				Dictionary<BlockManager, int> swapped = new Dictionary<BlockManager, int> { { a, Colour(b, null, bags) }, { b, Colour(a, null, bags) } };
 				foreach (BlockManager end in new[] { a, b })
 				{
-					List<BlockManager> line = LineThrough(end, swapped);
-					if (line.Count >= 3 && filter(line))
+					List<BlockManager> line = LineThrough(end, swapped, bags);
+					if (line.Count >= 3 && filter(bags ? line.Select(c => c == a ? b : c == b ? a : c).ToList() : line))
 						return new[] { a._RowID, a._ColumnID, b._RowID - a._RowID, b._ColumnID - a._ColumnID };
 				}
 			}
@@ -335,27 +339,27 @@ public class FeatureTests : IDisposable
 		return null;
 	}
 
-	static bool Plain(BlockManager b)
+	static bool Plain(BlockManager b, bool bags = false)
 	{
-		return b != null && b.IsCandyBlock && b._Candy != null && b._Candy.tag == "0";
+		return b != null && b.IsCandyBlock && b._Candy != null && (b._Candy.tag == "0" || (bags && b._Candy.tag == "45"));
 	}
 
-	internal static int Colour(BlockManager b, Dictionary<BlockManager, int> swapped = null)
+	internal static int Colour(BlockManager b, Dictionary<BlockManager, int> swapped = null, bool bags = false)
 	{
 		int c;
 		if (swapped != null && swapped.TryGetValue(b, out c))
 			return c;
-		return Plain(b) ? GamePlay.CandyColour(b._Candy) : 0;
+		return Plain(b, bags) ? GamePlay.CandyColour(b._Candy) : 0;
 	}
 
-	static List<BlockManager> LineThrough(BlockManager end, Dictionary<BlockManager, int> swapped)
+	static List<BlockManager> LineThrough(BlockManager end, Dictionary<BlockManager, int> swapped, bool bags)
 	{
-		int k = Colour(end, swapped);
+		int k = Colour(end, swapped, bags);
 		List<BlockManager> h = new List<BlockManager> { end }, v = new List<BlockManager> { end };
-		for (BlockManager n = end._LeftAdjacentBlock; n != null && Colour(n, swapped) == k; n = n._LeftAdjacentBlock) h.Add(n);
-		for (BlockManager n = end._RightAdjacentBlock; n != null && Colour(n, swapped) == k; n = n._RightAdjacentBlock) h.Add(n);
-		for (BlockManager n = end._UpAdjacentBlock; n != null && Colour(n, swapped) == k; n = n._UpAdjacentBlock) v.Add(n);
-		for (BlockManager n = end._DownAdjacentBlock; n != null && Colour(n, swapped) == k; n = n._DownAdjacentBlock) v.Add(n);
+		for (BlockManager n = end._LeftAdjacentBlock; n != null && Colour(n, swapped, bags) == k; n = n._LeftAdjacentBlock) h.Add(n);
+		for (BlockManager n = end._RightAdjacentBlock; n != null && Colour(n, swapped, bags) == k; n = n._RightAdjacentBlock) h.Add(n);
+		for (BlockManager n = end._UpAdjacentBlock; n != null && Colour(n, swapped, bags) == k; n = n._UpAdjacentBlock) v.Add(n);
+		for (BlockManager n = end._DownAdjacentBlock; n != null && Colour(n, swapped, bags) == k; n = n._DownAdjacentBlock) v.Add(n);
 		return h.Count >= v.Count ? h : v;
 	}
 }

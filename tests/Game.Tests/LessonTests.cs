@@ -304,13 +304,13 @@ public class LessonTests
 	}
 
 	/// <summary>The lesson's object at a path under the play screen, or null when it is not there (or hidden).</summary>
-	static GameObject Help(string path)
+	internal static GameObject Help(string path)
 	{
 		return GameObject.Find("GamePlay/" + path);
 	}
 
 	/// <summary>Taps the screen where the object is, as the board camera sees it.</summary>
-	static void TapOn(GameObject target)
+	internal static void TapOn(GameObject target)
 	{
 		Vector3 at = GameProcess.instance.boardCam.WorldToScreenPoint(target.transform.position);
 		Input.HostTap(new Vector2(at.x, at.y));

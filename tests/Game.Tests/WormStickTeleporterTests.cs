@@ -17,7 +17,7 @@ public class WormStickTeleporterTests : IDisposable
 		// Level 241: a worm down column 0 rows 4 to 6 under two layers, one along row 8 under one; two freed worms beat the mole.
 		FeatureTests.StartLevel(241);
 		GamePlay gp = GamePlay.instance;
-		Host.RunUntil(() => Help("HelpWorm/HelpBox1(Clone)") != null && InputController.canInput, 5f);
+		Host.RunUntil(() => LessonTests.Help("HelpWorm/HelpBox1(Clone)") != null && InputController.canInput, 5f);
 		List<BlockManager> worm = gp._BlockList.Skip(4).Take(3).Select(r => r[0]).ToList();
 		Assert.Equal(2, gp.wormsBlocksList.Count);
 		Assert.Equal("big_worm_glass_2", worm[1]._BlockInnerSprite.CurrentSprite.name);
@@ -25,24 +25,24 @@ public class WormStickTeleporterTests : IDisposable
 
 		FeatureTests.Swipe(new[] { 2, 7, 0, -1 });
 		Assert.Equal(2, gp.helpWormStage);
-		Host.RunUntil(() => Help("HelpWorm/HelpBox1(Clone)") != null && InputController.canInput, 5f);
+		Host.RunUntil(() => LessonTests.Help("HelpWorm/HelpBox1(Clone)") != null && InputController.canInput, 5f);
 		// The taught line down the worm breaks its glass: its wrapper is left.
 		FeatureTests.Swipe(new[] { 5, 0, 0, 1 });
 		Assert.All(worm, b => Assert.Equal(43, b._BlockType));
 		Assert.Equal("big_worm_wraper_2", worm[1]._BlockInnerSprite.CurrentSprite.name);
 		Assert.Equal(2, gp.totalBoss);
-		Host.RunUntil(() => Help("HelpWorm/HelpBox1(Clone)") != null && InputController.canInput, 5f);
+		Host.RunUntil(() => LessonTests.Help("HelpWorm/HelpBox1(Clone)") != null && InputController.canInput, 5f);
 		// The second breaks its wrapper: the worm is freed and hits the mole; the worm card shows.
 		FeatureTests.Swipe(new[] { 6, 0, 1, 0 });
 		Assert.Single(gp.wormsBlocksList);
 		Assert.Equal(1, gp.totalBoss);
 		Assert.True(head == null);
-		Host.RunUntil(() => Help("HelpWorm/HelpBox2(Clone)/btnPurple(Clone)") != null && InputController.canInput, 10f);
-		Assert.True(Help("HelpWorm/HelpBox2(Clone)/worm").activeSelf);
-		Assert.Equal("Worm", Help("HelpWorm/HelpBox2(Clone)/title/title_text").GetComponent<UnityEngine.UI.Text>().text);
-		TapOn(Help("HelpWorm/HelpBox2(Clone)/btnPurple(Clone)"));
+		Host.RunUntil(() => LessonTests.Help("HelpWorm/HelpBox2(Clone)/btnPurple(Clone)") != null && InputController.canInput, 10f);
+		Assert.True(LessonTests.Help("HelpWorm/HelpBox2(Clone)/worm").activeSelf);
+		Assert.Equal("Worm", LessonTests.Help("HelpWorm/HelpBox2(Clone)/title/title_text").GetComponent<UnityEngine.UI.Text>().text);
+		LessonTests.TapOn(LessonTests.Help("HelpWorm/HelpBox2(Clone)/btnPurple(Clone)"));
 		Host.RunUntil(() => gp.GetComponents<HelpWorm>().Length == 0 && InputController.canInput, 5f);
-		Assert.Null(Help("HelpWorm"));
+		Assert.Null(LessonTests.Help("HelpWorm"));
 
 		// A line along the other worm frees it too: the mole is beaten.
 		FeatureTests.Swipe(new[] { 7, 8, 1, 0 });
@@ -57,7 +57,7 @@ public class WormStickTeleporterTests : IDisposable
 		// Level 681: a two-layer stick between row 4 column 4 and row 5 column 4; the order is 20 red candies.
 		FeatureTests.StartLevel(681);
 		GamePlay gp = GamePlay.instance;
-		Host.RunUntil(() => Help("HelpStick/BgBoxMask(Clone)") != null && InputController.canInput, 5f);
+		Host.RunUntil(() => LessonTests.Help("HelpStick/BgBoxMask(Clone)") != null && InputController.canInput, 5f);
 		StickManager stick = gp.groupOfStick[0], fixedStick = gp.groupOfStick[1];
 		Assert.Same(gp._BlockList[5][4], stick._SecondBlock);
 		Assert.Equal("stickBreakable2", stick._Stick.GetComponent<tk2dSprite>().CurrentSprite.name);
@@ -66,10 +66,10 @@ public class WormStickTeleporterTests : IDisposable
 		FeatureTests.Swipe(new[] { 3, 5, 0, -1 });
 		Assert.Equal(1, stick._BreakCount);
 		Assert.Equal("stickBreakable1", stick._Stick.GetComponent<tk2dSprite>().CurrentSprite.name);
-		Host.RunUntil(() => Help("HelpStick/BgBoxMask(Clone)") != null && InputController.canInput, 5f);
+		Host.RunUntil(() => LessonTests.Help("HelpStick/BgBoxMask(Clone)") != null && InputController.canInput, 5f);
 		FeatureTests.Swipe(new[] { 4, 4, 0, 1 });
 		Host.RunUntil(() => gp.GetComponents<HelpStick>().Length == 0 && InputController.canInput, 5f);
-		Assert.Null(Help("HelpStick"));
+		Assert.Null(LessonTests.Help("HelpStick"));
 
 		// The candy above the stick, moved down across it, would make a line of its colour: the swap is refused.
 		GameObject above = gp._BlockList[4][4]._Candy;
@@ -102,7 +102,7 @@ public class WormStickTeleporterTests : IDisposable
 		// Level 741: a teleporter from row 8 column 3 to row 0 column 6; the order is 10 green candies.
 		FeatureTests.StartLevel(741);
 		GamePlay gp = GamePlay.instance;
-		Host.RunUntil(() => Help("HelpTeleporter/BgBoxMask(Clone)") != null && InputController.canInput, 5f);
+		Host.RunUntil(() => LessonTests.Help("HelpTeleporter/BgBoxMask(Clone)") != null && InputController.canInput, 5f);
 		Assert.Equal(new[] { 6 }, gp.teleportColumns);
 		List<GameObject> exitColumn = gp._BlockList.Select(r => r[6]._Candy).ToList();
 
@@ -110,7 +110,7 @@ public class WormStickTeleporterTests : IDisposable
 		FeatureTests.Swipe(new[] { 7, 2, 0, 1 });
 		Assert.Equal(exitColumn, gp._BlockList.Select(r => r[6]._Candy));
 		Assert.All(gp._BlockList, r => Assert.NotNull(r[3]._Candy));
-		Host.RunUntil(() => Help("HelpTeleporter/BgBoxMask(Clone)") != null && InputController.canInput, 5f);
+		Host.RunUntil(() => LessonTests.Help("HelpTeleporter/BgBoxMask(Clone)") != null && InputController.canInput, 5f);
 
 		// A line down the exit's column: the candies above it fall, and the entrance's lowest three come through the teleporter.
 		List<GameObject> entrance = gp._BlockList.Skip(6).Select(r => r[3]._Candy).ToList();
@@ -119,7 +119,7 @@ public class WormStickTeleporterTests : IDisposable
 		Assert.Equal(above, gp._BlockList.Skip(3).Take(2).Select(r => r[6]._Candy));
 		Assert.Equal(entrance, gp._BlockList.Take(3).Select(r => r[6]._Candy));
 		Host.RunUntil(() => gp.GetComponents<HelpTeleporter>().Length == 0 && InputController.canInput, 5f);
-		Assert.Null(Help("HelpTeleporter"));
+		Assert.Null(LessonTests.Help("HelpTeleporter"));
 
 		// Green lines fill the order.
 		for (int i = 0; i < 20 && !gp.gameComplete; i++)
@@ -130,18 +130,5 @@ public class WormStickTeleporterTests : IDisposable
 	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable("GAME_S3_FOLDER", null);
-	}
-
-	static GameObject Help(string path)
-	{
-		return GameObject.Find("GamePlay/" + path);
-	}
-
-	/// <summary>Taps the screen where the object is, as the board camera sees it.</summary>
-	static void TapOn(GameObject target)
-	{
-		Vector3 at = GameProcess.instance.boardCam.WorldToScreenPoint(target.transform.position);
-		Input.HostTap(new Vector2(at.x, at.y));
-		Player.Step(0.1f);
 	}
 }

@@ -30,8 +30,8 @@ public class YetiCollectibleJarTests : IDisposable
 		Assert.Equal("1", pretzels.text);
 
 		// Its card over the jar, then the candy above the jar to swipe, which ends the lesson.
-		Host.RunUntil(() => Help("HelpPretzelJar/HelpBox1(Clone)/btnPurple(Clone)") != null && InputController.canInput, 10f);
-		TapOn(Help("HelpPretzelJar/HelpBox1(Clone)/btnPurple(Clone)"));
+		Host.RunUntil(() => LessonTests.Help("HelpPretzelJar/HelpBox1(Clone)/btnPurple(Clone)") != null && InputController.canInput, 10f);
+		LessonTests.TapOn(LessonTests.Help("HelpPretzelJar/HelpBox1(Clone)/btnPurple(Clone)"));
 		Assert.Equal(4, gp.helpPretzelJarStage);
 		Host.RunUntil(() => InputController.canInput, 5f);
 		FeatureTests.Swipe(new[] { 2, 4, 0, 1 });
@@ -74,8 +74,8 @@ public class YetiCollectibleJarTests : IDisposable
 		BlockManager hopped = gp.GetBlockFromCandy(yetis[1]);
 		Assert.Contains(hopped, gp._BlockList[1][7]._AdjacentBlocks);
 		Assert.All(gp.getAdjecentBlockList(hopped, true).Where(b => b != gp._BlockList[1][7]), b => Assert.Equal(21, b._BlockType));
-		Host.RunUntil(() => Help("HelpSmallYeti/HelpBox1(Clone)/btnPurple(Clone)") != null && InputController.canInput, 10f);
-		TapOn(Help("HelpSmallYeti/HelpBox1(Clone)/btnPurple(Clone)"));
+		Host.RunUntil(() => LessonTests.Help("HelpSmallYeti/HelpBox1(Clone)/btnPurple(Clone)") != null && InputController.canInput, 10f);
+		LessonTests.TapOn(LessonTests.Help("HelpSmallYeti/HelpBox1(Clone)/btnPurple(Clone)"));
 		Host.RunUntil(() => gp.GetComponents<HelpSmallYeti>().Length == 0 && InputController.canInput, 5f);
 
 		for (int i = 0; i < 30 && !gp.gameComplete && !gp.gameOver; i++)
@@ -126,22 +126,8 @@ public class YetiCollectibleJarTests : IDisposable
 		Assert.True(gp.gameComplete);
 	}
 
-	// ---- the lessons ----
-
 	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable("GAME_S3_FOLDER", null);
-	}
-
-	static GameObject Help(string path)
-	{
-		return GameObject.Find("GamePlay/" + path);
-	}
-
-	static void TapOn(GameObject target)
-	{
-		Vector3 at = GameProcess.instance.boardCam.WorldToScreenPoint(target.transform.position);
-		Input.HostTap(new Vector2(at.x, at.y));
-		Player.Step(0.1f);
 	}
 }
