@@ -103,6 +103,23 @@ public partial class LevelReader : MonoBehaviour
 		return (e != null && int.TryParse (e.Value.Trim (), out v)) ? v : fallback;
 	}
 
+	/// <summary>The board's cell at this index, numbered row by row as the candyN lists.</summary>
+	static BlockManager GetBlockAtCell (int cell)
+	{
+		GamePlay gp = GamePlay.instance;
+		return gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount];
+	}
+
+	/// <summary>A text of the board (a copy of TextContainer1) named name under parent, showing text.</summary>
+	static GameObject PutText (Transform parent, string name, string text)
+	{
+		GameObject container = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
+		container.name = name;
+		container.transform.SetParent (parent, false);
+		container.GetComponent<TextMesh> ().text = text;
+		return container;
+	}
+
 	void ReadLevel (XElement root)
 	{
 		GamePlay gp = GamePlay.instance;
@@ -355,13 +372,10 @@ public partial class LevelReader : MonoBehaviour
 				int cellIndex = bm._RowID * gp.TotalColumnCount + bm._ColumnID;
 				if (bm._Candy != null && bombs.Contains (cellIndex)) {
 					bm._Candy.tag = "5";
-					GameObject counter = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
-					counter.name = "bombCounter";
-					counter.transform.SetParent (bm._Candy.transform, false);
+					GameObject counter = PutText (bm._Candy.transform, "bombCounter", gp.bombMoves.ToString ());
 					// The clear code takes the bomb's counter off as the candy's first child.
 					counter.transform.SetAsFirstSibling ();
 					counter.transform.localPosition = new Vector3 (0f, 0f, -0.1f);
-					counter.GetComponent<TextMesh> ().text = gp.bombMoves.ToString ();
 					gp.allBombCounter.Add (counter);
 				} else if (bm._Candy != null && packs.Contains (cellIndex)) {
 					gp.GeneratePartypackObj (bm._Candy, false, gp.partypackCount);
@@ -399,25 +413,22 @@ public partial class LevelReader : MonoBehaviour
 		ReadSlides (root.Element ("SwipeCols"), gp.swipeColId, gp.swipeColInterval, gp.swipeColDirection, "lightingCol");
 		// Colour blasts (the mixers) keep their cell's colour and take ColorBlastCount candies of it.
 		foreach (int cell in IntList (root.Element ("ColorBlasts")))
-			gp.GenerateColorBlastCandy (gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount]._Candy, 0, false, IntValue (root, "ColorBlastCount", 6), false);
+			gp.GenerateColorBlastCandy (GetBlockAtCell (cell)._Candy, 0, false, IntValue (root, "ColorBlastCount", 6), false);
 		// Trays (cell type 48, no candy) wait to be filled, each one for the flower objective.
 		foreach (BlockManager bm in gp._BlockList.SelectMany (row => row).Where (bm => bm._BlockType == (int)BlockType.FLOWER)) {
 			bm._BlockOuterSprite.gameObject.SetActive (true);
 			bm._BlockOuterSprite.SetSprite ("tray");
-			GameObject count = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
-			count.name = "hide";
-			count.transform.SetParent (bm._Block, false);
-			count.GetComponent<TextMesh> ().text = "12";
+			PutText (bm._Block, "hide", "12");
 			gp.totalFlower++;
 			gp.flowerContainer.Add (bm._Block.gameObject);
 		}
 		// Candies that carry ExtraMove moves (tag 7, "+1"): a line through one adds them to the moves.
 		gp.extraMove = IntValue (root, "ExtraMove", gp.extraMove);
 		foreach (int cell in IntList (root.Element ("PlusMoves")))
-			gp.StartCoroutine (gp.AddPowerEffectToCandy (gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount], 11, false, false, false, false, 0, "R", false, false, true));
+			gp.StartCoroutine (gp.AddPowerEffectToCandy (GetBlockAtCell (cell), 11, false, false, false, false, 0, "R", false, false, true));
 		// Cookies (tag 24) keep their cell's colour: a line through one makes it a cookie doll.
 		foreach (int cell in IntList (root.Element ("Cookies"))) {
-			GameObject cookie = gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount]._Candy;
+			GameObject cookie = GetBlockAtCell (cell)._Candy;
 			cookie.tag = "24";
 			cookie.GetComponent<tk2dSprite> ().SetSprite ("cookie_" + cookie.name.Substring (6, 1));
 		}
@@ -462,11 +473,7 @@ public partial class LevelReader : MonoBehaviour
 		candy.tag = "34";
 		candy.name = "Candy_0";
 		candy.GetComponent<tk2dSprite> ().SetSprite ("IceCreamFiller");
-		GameObject text = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
-		text.name = "interval";
-		text.transform.SetParent (candy.transform, false);
-		text.GetComponent<TextMesh> ().text = interval.ToString ();
-		text.GetComponent<Renderer> ().enabled = false;
+		PutText (candy.transform, "interval", interval.ToString ()).GetComponent<Renderer> ().enabled = false;
 		GameObject machine = new GameObject ("IceCreamFillerMachine");
 		machine.transform.SetParent (candy.transform, false);
 		GameObject light = new GameObject ("orange-light");
@@ -605,7 +612,7 @@ public partial class LevelReader : MonoBehaviour
 			List<int> cells = IntList (worm);
 			List<BlockManager> group = new List<BlockManager> ();
 			for (int i = 0; i < cells.Count; i++) {
-				BlockManager bm = gp._BlockList [cells [i] / gp.TotalColumnCount] [cells [i] % gp.TotalColumnCount];
+				BlockManager bm = GetBlockAtCell (cells [i]);
 				int part = i == 0 ? 1 : (i == cells.Count - 1 ? 3 : 2);
 				GameObject body = new GameObject ("worms");
 				body.transform.SetParent (bm._Block, false);
@@ -633,8 +640,8 @@ public partial class LevelReader : MonoBehaviour
 		List<int> layers = IntList (root.Element ("StickLayers"));
 		for (int i = 0; i + 1 < cells.Count; i += 2) {
 			StickManager stick = new StickManager ();
-			stick._FirstBlock = gp._BlockList [cells [i] / gp.TotalColumnCount] [cells [i] % gp.TotalColumnCount];
-			stick._SecondBlock = gp._BlockList [cells [i + 1] / gp.TotalColumnCount] [cells [i + 1] % gp.TotalColumnCount];
+			stick._FirstBlock = GetBlockAtCell (cells [i]);
+			stick._SecondBlock = GetBlockAtCell (cells [i + 1]);
 			stick._BreakCount = i / 2 < layers.Count ? layers [i / 2] : 0;
 			stick._Breakable = stick._BreakCount > 0;
 			stick._Stick = new GameObject ("stick");
@@ -659,8 +666,8 @@ public partial class LevelReader : MonoBehaviour
 		List<int> cells = IntList (root.Element ("Teleporters"));
 		teleportObjectsPair.Clear ();
 		for (int i = 0; i + 1 < cells.Count; i += 2) {
-			BlockManager entrance = gp._BlockList [cells [i] / gp.TotalColumnCount] [cells [i] % gp.TotalColumnCount];
-			BlockManager exit = gp._BlockList [cells [i + 1] / gp.TotalColumnCount] [cells [i + 1] % gp.TotalColumnCount];
+			BlockManager entrance = GetBlockAtCell (cells [i]);
+			BlockManager exit = GetBlockAtCell (cells [i + 1]);
 			foreach (BlockManager end in new[] { entrance, exit }) {
 				GameObject gate = new GameObject (end == entrance ? "teleporterIn" : "teleporterOut");
 				gate.transform.SetParent (end._Block, false);
@@ -689,7 +696,7 @@ public partial class LevelReader : MonoBehaviour
 	{
 		GamePlay gp = GamePlay.instance;
 		foreach (XElement area in root.Elements ("PositiveArea"))
-			gp.positiveAreas.Add (IntList (area).Select (cell => gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount]).ToList ());
+			gp.positiveAreas.Add (IntList (area).Select (GetBlockAtCell).ToList ());
 		gp.posAreaPowersList = IntList (root.Element ("PositiveAreaPowers"));
 		gp.posAreaPowersProb = IntList (root.Element ("PositiveAreaProb"));
 		List<int> locks = IntList (root.Element ("Locks"));
@@ -714,11 +721,7 @@ public partial class LevelReader : MonoBehaviour
 		GameObject padlock = new GameObject ("main");
 		padlock.transform.SetParent (candy.transform, false);
 		padlock.AddComponent<tk2dSprite> ().SetSprite ("lock");
-		GameObject count = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
-		count.name = "hide";
-		count.transform.SetParent (candy.transform, false);
-		count.GetComponent<TextMesh> ().text = keys.ToString ();
-		count.GetComponent<Renderer> ().enabled = false;
+		PutText (candy.transform, "hide", keys.ToString ()).GetComponent<Renderer> ().enabled = false;
 		GamePlay.instance.LockContainer.Add (candy);
 	}
 
@@ -767,11 +770,7 @@ public partial class LevelReader : MonoBehaviour
 		jar.transform.SetParent (candy.transform, false);
 		GameObject part = new GameObject ("jar-1");
 		part.transform.SetParent (jar.transform, false);
-		GameObject main = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
-		main.name = "main";
-		main.transform.SetParent (part.transform, false);
-		main.transform.localPosition = new Vector3 (0f, 0f, -0.1f);
-		main.GetComponent<TextMesh> ().text = pretzels.ToString ();
+		PutText (part.transform, "main", pretzels.ToString ()).transform.localPosition = new Vector3 (0f, 0f, -0.1f);
 		GamePlay.instance.jarContainer.Add (candy);
 	}
 
@@ -786,11 +785,7 @@ public partial class LevelReader : MonoBehaviour
 		GameObject body = new GameObject ("Small_Yeti");
 		body.transform.SetParent (yeti.transform, false);
 		body.AddComponent<SmallYetiAnimationController> ();
-		GameObject text = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/TextContainer1"));
-		text.name = "health";
-		text.transform.SetParent (body.transform, false);
-		text.transform.localPosition = new Vector3 (0.25f, -0.25f, -0.1f);
-		text.GetComponent<TextMesh> ().text = health.ToString ();
+		PutText (body.transform, "health", health.ToString ()).transform.localPosition = new Vector3 (0.25f, -0.25f, -0.1f);
 		GameObject trail = new GameObject ("small_yeti_trail");
 		trail.transform.SetParent (yeti.transform, false);
 		trail.SetActive (false);
