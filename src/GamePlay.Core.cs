@@ -666,8 +666,9 @@ public partial class GamePlay : MonoBehaviour
 	/// Uses the chosen power on a cell, as startTapToGeneratePowerAnim marked the candies it takes:
 	/// 1 makes the candy a striped one, 6 a plus power, 3 swaps it with the first cell tapped, 4
 	/// fills the tray (it counts for the flower objective and the cell takes candies again), 11
-	/// makes the cookie a cookie doll; any other takes the candy off. The power leaves the player's stock and its count on the panel
-	/// goes down; the board refills and matches without taking a move.
+	/// makes the cookie a cookie doll; any other takes the candy off. The power leaves the
+	/// player's stock and its count on the panel goes down; the board refills and matches without
+	/// taking a move.
 	/// </summary>
 	IEnumerator UseChosenPower (BlockManager cell)
 	{

@@ -187,9 +187,7 @@ public class ThemeTests : IDisposable
 			Host.WinLevel();
 			Assert.Equal(2, UserProfile.CurrentLevel);
 			Assert.Equal(26, GamePlayUI.instance.totalMoves);
-			Host.RunUntil(() => InputController.canInput, 10f);
-			Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
-			Host.RunUntil(() => Host.TopName == "LevelGiftEventWinnerTheme" && InputController.canInput, 15f);
+			Next("LevelGiftEventWinnerTheme");
 			Assert.Equal(hammer + 1, UserProfile.instance.GetPowerCount((int)Powers.Hammer));
 			Assert.Equal("1 hr", GameObject.Find("LevelGiftEventWinnerTheme/MainContent/Rewards/InfiniteLife/Image/Text").GetComponent<Text>().text);
 			Host.Tap("LevelGiftEventWinnerTheme/MainContent/btn-close");
@@ -199,9 +197,7 @@ public class ThemeTests : IDisposable
 			int sugar = UserProfile.instance.GetPowerCount(2);
 			Host.WinLevel();
 			Assert.Equal(3, UserProfile.CurrentLevel);
-			Host.RunUntil(() => InputController.canInput, 10f);
-			Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
-			Host.RunUntil(() => Host.TopName == "EpisodeCompleteReward" && InputController.canInput, 15f);
+			Next("EpisodeCompleteReward");
 			Host.RunUntil(() => GameObject.Find("EpisodeCompleteReward/MegaBonus-Content/MainContent/Container-Reward-Theme") != null, 5f);
 			Assert.Equal(sugar + 3, UserProfile.instance.GetPowerCount(2));
 			Host.RunUntil(() => GameObject.Find("EpisodeCompleteReward/MegaBonus-Content/MainContent/btn-close") != null, 5f);
@@ -213,11 +209,11 @@ public class ThemeTests : IDisposable
 		}
 	}
 
-	/// <summary>From a won level's result, Next goes back to the map.</summary>
-	static void Next()
+	/// <summary>From a won level's result, Next goes back to the map, or to the screen that opens over it.</summary>
+	static void Next(string screen = "EpisodeScreen")
 	{
 		Host.RunUntil(() => InputController.canInput, 10f);
 		Host.Tap("LevelComplete/LevelComplete-Content/MainContent/Bottom-Panel/btn-next");
-		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 15f);
+		Host.RunUntil(() => Host.TopName == screen && InputController.canInput, 15f);
 	}
 }
