@@ -161,7 +161,7 @@ public class FeatureTests : IDisposable
 		Host.RunUntil(() => gp._BlockList.SelectMany(r => r).Any(b => b._Candy != null && b._Candy.tag == "8"), 5f);
 
 		for (int i = 0; i < 5 && !gp.gameComplete; i++)
-			Swipe(FindSwap(line => Colour(line[0]) == 1));
+			Swipe(FindSwap(line => Colour(line[1]) == 1));
 		Assert.Equal(0, gp.totalBoss);
 		Assert.False(gp.objectives[8]);
 		Assert.True(gp.gameComplete);
@@ -196,11 +196,11 @@ public class FeatureTests : IDisposable
 		StartLevel(501);
 		GamePlay gp = GamePlay.instance;
 
-		Swipe(FindSwap(line => Colour(line[0]) != 2));
+		Swipe(FindSwap(line => Colour(line[1]) != 2));
 		Host.RunUntil(() => gp._BlockList.SelectMany(r => r).Any(b => b._Candy != null && b._Candy.tag == "8"), 5f);
 
 		for (int i = 0; i < 15 && !gp.gameComplete && !gp.gameOver; i++)
-			Swipe(FindSwap(line => Colour(line[0]) == 2) ?? FindSwap(line => true));
+			Swipe(FindSwap(line => Colour(line[1]) == 2) ?? FindSwap(line => true));
 		Assert.Equal(0, gp.totalBoss);
 		Assert.False(gp.objectives[10]);
 		Assert.True(gp.gameComplete);

@@ -92,7 +92,7 @@ public class WormStickTeleporterTests : IDisposable
 		Assert.True(stick._Stick == null);
 		// Red lines fill the order.
 		for (int i = 0; i < 20 && !gp.gameComplete; i++)
-			FeatureTests.Swipe(FeatureTests.FindSwap(line => FeatureTests.Colour(line[0]) == 1) ?? FeatureTests.FindSwap(line => true));
+			FeatureTests.Swipe(FeatureTests.FindSwap(line => FeatureTests.Colour(line[1]) == 1) ?? FeatureTests.FindSwap(line => true));
 		Assert.True(gp.gameComplete);
 	}
 
@@ -123,7 +123,7 @@ public class WormStickTeleporterTests : IDisposable
 
 		// Green lines fill the order.
 		for (int i = 0; i < 20 && !gp.gameComplete; i++)
-			FeatureTests.Swipe(FeatureTests.FindSwap(line => FeatureTests.Colour(line[0]) == 3) ?? FeatureTests.FindSwap(line => true));
+			FeatureTests.Swipe(FeatureTests.FindSwap(line => FeatureTests.Colour(line[1]) == 3) ?? FeatureTests.FindSwap(line => true));
 		Assert.True(gp.gameComplete);
 	}
 
