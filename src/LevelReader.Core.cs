@@ -459,9 +459,8 @@ public partial class LevelReader : MonoBehaviour
 		List<int> add = IntList (e.Element ("AddMove"));
 		addMoves.AddRange (ids.Select ((id, i) => i < add.Count ? add [i] : 0));
 		addCounters.AddRange (addMoves);
-		GamePlay gp = GamePlay.instance;
 		foreach (int cell in IntList (e.Element ("Cells")))
-			gp.GenerateMovingObj (gp._BlockList [cell / gp.TotalColumnCount] [cell % gp.TotalColumnCount]._Candy, (ids.Count > 0 ? ids [0] : 0) + 1, false, fromBottom);
+			GamePlay.instance.GenerateMovingObj (GetBlockAtCell (cell)._Candy, (ids.Count > 0 ? ids [0] : 0) + 1, false, fromBottom);
 	}
 
 	/// <summary>A covered cell holds a candy under its cover, as a candy cell does.</summary>
