@@ -13,7 +13,38 @@ public class TournamentManager : Singleton<TournamentManager>
     public List<TournamentTypes> CurrentActiveTournaments = new List<TournamentTypes>();
     public string RunningTournamentName = string.Empty;
     public bool IsTournamentLevelRunning = false;
-    public List<int> HardLevels = new List<int>();
+
+    /// <summary>
+    /// Play positions (1-based) of the running level tournament whose level is Hard in its slot's
+    /// data. A position plays the level RandomlevelDetails maps it to, else the level of its own
+    /// number; a level the slot data leaves out is Medium, as in GetNewLevelSlotId.
+    /// </summary>
+    public List<int> HardLevels
+    {
+        get
+        {
+            List<int> hardLevels = new List<int>();
+            LevelTournament details = LevelTournamentManager.Instance.CurrentTournamentDetails;
+            if (details == null || string.IsNullOrEmpty(details.levelSlot))
+                return hardLevels;
+            if (TournamentLevelSlotDetails == null)
+                TournamentLevelSlotDetails = Resources.Load<TournamentLevelsManager>("DataFiles/TournamentLevelsManager");
+            //levelSlot is seqId+"_"+slotId
+            string[] ids = details.levelSlot.Split('_');
+            TournamentLevelSlots slots = TournamentLevelSlotDetails.lstAllSlots.Find(o => o.seqId == ids[0].TryParseInt());
+            LevelSlotsDetails slot = slots == null ? null : slots.lstSlotDetails.Find(o => o.slotId == ids[ids.Length - 1].TryParseInt() && o.tournamentType == details.tournamentType);
+            for (int position = 1; slot != null && position <= details.totalLevels; position++)
+            {
+                int level;
+                if (!RandomlevelDetails.TryGetValue(position, out level))
+                    level = position;
+                LevelDifficultiesData data = slot.lstLevelDifficulties.Find(o => o.Levels.Split(',').Any(s => s.TryParseInt() == level));
+                if (data != null && data.levelDifficulty == LevelDifficulty.Hard)
+                    hardLevels.Add(position);
+            }
+            return hardLevels;
+        }
+    }
 
     /// <summary>
     /// Maps play position (1-based) to level number; rebuilt by GetNewLevelSlotId on each pick that

@@ -176,6 +176,10 @@ public class EventTests
 				Assert.Equal(0, UserProfile.instance.GetPowerCount(7));
 				// The first slot in turn over the game's first levels (their moves: 20, 25, 25, 30, 20).
 				Assert.Equal(new[] { 20, 25, 25, 30, 20 }[level - 1], GamePlayUI.instance.moveCount);
+				// The slot's first level (EasyMedium) is played on the board's usual look, its Hard fifth on the hard look.
+				UnityEngine.UI.Image corner = GameObject.Find("GamePlay/Power-Panel-Bottom").GetComponent<UnityEngine.UI.Image>();
+				if (level == 1 || level == 5)
+					Host.RunUntil(() => corner.sprite != null && corner.sprite.name == (level == 5 ? "power_corner_hard" : "power_corner"), 3f);
 				GamePlay gp = GamePlay.instance;
 				gp.AddScore(gp.starScores.Max(), Vector3.zero);
 				gp.gameComplete = true;
