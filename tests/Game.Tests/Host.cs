@@ -37,6 +37,7 @@ public static class Host
 		// The game's statics start empty, as in a new process.
 		LeaderBoardManager_LC.LeaderBoardDetails.Clear();
 		LeaderBoardManager_LC.DummyLeaderBoardDetails.Clear();
+		UserProfile.isRuntimeEpisode = false;
 		Constants.showHelp = true;
 		Application.persistentDataPath = dataPath ?? NewDataFolder();
 		if (beforeScene != null)
