@@ -104,12 +104,13 @@ public class LeaderboardTests
 		Host.Tap(Content + "/" + mine.name);
 		Host.RunUntil(() => Host.TopName == "UserAvatarSelection" && InputController.canInput, 5f);
 		Host.Tap("UserAvatarSelection/MainContent/Scroll/Content/avatar_5");
-		GameObject.Find("UserAvatarSelection/MainContent/InputField-name").GetComponent<InputField>().text = "Zed";
+		GameObject.Find("UserAvatarSelection/MainContent/InputField-name").GetComponent<InputField>().text = "Zed Montgomery-Fox";
 		Host.Tap("UserAvatarSelection/MainContent/btn-save");
 		Host.RunUntil(() => Host.TopName == "LeaderBoardScreen", 5f);
 
 		LeaderBoardContainer row = mine.GetComponent<LeaderBoardContainer>();
-		Assert.Equal("Zed", row.txt_userName.text);
+		// A name is kept to its first 16 characters as it is typed.
+		Assert.Equal("Zed Montgomery-F", row.txt_userName.text);
 		Assert.Equal("avatar_5", row.img_avatar.sprite.name);
 		Assert.False(row.img_frame.transform.Find("img-edit").gameObject.activeSelf);
 		Assert.Equal(5, UserProfile.avatarId);
