@@ -514,6 +514,15 @@ namespace UnityEngine
 			if (target != null)
 				Player.CallMethod(target, method, value);
 		}
+
+		/// <summary>The call with a toggle's new state, or with its own argument where it has one.</summary>
+		public void InvokeWith(bool value)
+		{
+			if (argument != null)
+				Invoke();
+			else if (target != null)
+				Player.CallMethod(target, method, value);
+		}
 	}
 
 	internal sealed class RefComparer : IEqualityComparer<object>

@@ -38,7 +38,8 @@ public class FacebookTests
 			server.PutProfile("friend-uid", 0, 3, "fb-ann");
 			FB.SetTestUser("fb-me", "Me Player",
 				new FB.TestFriend("fb-ann", "Ann Lee", "https://pics.example/ann.png", true),
-				new FB.TestFriend("fb-bob", "Bob Ray", "https://pics.example/bob.png", false));
+				new FB.TestFriend("fb-bob", "Bob Ray", "https://pics.example/bob.png", false),
+				new FB.TestFriend("fb-cy", "Cy Doe", "https://pics.example/cy.png", false));
 			Host.RunUntil(() => InputController.canInput, 5f);
 
 			Host.Tap("MainMenu/MainMenu-Content/btn-connect");
@@ -60,7 +61,21 @@ public class FacebookTests
 			Func<List<string>> rows = () => Enumerable.Range(0, panel.childCount).Select(i => panel.GetChild(i))
 				.Where(o => o.gameObject.activeSelf).Select(o => o.name + ":" + o.Find("Text-name").GetComponent<Text>().text).ToList();
 			Host.RunUntil(() => rows().Count > 0, 5f);
-			Assert.Equal(new[] { "Friend_0:Bob Ray" }, rows());
+			Assert.Equal(new[] { "Friend_0:Bob Ray", "Friend_1:Cy Doe" }, rows());
+
+			// Both start picked. Bob's row tapped off clears select-all, which tapped on picks him again;
+			// with Cy's row tapped off, the invitation goes to Bob alone.
+			Toggle all = invite.transform.Find("MainContent/toggle-selectall").GetComponent<Toggle>();
+			foreach (Toggle toggle in new[] { panel.Find("Friend_0").GetComponent<Toggle>(), all, panel.Find("Friend_1").GetComponent<Toggle>() })
+			{
+				Host.RunUntil(() => InputController.canInput, 5f);
+				toggle.OnPointerClick(null);
+				Assert.Equal(toggle == all, all.isOn);
+			}
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("Facebook-InviteFriends/MainContent/btn-accept");
+			Host.RunUntil(() => FB.SentAppRequests.Count > 0, 5f);
+			Assert.Equal(new[] { "fb-bob" }, FB.SentAppRequests.Single().To);
 		}
 	}
 	/// <summary>Boots a returning player at the level, logs in the test user from the menu's connect button and waits for the friends; Ann (fb-ann) is at level 3 on the server.</summary>
