@@ -212,6 +212,15 @@ public class MapTests
 		Host.RunUntil(() => Host.TopName == "GamePlay", 10f);
 		Image corner = GameObject.Find("GamePlay/Power-Panel-Bottom").GetComponent<Image>();
 		Host.RunUntil(() => corner.sprite != null && corner.sprite.name == "power_corner_hard", 3f);
+
+		// Its win's result shows the hard look too.
+		GamePlay gp = GamePlay.instance;
+		gp.AddScore(System.Linq.Enumerable.Max(gp.starScores), Vector3.zero);
+		gp.gameComplete = true;
+		gp.sugerCrushComplete = true;
+		Host.CloseLeaderBoard();
+		Assert.True(GameObject.Find("LevelComplete/LevelComplete-Content/MainContent/txt-hard").activeSelf);
+		Assert.Equal("levelcomplete_bg_hard", GameObject.Find("LevelComplete/LevelComplete-Content/MainContent").GetComponent<Image>().sprite.name);
 	}
 
 	/// <summary>Wins the first episode's last level (the furthest the game ships) and goes on to the map, where its box opens.</summary>
