@@ -34,7 +34,7 @@ public class EpisodeScreenFrameMove : MonoBehaviour
             LevelObject.Find("enable").Find("star").gameObject.SetActive(!EpisodeScreenManager.instance.EpisodeData._unlockLevel);
 			yield return new WaitForSeconds(1.5f);
 			yield return EpisodeScreenManager.instance._container_episodeLevel.GetComponent<EpisodeStarAnim>().StartCoroutine ("StartStarAnimation", LevelObject.Find("enable/star"));
-			yield return StartCoroutine("SetLevelUnlockParticle", LevelObject);
+			yield return StartCoroutine(SetLevelUnlockParticle(LevelObject, true));
             if (EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode)
             {
                 EpisodeScreenManager.instance.p_currentLevelTheme.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(0, 0, -80);

@@ -25,11 +25,12 @@ namespace UnityEngine
 
 		public bool Done { get { return m_Done; } }
 
-		/// <summary>The address a URL of the code is sent to: GAME_BASE_URL with the URL's path and query; null without a base.</summary>
+		/// <summary>The address a URL of the code is sent to: GAME_BASE_URL with the URL's path and query; null without a base or a URL.</summary>
 		public static string MapUrl(string url)
 		{
 			string baseUrl = Environment.GetEnvironmentVariable("GAME_BASE_URL");
-			if (string.IsNullOrEmpty(baseUrl)) return null;
+			// An empty URL names no host, as in Unity: the request ends in an error.
+			if (string.IsNullOrEmpty(baseUrl) || string.IsNullOrEmpty(url)) return null;
 			string pathAndQuery;
 			Uri u;
 			if (Uri.TryCreate(url, UriKind.Absolute, out u) && (u.Scheme == Uri.UriSchemeHttp || u.Scheme == Uri.UriSchemeHttps))

@@ -190,24 +190,24 @@ public class LessonTests
 	[Fact]
 	public void TheStoryStepOfLevelTwentyOneShowsOverItsBoardAndItsOkStartsTheLevelsLesson()
 	{
-		// Level 21 is the first of a downloaded pack: its file is in the player's folder.
-		string data = Host.NewDataFolder();
-		System.IO.File.Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "Xmls", "Levels", "Level-5.xml"), System.IO.Path.Combine(data, "Level-21.xml"));
-		Host.OpenMap(21, () => Random.InitState(21), dataPath: data, beforeScene: () => PlayerPrefs.SetInt("TotalLevels", 40));
-		Host.Tap("EpisodeScreen/btn-play");
-		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
-		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
-		Host.RunUntil(() => Host.TopName == "StoryStep-4" && InputController.canInput, 10f);
-		GamePlay gp = GamePlay.instance;
-		Assert.True(GamePlayUI.instance.isGamePaused);
-		Assert.Equal(1, PlayerPrefs.GetInt("StoryStep4Completed", 0));
+		// Level 21 is the first of the downloaded pack.
+		WithPack((data, episodeUpdate) => {
+			Host.OpenMap(21, () => Random.InitState(21), dataPath: data, beforeScene: episodeUpdate);
+			Host.Tap("EpisodeScreen/btn-play");
+			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+			Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+			Host.RunUntil(() => Host.TopName == "StoryStep-4" && InputController.canInput, 10f);
+			GamePlay gp = GamePlay.instance;
+			Assert.True(GamePlayUI.instance.isGamePaused);
+			Assert.Equal(1, PlayerPrefs.GetInt("StoryStep4Completed", 0));
 
-		Host.Tap("StoryStep-4/MainContent/Bottom-Panel/btn-replay");
-		Host.RunUntil(() => gp.GetComponents<HelpMatchDrop>().Length == 1, 5f);
-		Assert.Equal("GamePlay", Host.TopName);
-		Assert.False(GamePlayUI.instance.isGamePaused);
-		Assert.Equal(1, gp.helpMatchDropStage);
-		Host.RunUntil(() => Help("HelpMatchDrop/HelpBox1(Clone)") != null && InputController.canInput, 5f);
+			Host.Tap("StoryStep-4/MainContent/Bottom-Panel/btn-replay");
+			Host.RunUntil(() => gp.GetComponents<HelpMatchDrop>().Length == 1, 5f);
+			Assert.Equal("GamePlay", Host.TopName);
+			Assert.False(GamePlayUI.instance.isGamePaused);
+			Assert.Equal(1, gp.helpMatchDropStage);
+			Host.RunUntil(() => Help("HelpMatchDrop/HelpBox1(Clone)") != null && InputController.canInput, 5f);
+		});
 	}
 
 	[Fact]
@@ -241,7 +241,44 @@ public class LessonTests
 	[Fact]
 	public void ThePowerLessonOfAPackLevelShowsOnItsDownloadedLevelMovesOnAsItsPowerIsUsedAndEnds()
 	{
-		// The episode-update row counts 40 levels; the map fetches the pack (levels 21-40) from the S3 folder.
+		WithPack((data, episodeUpdate) => {
+			// The player comes back at level 22, the pack's lesson of power 4, with one of it.
+			Host.OpenMap(22, () => { Random.InitState(22); UserProfile.instance.SetPowerCount(4, 1); }, dataPath: data, beforeScene: episodeUpdate);
+			// The pre-level screen reads the level's downloaded file: it opens without an error.
+			var thrown = new System.Collections.Generic.List<string>();
+			System.Action<LogType, string> watch = (type, text) => { if (type == LogType.Exception) thrown.Add(text); };
+			Debug.Logged += watch;
+			Host.Tap("EpisodeScreen/btn-play");
+			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+			Debug.Logged -= watch;
+			Assert.Empty(thrown);
+			Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+			Host.RunUntil(() => GamePlay.instance != null && GamePlay.instance.helpIceCubePowerStage == 1 && InputController.canInput, 20f);
+			GamePlay gp = GamePlay.instance;
+			Host.RunUntil(() => GameObject.Find("GamePlay/Power-Panel-Bottom/Power-4/handParent") != null, 5f);
+			Assert.Equal("The Glacier Maker fills a tray.", Help("HelpIceCubePower/HelpBox1(Clone)/HelpText").GetComponent<Text>().text);
+
+			Host.Tap("GamePlay/Power-Panel-Bottom/Power-4");
+			Assert.Equal(2, gp.helpIceCubePowerStage);
+			BlockManager cell = gp._BlockList[1][2];
+			Assert.Equal((int)BlockType.Key_Off, cell._BlockType);
+			Host.RunUntil(() => cell._Block.Find("handParent") != null, 5f);
+			TapOn(cell._Block.gameObject);
+			Host.RunUntil(() => gp.GetComponents<HelpIceCubePower>().Length == 0 && InputController.canInput, 10f);
+			Assert.Equal(0, gp.helpIceCubePowerStage);
+			Assert.Null(Help("HelpIceCubePower"));
+			Assert.Equal(0, UserProfile.instance.GetPowerCount(4));
+			Assert.True(cell.IsCandyBlock);
+		});
+	}
+
+	/// <summary>
+	/// The episode-update row counts 40 levels, and the S3 folder holds the second episode's pack
+	/// (levels 21-40): the map fetches it for a player at level 20, then the body goes on in that
+	/// player's folder, with the row to give each later start.
+	/// </summary>
+	static void WithPack(System.Action<string, System.Action> body)
+	{
 		System.Action episodeUpdate = () => Amazon.DynamoDBv2.LocalTables.Put("icecreame_paradise_episodeupdate", new System.Collections.Generic.Dictionary<string, Amazon.DynamoDBv2.Model.AttributeValue> {
 			{ "AppVersion", new Amazon.DynamoDBv2.Model.AttributeValue { S = UserProfile.GameVersion } },
 			{ "Platform", new Amazon.DynamoDBv2.Model.AttributeValue { S = "Google" } },
@@ -254,34 +291,7 @@ public class LessonTests
 				string data = Host.NewDataFolder();
 				Host.OpenMap(20, episodeUpdate, dataPath: data);
 				Host.RunRealTime(() => UserProfile.TotalLevels == 40, 10f);
-
-				// The player comes back at level 22, the pack's lesson of power 4, with one of it.
-				Host.OpenMap(22, () => { Random.InitState(22); UserProfile.instance.SetPowerCount(4, 1); }, dataPath: data, beforeScene: episodeUpdate);
-				// The pre-level screen reads the level's downloaded file: it opens without an error.
-				var thrown = new System.Collections.Generic.List<string>();
-				System.Action<LogType, string> watch = (type, text) => { if (type == LogType.Exception) thrown.Add(text); };
-				Debug.Logged += watch;
-				Host.Tap("EpisodeScreen/btn-play");
-				Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
-				Debug.Logged -= watch;
-				Assert.Empty(thrown);
-				Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
-				Host.RunUntil(() => GamePlay.instance != null && GamePlay.instance.helpIceCubePowerStage == 1 && InputController.canInput, 20f);
-				GamePlay gp = GamePlay.instance;
-				Host.RunUntil(() => GameObject.Find("GamePlay/Power-Panel-Bottom/Power-4/handParent") != null, 5f);
-				Assert.Equal("The Glacier Maker fills a tray.", Help("HelpIceCubePower/HelpBox1(Clone)/HelpText").GetComponent<Text>().text);
-
-				Host.Tap("GamePlay/Power-Panel-Bottom/Power-4");
-				Assert.Equal(2, gp.helpIceCubePowerStage);
-				BlockManager cell = gp._BlockList[1][2];
-				Assert.Equal((int)BlockType.Key_Off, cell._BlockType);
-				Host.RunUntil(() => cell._Block.Find("handParent") != null, 5f);
-				TapOn(cell._Block.gameObject);
-				Host.RunUntil(() => gp.GetComponents<HelpIceCubePower>().Length == 0 && InputController.canInput, 10f);
-				Assert.Equal(0, gp.helpIceCubePowerStage);
-				Assert.Null(Help("HelpIceCubePower"));
-				Assert.Equal(0, UserProfile.instance.GetPowerCount(4));
-				Assert.True(cell.IsCandyBlock);
+				body(data, episodeUpdate);
 			}
 		}
 		finally
