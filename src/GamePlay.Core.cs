@@ -195,7 +195,7 @@ public partial class GamePlay : MonoBehaviour
 	public List<int> candyBagToBringForceFully = new List<int>();
 	public bool bringCandybagForcefully;
 	/// <summary>The lines of its colour a candy bag takes to fill.</summary>
-	public int candyBagFill = 3;
+	public int candyBagFill = 3, jarPretzels = 3;
 
 	// Pieces that fall from the top: kind, how many, every how many moves ("3" or "3/5/8").
 	public List<int> topNo = new List<int>();
@@ -2824,11 +2824,12 @@ public partial class GamePlay : MonoBehaviour
 
 	/// <summary>
 	/// A new candy that falls in from the top becomes the piece queued in fromTopIdToFall when
-	/// it is a candy bag (topNo 71 to 77, a bag of colour 1 to 7); a forced bag is queued first.
+	/// it is a candy bag (topNo 71 to 77, a bag of colour 1 to 7; a forced bag is queued first)
+	/// or a pretzel jar (topNo 96, taking jarPretzels pretzels).
 	/// </summary>
 	GameObject PieceFromTop (GameObject candy)
 	{
-		System.Predicate<int> bagSlot = i => i >= 0 && i < topNo.Count && topNo [i] >= 71 && topNo [i] <= 77;
+		System.Predicate<int> bagSlot = i => i >= 0 && i < topNo.Count && (topNo [i] >= 71 && topNo [i] <= 77 || topNo [i] == 96);
 		fromTopIdToFall.RemoveAll (i => bagSlot (i) && topCounts [i] <= 0);
 		int at = fromTopIdToFall.FindIndex (bagSlot);
 		if (at < 0)
@@ -2836,6 +2837,10 @@ public partial class GamePlay : MonoBehaviour
 		int slot = fromTopIdToFall [at];
 		fromTopIdToFall.RemoveAt (at);
 		topCounts [slot]--;
+		if (topNo [slot] == 96) {
+			LevelReader.instance.PutJar (candy, jarPretzels);
+			return candy;
+		}
 		bringCandybagForcefully = false;
 		changeCandyColor (candy, topNo [slot] - 70, false);
 		GenerateBag (candy, false, candyBagFill);

@@ -493,7 +493,9 @@ public partial class LevelReader : MonoBehaviour
 	/// it) and ice bags (IceBags cells, filled by IceBagFill candies of their colour, collected on
 	/// the lowest cell of an IceBagExits cell's column); Top gives the pieces that fall in from
 	/// the top (No, Counts and Interval lists at the same index, as topNo, topCounts and
-	/// topInterval: kind 71 to 77 is a candy bag of colour 1 to 7).
+	/// topInterval: kind 71 to 77 is a candy bag of colour 1 to 7, kind 96 a pretzel jar; CounterId
+	/// and Counter, at the same index, give topCounterId and topCounter, how many of a kind fall at
+	/// once when matches bring them).
 	/// </summary>
 	void ReadCountersAndBags (XElement root)
 	{
@@ -526,6 +528,8 @@ public partial class LevelReader : MonoBehaviour
 			gp.topNo = IntList (top.Element ("No"));
 			gp.topCounts = IntList (top.Element ("Counts"));
 			gp.topInterval = top.Element ("Interval").Value.Split (',').Select (s => s.Trim ()).ToList ();
+			gp.topCounterId = IntList (top.Element ("CounterId"));
+			gp.topCounter = gp.topCounterId.Count > 0 ? top.Element ("Counter").Value.Split (',').Select (s => s.Trim ()).ToList () : new List<string> ();
 		}
 	}
 
@@ -747,11 +751,12 @@ public partial class LevelReader : MonoBehaviour
 		gp.isSmallYetiMode = root.Element ("smallYetiMoveCount") != null;
 		gp.smallYetiMoveCount = IntValue (root, "smallYetiMoveCount", 0);
 		gp.ingCounter = IntValue (root, "Ingredient", collectibles.Count);
+		gp.jarPretzels = IntValue (root, "JarPretzels", 3);
 		foreach (List<BlockManager> row in gp._BlockList) {
 			foreach (BlockManager bm in row) {
 				int cellIndex = bm._RowID * gp.TotalColumnCount + bm._ColumnID;
 				if (bm._Candy != null && jars.Contains (cellIndex))
-					PutJar (bm._Candy, IntValue (root, "JarPretzels", 3));
+					PutJar (bm._Candy, gp.jarPretzels);
 				else if (bm._Candy != null && yetis.Contains (cellIndex))
 					PutSmallYeti (bm._Candy, IntValue (root, "SmallYetiHealth", 1));
 				else if (bm._Candy != null && collectibles.Contains (cellIndex))
@@ -765,7 +770,7 @@ public partial class LevelReader : MonoBehaviour
 	}
 
 	/// <summary>A pretzel jar (tag 13, colourless): pretzelJar/jar-1/main counts the pretzels it still wants.</summary>
-	void PutJar (GameObject candy, int pretzels)
+	internal void PutJar (GameObject candy, int pretzels)
 	{
 		candy.tag = "13";
 		candy.name = "Candy_0";

@@ -13,7 +13,7 @@ using Xunit;
 public class YetiCollectibleJarTests : IDisposable
 {
 	[Fact]
-	public void MatchesBesideTheJarFillItWithPretzelsAndTheFullJarIsCollectedToTheWin()
+	public void MatchesBesideAJarFillItWithPretzelsTheFullJarIsCollectedAndTheNextFallsInFromTheTopToTheWin()
 	{
 		// Level 1221, as its lesson: the jar at row 3 column 4 takes two pretzels; the order is the jar.
 		FeatureTests.StartLevel(1221);
@@ -38,13 +38,18 @@ public class YetiCollectibleJarTests : IDisposable
 		Host.RunUntil(() => gp.GetComponents<HelpPretzelJar>().Length == 0, 5f);
 		Assert.Equal(0, gp.helpPretzelJarStage);
 
-		for (int i = 0; i < 10 && !gp.gameComplete; i++)
+		// The second jar (Top kind 96) falls in from the top; lines beside the jars fill and collect both.
+		HashSet<GameObject> jars = new HashSet<GameObject> { jar };
+		for (int i = 0; i < 20 && !gp.gameComplete; i++)
 		{
-			BlockManager cell = gp.GetBlockFromCandy(jar);
+			jars.UnionWith(gp.jarContainer);
+			BlockManager cell = gp.jarContainer.Count > 0 ? gp.GetBlockFromCandy(gp.jarContainer[0]) : null;
 			FeatureTests.Swipe(FeatureTests.FindSwap(line => line.Any(b => b._AdjacentBlocks.Contains(cell))) ?? FeatureTests.FindSwap(line => true));
 		}
-		Assert.Equal(1, gp.jarCounter);
-		Assert.DoesNotContain(jar, gp.jarContainer);
+		Assert.Equal(2, jars.Count);
+		Assert.Equal(2, gp.jarCounter);
+		Assert.Empty(gp.jarContainer);
+		Assert.Empty(gp.topNo);
 		Assert.True(gp.gameComplete);
 	}
 
