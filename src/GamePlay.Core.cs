@@ -2824,14 +2824,14 @@ public partial class GamePlay : MonoBehaviour
 
 	/// <summary>
 	/// A new candy that falls in from the top becomes the piece queued in fromTopIdToFall when
-	/// it is a candy bag (topNo 71 to 77, a bag of colour 1 to 7; a forced bag is queued first)
-	/// or a pretzel jar (topNo 96, taking jarPretzels pretzels).
+	/// it is a candy bag (topNo 71 to 77, a bag of colour 1 to 7; a forced bag is queued first),
+	/// a pretzel jar (96, taking jarPretzels pretzels) or a shell (63; 79 with two layers).
 	/// </summary>
 	GameObject PieceFromTop (GameObject candy)
 	{
-		System.Predicate<int> bagSlot = i => i >= 0 && i < topNo.Count && (topNo [i] >= 71 && topNo [i] <= 77 || topNo [i] == 96);
-		fromTopIdToFall.RemoveAll (i => bagSlot (i) && topCounts [i] <= 0);
-		int at = fromTopIdToFall.FindIndex (bagSlot);
+		System.Predicate<int> pieceSlot = i => i >= 0 && i < topNo.Count && (topNo [i] >= 71 && topNo [i] <= 77 || topNo [i] == 96 || topNo [i] == 63 || topNo [i] == 79);
+		fromTopIdToFall.RemoveAll (i => pieceSlot (i) && topCounts [i] <= 0);
+		int at = fromTopIdToFall.FindIndex (pieceSlot);
 		if (at < 0)
 			return candy;
 		int slot = fromTopIdToFall [at];
@@ -2839,6 +2839,10 @@ public partial class GamePlay : MonoBehaviour
 		topCounts [slot]--;
 		if (topNo [slot] == 96) {
 			LevelReader.instance.PutJar (candy, jarPretzels);
+			return candy;
+		}
+		if (topNo [slot] == 63 || topNo [slot] == 79) {
+			GenerateObjectBreak (candy, topNo [slot] == 79);
 			return candy;
 		}
 		bringCandybagForcefully = false;

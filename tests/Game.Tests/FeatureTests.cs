@@ -46,7 +46,7 @@ public class FeatureTests : IDisposable
 	[Fact]
 	public void LicoriceBesideALineBreaksLayerByLayerAndCountsToTheWin()
 	{
-		// Level 61: licorice at row 5 columns 1 and 3, two-layer licorice at column 2; the order is 3.
+		// Level 61: licorice at row 5 columns 1 and 3, two-layer licorice at column 2; the order is 5: two shells fall in from the top.
 		StartLevel(61);
 		GamePlay gp = GamePlay.instance;
 		GameObject twoLayer = gp._BlockList[5][2]._Candy;
@@ -56,12 +56,19 @@ public class FeatureTests : IDisposable
 		Swipe(new[] { 3, 2, 1, 0 });
 		Assert.Equal(2, gp.ObjectBreakCounter);
 		Assert.Equal("1", twoLayer.transform.Find("layer").GetComponent<TextMesh>().text);
-		Assert.Equal("1", gp.objBreakTxt.text);
+		Assert.Equal("3", gp.objBreakTxt.text);
 
 		BlockManager left = gp.GetBlockFromCandy(twoLayer);
 		Swipe(FindSwap(line => line.Any(b => b._AdjacentBlocks.Contains(left))));
 		Assert.Equal(3, gp.ObjectBreakCounter);
 		Assert.Null(gp.GetBlockFromCandy(twoLayer));
+
+		// The shells (Top kinds 63 and 79) fell in from the top as licorice of one and two layers.
+		List<BlockManager> shells = gp._BlockList.SelectMany(r => r).Where(b => b._Candy != null && b._Candy.tag == "8").ToList();
+		Assert.Equal(new[] { "1", "2" }, shells.Select(b => b._Candy.transform.Find("layer").GetComponent<TextMesh>().text).OrderBy(t => t));
+		for (int i = 0; i < 15 && !gp.gameComplete; i++)
+			Swipe(FindSwap(line => line.Any(b => b._AdjacentBlocks.Any(a => a._Candy != null && a._Candy.tag == "8"))) ?? FindSwap(line => true));
+		Assert.Equal(5, gp.ObjectBreakCounter);
 		Assert.True(gp.gameComplete);
 	}
 
