@@ -214,6 +214,7 @@ public class MapTests
 		Host.RunUntil(() => corner.sprite != null && corner.sprite.name == "power_corner_hard", 3f);
 
 		// Its win's result shows the hard look too.
+		Host.RunUntil(() => GameProcess.instance.introDone, 10f);
 		GamePlay gp = GamePlay.instance;
 		gp.AddScore(System.Linq.Enumerable.Max(gp.starScores), Vector3.zero);
 		gp.gameComplete = true;
