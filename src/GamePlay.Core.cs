@@ -2679,6 +2679,9 @@ public partial class GamePlay : MonoBehaviour
 		yield return new WaitForSeconds (0.5f);
 	}
 
+	// No tag, sprite, cell type, level element, order or lesson names the pieces of cases 18, 19,
+	// 37, 40 and 41, nor what checkForOpenClose, checkForFreezedObject and MoveRock look for: a hit
+	// clears such a piece as a candy, and the checks do nothing (README, "Built but not joined").
 	public IEnumerator case18 (BlockManager b, GameObject obj, int layers) { RemoveCandyFromBlock (b, true); yield break; }
 	public void case19 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); }
 	public IEnumerator case37 (BlockManager b, GameObject obj) { RemoveCandyFromBlock (b, true); yield break; }
