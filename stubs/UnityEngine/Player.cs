@@ -81,10 +81,15 @@ namespace UnityEngine
 		/// <summary>Drops the whole scene and every pending call, and starts the clock again (for tests).</summary>
 		public static void Reset()
 		{
-			foreach (GameObject g in GameObject.SceneObjects())
+			// A destroyed object's OnDisable may make another (a screen that opens the next one as it
+			// closes): those go too, until the scene is empty.
+			for (int pass = 0; pass < 10 && GameObject.SceneObjects().Count > 0; pass++)
 			{
-				if ((object)g.transform.parent == null)
-					Object.DestroyImmediate(g);
+				foreach (GameObject g in GameObject.SceneObjects())
+				{
+					if ((object)g.transform.parent == null)
+						Object.DestroyImmediate(g);
+				}
 			}
 			lock (s_next)
 				s_next.Clear();

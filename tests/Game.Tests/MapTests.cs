@@ -221,8 +221,7 @@ public class MapTests
 		gp.sugerCrushComplete = true;
 		Host.CloseLeaderBoard();
 		Assert.True(GameObject.Find("LevelComplete/LevelComplete-Content/MainContent/txt-hard").activeSelf);
-		Image background = GameObject.Find("LevelComplete/LevelComplete-Content/MainContent").GetComponent<Image>();
-		Host.RunUntil(() => background.sprite.name == "levelcomplete_bg_hard", 3f);
+		Assert.Equal("levelcomplete_bg_hard", GameObject.Find("LevelComplete/LevelComplete-Content/MainContent").GetComponent<Image>().sprite.name);
 	}
 
 	/// <summary>Wins the first episode's last level (the furthest the game ships) and goes on to the map, where its box opens.</summary>
