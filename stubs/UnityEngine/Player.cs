@@ -82,12 +82,12 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			// A destroyed object's OnDisable may make another (a screen that opens the next one as it
-			// closes): those go too, until the scene is empty.
+			// closes, under a canvas already going): those go too, until the scene is empty.
 			for (int pass = 0; pass < 10 && GameObject.SceneObjects().Count > 0; pass++)
 			{
 				foreach (GameObject g in GameObject.SceneObjects())
 				{
-					if ((object)g.transform.parent == null)
+					if (pass > 0 || (object)g.transform.parent == null)
 						Object.DestroyImmediate(g);
 				}
 			}

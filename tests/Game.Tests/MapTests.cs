@@ -220,8 +220,9 @@ public class MapTests
 		gp.gameComplete = true;
 		gp.sugerCrushComplete = true;
 		Host.CloseLeaderBoard();
-		Assert.True(GameObject.Find("LevelComplete/LevelComplete-Content/MainContent/txt-hard").activeSelf);
-		Assert.Equal("levelcomplete_bg_hard", GameObject.Find("LevelComplete/LevelComplete-Content/MainContent").GetComponent<Image>().sprite.name);
+		Transform result = StackManager.instance.PeekScreen().transform;
+		Assert.True(result.Find("LevelComplete-Content/MainContent/txt-hard").gameObject.activeSelf);
+		Assert.Equal("levelcomplete_bg_hard", result.Find("LevelComplete-Content/MainContent").GetComponent<Image>().sprite.name);
 	}
 
 	/// <summary>Wins the first episode's last level (the furthest the game ships) and goes on to the map, where its box opens.</summary>
