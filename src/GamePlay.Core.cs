@@ -458,7 +458,8 @@ public partial class GamePlay : MonoBehaviour
 				return TaughtSwipe (first, second, 4, 5, 4, 6, ref helpBossStage, 2, boss.finish1Start2);
 			if (helpBossStage == 2)
 				return TaughtSwipe (first, second, 5, 6, 6, 6, ref helpBossStage, 3, boss.finish3Start4);
-			return false;
+			// finish3Start4 gives the board back: its card waits for a move, even when the taught swipe made no line.
+			return helpBossStage == 3;
 		}
 		HelpMatchOnePlus onePlus = helpMatchonePlusStage != 0 ? GetComponent<HelpMatchOnePlus> () : null;
 		if (onePlus != null) {

@@ -133,6 +133,29 @@ public class LessonTests
 	}
 
 	[Fact]
+	public void LevelSevensBossLessonEndsOnItsCardWhenTheFirstLinesRefillTakesTheCandiesOfItsSecondLine()
+	{
+		// On this deal a refilled candy of colour 3 makes a line with the two that fell to rows 3 and 4.
+		PlayLessonLevel(7, 12);
+		GamePlay gp = GamePlay.instance;
+		Host.RunUntil(() => Help("HelpBoss/HelpBox1(Clone)") != null && InputController.canInput, 10f);
+		int moves = GamePlayUI.instance.moveCount;
+		Swipe(4, 5, 0, 1);
+		Host.RunUntil(() => Help("HelpBoss/HelpBox1(Clone)") != null && InputController.canInput, 10f);
+		Swipe(5, 6, 1, 0);
+		Assert.Equal(3, gp.helpBossStage);
+		Assert.Equal(moves - 1, GamePlayUI.instance.moveCount);
+
+		// The taught swipe made no line; the next line ends the move and shows the card, whose OK ends the lesson.
+		FeatureTests.Swipe(FeatureTests.FindSwap(line => true));
+		Assert.Equal(4, gp.helpBossStage);
+		Host.RunUntil(() => Help("HelpBoss/HelpBox2(Clone)/btnPurple(Clone)") != null && InputController.canInput, 10f);
+		TapOn(Help("HelpBoss/HelpBox2(Clone)/btnPurple(Clone)"));
+		Host.RunUntil(() => gp.GetComponents<HelpBoss>().Length == 0 && InputController.canInput, 5f);
+		Assert.Equal(0, gp.helpBossStage);
+	}
+
+	[Fact]
 	public void ThePlusOneCandyOfLevelNinesLessonIsMatchedInItsSecondLineAndAddsAMove()
 	{
 		PlayLessonLevel(9);
@@ -303,9 +326,9 @@ public class LessonTests
 	// ---- driving the game as the player ----
 
 	/// <summary>Boots a returning player whose furthest level is this one, lessons on, and plays it from the map until its lesson hands over input.</summary>
-	static void PlayLessonLevel(int level)
+	static void PlayLessonLevel(int level, int seed = 0)
 	{
-		Host.OpenMap(level, () => Random.InitState(level));
+		Host.OpenMap(level, () => Random.InitState(seed == 0 ? level : seed));
 		Host.Tap("EpisodeScreen/btn-play");
 		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
 		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
