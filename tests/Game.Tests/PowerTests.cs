@@ -150,6 +150,26 @@ public class PowerTests : System.IDisposable
 	}
 
 	[Fact]
+	public void TheOfferOfAPowerWithNoneLeftShowsItsTitleTextAndEachTiersPowerCountPriceAndSaving()
+	{
+		PlayWithPowers(4, 0);
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-4");
+		Host.RunUntil(() => Host.TopName == "PowerPurchase_Gameplay" && InputController.canInput, 3f);
+		Transform content = StackManager.instance.PeekScreen().transform.Find("Content");
+		System.Func<string, string> text = path => GameObject.Find("PowerPurchase_Gameplay/Content/" + path).GetComponent<Text>().text;
+
+		Assert.Equal("Tray Filler", text("txt-title"));
+		Assert.Equal("Fills the tray with what you need.", text("txt-description"));
+		Assert.Equal(new[] { "3", "60", "9", "140" }, new[] { "layer-1/power_count", "layer-1/btn-buy/coin_count", "layer-2/power_count", "layer-2/btn-buy/coin_count" }.Select(p => text("PowerContainer/" + p)));
+		// Only the second tier saves, and shows by how much.
+		Assert.Equal("Save 20%", text("PowerContainer/layer-2/img-offer/txt_offer"));
+		Assert.Null(GameObject.Find("PowerPurchase_Gameplay/Content/PowerContainer/layer-1/img-offer"));
+		Assert.Equal("power_4", GameObject.Find("PowerPurchase_Gameplay/Content/PowerContainer/layer-2/img-power").GetComponent<Image>().sprite.name);
+		// Each tier's parts are the layout's own, in its order: none was made on looking it up.
+		Assert.All(new[] { "layer-1", "layer-2" }, l => Assert.Equal(new[] { "img-power", "img-offer", "power_count", "btn-buy" }, content.Find("PowerContainer/" + l).Cast<Transform>().Select(t => t.name)));
+	}
+
+	[Fact]
 	public void ThePowerLessonMovesOnAsItsPowerIsUsedThenTheChosenBoosterIsPlacedAndPlayGoesOn()
 	{
 		// Level 10 teaches power 1 on the cell at row 3, column 3; booster 10 (a wrapped and a
