@@ -80,10 +80,14 @@ public class UpdateManager : MonoBehaviour
     void AddEpisodeDataIfAvailable()
     {
         int CurrentLevelData = PlayerPrefs.GetInt("LevelUpdateForVersion_" + UserProfile.instance.AppVersion, 0);
-        // Runtime packs are only looked for when the stored level count exceeds the levels already
-        // playable.
-        if (CurrentLevelData > UserProfile.TotalLevels)
+        // Runtime packs are only looked for when the stored level count reaches the levels already
+        // playable (kept from the last start, though the packs are read again at each start).
+        if (CurrentLevelData >= UserProfile.TotalLevels)
+        {
             CheckForRuntimeEpisodes();
+            // The player's level, when it is a pack's, is read from the pack, as the map reads it.
+            UserProfile.SetCurrentLevel(UserProfile.CurrentLevel);
+        }
     }
 
     void CheckForRuntimeEpisodes()

@@ -192,7 +192,10 @@ public class LessonTests
 	{
 		// Level 21 is the first of the downloaded pack.
 		WithPack((data, episodeUpdate) => {
-			Host.OpenMap(21, () => Random.InitState(21), dataPath: data, beforeScene: episodeUpdate);
+			// The second session at an offer level opens the map under the startup offer.
+			Host.OpenMap(21, () => Random.InitState(21), "StartupScreen", data, episodeUpdate);
+			Host.Tap("StartupScreen/Content/btn-close");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 			Host.Tap("EpisodeScreen/btn-play");
 			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
 			Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
@@ -243,7 +246,9 @@ public class LessonTests
 	{
 		WithPack((data, episodeUpdate) => {
 			// The player comes back at level 22, the pack's lesson of power 4, with one of it.
-			Host.OpenMap(22, () => { Random.InitState(22); UserProfile.instance.SetPowerCount(4, 1); }, dataPath: data, beforeScene: episodeUpdate);
+			Host.OpenMap(22, () => { Random.InitState(22); UserProfile.instance.SetPowerCount(4, 1); }, "StartupScreen", data, episodeUpdate);
+			Host.Tap("StartupScreen/Content/btn-close");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 			// The pre-level screen reads the level's downloaded file: it opens without an error.
 			var thrown = new System.Collections.Generic.List<string>();
 			System.Action<LogType, string> watch = (type, text) => { if (type == LogType.Exception) thrown.Add(text); };

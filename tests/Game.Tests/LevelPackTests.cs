@@ -85,4 +85,40 @@ public class LevelPackTests
 			Environment.SetEnvironmentVariable("GAME_S3_FOLDER", null);
 		}
 	}
+
+	[Fact]
+	public void AReturningPlayerOnAPackLevelBootsWithNothingThrownAndPlaysIt()
+	{
+		Environment.SetEnvironmentVariable("GAME_S3_FOLDER", S3Folder);
+		List<string> thrown = new List<string>();
+		Action<LogType, string> watch = (type, text) => { if (type == LogType.Exception) thrown.Add(text); };
+		try
+		{
+			using (PhpServer server = new PhpServer())
+			{
+				// The player's first session fetches the pack and leaves on level 21's pre-level screen.
+				string data = Host.NewDataFolder();
+				Host.OpenMap(20, () => PutEpisodeUpdate(40), dataPath: data);
+				Host.RunRealTime(() => UserProfile.TotalLevels == 40, 10f);
+				UserProfile.SetLastUnlokedLevel(21);
+				Host.Tap("EpisodeScreen/btn-play");
+				Host.RunUntil(() => Host.TopName == "BoostScreen", 5f);
+
+				// The next start reads that level at boot; the second session opens under the startup offer.
+				Host.OpenMap(21, () => Assert.Empty(thrown), "StartupScreen", data, () => { PutEpisodeUpdate(40); Debug.Logged += watch; });
+				Host.Tap("StartupScreen/Content/btn-close");
+				Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+				Host.Tap("EpisodeScreen/btn-play");
+				Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+				Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+				Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
+				Assert.Equal(16, GamePlayUI.instance.totalMoves);
+			}
+		}
+		finally
+		{
+			Debug.Logged -= watch;
+			Environment.SetEnvironmentVariable("GAME_S3_FOLDER", null);
+		}
+	}
 }
