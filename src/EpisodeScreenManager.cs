@@ -471,11 +471,11 @@ public class EpisodeScreenManager : MonoBehaviour
 			screen.btn_tournament.gameObject.SetActive(true);
 	}
 
-	/// <summary>The sale button shows until the sale offer was bought.</summary>
+	/// <summary>The sale button shows while a sale runs (started on the rescue), until it ends or is bought.</summary>
 	public void SetStatusForSaleButton()
 	{
 		Transform sale = transform.Find("left-side-panel/sale-container");
-		sale.gameObject.SetActive(PlayerPrefs.GetInt("offerFinishedFor", 0) == 0);
+		sale.gameObject.SetActive(InAppoffersManager.instance.IsOfferActive() != 0);
 	}
 
 	/// <summary>The player's dynamic offer's count-down button shows while its count-down runs.</summary>

@@ -111,7 +111,7 @@ public class MapTests
 	}
 
 	[Fact]
-	public void TheCoinsAndSaleButtonsOpenTheShopAndTheSale()
+	public void TheCoinsButtonOpensTheShopAndWithNoSaleRunningNoSaleButtonShows()
 	{
 		Host.OpenMap();
 		Host.Tap("EpisodeScreen/Top-Panel/btn-coins");
@@ -120,9 +120,7 @@ public class MapTests
 		Host.RunUntil(() => InputController.canInput, 5f);
 		Host.Tap("ShopScreen/ShopContent/btn-close");
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
-
-		Host.Tap("EpisodeScreen/left-side-panel/sale-container/btn-sale");
-		Host.RunUntil(() => Host.TopName == "SuperSaleShopScreen", 5f);
+		Assert.False(GameObject.Find("EpisodeScreen/left-side-panel").transform.Find("sale-container").gameObject.activeSelf);
 	}
 
 	[Fact]

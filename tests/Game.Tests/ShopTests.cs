@@ -122,7 +122,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void ThePlayersSuperSaleStartsOnTheRescueAndItsButtonOpensItThenLeadsBack()
+	public void ThePlayersSuperSaleStartsOnTheRescueAndItsButtonsThereAndOnTheMapOpenIt()
 	{
 		using (PhpServer server = new PhpServer())
 		{
@@ -147,7 +147,33 @@ public class ShopTests
 			Host.Tap("SuperSaleShopScreen/MainContent/btn-close");
 			Host.RunUntil(() => Host.TopName == "Rescue", 5f);
 			Assert.Equal(0, GamePlayUI.instance.moveCount);
+
+			// The level given up, the map's sale button opens the running sale, with its close.
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap(layout + "/btn-close");
+			Host.RunUntil(() => Host.TopName == "LevelFail" && InputController.canInput, 10f);
+			Host.Tap("LevelFail/LevelFailed-Content/MainContent/Top-Panel/btn-close");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+			Host.Tap("EpisodeScreen/left-side-panel/sale-container/btn-sale");
+			Host.RunUntil(() => Host.TopName == "SuperSaleShopScreen" && InputController.canInput, 5f);
+			Assert.Equal("80%", GameObject.Find("SuperSaleShopScreen/MainContent/txt-offer").GetComponent<Text>().text);
+			Host.Tap("SuperSaleShopScreen/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen", 5f);
 		}
+	}
+
+	[Fact]
+	public void ASaleThatEndsWhileTheMapShowsItsButtonOpensWithItsClose()
+	{
+		// The sale an earlier session's rescue started has seconds left as the map opens.
+		Host.OpenMap(2, () => PlayerPrefs.SetString("nonPayingOfferStartTime", (InAppoffersManager.instance.GetCurrentTimeStamp() - InAppoffersManager.instance.offerTimeout + 8).ToString()));
+		Host.RunRealTime(() => InAppoffersManager.instance.IsOfferActive() == 0, 30f);
+
+		Host.Tap("EpisodeScreen/left-side-panel/sale-container/btn-sale");
+		Host.RunUntil(() => Host.TopName == "SuperSaleShopScreen" && InputController.canInput, 5f);
+		Host.Tap("SuperSaleShopScreen/MainContent/btn-close");
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen", 5f);
+		Assert.Equal(InAppoffersManager.NonPayingOffer, PlayerPrefs.GetInt("offerFinishedFor", 0));
 	}
 
 	[Fact]

@@ -100,8 +100,10 @@ namespace LannoLin.Controllers
 				return null;
 			}
 			GameObject screen = (GameObject)Instantiate(prefab, ScreenParent(), false);
-			// Callers find screens by their plain name (PeekScreen().name == "BoostScreen").
+			// Callers find screens by their plain name (PeekScreen().name == "BoostScreen"); a screen
+			// whose scripts read it as they wake (SuperSaleShopScreen's timer) is saved inactive and woken once named.
 			screen.name = screenName;
+			screen.SetActive(true);
 			// A screen both leagues open under one name (League_Winner_Rewards) holds each league's
 			// part in an inactive child named after it: the running league's part is shown.
 			foreach (Transform part in screen.transform)
