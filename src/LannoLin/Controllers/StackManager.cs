@@ -101,7 +101,8 @@ namespace LannoLin.Controllers
 			}
 			GameObject screen = (GameObject)Instantiate(prefab, ScreenParent(), false);
 			// Callers find screens by their plain name (PeekScreen().name == "BoostScreen"); a screen
-			// whose scripts read it as they wake (SuperSaleShopScreen's timer) is saved inactive and woken once named.
+			// saved inactive, whose scripts read it as they wake (SuperSaleShopScreen's timer), wakes
+			// once named.
 			screen.name = screenName;
 			screen.SetActive(true);
 			// A screen both leagues open under one name (League_Winner_Rewards) holds each league's
