@@ -176,4 +176,33 @@ public class FacebookTests
 			Assert.True(GameObject.Find("Facebook-Inbox/MainContent/btn-invite").activeSelf);
 		}
 	}
+
+	[Fact]
+	public void ARowUntickedInTheInboxGetsNoReply()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			BootAndConnect(server, 2, new FB.TestFriend("fb-ann", "Ann Lee", "https://pics.example/ann.png", true),
+				new FB.TestFriend("fb-bob", "Bob Ray", "https://pics.example/bob.png", false));
+			FB.AddTestAppRequest("req-1", "fb-ann", "Ann Lee", "A life please", "ask_life");
+			FB.AddTestAppRequest("req-2", "fb-bob", "Bob Ray", "A life please", "ask_life");
+			Host.Tap("MainMenu/MainMenu-Content/btn-play");
+			Host.RunRealTime(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
+			Host.Tap("EpisodeScreen/btn-inbox");
+			Transform panel = GameObject.Find("Facebook-Inbox/MainContent/Scroll/MessagesPanel").transform;
+			Host.RunUntil(() => panel.Find("Message_1") != null && InputController.canInput, 5f);
+
+			// Select-all tapped off unticks both rows; Ann's row tapped on again leaves select-all off.
+			Toggle all = GameObject.Find("Facebook-Inbox/MainContent/toggle-selectall").GetComponent<Toggle>();
+			all.OnPointerClick(null);
+			Assert.False(panel.Find("Message_1").GetComponent<Toggle>().isOn);
+			Host.RunUntil(() => InputController.canInput, 5f);
+			panel.Find("Message_0").GetComponent<Toggle>().OnPointerClick(null);
+			Assert.False(all.isOn);
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("Facebook-Inbox/MainContent/btn-accept");
+			Host.RunUntil(() => FB.SentAppRequests.Count > 0, 5f);
+			Assert.Equal(new[] { "fb-ann" }, FB.SentAppRequests.Single().To);
+		}
+	}
 }
