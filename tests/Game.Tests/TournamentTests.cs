@@ -159,12 +159,14 @@ public class TournamentTests
 		}
 	}
 
-	/// <summary>The map shows a first league entry with the leagues' intro, whose OK opens the entry: both are closed.</summary>
+	/// <summary>The map shows a first league entry with the leagues' intro, whose OK opens the entry with its score: both are closed.</summary>
 	internal static void CloseLeagueEntry(string entry)
 	{
 		Host.RunRealTime(() => Host.TopName == "League_Intro" && InputController.canInput, 10f);
 		Host.Tap("League_Intro/MainContent/btn-ok");
 		Host.RunUntil(() => Host.TopName == entry && InputController.canInput, 5f);
+		// Its message shows the score that enters the league.
+		Assert.Contains(" " + LeagueManager.Instance.MinScoreForEntry + " ", GameObject.Find(entry + "/MainContent/Message/txt-message").GetComponent<UnityEngine.UI.Text>().text);
 		Host.Tap(entry + "/MainContent/btn-ok");
 		Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 	}
