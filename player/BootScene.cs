@@ -53,8 +53,9 @@ public static class BootScene
 	{
 		foreach (Type manager in Managers)
 		{
-			// The in-app manager is found by this name (MainScene.InitStartStuff).
-			string name = manager == typeof(InAppDataManager) ? "Inappdatamanager" : manager.Name;
+			// The in-app manager is found by this name (MainScene.InitStartStuff), AppsFlyer's
+			// callbacks by the one AppsFlyerManager.initAppsflyer gives.
+			string name = manager == typeof(InAppDataManager) ? "Inappdatamanager" : manager == typeof(AppsFlyerManager) ? "AppsFlyerTrackerCallbacks" : manager.Name;
 			GameObject go = new GameObject(name);
 			if (manager == typeof(ParticleSpawner))
 				go.AddComponent<PathologicalGames.SpawnPool>();

@@ -17,7 +17,7 @@ public class ShopTests
 	const string Coins1 = "com.icecream.match.3.puzzle.coins1";
 
 	/// <summary>A returning player on the map opens the shop with the map's shop button.</summary>
-	static ShopScreen OpenShopFromMap(int lastLevel = 2)
+	internal static ShopScreen OpenShopFromMap(int lastLevel = 2)
 	{
 		PlayerPrefs.SetInt("Level1PlayedFirstTime", 1);
 		UserProfile.SetLastUnlokedLevel(lastLevel);
