@@ -190,7 +190,7 @@ public class FacebookTests
 			Host.RunRealTime(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 10f);
 			Host.Tap("EpisodeScreen/btn-inbox");
 			Transform panel = GameObject.Find("Facebook-Inbox/MainContent/Scroll/MessagesPanel").transform;
-			Host.RunUntil(() => panel.Find("Message_1") != null && InputController.canInput, 5f);
+			Host.RunUntil(() => panel.Cast<Transform>().Count(o => o.gameObject.activeSelf) == 2 && InputController.canInput, 5f);
 
 			// Select-all tapped off unticks both rows; Ann's row tapped on again leaves select-all off.
 			Toggle all = GameObject.Find("Facebook-Inbox/MainContent/toggle-selectall").GetComponent<Toggle>();
