@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -77,7 +78,12 @@ public static class Program
 					Console.WriteLine("no button at " + path);
 					break;
 				}
-				button.onClick.Invoke();
+				if (!button.IsActive() || !button.IsInteractable())
+				{
+					Console.WriteLine("button off at " + path);
+					break;
+				}
+				button.OnPointerClick(new PointerEventData(EventSystem.current));
 				Player.Step(0.1f);
 				Console.WriteLine("tapped " + target.name + ", top screen: " + TopScreen());
 				break;

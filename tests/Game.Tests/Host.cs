@@ -131,7 +131,7 @@ public static class Host
 	{
 		GameObject target = GameObject.Find(path);
 		Assert.True(target != null, "no object at " + path);
-		target.GetComponent<Button>().onClick.Invoke();
+		target.GetComponent<Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
 		Player.Step(0.1f);
 	}
 }
