@@ -13,6 +13,7 @@ using UnityEngine.UI;
 /// and takes the host's input from standard input, one command a line:
 ///   wait &lt;seconds&gt;               run the game for that long
 ///   tap &lt;object path&gt;            tap the UI button at that path ("MainMenu/MainMenu-Content/btn-play")
+///   type &lt;object path&gt; &lt;text&gt;    set the input field at that path to the text, as typing does
 ///   swipe &lt;x&gt; &lt;y&gt; &lt;dx&gt; &lt;dy&gt;      drag on the screen from (x, y) by (dx, dy) pixels
 ///   quit                         end
 /// It ends on quit or at the end of its input. The game's log goes to standard error.
@@ -86,6 +87,18 @@ public static class Program
 				button.OnPointerClick(new PointerEventData(EventSystem.current));
 				Player.Step(0.1f);
 				Console.WriteLine("tapped " + target.name + ", top screen: " + TopScreen());
+				break;
+			case "type":
+				GameObject field = GameObject.Find(words[1]);
+				InputField input;
+				if (field == null || !field.TryGetComponent<InputField>(out input))
+				{
+					Console.WriteLine("no input field at " + words[1]);
+					break;
+				}
+				input.text = string.Join(" ", words, 2, words.Length - 2);
+				Player.Step(0.1f);
+				Console.WriteLine("typed " + input.text + " into " + field.name);
 				break;
 			case "swipe":
 				Input.HostSwipe(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])));
