@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.Application: paths (persistentDataPath is set by the host; a test sets a
-// temp folder), an Android player on a LAN, and Quit, which sets QuitRequested for the host to read.
+// temp folder), an Android player on a LAN, the machine's UI language, and Quit, which sets
+// QuitRequested for the host to read.
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
@@ -117,7 +119,8 @@ namespace UnityEngine
 
 		public static string version { get; set; } = "1.0";
 		public static string identifier { get; set; } = "com.example.match3";
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+		/// <summary>As Unity takes it from the system: the machine's UI language by its English name, English where the enum has none.</summary>
+		public static SystemLanguage systemLanguage { get; set; } = Enum.TryParse(CultureInfo.CurrentUICulture.EnglishName.Split(' ')[0], out SystemLanguage language) && language != SystemLanguage.Unknown ? language : SystemLanguage.English;
 
 		/// <summary>Set by Quit; the host reads it and ends the run.</summary>
 		public static bool QuitRequested { get; private set; }

@@ -39,6 +39,8 @@ public static class Host
 		LeaderBoardManager_LC.DummyLeaderBoardDetails.Clear();
 		UserProfile.isRuntimeEpisode = false;
 		Constants.showHelp = true;
+		// The device's language is English, whatever the machine's.
+		Application.systemLanguage = SystemLanguage.English;
 		Application.persistentDataPath = dataPath ?? NewDataFolder();
 		if (beforeScene != null)
 			beforeScene();

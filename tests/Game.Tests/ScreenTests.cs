@@ -101,4 +101,11 @@ public class ScreenTests
 		Assert.Equal("DE", LocaleManager.instance.currentLocale.languageLocale);
 		Assert.Equal("Weiter", LocaleManager.instance.GetTextFromID("txtContinue"));
 	}
+
+	[Fact]
+	public void AGermanDeviceShowsTheGermanTexts()
+	{
+		Host.OpenMap(beforeScene: () => Application.systemLanguage = SystemLanguage.German);
+		Assert.Equal("Voll", GameObject.Find("EpisodeScreen/Top-Panel/life-button-panel/txt-timer").GetComponent<Text>().text);
+	}
 }
