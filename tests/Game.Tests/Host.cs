@@ -39,6 +39,8 @@ public static class Host
 		LeaderBoardManager_LC.DummyLeaderBoardDetails.Clear();
 		UserProfile.isRuntimeEpisode = false;
 		Constants.showHelp = true;
+		// The device's language is English, whatever the machine's.
+		Application.systemLanguage = SystemLanguage.English;
 		Application.persistentDataPath = dataPath ?? NewDataFolder();
 		if (beforeScene != null)
 			beforeScene();
@@ -131,7 +133,7 @@ public static class Host
 	{
 		GameObject target = GameObject.Find(path);
 		Assert.True(target != null, "no object at " + path);
-		target.GetComponent<Button>().onClick.Invoke();
+		target.GetComponent<Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
 		Player.Step(0.1f);
 	}
 }
