@@ -29,6 +29,8 @@ public class MainScene : MonoBehaviour, INavigationController
 
 	void Awake()
 	{
+		// Heard while the menu is hidden under the map too, whose top screen the handler checks.
+		TournamentController.OnTournamentScreenStatus += TournamentController_OnTournamentScreenStatus;
 	}
 
 	IEnumerator Start()
@@ -431,9 +433,6 @@ public class MainScene : MonoBehaviour, INavigationController
 		}
 		yield return new WaitUntil(() => isGameLoaded == true);
 		
-		// Subscribed only after loading. If the object is disabled first, the coroutine stops and
-		// this line is never reached.
-		TournamentController.OnTournamentScreenStatus += TournamentController_OnTournamentScreenStatus;
 		Invoke("InitEnabledStuff", 0.1f);
 	}
 
@@ -565,6 +564,10 @@ public class MainScene : MonoBehaviour, INavigationController
 		MegaBonusManager.MegabonusActivated -= MegabonusActivated;
 		MegaBonusManager.DailybonusActivated -= dailyBonusActivated;
 		transform.Find("Particles/hide-particles").gameObject.SetActive(true);
+	}
+
+	void OnDestroy()
+	{
 		TournamentController.OnTournamentScreenStatus -= TournamentController_OnTournamentScreenStatus;
 	}
 	/// <summary>

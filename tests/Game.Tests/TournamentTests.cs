@@ -223,6 +223,11 @@ public class TournamentTests
 			Host.RunRealTime(() => blast.isTournamentStarted && blast.lstTournamentPlayersDetails.Count == 2, 10f);
 			Assert.Equal(score, Slot(UserProfile.uniqueId)["Score"].N.TryParseInt(0));
 			CloseEntryPopups();
+			// The league's button on the map opens its standings from the table.
+			Host.Tap("EpisodeScreen/left-side-panel/btn-tournament");
+			Host.RunUntil(() => Host.TopName == "TournamentScreen" && InputController.canInput, 5f);
+			Host.RunRealTime(() => GameObject.Find("TournamentScreen/MainContent/Container/Content/content/PlayerContainer") != null, 10f);
+			CloseTop();
 
 			// A rival ties the player: at the end both share the second rank, whose rewards are due.
 			PutRival("rival-b", "9", "Blast", start, score);
@@ -230,21 +235,14 @@ public class TournamentTests
 				{ "LeagueType", new AttributeValue { S = "Bronze" } },
 				{ "Rank", new AttributeValue { N = "2" } },
 				{ "Rewards", new AttributeValue { S = "Coin_50" } } });
+			int hammers = UserProfile.instance.GetPowerCount(1);
 			Player.Background((float)TournamentTimerController.instance.TournamentRemainingTime + 1f);
 			Host.RunRealTime(() => blast.doShowRewardScreen, 10f);
 			Assert.Equal(2, PlayerPrefs.GetInt("League_UserRank", 0));
 			Assert.Equal("Coin_50", PlayerPrefs.GetString("League_Blast_Rewards", ""));
 
-			// The league's button on the map opens its standings from the table; closing them opens
-			// the winner screen's Blast part, whose Claim marks the slot claimed and gives the rank's rewards.
-			int hammers = UserProfile.instance.GetPowerCount(1);
-			while (Host.TopName != "EpisodeScreen")
-				CloseTop();
-			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
-			Host.Tap("EpisodeScreen/left-side-panel/btn-tournament");
-			Host.RunUntil(() => Host.TopName == "TournamentScreen" && InputController.canInput, 5f);
-			Host.RunRealTime(() => GameObject.Find("TournamentScreen/MainContent/Container/Content/content/PlayerContainer") != null, 10f);
-			Host.Tap("TournamentScreen/MainContent/btn-close");
+			// The winner screen's Blast part opens by itself over the map; its Claim marks the slot
+			// claimed and gives the rank's rewards.
 			Host.RunUntil(() => Host.TopName == "League_Winner_Rewards", 5f);
 			Player.Step(1.5f);
 			Assert.Equal("2", GameObject.Find("League_Winner_Rewards/Blast/MainContent/Panel/badge/txt-badge").GetComponent<UnityEngine.UI.Text>().text);
@@ -304,6 +302,32 @@ public class TournamentTests
 			Host.Tap("TournamentClosedScreen/MainContent/btn-close");
 			Host.RunUntil(() => Host.TopName == "League_Upgrade", 5f);
 			Assert.False(TournamentController.instance.isTournamentCompleted);
+			Assert.Equal(LeaderBoardTournaments.None, LeagueManager.CurrentTournament);
+		}
+	}
+
+	[Fact]
+	public void TheBlastLeaguesEndWithoutARewardShowsOnTheMapAndClearsIt()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			OpenMap(2, () => {
+				PutLeagueTournament("9", "Blast", TimeSpan.FromHours(3), 1);
+				string start = LocalTables.Items(TournamentsTable)[0]["StartDate"].S;
+				for (int i = 0; i < 11; i++)
+					PutRival("rival-" + i, "9", "Blast", start, 1000000);
+			}, () => PlayerPrefs.SetInt("TotalLevels", 40));
+			CloseLeagueEntry("League_Entry_Blast");
+			Host.WinLevel();
+			CloseEntryPopups();
+
+			// The game comes back to the map after the league's end: twelfth of twelve wins nothing,
+			// its closed screen shows over the map, and closing it clears the tournament and shows
+			// the player's league after it.
+			Player.Background((float)TournamentTimerController.instance.TournamentRemainingTime + 1f);
+			Host.RunRealTime(() => Host.TopName == "TournamentClosedScreen" && InputController.canInput, 10f);
+			Host.Tap("TournamentClosedScreen/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "League_Upgrade", 5f);
 			Assert.Equal(LeaderBoardTournaments.None, LeagueManager.CurrentTournament);
 		}
 	}
