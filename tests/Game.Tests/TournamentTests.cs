@@ -436,6 +436,43 @@ public class TournamentTests
 	}
 
 	[Fact]
+	public void TheBlastTournamentsStandingsOfARealWorldPrizeWhosePictureLoadsNotStayResponsiveAndItsClaimWorks()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			OpenMap(2, () => { }, () => {
+				GameOn.GameOnService.Prize gift = new GameOn.GameOnService.Prize("gift", "Gift card", "VENDOR", 1, 1);
+				GameOn.GameOnService.SetTournament("blast-2", "Blast", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(5), gift);
+			}, "GameOnBlastTournament");
+			Host.Tap("GameOnBlastTournament/MainContent/btn-participate");
+			Host.RunUntil(() => GameOnController.instance.isGameOnTournamentRunning, 5f);
+			// A guest is then asked for a name and avatar: left.
+			Host.RunUntil(() => Host.TopName == "UserAvatarSelection", 5f);
+			CloseTop();
+
+			// At its end the player, alone and first, wins the gift: its standings show over the map
+			// with the prize's title and no picture (it has none); the player reads them half a minute,
+			// each second of which runs in under a second.
+			Host.RunRealTime(() => Host.TopName == "GameOnTournamentLeaderboard" && InputController.canInput, 30f);
+			for (int i = 0; i < 30; i++)
+			{
+				DateTime before = DateTime.UtcNow;
+				Player.Step(1f);
+				Assert.True(DateTime.UtcNow - before < TimeSpan.FromSeconds(1), "the standings froze");
+			}
+			Assert.Empty(GameOnController.instance.PrizeSpritesList);
+			Assert.Equal("Gift card", GameObject.Find("GameOnTournamentLeaderboard/MainContent/Stage/Rank1/RealWorldPrize/PrizeTitle").GetComponent<UnityEngine.UI.Text>().text);
+			// Closing them opens the winner screen's real-world gift, whose Claim claims it.
+			Host.Tap("GameOnTournamentLeaderboard/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "GameOnTournament_WinnerNew" && InputController.canInput, 5f);
+			Assert.True(GameObject.Find("GameOnTournament_WinnerNew/MainContent/RealWorldGift").activeSelf);
+			Host.Tap("GameOnTournament_WinnerNew/MainContent/btn-claim");
+			Host.RunRealTime(() => Host.TopName == "EpisodeScreen", 5f);
+			Assert.Empty(GameOnController.instance.awardedPricesList);
+		}
+	}
+
+	[Fact]
 	public void ACandyTournamentIsJoinedFromTheMapScoredByALevelAndItsRanksRewardsClaimedAtItsEnd()
 	{
 		using (PhpServer server = new PhpServer())
