@@ -592,6 +592,7 @@ public partial class GamePlay : MonoBehaviour
 						if (affectedBlockTemp.Count > 0) {
 							yield return new WaitForSeconds (BlockMoveTime);
 							yield return StartCoroutine (CheckMatchingAutoUpdatedBlocks (false));
+							isAutoMatchOn = false;
 						}
 
                     }
@@ -603,12 +604,14 @@ public partial class GamePlay : MonoBehaviour
 
                     }
 					// Reached after both the shuffle and the no-match branch, so hints, the flag
-					// and input are restored either way.
+					// and input are restored either way; a shuffled board left with no move is
+					// shuffled again.
 					Destroy(shuffleTxt);
                     MatchIndicator.instance.StartHint();
                     shuffling = false;
 
 					InputController.instance.EnableInput ();
+					ResetBoard ();
                 }
 			}
         }

@@ -303,6 +303,23 @@ public class PlayTests : System.IDisposable
 		Assert.True(gp.jellyCounter < 27);
 	}
 
+	[Fact]
+	public void ABoardDealtWithNoMoveIsShuffledUntilItHoldsOne()
+	{
+		// One row dealt with no move: with this seed the first shuffle's line of colour 1 clears
+		// and what falls in leaves no move again, so the board is shuffled again.
+		StartTestLevel("NoMoveDealt");
+		GamePlay gp = GamePlay.instance;
+		bool shuffled = false;
+		Host.RunUntil(() => (shuffled |= gp.shuffling) && !gp.shuffling && InputController.canInput || gp.gameOver, 40f);
+
+		Assert.False(gp.gameOver);
+		int[] swap = FindSwap(3);
+		Assert.NotNull(swap);
+		Swipe(swap[0], swap[1], swap[2], swap[3]);
+		Assert.Equal(29, GamePlayUI.instance.moveCount);
+	}
+
 	static bool IsSingleStone(BlockManager b)
 	{
 		return b._BlockType == (int)BlockType.SINGLE_GLASS_BLOCK;
