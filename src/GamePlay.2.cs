@@ -457,6 +457,7 @@ public partial class GamePlay : MonoBehaviour
 																				affectedBlock.Add (b2);
 																		}
 																		yield return StartCoroutine (CheckAllAffectedColumns (false));
+																		isAutoMatchOn = false;
 
 
 																} else {

@@ -362,7 +362,7 @@ public partial class GamePlay : MonoBehaviour
 
 	/// <summary>
 	/// A turn holds input off until it ends. isAutoMatchOn is not asked: a cascade that ends no
-	/// move (a placed booster's lines) leaves it set until the next move ends.
+	/// move (a power used on the board) leaves it set until the next move ends.
 	/// </summary>
 	bool CanTakeMove ()
 	{

@@ -130,4 +130,33 @@ public class BoosterTests
 		Assert.Subset(emptied, new HashSet<BlockManager>(sameColour));
 		Assert.Contains(rainbow, emptied);
 	}
+
+	[Fact]
+	public void Booster10ChosenForAReplayOfLevel1IsPlacedAfterItsLessonAndTheLevelPlaysToItsEnd()
+	{
+		Host.OpenMap(2, () =>
+		{
+			PlayerPrefs.SetInt("Power_10_Status", 1);
+			UserProfile.instance.SetPowerCount(10, 1);
+			UnityEngine.Random.InitState(2);
+		});
+		Host.Tap("EpisodeScreen/EpisodeZoom/Container/Level-1");
+		Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+		Host.Tap("BoostScreen/BoostScreen-Content/powerContainer/power-10");
+		Host.RunUntil(() => InputController.canInput, 2f);
+		Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+		Host.RunUntil(() => GamePlay.instance != null && GamePlay.instance.GetComponents<HelpMatch4>().Length > 0 && InputController.canInput, 10f);
+		GamePlay gp = GamePlay.instance;
+
+		// The lesson's two swipes (its second takes any swipe of the stripe), then (2,2) down: the
+		// lesson's end places the booster's candies, and the turn is given back.
+		FeatureTests.Swipe(new[] { 2, 4, 1, 0 });
+		FeatureTests.Swipe(new[] { 3, 4, 1, 0 });
+		FeatureTests.Swipe(new[] { 2, 2, 1, 0 });
+		Host.RunUntil(() => UserProfile.instance.GetPowerCount(10) == 0 && InputController.canInput && DataBaseManager.allowTouch && !gp.isAutoMatchOn, 10f);
+		for (int i = 0; i < 25 && !gp.gameComplete && !gp.gameOver; i++)
+			FeatureTests.Swipe(FeatureTests.FindSwap(line => true));
+
+		Assert.True(gp.gameComplete || gp.gameOver, "the level did not end");
+	}
 }
