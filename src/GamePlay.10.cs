@@ -604,13 +604,13 @@ public partial class GamePlay : MonoBehaviour
 
                     }
 					// Reached after both the shuffle and the no-match branch, so hints, the flag
-					// and input are restored either way; a shuffled board left with no move is
-					// shuffled again.
+					// and input are restored either way.
 					Destroy(shuffleTxt);
                     MatchIndicator.instance.StartHint();
                     shuffling = false;
 
 					InputController.instance.EnableInput ();
+					// A shuffled board left with no move is shuffled again.
 					ResetBoard ();
                 }
 			}
