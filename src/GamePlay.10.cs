@@ -592,6 +592,7 @@ public partial class GamePlay : MonoBehaviour
 						if (affectedBlockTemp.Count > 0) {
 							yield return new WaitForSeconds (BlockMoveTime);
 							yield return StartCoroutine (CheckMatchingAutoUpdatedBlocks (false));
+							isAutoMatchOn = false;
 						}
 
                     }
@@ -609,6 +610,8 @@ public partial class GamePlay : MonoBehaviour
                     shuffling = false;
 
 					InputController.instance.EnableInput ();
+					// A shuffled board left with no move is shuffled again.
+					ResetBoard ();
                 }
 			}
         }
