@@ -156,7 +156,11 @@ public sealed class PhpServer : IDisposable
 				string script = context.Request.Url.AbsolutePath.TrimStart('/');
 				lock (this)
 					Asked += script + ";";
-				byte[] bytes = Encoding.UTF8.GetBytes(Answer(script, Form(context.Request)));
+				string answer = Answer(script, Form(context.Request));
+				// A file the server has not (a prize's or friend's picture) is not found.
+				if (answer == null)
+					context.Response.StatusCode = 404;
+				byte[] bytes = Encoding.UTF8.GetBytes(answer ?? string.Empty);
 				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 				context.Response.Close();
 			}
@@ -210,7 +214,7 @@ public sealed class PhpServer : IDisposable
 			case "verify_google_com.php":
 				return (ReceiptVerdict == "true" && form.TryGetValue("data", out value) && Issued(value)).ToString().ToLowerInvariant();
 			default:
-				return "0";
+				return script.EndsWith(".php") ? "0" : null;
 		}
 	}
 

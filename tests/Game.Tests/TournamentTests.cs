@@ -443,7 +443,7 @@ public class TournamentTests
 		using (PhpServer server = new PhpServer())
 		{
 			OpenMap(2, () => { }, () => {
-				GameOn.GameOnService.Prize gift = new GameOn.GameOnService.Prize("gift", "Gift card", "VENDOR", 1, 1);
+				GameOn.GameOnService.Prize gift = new GameOn.GameOnService.Prize("gift", "Gift card", "VENDOR", 1, 1) { ImageUrl = "https://prizes.example/gift.png" };
 				GameOn.GameOnService.SetTournament("blast-2", "Blast", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(5), gift);
 			}, "GameOnBlastTournament");
 			Host.Tap("GameOnBlastTournament/MainContent/btn-participate");
@@ -453,7 +453,7 @@ public class TournamentTests
 			CloseTop();
 
 			// At its end the player, alone and first, wins the gift: its standings show over the map
-			// with the prize's title and no picture (it has none); the player reads them half a minute,
+			// with the prize's title and no picture (the server has none); the player reads them half a minute,
 			// each second of which runs in under a second.
 			Host.RunRealTime(() => Host.TopName == "GameOnTournamentLeaderboard" && InputController.canInput, 30f);
 			for (int i = 0; i < 30; i++)
