@@ -361,8 +361,8 @@ public partial class GamePlay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A turn holds input off until it ends. isAutoMatchOn is not asked: a cascade that ends no
-	/// move (a power used on the board) leaves it set until the next move ends.
+	/// A turn holds input off until it ends. isAutoMatchOn is not asked: the end of a turn gives
+	/// input back before it clears the flag.
 	/// </summary>
 	bool CanTakeMove ()
 	{
@@ -669,7 +669,7 @@ public partial class GamePlay : MonoBehaviour
 	/// fills the tray (it counts for the flower objective and the cell takes candies again), 11
 	/// makes the cookie a cookie doll; any other takes the candy off. The power leaves the
 	/// player's stock and its count on the panel goes down; the board refills and matches without
-	/// taking a move.
+	/// taking a move, and a board left with no move is shuffled.
 	/// </summary>
 	IEnumerator UseChosenPower (BlockManager cell)
 	{
@@ -704,9 +704,11 @@ public partial class GamePlay : MonoBehaviour
 			yield return StartCoroutine (UpdateMatchBlocks ());
 			yield return StartCoroutine (CheckAllAffectedColumns (false));
 		}
+		isAutoMatchOn = false;
 		GamePlayUI.instance.isPowerInUse = false;
 		InputController.instance.EnableInput ();
 		PowerLessonStep (true);
+		ResetBoard ();
 	}
 
 	/// <summary>

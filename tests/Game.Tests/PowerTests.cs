@@ -134,6 +134,25 @@ public class PowerTests : System.IDisposable
 	}
 
 	[Fact]
+	public void ABoardAPowerLeavesWithNoMoveIsShuffled()
+	{
+		// One row whose only move is the candy at column 0: the hammer takes it, and what falls in
+		// leaves no move.
+		PlayTests.CopyResourcesWithTestLevel("OneMoveLeft", 5);
+		PlayWithPowers(2, 1);
+		GamePlay gp = GamePlay.instance;
+		Host.RunUntil(() => !GamePlayUI.instance.isHelpOnScreen, 5f);
+		Assert.True(gp.HasPossibleMove());
+
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-2");
+		TapCell(gp._BlockList[0][0]);
+		Host.RunUntil(() => !GamePlayUI.instance.isPowerInUse, 10f);
+		Assert.False(gp.HasPossibleMove());
+		Host.RunUntil(() => gp.HasPossibleMove() && !gp.shuffling && InputController.canInput, 30f);
+		Assert.False(gp.gameOver);
+	}
+
+	[Fact]
 	public void APowerWithNoneLeftOpensItsOfferAndTheOfferSellsIt()
 	{
 		PlayWithPowers(5, 0);
