@@ -373,6 +373,8 @@ public class TournamentController : MonoBehaviour
             lstTournamentPlayersDetails.Clear();
 
             TournamentTimerController.instance.TournamentRemainingTime = 0;
+            // Its countdown stops too, or its next tick would end the cleared tournament again.
+            TournamentTimerController.instance.CancelInvoke("CalculateTimer");
             isTournamentCompleted = false;
             isTournamentStarted = false;
             doShowRewardScreen = false;

@@ -660,4 +660,43 @@ public class TournamentTests
 	{
 		return LocalTables.Items(SlotTable).First(o => o["Unique_Id"].S == uid);
 	}
+
+	[Fact]
+	public void TheBlastLeaguesEndDuringALevelShowsOnTheMapAfterItWithOneLeagueChange()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			OpenMap(2, () => {
+				PutLeagueTournament("9", "Blast", TimeSpan.FromHours(3), 1);
+				string start = LocalTables.Items(TournamentsTable)[0]["StartDate"].S;
+				for (int i = 0; i < 11; i++)
+					PutRival("rival-" + i, "9", "Blast", start, 1000000);
+			}, () => PlayerPrefs.SetInt("TotalLevels", 40));
+			CloseLeagueEntry("League_Entry_Blast");
+			Host.WinLevel();
+			CloseEntryPopups();
+
+			// The league ends while the player is on the next level, which is then won.
+			Host.Tap("EpisodeScreen/btn-play");
+			Host.RunUntil(() => Host.TopName == "BoostScreen" && InputController.canInput, 5f);
+			Host.Tap("BoostScreen/BoostScreen-Content/btn-play");
+			Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
+			Player.Background((float)TournamentTimerController.instance.TournamentRemainingTime + 1f);
+			Host.RunRealTime(() => TournamentController.instance.doShowCloseScreen, 10f);
+			GamePlay gp = GamePlay.instance;
+			gp.AddScore(gp.starScores.Max(), Vector3.zero);
+			gp.gameComplete = true;
+			gp.sugerCrushComplete = true;
+
+			// Back on the map its closed screen shows, then the player's league after it, once.
+			LeaveLevel();
+			Host.RunRealTime(() => Host.TopName == "TournamentClosedScreen" && InputController.canInput, 10f);
+			Host.Tap("TournamentClosedScreen/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "League_Upgrade" && InputController.canInput, 5f);
+			Host.Tap("League_Upgrade/MainContent/btn-ok");
+			float until = Time.time + 5f;
+			Host.RunRealTime(() => Time.time > until, 10f);
+			Assert.Equal("EpisodeScreen", Host.TopName);
+		}
+	}
 }
