@@ -334,7 +334,8 @@ public class EpisodeScreenManager : MonoBehaviour
 	/// <summary>
 	/// The league's popups come before the queue, each going on with it when closed: its entry's
 	/// reward, its entry's close, its entry (the first time its intro), the start screen of the
-	/// league tournament just entered, the player's league after one ended. True when one opened.
+	/// league tournament just entered, the Blast league's close, the player's league after one
+	/// ended. True when one opened.
 	/// </summary>
 	bool ShowLeaguePopup()
 	{
@@ -349,6 +350,9 @@ public class EpisodeScreenManager : MonoBehaviour
 			StackManager.instance.SpawnUIScreen("StarTournamentStartScreen", false, 0.5f);
 		else if (TournamentController.instance != null && TournamentController.instance.doShowStartScreen)
 			StackManager.instance.SpawnUIScreen("TournamentStartScreen", false, 0.5f);
+		// The Blast league ended while no map or menu showed (a level was played).
+		else if (TournamentController.instance != null && TournamentController.instance.doShowCloseScreen)
+			StackManager.instance.SpawnUIScreen("TournamentClosedScreen", false, 0.5f);
 		// A league tournament ended ("League_DisaplyChangePopup"): once its rewards are claimed, the league the player goes to.
 		else if (PlayerPrefs.GetInt("League_DisaplyChangePopup", 0) == 1 && (!StarTournamentController.Instance.doShowRewardScreen || StarTournamentController.Instance.TournamentRewardClaimStatus == 1) && (TournamentController.instance == null || !TournamentController.instance.doShowRewardScreen))
 			league.DisplayLeagueStatusChangeScreen();

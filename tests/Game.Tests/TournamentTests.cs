@@ -683,6 +683,8 @@ public class TournamentTests
 			Host.RunUntil(() => GamePlay.instance != null && GameProcess.instance.introDone, 10f);
 			Player.Background((float)TournamentTimerController.instance.TournamentRemainingTime + 1f);
 			Host.RunRealTime(() => TournamentController.instance.doShowCloseScreen, 10f);
+			// The server has it ended too.
+			PutLeagueTournament("9", "Blast", TimeSpan.FromMinutes(-1), 1);
 			GamePlay gp = GamePlay.instance;
 			gp.AddScore(gp.starScores.Max(), Vector3.zero);
 			gp.gameComplete = true;
@@ -697,6 +699,7 @@ public class TournamentTests
 			float until = Time.time + 5f;
 			Host.RunRealTime(() => Time.time > until, 10f);
 			Assert.Equal("EpisodeScreen", Host.TopName);
+			Assert.Equal(LeaderBoardTournaments.None, LeagueManager.CurrentTournament);
 		}
 	}
 }
