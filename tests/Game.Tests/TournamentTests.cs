@@ -32,6 +32,15 @@ public class TournamentTests
 			{ "UserLimit", new AttributeValue { N = "100" } } });
 	}
 
+	/// <summary>A Blast league of 3 hours, with 11 rivals far ahead of the player.</summary>
+	static void PutBlastLeagueOfTwelve()
+	{
+		PutLeagueTournament("9", "Blast", TimeSpan.FromHours(3), 1);
+		string start = LocalTables.Items(TournamentsTable)[0]["StartDate"].S;
+		for (int i = 0; i < 11; i++)
+			PutRival("rival-" + i, "9", "Blast", start, 1000000);
+	}
+
 	/// <summary>A rival's slot in the league tournament, in the Bronze league.</summary>
 	static void PutRival(string uid, string tournamentId, string name, string startTime, int score)
 	{
@@ -270,12 +279,7 @@ public class TournamentTests
 	{
 		using (PhpServer server = new PhpServer())
 		{
-			OpenMap(2, () => {
-				PutLeagueTournament("9", "Blast", TimeSpan.FromHours(3), 1);
-				string start = LocalTables.Items(TournamentsTable)[0]["StartDate"].S;
-				for (int i = 0; i < 11; i++)
-					PutRival("rival-" + i, "9", "Blast", start, 1000000);
-			}, () => PlayerPrefs.SetInt("TotalLevels", 40));
+			OpenMap(2, PutBlastLeagueOfTwelve, () => PlayerPrefs.SetInt("TotalLevels", 40));
 			CloseLeagueEntry("League_Entry_Blast");
 
 			// A won level enters the league: back on the map its entry reward, then its start screen,
@@ -313,12 +317,7 @@ public class TournamentTests
 	{
 		using (PhpServer server = new PhpServer())
 		{
-			OpenMap(2, () => {
-				PutLeagueTournament("9", "Blast", TimeSpan.FromHours(3), 1);
-				string start = LocalTables.Items(TournamentsTable)[0]["StartDate"].S;
-				for (int i = 0; i < 11; i++)
-					PutRival("rival-" + i, "9", "Blast", start, 1000000);
-			}, () => PlayerPrefs.SetInt("TotalLevels", 40));
+			OpenMap(2, PutBlastLeagueOfTwelve, () => PlayerPrefs.SetInt("TotalLevels", 40));
 			CloseLeagueEntry("League_Entry_Blast");
 			Host.WinLevel();
 			CloseEntryPopups();
@@ -666,12 +665,7 @@ public class TournamentTests
 	{
 		using (PhpServer server = new PhpServer())
 		{
-			OpenMap(2, () => {
-				PutLeagueTournament("9", "Blast", TimeSpan.FromHours(3), 1);
-				string start = LocalTables.Items(TournamentsTable)[0]["StartDate"].S;
-				for (int i = 0; i < 11; i++)
-					PutRival("rival-" + i, "9", "Blast", start, 1000000);
-			}, () => PlayerPrefs.SetInt("TotalLevels", 40));
+			OpenMap(2, PutBlastLeagueOfTwelve, () => PlayerPrefs.SetInt("TotalLevels", 40));
 			CloseLeagueEntry("League_Entry_Blast");
 			Host.WinLevel();
 			CloseEntryPopups();
