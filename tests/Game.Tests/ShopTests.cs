@@ -163,16 +163,19 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void ASaleThatEndsWhileTheMapShowsItsButtonOpensWithItsClose()
+	public void ASaleThatEndsWhileItsScreenShowsClosesItAndTheMapsButton()
 	{
-		// The sale an earlier session's rescue started has seconds left as the map opens.
+		// The sale an earlier session's rescue started has seconds left as the map opens: the map's
+		// button counts them, and at the end the sale's screen closes itself and the button hides.
 		Host.OpenMap(2, () => PlayerPrefs.SetString("nonPayingOfferStartTime", (InAppoffersManager.instance.GetCurrentTimeStamp() - InAppoffersManager.instance.offerTimeout + 8).ToString()));
-		Host.RunRealTime(() => InAppoffersManager.instance.IsOfferActive() == 0, 30f);
+		Transform sale = GameObject.Find("EpisodeScreen/left-side-panel").transform.Find("sale-container");
+		Assert.Equal("80%", sale.Find("btn-sale/txt-offer").GetComponent<Text>().text);
+		Assert.StartsWith("0:00:0", sale.Find("btn-sale/txt-timer").GetComponent<Text>().text);
 
 		Host.Tap("EpisodeScreen/left-side-panel/sale-container/btn-sale");
 		Host.RunUntil(() => Host.TopName == "SuperSaleShopScreen" && InputController.canInput, 5f);
-		Host.Tap("SuperSaleShopScreen/MainContent/btn-close");
-		Host.RunUntil(() => Host.TopName == "EpisodeScreen", 5f);
+		Host.RunUntil(() => Host.TopName == "EpisodeScreen", 15f);
+		Host.RunUntil(() => !sale.gameObject.activeSelf, 15f);
 		Assert.Equal(InAppoffersManager.NonPayingOffer, PlayerPrefs.GetInt("offerFinishedFor", 0));
 	}
 
