@@ -185,13 +185,9 @@ public class GameOnLeaderBoardController : MonoBehaviour
             }
         }
 
-        // Reschedules itself once a second while no prize sprites are loaded (a real-world prize's
-        // included), so the rank 1 image is filled in once they arrive.
+        // Reschedules itself every second while no prize sprites are loaded, so the rank 1 image
+        // is filled in once they arrive.
         if (GameOnController.instance.PrizeSpritesList.Count == 0)
-        {
-            Invoke("SetTournamentRewards", 1.0f);
-        }
-        else if (GameOnController.instance.PrizeSpritesList.Count == 0 && GameOnController.instance.isRealWorldPrize)
         {
             Invoke("SetTournamentRewards", 1.0f);
         }
