@@ -189,6 +189,18 @@ public class PowerTests : System.IDisposable
 	}
 
 	[Fact]
+	public void TheOfferOfAPowerWithNoTitleOfItsOwnShowsThePrefabsTitleAndText()
+	{
+		PlayWithPowers(5, 0);
+		Host.Tap("GamePlay/Power-Panel-Bottom/Power-5");
+		Host.RunUntil(() => Host.TopName == "PowerPurchase_Gameplay" && InputController.canInput, 3f);
+		System.Func<string, string> text = path => GameObject.Find("PowerPurchase_Gameplay/Content/" + path).GetComponent<Text>().text;
+
+		Assert.Equal("Out of Powers", text("txt-title"));
+		Assert.Equal("Get more of this power and use it on the board.", text("txt-description"));
+	}
+
+	[Fact]
 	public void ThePowerLessonMovesOnAsItsPowerIsUsedThenTheChosenBoosterIsPlacedAndPlayGoesOn()
 	{
 		// Level 10 teaches power 1 on the cell at row 3, column 3; booster 10 (a wrapped and a
