@@ -183,8 +183,11 @@ internal class ApplicationChrome
     /// </summary>
     static ApplicationChrome()
     {
-        applyUIStates();
-        applyUIColors();
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            applyUIStates();
+            applyUIColors();
+        }
     }
 
     #endregion
