@@ -44,6 +44,7 @@ public class BoostScreen : MonoBehaviour, INavigationController
     private Transform blackbg;
     private bool isHelpShown;
     private XDocument xDoc;
+    private GameObject birdSound;
     void Awake()
     {
         // Price labels come from the same list that OnPowerClick charges: slot n uses
@@ -662,6 +663,11 @@ public class BoostScreen : MonoBehaviour, INavigationController
         orderNo = null;
         orderCounts = null;
         objectives = null;
+        if (birdSound != null)
+        {
+            Destroy(birdSound);
+            birdSound = null;
+        }
         // Slots are renamed objective-1, objective-2 … in child order, skipping ObjectiveContent,
         // so that Find("objective-i") matches them again.
         int i = 1;
@@ -1121,10 +1127,10 @@ public class BoostScreen : MonoBehaviour, INavigationController
                     break;
                 }
             }
-            // The sound object is parented to this screen, so it is enabled and disabled along
-            // with the screen.
+            // The sound object is parented to this screen and is destroyed in OnDisable.
             GameObject _sound = Instantiate(Resources.Load("Prefabs/GamePlay/birdSound")) as GameObject;
             _sound.transform.SetParent(transform);
+            birdSound = _sound;
         }
     }
     /// <summary>
