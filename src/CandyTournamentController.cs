@@ -440,6 +440,7 @@ public class CandyTournamentController : Singleton<CandyTournamentController> {
 		if (isTournamentCompleted) {
 			
 			int Rank = 1;
+			bool userFound = false;
 			if (lstTournamentPlayersDetails.Count > 0) {
 				if (lstTournamentPlayersDetails.Count > 1) {
 					
@@ -454,15 +455,17 @@ public class CandyTournamentController : Singleton<CandyTournamentController> {
 						}
 						if (lstTournamentPlayersDetails [i].Unique_Id == UserProfile.uniqueId) {
 							UserRank = Rank;
+							userFound = true;
 							break;
 						}
 					}
 				} else {
 					Rank = 1; // for one user so the rank is 1
+					userFound = lstTournamentPlayersDetails [0].Unique_Id == UserProfile.uniqueId;
 				}
 			}
 			
-			if (Rank > 0 && Rank < 11) {
+			if (userFound && Rank > 0 && Rank < 11) {
 				UserRank = Rank;
 				doShowRewardScreen = true;
 				if (OnTournamentScreenStatus != null) {
@@ -542,17 +545,22 @@ public class CandyTournamentController : Singleton<CandyTournamentController> {
 	}
 	
 	/// <summary>
-	/// Both the claim request and the claim-status update call the callback, so the callback can
-	/// run twice for one claim.
+	/// Both the claim request and the claim-status update report back, but the callback reports
+	/// success at most once for one claim.
 	/// </summary>
 	public void CallClaim(Action<DataBaseManager.RequestStatus> callback)
 	{
 		if (isTournamentAvailable) {
+			bool claimSucceeded = false;
 			StartCoroutine(ClaimReward(delegate(DataBaseManager.RequestStatus obj) {
 				if(obj == DataBaseManager.RequestStatus.Success)
 				{
-					callback(DataBaseManager.RequestStatus.Success);
-				}else
+					if(!claimSucceeded)
+					{
+						claimSucceeded = true;
+						callback(DataBaseManager.RequestStatus.Success);
+					}
+				}else if(!claimSucceeded)
 				{
 					callback(DataBaseManager.RequestStatus.Exception);
 				}
@@ -561,10 +569,14 @@ public class CandyTournamentController : Singleton<CandyTournamentController> {
 			DataBaseManager.instance.UpdateCandyTournamentClaimStatus(TournamentId.ToString(), delegate(DataBaseManager.RequestStatus obj) {
 						if(obj == DataBaseManager.RequestStatus.Success)
 				{
-					doShowRewardScreen = false;
-					ResetTournamentData();
-					callback(DataBaseManager.RequestStatus.Success);
-				}else
+					if(!claimSucceeded)
+					{
+						claimSucceeded = true;
+						doShowRewardScreen = false;
+						ResetTournamentData();
+						callback(DataBaseManager.RequestStatus.Success);
+					}
+				}else if(!claimSucceeded)
 				{
 					callback(DataBaseManager.RequestStatus.Exception);
 				}
@@ -669,6 +681,7 @@ public class CandyTournamentController : Singleton<CandyTournamentController> {
 			{
 				lstTournamentPlayersDetails[userTournamentIndex].Score = TournamentTotalScore;
 			}
+			lstTournamentPlayersDetails = lstTournamentPlayersDetails.OrderByDescending (f => f.Score).ToList ();
 			SaveUserRank();
 			CallUpdateTournamentScore();
 		}
