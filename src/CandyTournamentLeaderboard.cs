@@ -275,6 +275,7 @@ public class CandyTournamentLeaderboard : MonoBehaviour
         {
             container.Find("badge-4").gameObject.SetActive(true);
             container.Find("badge-4/txt-badge").GetComponent<Text>().text = currentRank.ToString();
+            container.Find("badge-4").GetComponent<Image>().enabled = true;
             if (currentRank > 10)
             {
                 container.Find("badge-4").GetComponent<Image>().enabled = false;
@@ -466,14 +467,15 @@ public class CandyTournamentLeaderboard : MonoBehaviour
 
                 PlaySound(a_stepup);
 
+                int step = i;
                 trans_1.GetComponent<RectTransform>().DOAnchorPos(pos_2, effectTime).SetEase(Ease.Linear).OnComplete(() =>
                 {
-                    trans_1.SetSiblingIndex(i - 1);
+                    trans_1.SetSiblingIndex(step - 1);
                 });
 
                 trans_2.GetComponent<RectTransform>().DOAnchorPos(pos_1, effectTime).SetEase(Ease.Linear).OnComplete(() =>
                 {
-                    trans_2.SetSiblingIndex(i);
+                    trans_2.SetSiblingIndex(step);
                 });
 
                 mainContainer.GetComponent<VerticalLayoutGroup>().enabled = true;
@@ -550,13 +552,14 @@ public class CandyTournamentLeaderboard : MonoBehaviour
 
                 PlaySound(a_stepup);
 
+                int step = i;
                 trans_1.GetComponent<RectTransform>().DOAnchorPos(pos_2, effectTime).SetEase(Ease.Linear).OnComplete(() =>
                 {
-                    trans_1.SetSiblingIndex(i + 1);
+                    trans_1.SetSiblingIndex(step + 1);
                 });
                 trans_2.GetComponent<RectTransform>().DOAnchorPos(pos_1, effectTime).SetEase(Ease.Linear).OnComplete(() =>
                 {
-                    trans_2.SetSiblingIndex(i);
+                    trans_2.SetSiblingIndex(step);
                 });
 
                 mainContainer.GetComponent<VerticalLayoutGroup>().enabled = true;
