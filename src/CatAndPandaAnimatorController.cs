@@ -9,6 +9,11 @@ public class CatAndPandaAnimatorController : MonoBehaviour
         SkeletonAnimation = GetComponent<SkeletonAnimation>();
         SkeletonAnimation.state.Complete += OnAnimationComplete;
     }
+    private void OnEnable()
+    {
+        if (SkeletonAnimation != null)
+            SkeletonAnimation.state.Complete += OnAnimationComplete;
+    }
     private void OnDisable()
     {
         SkeletonAnimation.state.Complete -= OnAnimationComplete;
