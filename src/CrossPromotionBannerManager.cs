@@ -76,7 +76,10 @@ public class CrossPromotionBannerManager : Singleton<CrossPromotionBannerManager
                 {
                     // Any name containing "big" counts as the big banner; all other files become
                     // the small one.
-                    if (file.Name.Contains("big"))
+                    Sprite current = file.Name.Contains("big") ? lstLocalBanners[index].BigBanner : lstLocalBanners[index].SmallBanner;
+                    if (current != null)
+                        Destroy(texture);
+                    else if (file.Name.Contains("big"))
                         lstLocalBanners[index].BigBanner = CreateBannerSprite(texture);
                     else
                         lstLocalBanners[index].SmallBanner = CreateBannerSprite(texture);
@@ -92,6 +95,10 @@ public class CrossPromotionBannerManager : Singleton<CrossPromotionBannerManager
                         bannersData.SmallBanner = CreateBannerSprite(texture);
                     lstLocalBanners.Add(bannersData);
                 }
+            }
+            else
+            {
+                Destroy(texture);
             }
         }
     }
