@@ -91,11 +91,11 @@ public partial class DataBaseManager : MonoBehaviour
                 isInsertedFirstTime = false;
                 StartCoroutine(FBGetUserProfileDataHelper(UserProfile.uniqueId, true));
             }
-            if (shouldUpdateRequest)
-            {
-                DecreaseRequestCounter();
-                instance.DisableCommonSync(false);
-            }
+        }
+        if (shouldUpdateRequest)
+        {
+            DecreaseRequestCounter();
+            instance.DisableCommonSync(false);
         }
     }
 
@@ -310,7 +310,7 @@ public partial class DataBaseManager : MonoBehaviour
         form.AddField("TotalShopOpenCount", UserProfile.GetShopOpenCount());
         form.AddField("Unique_Id", UserProfile.uniqueId);
         form.AddField("SpentTime", spentTime.ToString());
-        form.AddField("ClickedInApp", UserProfile.instance.AppVersion);
+        form.AddField("ClickedInApp", clickedInApp);
         form.AddField("IsPaying", UserProfile.GetTotalInAppCount() > 1 ? "1" : "0");
         form.AddField("TotalInApp", UserProfile.GetTotalInAppCount());
         form.AddField("OpenFrom", openFrom);
@@ -475,21 +475,23 @@ public partial class DataBaseManager : MonoBehaviour
         {
             string data = null;
             var response = responseObj.Response;
-            if (response.ResponseStream != null)
+            if (responseObj.Exception == null && response != null && response.ResponseStream != null)
             {
-                using (StreamReader reader = new StreamReader(response.ResponseStream))
+                try
                 {
-                    data = reader.ReadToEnd().Trim();
-                    XDocument xDoc = XDocument.Parse(data);
-                    string _XMLName = DataEncryptor.Encrypt(xmlname).Replace('/', '#');
-                    SaveXMLToDataPathForEpisode(_XMLName, xDoc);
-                    totalXMLToBeDownloaded--;
-                    if (totalXMLToBeDownloaded == 0)
+                    using (StreamReader reader = new StreamReader(response.ResponseStream))
                     {
-                        if (OnEpisodeXMLDownloaded != null)
-                        {
-                            OnEpisodeXMLDownloaded(episodebucket,xmlname);
-                        }
+                        data = reader.ReadToEnd().Trim();
+                        XDocument xDoc = XDocument.Parse(data);
+                        string _XMLName = DataEncryptor.Encrypt(xmlname).Replace('/', '#');
+                        SaveXMLToDataPathForEpisode(_XMLName, xDoc);
+                    }
+                }
+                catch (Exception)
+                {
+                    if (IpAddressManager.instance.blockLoggingData)
+                    {
+                        Debug.LogError("UpdateManager DownloadEpisodeXML Exception");
                     }
                 }
             }
@@ -498,6 +500,14 @@ public partial class DataBaseManager : MonoBehaviour
                 if (IpAddressManager.instance.blockLoggingData)
                 {
                     Debug.LogError("UpdateManager DownloadEpisodeXML Exception");
+                }
+            }
+            totalXMLToBeDownloaded--;
+            if (totalXMLToBeDownloaded == 0)
+            {
+                if (OnEpisodeXMLDownloaded != null)
+                {
+                    OnEpisodeXMLDownloaded(episodebucket,xmlname);
                 }
             }
         });
