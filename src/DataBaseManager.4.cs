@@ -225,6 +225,12 @@ public partial class DataBaseManager : MonoBehaviour
                     {
                         DebugLogs("DownloadBanner ", responseObj.Exception.ToString());
                     }
+                    totalDownloadedBanners++;
+                    if (totalDownloadedBanners + totalSavedBanners == numberOfImagesToDownload)
+                    {
+                        SpotAdsManager.Instance.FillSpotAdListData();
+                        CrossPromotionBannerManager.Instance.LoadSpotAdSprites("Banners");
+                    }
                 }
                 else
                 {
@@ -247,6 +253,7 @@ public partial class DataBaseManager : MonoBehaviour
                                 imgBytes = memStream.ToArray();
 
                             }
+                            CrossPromotionBannerManager.Instance.SaveBannerToPath(bytesToTexture2D(imgBytes), bannerName);
                             totalDownloadedBanners++;
 
 
@@ -260,8 +267,6 @@ public partial class DataBaseManager : MonoBehaviour
 
 
                         }
-
-                        CrossPromotionBannerManager.Instance.SaveBannerToPath(bytesToTexture2D(imgBytes), bannerName);
                     }
                 }
             }, null);
@@ -687,44 +692,34 @@ public partial class DataBaseManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Turns dotted versions into comparable integers by removing the dots and padding short
-    /// results to three digits. For example, "1.2" becomes 12 and then 120, "2" becomes 200, and
-    /// "1.2.3" becomes 123. A string that does not parse becomes 0. The update screen is only
-    /// flagged on here and never cleared.
+    /// Compares the dotted versions number by number, so "1.10" is above "1.9" and "1.2" equals
+    /// "1.2.0". A part that does not parse counts as 0. The update screen is only flagged on here
+    /// and never cleared.
     /// </summary>
     void CheckForGameUpdate(string retrievedVersion)
     {
         if (retrievedVersion != null)
         {
-            int versionInNumber = 0;
-            int.TryParse(retrievedVersion.Replace(".", string.Empty), out versionInNumber);
-            if (versionInNumber < 10)
-            {
-                versionInNumber = versionInNumber * 100;
-            }
-            else if (versionInNumber < 100)
-            {
-                versionInNumber = versionInNumber * 10;
-            }
-
-            int currentGameVersion = 0;
-            // The installed version goes through the same normalisation so both sides are on the
-            // same scale. For example, installed "1.1" becomes 110, which is lower than a remote
-            // "1.2" at 120, so the flag is set.
-            int.TryParse(UserProfile.instance.AppVersion.Replace(".", string.Empty), out currentGameVersion);
-            if (currentGameVersion < 10)
-            {
-                currentGameVersion = currentGameVersion * 100;
-            }
-            else if (currentGameVersion < 100)
-            {
-                currentGameVersion = currentGameVersion * 10;
-            }
-            if (currentGameVersion < versionInNumber)
+            if (CompareVersionStrings(UserProfile.instance.AppVersion, retrievedVersion) < 0)
             {
                 UserProfile.instance.doShowUpdateScreen = true;
             }
         }
+    }
+
+    private static int CompareVersionStrings(string a, string b)
+    {
+        string[] pa = a.Split('.');
+        string[] pb = b.Split('.');
+        int n = Math.Max(pa.Length, pb.Length);
+        for (int i = 0; i < n; i++)
+        {
+            int x = 0, y = 0;
+            if (i < pa.Length) int.TryParse(pa[i], out x);
+            if (i < pb.Length) int.TryParse(pb[i], out y);
+            if (x != y) return x.CompareTo(y);
+        }
+        return 0;
     }
 
     /// <summary>
