@@ -670,9 +670,9 @@ public partial class DataBaseManager : MonoBehaviour
 						else
 						{
 							// A new entry takes the friend's social id from lstPlayingFriendsData
-							// by unique id. This expects that friend to be present in that list.
+							// by unique id, or the row's own FB_Id when that friend is not listed.
 							var friendsLevel = FacebookManager.instance.lstPlayingFriendsData.Find(f => f.uniqueId == friendData.Unique_Id);
-							FacebookManager.instance.lstFriendsLevelData.Add(new FriendsLevelData(friendsLevel.id, friendData.LevelNo, friendData.LevelScore, friendData.Unique_Id));
+							FacebookManager.instance.lstFriendsLevelData.Add(new FriendsLevelData(friendsLevel != null ? friendsLevel.id : friendData.FB_Id, friendData.LevelNo, friendData.LevelScore, friendData.Unique_Id));
 						}
 					}
 				}
