@@ -44,6 +44,12 @@ public class EpisodeLockedReward : MonoBehaviour
                         // x5. RewardCount needs at least as many entries as RewardId.
                         string[] IDArray = refObj.EpisodeCompleteReward.RewardId.Split(';');
                         string[] RewardCountArray = refObj.EpisodeCompleteReward.RewardCount.Split(';');
+                        if (IDArray.Length > 3)
+                        {
+                            content.Find("panel-2").gameObject.SetActive(true);
+                            content.Find("panel-2").GetComponent<HorizontalLayoutGroup>().padding = new RectOffset(5, 5, 0, 20);
+                            content.Find("panel-1").GetComponent<HorizontalLayoutGroup>().padding = new RectOffset(5, 5, 20, 0);
+                        }
 
                         for (int i = 0; i < IDArray.Length; i++)
                         {
@@ -80,7 +86,7 @@ public class EpisodeLockedReward : MonoBehaviour
                         }
                     }
                 }
-                else
+                else if (rewardDetails != null)
                 {
 
                     //static--------
