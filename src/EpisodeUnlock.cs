@@ -164,6 +164,10 @@ public class EpisodeUnlock : MonoBehaviour
             if (episodeToUnlock > 48)
             {
                 index = episodeToUnlock % 48;
+                if (index < 2)
+                {
+                    index += 48;
+                }
             }
             banner.gameObject.SetActive(true);
 			banner.Find("text").GetComponent<Text>().text = (lstEpisodeNames[index - 2]);
@@ -219,7 +223,11 @@ public class EpisodeUnlock : MonoBehaviour
             if (episodeToUnlock > 48)
             {
                 index = episodeToUnlock % 48;
-                bannerPath = FacebookManager.instance.FBBanner_Path + "unlock_episode_banner_" + (episodeToUnlock % 48) + ".jpg";
+                bannerPath = FacebookManager.instance.FBBanner_Path + "unlock_episode_banner_" + (index == 0 ? 48 : index) + ".jpg";
+                if (index < 2)
+                {
+                    index += 48;
+                }
             }
             FacebookManager.instance.ShareMessage("Episode Unlocked", "I've just unlocked " + lstEpisodeNames[index - 2] + " in Ice Cream Paradise by RV AppStudios", FacebookManager.instance.FBStoreLink, bannerPath, OnShareCompleted);
         }
@@ -313,6 +321,10 @@ public class EpisodeUnlock : MonoBehaviour
             if (episodeToUnlock > 48)
             {
                 index = episodeToUnlock % 48;
+                if (index < 2)
+                {
+                    index += 48;
+                }
             }
             messages = LocaleManager.instance.GetFormattedTextFromID(txtid, new TextFormation("###",lstEpisodeNames[index - 2]));
         }
