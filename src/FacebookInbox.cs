@@ -123,10 +123,9 @@ public class FacebookInbox : MonoBehaviour
 					}
 				}
 				MessagesData.gameObject.SetActive(true);
-				// This is the first entry with the same sender and data, not this row's own
-				// position. If entries 0 and 2 are both "send_life" from one sender, both rows are
-				// named "_0".
-				Index = lstAppRequestData.FindIndex(f => f.sender_uid == data.sender_uid && f.data == data.data);
+				// This is this row's own position, found by request_id, which is unique in the
+				// list.
+				Index = lstAppRequestData.FindIndex(f => f.request_id == data.request_id);
 				MessagesData.name += "_" + Index;
 				// For example, "Row(Clone)" becomes "Row_3". AcceptButton takes the text after the
 				// first '_', so the template name must contain no '_'.
