@@ -93,6 +93,13 @@ public class FacebookInviteFriends : MonoBehaviour
 	}
 	void OnInvitableFriendsListReceivedEvent(List<InvitableFriendsData> InvitableFriendsList)
 	{
+		foreach (Transform oldRow in FriendsDataPanel) {
+			if (oldRow.name.Contains ("_")) {
+				oldRow.gameObject.SetActive (false);
+				Destroy (oldRow.gameObject);
+			}
+		}
+		lstAllFriendsData.Clear ();
 		// Counts only rows actually created, so each row's suffix equals its entry's position in
 		// lstAllFriendsData.
 		int index = 0;
