@@ -323,7 +323,7 @@ public partial class GamePlay : MonoBehaviour
 
             foreach (List<BlockManager> b in coneBlocks)
             {
-                if (b.Contains(_BlockList[IndexList[i]][CurrentBlock._ColumnID]))
+                if (b.Contains(_BlockList[CurrentBlock._RowID][IndexList[i]]))
                 {
                     cone = true;
                     break;
@@ -424,6 +424,7 @@ public partial class GamePlay : MonoBehaviour
 					else{
 						shuffleTxt=(GameObject)Instantiate(Resources.Load("Prefabs/GamePlay/noPossibleMoveText"));
 					}
+					if (shuffleTxt != null) {
 					shuffleTxt.transform.position=new Vector3(boardCenterPoint.x,boardCenterPoint.y-1.2f,shuffleTxt.transform.position.z);
 
 					if (LocaleManager.instance.currentLocale.languageLocale != "EN") {
@@ -449,6 +450,7 @@ public partial class GamePlay : MonoBehaviour
 					sweetParticle.position=new Vector3(shuffleTxt.transform.position.x,
 	            	                                  shuffleTxt.transform.position.y,
 	            	                                  shuffleTxt.transform.position.z);
+					}
 	            	yield return new WaitForSeconds(.5f);
 	            	StartCoroutine (PlayClip (GamePlaySounds.instance.objectiveInst,0));
 
@@ -585,7 +587,8 @@ public partial class GamePlay : MonoBehaviour
 	                        if ((i % 5) == 0)
 	                            yield return new WaitForSeconds(0);
 	                    }
-						iTween.ScaleTo(shuffleTxt,iTween.Hash("x",0f,"y",0f,"time",.3f,"easeType",iTween.EaseType.easeInSine));
+						if (shuffleTxt != null)
+							iTween.ScaleTo(shuffleTxt,iTween.Hash("x",0f,"y",0f,"time",.3f,"easeType",iTween.EaseType.easeInSine));
 						yield return new WaitForSeconds(0.3f);
 						// Waits for the last moves to land before checking the new board for
 						// matches.
