@@ -292,23 +292,24 @@ public partial class GamePlay : MonoBehaviour
 										bool isNotFreePower = true;
 										bool isAssingReward = false;
 										// GetFreePowerCount is decremented inside this loop, so
-										// the bound shrinks while it runs. With isUsed true and a
+										// the bound is read once before it runs. With isUsed true and a
 										// count of 1, pass 0 places the bought power, pass 1
 										// places the free one and drops the count to 0, and the
 										// loop ends. isAssingReward is never reset, so once set it
 										// stays true for the passes after it.
-										for (int CountData = 0; CountData <= powerItem.GetFreePowerCount; CountData++) {
+										int freeCount = powerItem.GetFreePowerCount;
+										for (int CountData = 0; CountData <= freeCount; CountData++) {
 					
 												isNotFreePower = true;
 												if (CountData == 0 && powerItem.isUsed) {
 					
 														isAssingReward = true;
 												} else if (CountData > 0 && powerItem.isGetFreePower && powerItem.GetFreePowerCount > 0) {
-														// Clearing isGetFreePower here means only the first
-														// pass after pass 0 is treated as free.
+														// isGetFreePower is cleared when the last free
+														// grant is taken.
 														// isNotFreePower is reset to true at the top of
 														// every pass.
-														powerItem.isGetFreePower = false;
+														powerItem.isGetFreePower = powerItem.GetFreePowerCount > 1;
 														powerItem.GetFreePowerCount--;
 														isNotFreePower = false;
 														isAssingReward = true;
@@ -435,7 +436,7 @@ public partial class GamePlay : MonoBehaviour
 																		powerAnim.position = new Vector3 (b1._Block.position.x, b1._Block.position.y, b1._Block.position.z - 6);
 																		StartCoroutine (PlayClip (GamePlaySounds.instance.BombStripePowerPlacedSound, 0.0f));
 																		yield return new WaitForSeconds (0.2f);
-																		StartCoroutine (AddPowerEffectToCandy (b1, 3, false, false, true, false, candyNo, "L",false,false,true));
+																		StartCoroutine (AddPowerEffectToCandy (b1, 3, false, false, true, false, int.Parse (b1._Candy.name.Substring (6, 1)), "L",false,false,true));
 																		yield return new WaitForSeconds (0.2f);
 																		isPowerGenerated = true;
 																		int candyNo1 = int.Parse (b2._Candy.name.Substring (6, 1));
@@ -468,8 +469,8 @@ public partial class GamePlay : MonoBehaviour
 														}
 														// BlockIndex advances once per reward, including for
 														// powers 9 and 10, which don't use NormalBlocks. It
-														// is not checked against NormalBlocks.Count.
-														BlockIndex++;
+														// wraps back to 0 past the end of NormalBlocks.
+														BlockIndex = (BlockIndex + 1) % NormalBlocks.Count;
 												}
 										}
 								}
