@@ -1885,6 +1885,8 @@ public partial class GamePlay : MonoBehaviour
                             else if (blockItem._Candy.tag == "24")
                             {
 
+                                bList.AddRange(MatchBlockList.SelectMany(lb => lb));
+                                bList.Add(blockItem);
                                 CollectCandiesToOneBlock(bList, blockItem);
                                 ConvertToCookieDoll(blockItem, MatchBlockList[0][0]);
                                 // The first matched neighbour goes into the cookie doll, so it is
@@ -1895,6 +1897,8 @@ public partial class GamePlay : MonoBehaviour
                             }
                             else if (blockItem._Candy.tag == "28")
                             {
+                                bList.AddRange(MatchBlockList.SelectMany(lb => lb));
+                                bList.Add(blockItem);
                                 tk2dSprite _tk2dSprite = blockItem._Candy.GetComponent<tk2dSprite>();
                                 _tk2dSprite.spriteId = _tk2dSprite.GetSpriteIdByName("flower-3");
                                 // Collection needs every tag 28 candy in the list to sit on block
@@ -1920,7 +1924,7 @@ public partial class GamePlay : MonoBehaviour
                                 }
                                 else
                                 {
-                                    bList.Add(blockItem);
+                                    MatchBlockList[0].Add(blockItem);
 
                                 }
 
