@@ -91,6 +91,11 @@ public partial class GamePlay : MonoBehaviour
                 {
                     GameObject childBomb1 = Candy.transform.GetChild(0).transform.gameObject;
                     Destroy(childBomb1);
+                    Transform counterChild = Candy.transform.Find("counter");
+                    if (counterChild != null)
+                    {
+                        Destroy(counterChild.gameObject);
+                    }
                 }
 
                 Transform StripeGeneration = null;
@@ -256,6 +261,11 @@ public partial class GamePlay : MonoBehaviour
                                 }
                                 StripeGeneration.position = new Vector3(Candy.transform.position.x, Candy.transform.position.y, Candy.transform.position.z - 1.0f);
                             }
+                        }
+
+                        if (Candy.name.Contains(","))
+                        {
+                            Candy.name = Candy.name.Remove(Candy.name.IndexOf(','));
                         }
 
                         if (candyNo1 == int.Parse(ThemedCandyNo))
