@@ -445,10 +445,10 @@ public partial class GamePlay : MonoBehaviour
 						if (flag56)
 						{
 							// A "38" candy is only queued for destruction when the character at
-							// index 6 of its name matches the hit candy's. That means the hit cell
-							// must have a candy, and both names must be at least 7 characters
+							// index 6 of its name matches the hit candy's. A hit cell without a
+							// candy never matches. Both names must be at least 7 characters
 							// long, or Substring throws.
-							bool flag57 = Block._Candy.name.Substring(6, 1) == blockManager3._Candy.name.Substring(6, 1);
+							bool flag57 = Block._Candy != null && Block._Candy.name.Substring(6, 1) == blockManager3._Candy.name.Substring(6, 1);
 							if (flag57)
 							{
 								base.StartCoroutine(this.DestroyAdjecent(blockManager3, list2[list.IndexOf(blockManager3)], fromSwap, "1"));
