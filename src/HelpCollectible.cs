@@ -225,7 +225,7 @@ public class HelpCollectible : MonoBehaviour
 		block.gameObject.AddComponent <BoxCollider2D> ( );
 		block.gameObject.GetComponent <BoxCollider2D> ( ).size = new Vector2 ( 0.75f, 0.75f );
 
-		block = GamePlay.instance._BlockList [ 1 ] [ 3 ]._Block;
+		block = GamePlay.instance._BlockList [ 2 ] [ 3 ]._Block;
 		block.gameObject.AddComponent <BoxCollider2D> ( );
 		block.gameObject.GetComponent <BoxCollider2D> ( ).size = new Vector2 ( 0.75f, 0.75f );
 
