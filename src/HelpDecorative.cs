@@ -491,6 +491,9 @@ public class HelpDecorative : MonoBehaviour
 		maskBg = (GameObject)Instantiate(Resources.Load("Prefabs/GamePlay/BgBoxMask"));
 		maskBg.transform.SetParent(helpRoot.transform);
 		maskBg.transform.localPosition = new Vector3(block.localPosition.x,block.localPosition.y,-5.5f);
+		
+		block = GamePlay.instance._BlockList[3][3]._Block;
+		block.localPosition = new Vector3(block.localPosition.x,block.localPosition.y,-2f);
 
 		maskBg = (GameObject)Instantiate(Resources.Load("Prefabs/GamePlay/BgBoxMask"));
 		maskBg.transform.SetParent(helpRoot.transform);
