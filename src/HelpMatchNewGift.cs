@@ -400,7 +400,8 @@ public class HelpMatchNewGift : MonoBehaviour {
 		
 
 		block = GamePlay.instance._BlockList [3] [5]._Block;
-		block.gameObject.AddComponent<BoxCollider2D>();
+		if (block.gameObject.GetComponent<BoxCollider2D>() == null)
+			block.gameObject.AddComponent<BoxCollider2D>();
 		block.gameObject.GetComponent<BoxCollider2D>().size = new Vector2(0.75f, 0.75f);
 		
 
