@@ -94,6 +94,8 @@ public class HelpMatchSixLayers : MonoBehaviour
 
         block = GamePlay.instance._BlockList[2][3]._Block;
         block.localPosition = new Vector3(block.localPosition.x, block.localPosition.y, -2);
+        candy = GamePlay.instance._BlockList[2][3]._Candy.transform;
+        candy.localPosition = new Vector3(candy.localPosition.x, candy.localPosition.y, -2.5f);
         maskBg = (GameObject)Instantiate(Resources.Load("Prefabs/GamePlay/BgBoxMask"));
         maskBg.transform.SetParent(helpRoot.transform);
         maskBg.transform.localPosition = new Vector3(block.localPosition.x, block.localPosition.y, -5.5f);
@@ -281,6 +283,8 @@ public class HelpMatchSixLayers : MonoBehaviour
         //BLOCK 1 V
         block1 = GamePlay.instance._BlockList[2][2]._Block;
         block1.localPosition = new Vector3(block1.localPosition.x, block1.localPosition.y, -2);
+        candy = GamePlay.instance._BlockList[2][2]._Candy.transform;
+        candy.localPosition = new Vector3(candy.localPosition.x, candy.localPosition.y, -2.5f);
         maskBg = (GameObject)Instantiate(Resources.Load("Prefabs/GamePlay/BgBoxMask"));
         maskBg.transform.SetParent(helpRoot.transform);
         maskBg.transform.localPosition = new Vector3(block1.localPosition.x, block1.localPosition.y, -5.5f);
