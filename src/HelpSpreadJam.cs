@@ -249,7 +249,7 @@ public class HelpSpreadJam : MonoBehaviour
         blockColliderlist.Clear ();
         candyColliderlist.Clear ();
         // Coroutines are started by name, so renaming the method silently breaks this call.
-        StartCoroutine ("finishThisHelp");
+        StartCoroutine ("Start2");
     }
 
     /// <summary>
