@@ -884,7 +884,7 @@ public class LeaderBoardManager_LC : Singleton<LeaderBoardManager_LC>
                             }
                         });
                     }
-                    CurrentLevelScoreDetails.Add(levelNumber, scoreDetails);
+                    CurrentLevelScoreDetails[levelNumber] = scoreDetails;
                 }
             }
             else
