@@ -623,12 +623,13 @@ public class LeagueManager : Singleton<LeagueManager>
 
             if (CurrentScoreForTournamentEntry >= MinScoreForEntry)
             {
-                // Unlike Blast, this branch does not set "League_EntryRewardGiven", so the reward
-                // screen can be flagged again on later calls.
+                // As in Blast, this branch sets "League_EntryRewardGiven", so the reward screen is
+                // flagged only once.
                 if (!PlayerPrefs.HasKey("League_EntryRewardGiven"))
                 {
                     doShowEntryRewardScreen = true;
                     PlayerPrefs.SetInt("League_TournamentType", (int)LeaderBoardTournaments.Star);
+                    PlayerPrefs.SetInt("League_EntryRewardGiven", 1); // Setting a flag to detect that entry is unlocked
                     SetCurrentTournament(LeaderBoardTournaments.Star);
 
                     if (OnTournamentEntryRewardScreen != null)
