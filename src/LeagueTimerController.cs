@@ -96,15 +96,16 @@ public class LeagueTimerController : Singleton<LeagueTimerController>
     {
         if (!isFocus)
         {
-            // Focus and pause can both fire on one suspend; each resume subtracts the gap since
-            // the latest stored pauseTime, so they may overlap. A value below zero is clamped on
-            // the next tick.
+            // Focus and pause can both fire on one suspend; after a resume subtracts the gap,
+            // pauseTime moves to the resume time so the other resume subtracts nothing more.
+            // A value below zero is clamped on the next tick.
             pauseTime = UnityEngine.Mathf.Floor(UnityEngine.Time.realtimeSinceStartup);
         }
         else
         {
             resumeTime = UnityEngine.Mathf.Floor(UnityEngine.Time.realtimeSinceStartup);
             LeagueRemainingTime = LeagueRemainingTime - (resumeTime - pauseTime);
+            pauseTime = resumeTime;
         }
 
     }
@@ -123,6 +124,7 @@ public class LeagueTimerController : Singleton<LeagueTimerController>
         {
             resumeTime = UnityEngine.Mathf.Floor(UnityEngine.Time.realtimeSinceStartup);
             LeagueRemainingTime = LeagueRemainingTime - (resumeTime - pauseTime);
+            pauseTime = resumeTime;
         }
     }
 }
