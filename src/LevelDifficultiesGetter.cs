@@ -42,9 +42,10 @@ public class LevelDifficultiesGetter : MonoBehaviour {
 
         if (UserProfile.isRuntimeEpisode)
         {
-            // Find returns null when no episode matches, and reading LevelDifficultiesData from it
-            // then throws.
-            foreach (var difficultyData in UpdateManager.instance.EpisodeDetails.Find(o=>o.EpisodeNumber == UserProfile.instance.GetEpisodeNumberFromLevelNumber(levelNo)).LevelDifficultiesData)
+            // Find returns null when no episode matches, and then the runtime search is skipped.
+            var runtimeEpisode = UpdateManager.instance.EpisodeDetails.Find(o=>o.EpisodeNumber == UserProfile.instance.GetEpisodeNumberFromLevelNumber(levelNo));
+            if (runtimeEpisode != null)
+            foreach (var difficultyData in runtimeEpisode.LevelDifficultiesData)
             {
                 List<int> levels = difficultyData.Levels.Split(',').Select(int.Parse).ToArray().ToList();
                 foreach (var level in levels)
