@@ -55,7 +55,7 @@ public class LevelGiftEventController : Singleton<LevelGiftEventController>
         // Reward format is semicolon-separated boxes in Wood, Silver, Gold order; each box is
         // comma-separated "Type_Count" entries. The default gives Wood one item, Silver two and
         // Gold three.
-        GiftEventRewards = UnityEngine.PlayerPrefs.GetString("GiftEventRewards", "Bomb_1;Rainbow_1,OnFire_1;Bomb_1,MovesPlus_1,Hammer_1");
+        GiftEventRewards = UnityEngine.PlayerPrefs.GetString("GiftEventRewards", "BombPlus_1;Rainbow_1,Rocket_1;BombPlus_1,PlusOne_1,hammer_1");
     }
 
     /// <summary>
