@@ -32,7 +32,9 @@ public class LevelTournament_10_LevelFail : MonoBehaviour,INavigationController
 
 	public void OnReplayButtonPressed(Transform clickedButton)
 	{
-		// Unlike close, replay does not check canInput first.
+		// Like close, replay is ignored while input is locked.
+		if (!InputController.canInput)
+			return;
 		InputController.instance.DisableInputForDelay(0.5f);
 		if(EpisodeScreenManager.instance != null)
         {
@@ -74,7 +76,7 @@ public class LevelTournament_10_LevelFail : MonoBehaviour,INavigationController
 		// Only for level 1 outside special episodes, and only when this screen is on top of the
 		// stack, the stack is reordered. The next screen down is popped and then pushed back with
 		// this screen above it.
-		if(UserProfile.CurrentLevel == 1 && !EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode
+		if(UserProfile.CurrentLevel == 1 && (EpisodeScreenManager.instance == null || !EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode)
 		   && StackManager.instance.PeekScreen().name == this.gameObject.name)
 		{
 			 
