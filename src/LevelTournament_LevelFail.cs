@@ -74,7 +74,7 @@ public class LevelTournament_LevelFail : MonoBehaviour ,INavigationController
 	void Start ()
 	{
 		// This applies only on level 1 outside a special episode, with no special theme running.
-		if (UserProfile.CurrentLevel == 1 && !EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode
+		if (UserProfile.CurrentLevel == 1 && (EpisodeScreenManager.instance == null || !EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode)
 			&& UserProfile.instance.GetCurrentRunningSpecialTheme () == string.Empty) {
 
 			//pop current screen and and push 
