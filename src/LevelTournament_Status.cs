@@ -172,9 +172,9 @@ public class LevelTournament_Status : MonoBehaviour
 						"time", 0.5f,
 						"easeType", iTween.EaseType.linear));
 					Destroy(g, 0.6f);
-					// Invoke passes no arguments, so the i parameter of onCoinAnimationDone is
-					// never supplied through this path.
-					Invoke("onCoinAnimationDone", 0.5f);
+					// The running coin total reached so far is passed to onCoinAnimationDone.
+					int shownCoins = totalCoins + CoinsToAdd * i / (CoinsToAdd > 10 ? 10 : CoinsToAdd);
+					StartCoroutine(CoinAnimationDoneAfter(0.5f, shownCoins));
 					yield return new WaitForSeconds(0.05f);
 				}
 				yield return new WaitForSeconds(0.5f);
@@ -185,6 +185,11 @@ public class LevelTournament_Status : MonoBehaviour
 				}
 			}
 		}
+	}
+	private IEnumerator CoinAnimationDoneAfter(float delay, int value)
+	{
+		yield return new WaitForSeconds(delay);
+		onCoinAnimationDone(value);
 	}
 	void onCoinAnimationDone(int i)
 	{
