@@ -603,8 +603,9 @@ public class MainScene : MonoBehaviour, INavigationController
 		// PlayButtonPressed is what blocks popups from spawning.
 		isPlayButtonPressed = true;
 		// A tap before loading shows the loading screen and waits for loading to finish. The
-		// routing below still requires InputController.canInput.
-		if (!isGameLoaded)
+		// routing below requires InputController.canInput unless the tap waited for loading.
+		bool waitedForLoad = !isGameLoaded;
+		if (waitedForLoad)
 		{
 			loadingScreen.SetActive(true);
 			yield return new WaitUntil(() => isGameLoaded == true);
@@ -619,7 +620,7 @@ public class MainScene : MonoBehaviour, INavigationController
 			GameUIController.instance.OnButtonTap(clickedButton, GameUIController.ButtonTypes.Green_button_type_1);
 			PlayButtonPressed = true;
 		}
-		if (InputController.canInput)
+		if (waitedForLoad || InputController.canInput)
 		{
 			// Input stays blocked for up to 7s while the next screen spawns, which prevents a
 			// second tap from starting another transition.
