@@ -29,8 +29,8 @@ public class MouthWateringAnimation : MonoBehaviour
         // Range(1, 100) gives 1..99, so "mouthwatering" (over 80) comes up for 19 of 99 rolls.
         int random = Random.Range(1, 100);
         // Every fourth call forces a roll of 81..99, so "mouthwatering" is guaranteed, and the
-        // counter resets. A counter of 0 also forces it.
-        if(GamePlayUI.instance.scrumptiousCount%4 == 0){
+        // counter resets. A counter of 0 does not force it.
+        if(GamePlayUI.instance.scrumptiousCount > 0 && GamePlayUI.instance.scrumptiousCount%4 == 0){
             random = Random.Range(81, 100);
             GamePlayUI.instance.scrumptiousCount = 0;
         }
