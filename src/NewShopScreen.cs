@@ -134,7 +134,6 @@ public class NewShopScreen : MonoBehaviour
 		if (ShopScreen.lastScreen=="LifeScreen")
 		{	
 			StackManager.instance.invokeScreenStatusMethod(true,transform.name);
-			ShopScreen.lastScreen = string.Empty; 	
 		}
 	}
 
