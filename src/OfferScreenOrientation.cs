@@ -28,6 +28,7 @@ public class OfferScreenOrientation : UnityEngine.MonoBehaviour
 
 	private void OrientationDetector_OnScreenOrientationChange(ScreenOrientation obj)
 	{
+		StopCoroutine("ChangelayoutGroup");
 		StartCoroutine("ChangelayoutGroup", obj);
 	}
 
