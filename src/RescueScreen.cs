@@ -28,9 +28,9 @@ public class RescueScreen : MonoBehaviour
     private void Start()
     {
         // Price grows by 3 coins for every rescue already used in this level. Example: 0 uses
-        // costs 12, 1 use costs 15, 3 uses cost 21. OnEnable resets the field to 12, and Unity
-        // runs OnEnable before Start, so this addition lands after that reset on first show.
-        coinsToRescue += (GamePlay.instance.RescueUseCountInLevel * 3);
+        // costs 12, 1 use costs 15, 3 uses cost 21. OnEnable sets the same price, and Unity
+        // runs OnEnable before Start, so this assignment repeats it on first show.
+        coinsToRescue = 12 + (GamePlay.instance.RescueUseCountInLevel * 3);
         txtCoinValue.text = coinsToRescue.ToString();
         // Pauses gameplay only while the board is in play; RescueComplete and WatchAdPlay clear
         // the flag again.
@@ -94,11 +94,9 @@ public class RescueScreen : MonoBehaviour
                 LifeButton.gameObject.SetActive(false);
         }
 
-        // Resets the price after Start-time pricing, so a re-enable shows 12 before Start adds the
-        // per-use surcharge. Unity calls OnEnable before Start, so on first show the title and
-        // layout are built before Start raises coinsToRescue. Example: with RescueUseCountInLevel
-        // 2, Start makes it 12 + 2*3 = 18.
-        coinsToRescue = 12;
+        // Sets the price with the per-use surcharge on every enable, because Start runs only
+        // once. Example: with RescueUseCountInLevel 2, this makes it 12 + 2*3 = 18.
+        coinsToRescue = 12 + (GamePlay.instance.RescueUseCountInLevel * 3);
         GamePlayUI.instance.isRescueDone = false;
         // Short input lock so a tap that was already in flight cannot hit a button while the
         // screen opens.
@@ -246,6 +244,7 @@ public class RescueScreen : MonoBehaviour
         // Re-read from the panel that was finally chosen, because Content may have been swapped to
         // the boss or no-objective panel above.
         txtCoinValue = Content.Find("btn-playon/Reward-Panel/Text").GetComponent<Text>();
+        txtCoinValue.text = coinsToRescue.ToString();
         // SetSpinUI must run before isFreeSpin is read below.
         SetSpinUI();
         if (!isFreeSpin)
