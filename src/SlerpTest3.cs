@@ -59,6 +59,7 @@ public class SlerpTest3 : MonoBehaviour {
 			
 			yield return new WaitForSeconds(0.0001f);
 		}
+		this.transform.position = endPosition;
 
 	}
 	
