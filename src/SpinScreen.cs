@@ -185,7 +185,7 @@ public class SpinScreen : MonoBehaviour
                         DotsParticle(1);
                         ActiveSpin.DORotate(currentRot, 2 + _time, RotateMode.FastBeyond360).SetLoops(1, LoopType.Incremental).SetId("Spin3Rot").SetEase(Ease.OutSine).OnStart(() =>
                         {
-                            DOTween.Kill("spin");
+                            DOTween.Kill("Spin2Rot");
                         }).OnComplete(() =>
                         {
                             Time.fixedDeltaTime = 0.02f;
@@ -201,7 +201,7 @@ public class SpinScreen : MonoBehaviour
                         DotsParticle(1);
                         ActiveSpin.DORotate(currentRot, 2 + _time, RotateMode.FastBeyond360).SetLoops(1, LoopType.Incremental).SetId("Spin3Rot").SetEase(Ease.OutSine).OnStart(() =>
                         {
-                            DOTween.Kill("spin");
+                            DOTween.Kill("Spin2Rot");
                         }).OnComplete(() =>
                         {
                             Time.fixedDeltaTime = 0.02f;
@@ -216,7 +216,7 @@ public class SpinScreen : MonoBehaviour
                         DotsParticle(1);
                         ActiveSpin.DORotate(currentRot, 2 + _time, RotateMode.FastBeyond360).SetLoops(1, LoopType.Incremental).SetId("Spin3Rot").SetEase(Ease.OutSine).OnStart(() =>
                         {
-                            DOTween.Kill("spin");
+                            DOTween.Kill("Spin2Rot");
                         }).OnComplete(() =>
                         {
                             Time.fixedDeltaTime = 0.02f;
@@ -232,7 +232,7 @@ public class SpinScreen : MonoBehaviour
                         DotsParticle(1);
                         ActiveSpin.DORotate(currentRot, 2 + _time, RotateMode.FastBeyond360).SetLoops(1, LoopType.Incremental).SetId("Spin3Rot").SetEase(Ease.OutSine).OnStart(() =>
                         {
-                            DOTween.Kill("spin");
+                            DOTween.Kill("Spin2Rot");
                         }).OnComplete(() =>
                         {
                             Time.fixedDeltaTime = 0.02f;
