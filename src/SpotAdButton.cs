@@ -136,7 +136,8 @@ public class SpotAdButton : MonoBehaviour
 						}
 						// Matches the icon by game name; Find returns null when no icon has that
 						// name.
-						Sprite sprite = temp.Find(f => f.GameName == SpotAdsManager.Instance.lstSpotAdsDisplay[NavigateURLIndex].ApplicationName).ImageList[0];
+						SpotAdIconAndBanner icon = temp.Find(f => f.GameName == SpotAdsManager.Instance.lstSpotAdsDisplay[NavigateURLIndex].ApplicationName);
+						Sprite sprite = icon != null ? icon.ImageList[0] : null;
 						if (sprite != null)
 						{
 							GetComponent<Image>().sprite = sprite;
