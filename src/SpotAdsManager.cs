@@ -92,12 +92,12 @@ public class SpotAdsManager : Singleton<SpotAdsManager>
 			if (DisplaySpotAdIndex >= lstSpotAdsDisplay.Count)
 			{
 				DisplaySpotAdIndex = 0;
-				PlayerPrefs.SetInt("SpotAdButtonIndex", 1);
 			}
-			else
+			for (int n = 0; n < lstSpotAdsDisplay.Count && !lstSpotAdsDisplay[DisplaySpotAdIndex].isDisplayApplication; n++)
 			{
-				PlayerPrefs.SetInt("SpotAdButtonIndex", DisplaySpotAdIndex + 1);
+				DisplaySpotAdIndex = (DisplaySpotAdIndex + 1) % lstSpotAdsDisplay.Count;
 			}
+			PlayerPrefs.SetInt("SpotAdButtonIndex", DisplaySpotAdIndex + 1);
 		}
 		else
 		{
