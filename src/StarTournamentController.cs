@@ -207,6 +207,10 @@ public class StarTournamentController : Singleton<StarTournamentController>{
 
 
                         }
+                        else
+                        {
+                            isTournamentCompleted = true;
+                        }
                         // The player list is fetched even when no time is left, so a finished
                         // tournament can still be ranked.
                         GetUsersList();
