@@ -65,6 +65,13 @@ public class StarTournamentRankingScreen : MonoBehaviour
         // Clear the object reference list          
         lstObjects.Clear();
 
+        // Hide the rank badges left active on the reused player rows by an earlier fill
+        for (int b = 1; b <= 4; ++b)
+        {
+            PlayerContainer.Find("badge-" + b).gameObject.SetActive(false);
+            PlayerDetails.Find("badge-" + b).gameObject.SetActive(false);
+        }
+
         // Check if the Tournament player detail list is empty or not 
         if (Singleton<StarTournamentController>.Instance.lstTournamentPlayersDetails != null &&
             Singleton<StarTournamentController>.Instance.lstTournamentPlayersDetails.Count > 0)
