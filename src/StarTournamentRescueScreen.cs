@@ -23,6 +23,7 @@ public class StarTournamentRescueScreen : MonoBehaviour
     // Use this for initialization
     void OnEnable()
     {
+        isContinueButtonClicked = false;
         GamePlayUI.instance.isRescueDone = false;
         InputController.instance.DisableInputForDelay(1f);
 
