@@ -53,6 +53,8 @@ public class StarTournamentScreen : MonoBehaviour
 			LeagueManager.Instance.doShowLeaderboardScreenAfterLevel = false;
 		}
 		StarTournamentController.Instance.isRewardpopupViewed = false;
+		DisplayConnectionError = false;
+		DataFetched = false;
 
 		StarTournamentTimerController.OnTournamentTimerUpdateEvent += onTournamentTimerUpdate;
 		InputController.instance.DisableInputForDelay(1f);
@@ -108,6 +110,7 @@ public class StarTournamentScreen : MonoBehaviour
         {
             EpisodeScreenManager.instance.callOtherPopupcode();
         }
+        callOtherPopup = false;
 	}
 
 	void EnableLoading()
@@ -191,8 +194,8 @@ public class StarTournamentScreen : MonoBehaviour
 	{
 		// Stops the pending timeout so a successful fetch cannot later raise the connection error.
 		CancelInvoke("DisableLoading");
-		// Only the cloned rows are destroyed; PlayerContainer is reused, so anything enabled on it
-		// from an earlier fill stays on.
+		// Only the cloned rows are destroyed; PlayerContainer and PlayerDetails are reused, so their
+		// arrows, badge and gift are reset when they are filled again.
 		foreach (GameObject item in lstObjects)
 		{
 			Destroy(item);
@@ -214,6 +217,19 @@ public class StarTournamentScreen : MonoBehaviour
 			if (StarTournamentController.Instance.lstTournamentPlayersDetails.Count > 0)
 			{
 				Content.Find("content").gameObject.SetActive(true);
+				foreach (Transform row in new Transform[] { PlayerContainer, PlayerDetails })
+				{
+					if (row.Find("Status-Content/League-Content/up_arrow") != null)
+					{
+						row.Find("Status-Content/League-Content/up_arrow").gameObject.SetActive(false);
+					}
+					if (row.Find("Status-Content/League-Content/down_arrow") != null)
+					{
+						row.Find("Status-Content/League-Content/down_arrow").gameObject.SetActive(false);
+					}
+					row.Find("Status-Content/currentGift").gameObject.SetActive(true);
+					row.Find("badge").GetComponent<Image>().enabled = true;
+				}
 				if (StarTournamentController.Instance.lstTournamentPlayersDetails.Count > 1)
 				{
 					// Distinct scores, in list order, give competition ranking, which works only
