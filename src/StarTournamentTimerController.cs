@@ -71,8 +71,9 @@ public class StarTournamentTimerController : Singleton<StarTournamentTimerContro
 		{
 			resumeTime  = Mathf.Floor(Time.realtimeSinceStartup);
 			// Time spent away, in whole seconds, is taken off on return; focus and pause both do
-			// this, so one trip away can be counted twice.
+			// this, and the pause mark is moved up so one trip away is counted once.
 			TournamentRemainingTime -= resumeTime - pauseTime;
+			pauseTime = resumeTime;
 		}
 	}
 	
@@ -87,6 +88,7 @@ public class StarTournamentTimerController : Singleton<StarTournamentTimerContro
 		{
 			resumeTime  = Mathf.Floor(Time.realtimeSinceStartup);
 			TournamentRemainingTime -= resumeTime - pauseTime;
+			pauseTime = resumeTime;
 		}
 	}
 }
