@@ -496,7 +496,7 @@ public class TournamentController : MonoBehaviour
 
             // Only ranks 1 to 10 request a reward. Other ranks get the close screen, and an empty
             // list resets the tournament.
-            if (currentRank > 0 && currentRank <= 10)
+            if (lstTournamentPlayersDetails.Count > 0 && currentRank > 0 && currentRank <= 10)
             {
                 UserRank = currentRank;
                 DataBaseManager.instance.GetBlastRewardsData(currentRank, LeagueManager.Instance.CurrentLeagueType);
