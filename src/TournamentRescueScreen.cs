@@ -68,6 +68,7 @@ public class TournamentRescueScreen : MonoBehaviour
         // The choice is acted on when the screen goes away, after the back-stack pop.
         if (isContinueButtonClicked)
         {
+            isContinueButtonClicked = false;
             StackManager.instance.SpawnUIScreen("Rescue", false, 0f);
         }
         else
