@@ -83,6 +83,7 @@ public class TournamentTimerController : MonoBehaviour
             // Whole seconds spent out of focus are subtracted, so time keeps running while the app
             // is in the background.
             TournamentRemainingTime -= (resumeTime - pauseTime);
+            pauseTime = resumeTime;
         }
     }
 
@@ -98,6 +99,7 @@ public class TournamentTimerController : MonoBehaviour
 
             // Same deduction on resume from pause, using whole seconds of real time.
             TournamentRemainingTime -= (resumeTime - pauseTime);
+            pauseTime = resumeTime;
         }
     }
 }
