@@ -16,6 +16,7 @@ public class Trophy_Timer : Singleton<Trophy_Timer>
     private float pauseTime;
     private float resumeTime;
     private bool isPausedCalled;
+    private bool wasTimerRunning;
 
     public static event Action<string> onTrophyTournamentTimerUpdateText;
 
@@ -140,10 +141,17 @@ public class Trophy_Timer : Singleton<Trophy_Timer>
             // at zero if it ran out meanwhile.
             resumeTime = Mathf.Floor(Time.realtimeSinceStartup);
             TrophyTime -= (resumeTime - pauseTime);
+            if (wasTimerRunning)
+            {
+                wasTimerRunning = false;
+                InvokeRepeating("CalculateTimer", 1, 1);
+            }
         }
         else
         {
             pauseTime = Mathf.Floor(Time.realtimeSinceStartup);
+            wasTimerRunning = IsInvoking("CalculateTimer");
+            CancelInvoke("CalculateTimer");
         }
     }
 }
