@@ -126,7 +126,8 @@ public class TryOtherGameScreen : MonoBehaviour
             List<SpotAdIconAndBanner> tmpBannerList = Singleton<CrossPromotionBannerManager>.Instance.spotAdSpriteList.FindAll(f =>  f.ImageType == "Banner");
             if (tmpBannerList != null)
             {
-                List<Sprite> BannerList = tmpBannerList.Find(f => f.GameName == UserProfile.SpotAdPriorityList[i].GameName).ImageList;
+                SpotAdIconAndBanner tmpBanner = tmpBannerList.Find(f => f.GameName == UserProfile.SpotAdPriorityList[i].GameName);
+                List<Sprite> BannerList = tmpBanner != null ? tmpBanner.ImageList : null;
 
                 if (BannerList != null && BannerList.Count > 1)
                 {
@@ -140,7 +141,7 @@ public class TryOtherGameScreen : MonoBehaviour
                         int lastIndex = PlayerPrefs.GetInt("LastIndexOfBanner_" + (UserProfile.SpotAdPriorityList[i].GameName).ToString(), 0);
                         lastIndex++;
                         PlayerPrefs.SetInt("LastIndexOfBanner_" + (UserProfile.SpotAdPriorityList[i].GameName).ToString(), lastIndex);
-                        if (lastIndex == BannerList.Count + 1)
+                        if (lastIndex >= BannerList.Count + 1)
                         {
                             lastIndex = 1;
                             PlayerPrefs.SetInt("LastIndexOfBanner_" + (UserProfile.SpotAdPriorityList[i].GameName).ToString(), lastIndex);
@@ -154,7 +155,7 @@ public class TryOtherGameScreen : MonoBehaviour
                         int lastIndex = PlayerPrefs.GetInt("LastIndexOfBanner_" + (UserProfile.SpotAdPriorityList[i].GameName).ToString(), 0);
                         lastIndex++;
                         PlayerPrefs.SetInt("LastIndexOfBanner_" + (UserProfile.SpotAdPriorityList[i].GameName).ToString(), lastIndex);
-                        if (lastIndex == BannerList.Count + 1)
+                        if (lastIndex >= BannerList.Count + 1)
                         {
                             lastIndex = 1;
                             PlayerPrefs.SetInt("LastIndexOfBanner_" + (UserProfile.SpotAdPriorityList[i].GameName).ToString(), lastIndex);
