@@ -51,6 +51,7 @@ public class TryOtherGameSwip : MonoBehaviour, IDragHandler, IBeginDragHandler
     void OnEnable()
     {
         // The first slide waits 5 seconds after the object is enabled.
+        CancelInvoke("StartAnimation");
         Invoke("StartAnimation", 5f);
     }
     public void OnBeginDrag(PointerEventData eventData)
