@@ -138,6 +138,7 @@ public partial class AppsFlyerManager : MonoBehaviour
         if (EnableAppsflyer && !DataBaseManager.instance.isTestDevice())
         {
             Dictionary<string, string> eventVariableList = new Dictionary<string, string>();
+            eventVariableList.Add(eventName, eventValue);
             AppsFlyer.trackRichEvent(eventName, eventVariableList);
         }
     }
