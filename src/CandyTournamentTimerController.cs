@@ -18,6 +18,7 @@ public class CandyTournamentTimerController : Singleton<CandyTournamentTimerCont
 	private float resumeTime;
 	public Text txtTimer;
 	bool isPauseCalled = false;
+	bool wasTimerRunning;
 
 	/// <summary>
 	/// Cancelling first keeps a single repeating countdown, so time never drops twice per second.
@@ -97,8 +98,14 @@ public class CandyTournamentTimerController : Singleton<CandyTournamentTimerCont
 			// seconds.
 			resumeTime = Mathf.Floor (Time.realtimeSinceStartup);
 			TournamentRemainingTime = TournamentRemainingTime - (resumeTime - pauseTime);
+			if (wasTimerRunning) {
+				wasTimerRunning = false;
+				InvokeRepeating ("CalculateTimer", 1f, 1f);
+			}
 		} else {
 			pauseTime = Mathf.Floor (Time.realtimeSinceStartup);
+			wasTimerRunning = IsInvoking ("CalculateTimer");
+			CancelInvoke ("CalculateTimer");
 		}
 	}
 	#endregion

@@ -9,6 +9,7 @@ public class LevelGiftEventTimerController : Singleton<LevelGiftEventTimerContro
     private float pauseTime;
     private float resumeTime;
     private bool isPauseCalled = false;
+    private bool wasTimerRunning;
 
     public void StartTimer()
     {
@@ -99,10 +100,17 @@ public class LevelGiftEventTimerController : Singleton<LevelGiftEventTimerContro
             // Whole seconds are subtracted: paused at 100.7s and resumed at 160.2s takes off 60.
             // RemainingTime may go negative here and is clamped on the next tick.
             RemainingTime -= (resumeTime - pauseTime);
+            if (wasTimerRunning)
+            {
+                wasTimerRunning = false;
+                InvokeRepeating("CalculateTimer", 1f, 1f);
+            }
         }
         else
         {
             pauseTime = UnityEngine.Mathf.Floor(UnityEngine.Time.realtimeSinceStartup);
+            wasTimerRunning = IsInvoking("CalculateTimer");
+            CancelInvoke("CalculateTimer");
         }
     }
 }

@@ -14,6 +14,7 @@ public class LevelTournamentTimer : Singleton<LevelTournamentTimer>
     float pauseTime;
     float resumeTime;
     private bool isPauseCalled;
+    private bool wasTimerRunning;
 
 
     public static event Action<string> OnLevelTournamentTimerUpdateEvent;
@@ -147,10 +148,17 @@ public class LevelTournamentTimer : Singleton<LevelTournamentTimer>
             // while the app is in the background.
             resumeTime = Mathf.Floor(Time.realtimeSinceStartup);
             RemainingTime -= resumeTime - pauseTime;
+            if (wasTimerRunning)
+            {
+                wasTimerRunning = false;
+                InvokeRepeating("CalculateTimer", 1f, 1f);
+            }
         }
         else
         {
             pauseTime = Mathf.Floor(Time.realtimeSinceStartup);
+            wasTimerRunning = IsInvoking("CalculateTimer");
+            CancelInvoke("CalculateTimer");
         }
     }
 }
@@ -165,6 +173,7 @@ public class LevelTournamentTimer_Repeat : Singleton<LevelTournamentTimer_Repeat
     float pauseTime;
     float resumeTime;
     private bool isPauseCalled;
+    private bool wasTimerRunning;
 
 
     public static event Action<string> OnLevelTournamentRepeatModeTimerUpdateEvent;
@@ -270,10 +279,17 @@ public class LevelTournamentTimer_Repeat : Singleton<LevelTournamentTimer_Repeat
         {
             resumeTime = Mathf.Floor(Time.realtimeSinceStartup);
             RemainingTime_Repeat -= resumeTime - pauseTime;
+            if (wasTimerRunning)
+            {
+                wasTimerRunning = false;
+                InvokeRepeating("CalculateTimer", 1f, 1f);
+            }
         }
         else
         {
             pauseTime = Mathf.Floor(Time.realtimeSinceStartup);
+            wasTimerRunning = IsInvoking("CalculateTimer");
+            CancelInvoke("CalculateTimer");
         }
     }
 }
