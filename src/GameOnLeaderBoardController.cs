@@ -549,13 +549,14 @@ public class GameOnLeaderBoardController : MonoBehaviour
                 PlaySound(a_stepup);
                 // The two rows swap anchored positions, and each takes the other's sibling index
                 // only when its tween ends, so the hierarchy order matches the new visual order.
+                int step = i;
                 trans_1.GetComponent<RectTransform>().DOAnchorPos(pos_2, effectTime).SetEase(Ease.Linear).OnComplete(() =>
                 {
-                    trans_1.SetSiblingIndex(i -1); });
+                    trans_1.SetSiblingIndex(step -1); });
 
                 trans_2.GetComponent<RectTransform>().DOAnchorPos(pos_1, effectTime).SetEase(Ease.Linear).OnComplete(() => 
                 { 
-                    trans_2.SetSiblingIndex(i); 
+                    trans_2.SetSiblingIndex(step); 
                 });
 
                 mainContainer.GetComponent<VerticalLayoutGroup>().enabled = true;
@@ -616,15 +617,16 @@ public class GameOnLeaderBoardController : MonoBehaviour
 
                 mainContainer.GetComponent<VerticalLayoutGroup>().enabled = false;
                 PlaySound(a_stepup);
+                int step = i;
                 trans_1.GetComponent<RectTransform>().DOAnchorPos(pos_2, effectTime).SetEase(Ease.Linear).OnComplete(() =>
                 {
-                    trans_1.SetSiblingIndex(i + 1);
+                    trans_1.SetSiblingIndex(step + 1);
                 }
                 );
 
                 trans_2.GetComponent<RectTransform>().DOAnchorPos(pos_1, effectTime).SetEase(Ease.Linear).OnComplete(() =>
                 {
-                    trans_2.SetSiblingIndex(i);
+                    trans_2.SetSiblingIndex(step);
                 });
 
                 mainContainer.GetComponent<VerticalLayoutGroup>().enabled = true;

@@ -311,6 +311,7 @@ public class GameOnTournamentLeaderboard : MonoBehaviour
         {
             container.Find("badge-4").gameObject.SetActive(true);
             container.Find("badge-4/txt-badge").GetComponent<Text>().text = currentRank.ToString();
+            container.Find("badge-4").GetComponent<Image>().enabled = true;
             if (currentRank > 10)
             {
                 container.Find("badge-4").GetComponent<Image>().enabled = false;
@@ -473,13 +474,14 @@ public class GameOnTournamentLeaderboard : MonoBehaviour
                 // The two rows swap their anchored positions by tweening. The sibling index
                 // changes only when each tween completes, so the hierarchy order matches what is
                 // on screen before the next step reads its children by index.
+                int step = i;
                 trans_1.GetComponent<RectTransform>().DOAnchorPos(pos_2, effectTime).SetEase(Ease.Linear).OnComplete(() =>
                 {
-                    trans_1.SetSiblingIndex(i - 1);
+                    trans_1.SetSiblingIndex(step - 1);
                 });
                 trans_2.GetComponent<RectTransform>().DOAnchorPos(pos_1, effectTime).SetEase(Ease.Linear).OnComplete(() =>
                 {
-                    trans_2.SetSiblingIndex(i);
+                    trans_2.SetSiblingIndex(step);
                 });
 
                 mainContainer.GetComponent<VerticalLayoutGroup>().enabled = true;
@@ -538,13 +540,14 @@ public class GameOnTournamentLeaderboard : MonoBehaviour
                 }
                 mainContainer.GetComponent<VerticalLayoutGroup>().enabled = false;
                 PlaySound(a_stepup);
+                int step = i;
                 trans_1.GetComponent<RectTransform>().DOAnchorPos(pos_2, effectTime).SetEase(Ease.Linear).OnComplete(() =>
                 {
-                    trans_1.SetSiblingIndex(i + 1);
+                    trans_1.SetSiblingIndex(step + 1);
                 });
                 trans_2.GetComponent<RectTransform>().DOAnchorPos(pos_1, effectTime).SetEase(Ease.Linear).OnComplete(() =>
                 {
-                    trans_2.SetSiblingIndex(i);
+                    trans_2.SetSiblingIndex(step);
                 });
                 mainContainer.GetComponent<VerticalLayoutGroup>().enabled = true;
                 if (rankDiff <= 4)

@@ -405,13 +405,14 @@ public class LeaderBoardScreen : MonoBehaviour
                     }
                     // Sibling indexes are swapped once the tween ends, so child order matches the
                     // new visual order for the next step and the layout group.
+                    int step = i;
                     trans_1.GetComponent<RectTransform>().DOAnchorPos(pos_2, effectTime).SetEase(Ease.Linear).OnComplete(() =>
                       {
-                          trans_1.SetSiblingIndex(i - 1);
+                          trans_1.SetSiblingIndex(step - 1);
                       });
                     trans_2.GetComponent<RectTransform>().DOAnchorPos(pos_1, effectTime).SetEase(Ease.Linear).OnComplete(() =>
                     {
-                        trans_2.SetSiblingIndex(i);
+                        trans_2.SetSiblingIndex(step);
                     });
                     CurrentScrollRect.content.GetComponent<VerticalLayoutGroup>().enabled = true;
                     if (rankDiff <= 4)
@@ -492,13 +493,14 @@ public class LeaderBoardScreen : MonoBehaviour
                 }
 
                 CurrentScrollRect.content.GetComponent<VerticalLayoutGroup>().enabled = false;
+                int step = i;
                 trans_1.GetComponent<RectTransform>().DOAnchorPos(pos_2, effectTime).SetEase(Ease.Linear).OnComplete(() =>
                 {
-                    trans_1.SetSiblingIndex(i + 1);
+                    trans_1.SetSiblingIndex(step + 1);
                 });
                 trans_2.GetComponent<RectTransform>().DOAnchorPos(pos_1, effectTime).SetEase(Ease.Linear).OnComplete(() =>
                 {
-                    trans_2.SetSiblingIndex(i);
+                    trans_2.SetSiblingIndex(step);
                 });
                 CurrentScrollRect.content.GetComponent<VerticalLayoutGroup>().enabled = true;
                 if (rankDiff <= 4)
