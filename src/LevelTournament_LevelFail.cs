@@ -36,6 +36,8 @@ public class LevelTournament_LevelFail : MonoBehaviour ,INavigationController
 
 	}
 	public void OnReplayButtonPressed(Transform clickedButton){
+		if (!InputController.canInput)
+			return;
 		InputController.instance.DisableInputForDelay (0.5f);
 
 		if (EpisodeScreenManager.instance != null) {
