@@ -596,7 +596,7 @@ public class StarTournamentController : Singleton<StarTournamentController>{
 
             // Only ranks 1 to 10 ask the server for star rewards. Any other rank shows the close
             // screen, or resets everything when the list is empty.
-            if (rankCopy > 0 && rankCopy <= 10)
+            if (lstTournamentPlayersDetails.Count > 0 && rankCopy > 0 && rankCopy <= 10)
             {
                 UserRank = rankCopy;
                 //If user has won star tournament then do this
