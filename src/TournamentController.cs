@@ -175,6 +175,10 @@ public class TournamentController : MonoBehaviour
                             LeagueManager.Instance.doShowLeaderboardScreenAfterLevel = true;
                             DataBaseManager.instance.UpdateUserTournamentCount("Blast_Tournament");
                         }
+                        else
+                        {
+                            isTournamentCompleted = true;
+                        }
                         // The list is fetched even when no time remains, so a finished tournament
                         // can still be ranked.
                         GetUsersList();
