@@ -44,6 +44,8 @@ public class TournamentScreen : MonoBehaviour
         if (Singleton<LeagueManager>.Instance.doShowLeaderboardScreen)
             callOtherPopup = true;
         Singleton<LeagueManager>.Instance.doShowLeaderboardScreen = false;
+        DisplayConnectionError = false;
+        DataFetched = false;
         if (TournamentTimerController.instance.TournamentRemainingTime <= 0)
         {
             Singleton<LeagueManager>.Instance.doShowLeaderboardScreenAfterLevel = false;
@@ -104,6 +106,7 @@ public class TournamentScreen : MonoBehaviour
         {
             EpisodeScreenManager.instance.callOtherPopupcode();
         }
+        callOtherPopup = false;
     }
 
     void EnableLoading()
@@ -178,7 +181,8 @@ public class TournamentScreen : MonoBehaviour
     void FillData()
     {
         CancelInvoke("DisableLoading");
-        // Only cloned rows are destroyed; PlayerContainer is reused and never goes in lstObjects.
+        // Only cloned rows are destroyed; PlayerContainer is reused and never goes in lstObjects, so
+        // it and PlayerDetails have their arrows, badge and gift reset below.
         foreach (var Item in lstObjects)
         {
             Destroy(Item);
@@ -201,6 +205,15 @@ public class TournamentScreen : MonoBehaviour
             if (TournamentController.instance.lstTournamentPlayersDetails.Count > 0)
             {
                 Content.Find("content").gameObject.SetActive(true);
+                foreach (Transform row in new Transform[] { PlayerContainer, PlayerDetails })
+                {
+                    if (row.Find("Status-Content/League-Content/up_arrow") != null)
+                        row.Find("Status-Content/League-Content/up_arrow").gameObject.SetActive(false);
+                    if (row.Find("Status-Content/League-Content/down_arrow") != null)
+                        row.Find("Status-Content/League-Content/down_arrow").gameObject.SetActive(false);
+                    row.Find("Status-Content/currentGift").gameObject.SetActive(true);
+                    row.Find("badge").GetComponent<Image>().enabled = true;
+                }
                 if (TournamentController.instance.lstTournamentPlayersDetails.Count > 1)
                 {
                     // Distinct scores keep the list order, so this ranking only works if the
