@@ -96,7 +96,9 @@ public class LevelDifficultiesGetter : MonoBehaviour {
         // Runtime data is appended after bundled data, so a level listed in both appears twice.
         if (UserProfile.isRuntimeEpisode)
         {
-            foreach (var difficultyData in UpdateManager.instance.EpisodeDetails.Find(o => o.EpisodeNumber == EpisodeNumber).LevelDifficultiesData)
+            var runtimeEpisode = UpdateManager.instance.EpisodeDetails.Find(o => o.EpisodeNumber == EpisodeNumber);
+            if (runtimeEpisode != null)
+            foreach (var difficultyData in runtimeEpisode.LevelDifficultiesData)
             {
                 if (difficultyData.levelDifficulty == LevelDifficulty.MediumPlus ||
                     difficultyData.levelDifficulty == LevelDifficulty.Hard)
