@@ -23,14 +23,13 @@ public class Rescue : MonoBehaviour, INavigationController {
 
 
 	/// <summary>
-	/// Base rescue price in coins. OnEnable resets it and Start raises it by the number of rescues
-	/// used in this level.
+	/// Rescue price in coins: 12 plus 3 for each rescue used in this level, set on every enable.
 	/// </summary>
 	private int coinsToRescue = 12;
 
 	void OnEnable () 
 	{
-		coinsToRescue = 12;
+		coinsToRescue = 12 + GamePlay.instance.RescueUseCountInLevel * 3;
 		GamePlayUI.instance.isRescueDone = false;
 		InputController.instance.EnableInput ();
 		GamePlayUI.instance.gameplayBG.Stop ();
@@ -219,6 +218,8 @@ public class Rescue : MonoBehaviour, INavigationController {
 			rescueCoinsText = SoCloseContainer.transform.parent.Find ("MainContentTournamentLevel5/btn-playon/Reward-Panel/Text").GetComponent<Text>();
 		}
 
+		rescueCoinsText.text = coinsToRescue + string.Empty;
+
 		// Looping music starts only once the enable clip has finished. EnableSound must be
 		// assigned, because its length is read even when sound is off.
 		Invoke ("AfterEnableSound", EnableSound.length);
@@ -355,12 +356,6 @@ public class Rescue : MonoBehaviour, INavigationController {
 
 	void Start()
 	{
-		// Unity runs Start after the first OnEnable, so the price reset to 12 there becomes 12
-		// plus 3 per rescue already used in this level. Two earlier rescues give 12 + 2 * 3 = 18
-		// coins. Start also relies on OnEnable having pointed rescueCoinsText at the active
-		// layout's label.
-		coinsToRescue = coinsToRescue + GamePlay.instance.RescueUseCountInLevel * 3;
-		rescueCoinsText.text = coinsToRescue + string.Empty;
 		StartCoroutine ("enableTouch");
 		if (GamePlayUI.instance != null && GamePlayUI.instance.isGamePlay) {
 			GamePlayUI.instance.isGamePaused = true;
