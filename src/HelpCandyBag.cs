@@ -194,7 +194,8 @@ public class HelpCandyBag : MonoBehaviour
         block.gameObject.AddComponent<BoxCollider2D>();
         block.gameObject.GetComponent<BoxCollider2D>().size = new Vector2(0.75f, 0.75f);
         block = GamePlay.instance._BlockList[2][4]._Block;
-        block.gameObject.AddComponent<BoxCollider2D>();
+        if (block.gameObject.GetComponent<BoxCollider2D>() == null)
+            block.gameObject.AddComponent<BoxCollider2D>();
         block.gameObject.GetComponent<BoxCollider2D>().size = new Vector2(0.75f, 0.75f);
         block = GamePlay.instance._BlockList[2][5]._Block;
         block.gameObject.AddComponent<BoxCollider2D>();
