@@ -40,6 +40,7 @@ public class CrossPromotionBannerManager : Singleton<CrossPromotionBannerManager
             directoryInfo.Create();
         }
         File.WriteAllBytes(Application.persistentDataPath + "/" + "Banners/" + filename, texture.EncodeToPNG());
+        Destroy(texture);
         CheckAndLoadBanners("Banners");
     }
 
