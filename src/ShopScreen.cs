@@ -114,9 +114,6 @@ public class ShopScreen : MonoBehaviour
 		if (lastScreen == "LifeScreen")
 		{
 			StackManager.instance.invokeScreenStatusMethod(true, base.transform.name);
-			// This clears the value during the first second, so OnDisable reaches its LifeScreen
-			// branch only if the shop closes before this runs.
-			lastScreen = string.Empty;
 		}
 	}
 
