@@ -57,6 +57,7 @@ public class SlerpTest1 : MonoBehaviour {
             yield return new WaitForSeconds(0.0001f);
 
         }
+        this.transform.position = endPosition;
     }
     IEnumerator changeBending()
     {

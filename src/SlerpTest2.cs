@@ -33,8 +33,7 @@ public class SlerpTest2 : MonoBehaviour {
         endPosition = endPos;
         float timeStamp = Time.time;
         StartCoroutine(changeBending());
-        // The loop stops once timeToTravel has passed, so the last frame can stop short of
-        // endPosition.
+        // The loop stops once timeToTravel has passed; the object is then set on endPosition.
         while (Time.time < timeStamp + timeToTravel)
         {
             Vector3 currentPos = Vector3.Lerp(startPosition, endPosition, (Time.time - timeStamp) / timeToTravel);
@@ -44,6 +43,7 @@ public class SlerpTest2 : MonoBehaviour {
             yield return new WaitForSeconds(0.0001f);
 
         }
+        this.transform.position = endPosition;
     }
     IEnumerator changeBending()
     {

@@ -60,6 +60,7 @@ public class SlerpTest4 : MonoBehaviour {
 			
 			yield return new WaitForSeconds(0.0001f);
 		}
+		this.transform.position = endPosition;
 		
 	}
 	

@@ -81,8 +81,7 @@ public class SlerpTest5 : MonoBehaviour
         endPosition = endPos;
         float timeStamp = Time.time;
         
-            // Duration is 0.8 seconds; the object is left wherever the last frame put it, not
-            // snapped to endPosition.
+            // Duration is 0.8 seconds; the object is then set on endPosition.
             while (Time.time < timeStamp + timeToTravel)
             {
                 Vector3 currentPos = Vector3.Lerp(startPosition, endPosition, (Time.time - timeStamp) / timeToTravel);
@@ -96,6 +95,7 @@ public class SlerpTest5 : MonoBehaviour
                 }
                 
             }
+            this.transform.position = endPosition;
        
     }
 

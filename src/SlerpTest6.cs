@@ -39,6 +39,7 @@ public class SlerpTest6 : MonoBehaviour {
 			
 			yield return new WaitForSeconds(0.0001f);
 		}
+		this.transform.position = endPosition;
 
 		
 	}

@@ -50,6 +50,7 @@ public class SlerpTestPinkWormTrail : MonoBehaviour {
             yield return new WaitForSeconds(0.0001f);
 
         }
+        this.transform.position = endPosition;
         // Arrival only triggers after the full timeToTravel has passed.
         StartCoroutine(OnCompleteAnim());
 
