@@ -229,8 +229,7 @@ public partial class GamePlay : MonoBehaviour
                         v_line_stipe.transform.SetParent(Candy.transform, false);
                         v_line_stipe.transform.localPosition = new Vector3(0, 0, -0.01f);
                         v_line_stipe.transform.localScale = Vector3.one;
-                        int number = 150;
-                        AddScore(number, new Vector3(), "-1");
+                        AddScore(150, new Vector3(), "-1");
                         break;
                     case 2:
                         if (!isFromLevelStart)
@@ -296,8 +295,7 @@ public partial class GamePlay : MonoBehaviour
                         h_line_stipe.transform.SetParent(Candy.transform, false);
                         h_line_stipe.transform.localPosition = new Vector3(0, 0, -0.01f);
                         h_line_stipe.transform.localScale = Vector3.one;
-                        int num = 150;
-                        AddScore(num, new Vector3(), "-1");
+                        AddScore(150, new Vector3(), "-1");
                         break;
                     case 3:
                         if (instantBlast)
@@ -397,8 +395,7 @@ public partial class GamePlay : MonoBehaviour
                             StartCoroutine(PlayClip(GamePlaySounds.instance.WrapperPowerGenerateClip, 0));
                         }
 
-                        int number1 = 300;
-                        AddScore(number1, new Vector3(), "-1");
+                        AddScore(300, new Vector3(), "-1");
                         break;
                     case 4:
                         if (generatedByMove)
@@ -436,8 +433,7 @@ public partial class GamePlay : MonoBehaviour
                             StartCoroutine(PlayClip(GamePlaySounds.instance.ChocolatePowerGenerateClip, 0));
                         }
                         Candy.AddComponent<highLightButterfly>();
-                        int num1150 = 500;
-                        AddScore(num1150, new Vector3(), "-1");
+                        AddScore(500, new Vector3(), "-1");
                         break;
                     case 5:
                         // GeneratePlusPower runs before the effects. This case sets no tag or
@@ -514,8 +510,7 @@ public partial class GamePlay : MonoBehaviour
                             StartCoroutine(PlayClip(GamePlaySounds.instance.WrapperPowerGenerateClip, 0));
                         }
                         CandySprite.spriteId = CandySprite.GetSpriteIdByName("plus-power");
-                        int num133321 = 150;
-                        AddScore(num133321, new Vector3(), "-1");
+                        AddScore(150, new Vector3(), "-1");
 
 
                         break;
@@ -548,8 +543,7 @@ public partial class GamePlay : MonoBehaviour
 
                         CandySprite.spriteId = CandySprite.GetSpriteIdByName("freez-blast");
 
-                        int num1 = 150;
-                        AddScore(num1, new Vector3(), "-1");
+                        AddScore(150, new Vector3(), "-1");
                         break;
                     case 9:
                         // Type 9 changes only the sprite, name and tag, with no particle, sound or
