@@ -141,7 +141,7 @@ public partial class GamePlay : MonoBehaviour
             //Generating Player score
             int bombScore = 100;
             // A fixed 100 points per hop, passed with a zero position and the "-1" argument.
-            AddScore(bombScore, (Vector3)new Vector3(), "-1", 0);
+            AddScore(bombScore, new Vector3(), "-1", 0);
 
             // Lets the power-jump animation play before the second particle and the sound.
             yield return new WaitForSeconds(0.5f);

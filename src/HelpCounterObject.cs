@@ -726,7 +726,7 @@ public class HelpCounterObject : MonoBehaviour {
 		var title_go = helpDialog.transform.Find ("title").gameObject;
 		title_go.SetActive (true);
 		title_go.GetComponent<RectTransform>().anchoredPosition = new Vector3(-258, 275, 0f);
-		var title_text = title_go.transform.transform.Find ("title_text").GetComponent<Text> ();
+		var title_text = title_go.transform.Find ("title_text").GetComponent<Text> ();
 		title_text.gameObject.AddComponent<LocaleText_uGUI>();
 		title_text.setTextWithID("txtCounterName");
 

@@ -282,7 +282,7 @@ public class HelpMatchStripeWrap : MonoBehaviour
 		patti.SetActive(true);
 		patti.transform.localPosition = new Vector3(-130,182,-0.01f);
 
-		candyObj =(GameObject)(GameObject)Instantiate(Resources.Load("Prefabs/GamePlay/Candy_1"));
+		candyObj =(GameObject)Instantiate(Resources.Load("Prefabs/GamePlay/Candy_1"));
 		candyObj.name="candy1";
 		candy=candyObj.GetComponent<tk2dSprite>();
 		candy.spriteId=candy.GetSpriteIdByName("Candy_1_Stripe_Side");
@@ -303,7 +303,7 @@ public class HelpMatchStripeWrap : MonoBehaviour
 		plus.transform.localPosition = new Vector3(0,0,-0.01f);
 
 
-		candyObj =(GameObject)(GameObject)Instantiate(Resources.Load("Prefabs/GamePlay/Candy_1"));
+		candyObj =(GameObject)Instantiate(Resources.Load("Prefabs/GamePlay/Candy_1"));
 		candyObj.name="candy2";
 		candy=candyObj.GetComponent<tk2dSprite>();
 		candy.spriteId=candy.GetSpriteIdByName("Candy_2_Stripe_Side");

@@ -492,9 +492,9 @@ public class RescueScreen : MonoBehaviour
                 // Example: best 2 stars and 2 now gives 0; best 3 and 1 now gives -2. Both values
                 // fail the gameStarCount > 0 check below. Beating the best leaves gameStarCount at
                 // the full starsInLevel.
-                if (GamePlay.instance.starsInLevel - (int)levelData.LevelStar <= 0)
+                if (GamePlay.instance.starsInLevel - levelData.LevelStar <= 0)
                 {
-                    gameStarCount = (GamePlay.instance.starsInLevel - (int)levelData.LevelStar);
+                    gameStarCount = (GamePlay.instance.starsInLevel - levelData.LevelStar);
                 }
             }
         }

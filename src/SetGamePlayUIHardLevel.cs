@@ -93,13 +93,13 @@ public class SetGamePlayUIHardLevel : MonoBehaviour {
         // The length check runs before the '#' is removed, so "#12345" passes the check yet has
         // only five hex digits and Substring throws.
         hex = hex.Replace("#", string.Empty);
-        byte a = (byte)(byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber));
-        byte b = (byte)(byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber));
-        byte c = (byte)(byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber));
+        byte a = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
+        byte b = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
+        byte c = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
         byte d = 255;
         if (hex.Length == 8)
         {
-            d = (byte)(byte.Parse(hex.Substring(6, 2), System.Globalization.NumberStyles.HexNumber));
+            d = byte.Parse(hex.Substring(6, 2), System.Globalization.NumberStyles.HexNumber);
         }
 
         return new Color32(a, b, c, d);
