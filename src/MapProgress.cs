@@ -62,7 +62,7 @@ public class MapProgress : MonoBehaviour {
 						obj.transform.Find ("map/txt-mapname").GetComponent<LocaleText_uGUI> ().txtID = "txt_comingsoon_title";
 						// Shows the level right after the last released one. For example, 14
 						// released episodes give 281.
-						obj.transform.Find ("img-map-path/img-level/Text").GetComponent<Text> ().text = ((UserProfile.instance.InGameEpisodes) * 20 + 1).ToString ();
+						obj.transform.Find ("img-map-path/img-level/Text").GetComponent<Text> ().text = ((UserProfile.instance.InGameEpisodes) * UserProfile.EpisodeTotalLevels + 1).ToString ();
 						splineList.Add (obj.transform.Find ("img-map-path").GetComponent<BezierSpline> ());
 						obj.transform.Find ("map/star").GetComponent<Image> ().enabled = false;
 						obj.transform.Find ("map/star/Text").GetComponent<Text> ().text = "???";

@@ -64,10 +64,10 @@ public class UpdateManager : MonoBehaviour
                 callAfterDownloadDone = true;
                 // Packs are counted as 20 levels each, with integer division. For example, 85
                 // levels with 3 shipped packs gives 85 - 60 = 25, which is 1 runtime pack.
-                int LevelsTodownload = NewLevels - UserProfile.instance.staticEpisodes * 20;
+                int LevelsTodownload = NewLevels - UserProfile.instance.staticEpisodes * UserProfile.EpisodeTotalLevels;
                 if (LevelsTodownload > 0)
                 {
-                    UserProfile.instance.RuntimeEpisodes = LevelsTodownload / 20;
+                    UserProfile.instance.RuntimeEpisodes = LevelsTodownload / UserProfile.EpisodeTotalLevels;
                 }
             }
             else
@@ -95,10 +95,10 @@ public class UpdateManager : MonoBehaviour
         if (PlayerPrefs.GetInt("LevelUpdateForVersion_" + UserProfile.instance.AppVersion, 0) != 0)
         {
             int LevelDataFromLastVersion = PlayerPrefs.GetInt("LevelUpdateForVersion_" + UserProfile.instance.AppVersion, 0);
-            int LevelsTodownload = LevelDataFromLastVersion - UserProfile.instance.staticEpisodes * 20;
+            int LevelsTodownload = LevelDataFromLastVersion - UserProfile.instance.staticEpisodes * UserProfile.EpisodeTotalLevels;
             if (LevelsTodownload > 0)
             {
-                UserProfile.instance.RuntimeEpisodes = LevelsTodownload / 20;
+                UserProfile.instance.RuntimeEpisodes = LevelsTodownload / UserProfile.EpisodeTotalLevels;
             }
             StartNewEpisodeDownload(UserProfile.instance.staticEpisodes);
         }
