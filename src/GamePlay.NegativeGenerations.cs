@@ -22,7 +22,7 @@ public partial class GamePlay : MonoBehaviour
 		{
 			caseId = 44;
 		}
-		List<int> list = new List<int>
+		List<int> candyRemovingCodes = new List<int>
 		{
 			0,
 			7,
@@ -36,7 +36,7 @@ public partial class GamePlay : MonoBehaviour
 		};
 		// Codes outside this list keep a candy on the cell, creating one if the cell is empty, and
 		// snap it to the block's x and y at z 0. Codes in the list take the candy away.
-		if (!list.Contains(caseId))
+		if (!candyRemovingCodes.Contains(caseId))
 		{
 			if (b._Candy == null)
 			{
@@ -63,16 +63,16 @@ public partial class GamePlay : MonoBehaviour
                 affectedColumns.Add(b._ColumnID);
             }
         }
-		tk2dSprite component = b._BlockInnerSprite;
-		tk2dSprite component2 = b._BlockOuterSprite;
-		GameObject gameObject2 = null;
+		tk2dSprite innerSprite = b._BlockInnerSprite;
+		tk2dSprite outerSprite = b._BlockOuterSprite;
+		GameObject sixLayerObj = null;
 		// Codes below 20 rebuild the inner sprite from scratch, so it is hidden first and any
 		// jelly the cell already held is taken back out of jellyCounter. Each case that follows
 		// adds its own jelly again, so the counter stays net-correct only because this subtraction
 		// runs first.
 		if (caseId < 20)
 		{
-			component.gameObject.SetActive(false);
+			innerSprite.gameObject.SetActive(false);
 			// Types 42 and 44 hold double jelly, so they take two off the counter; 43 and 45 hold
 			// single jelly and take one. For example, a cell of type 42 reset with code 17 ends
 			// with jellyCounter down 2, then up 1, for a net of minus 1.
@@ -115,21 +115,21 @@ public partial class GamePlay : MonoBehaviour
 			b._BlockType = 47;
 			break;
 		case 1:
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
-			component.color = new Color(1f, 1f, 1f, 1f);
-			component.gameObject.SetActive(true);
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
+			innerSprite.color = new Color(1f, 1f, 1f, 1f);
+			innerSprite.gameObject.SetActive(true);
 			// The special episode, or the special-mode testing flag, picks the "_T" stone sprites.
 			// The same check is repeated in every stone case below.
 			if ((bool)EpisodeScreenManager.instance && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode || UserProfile._SpecialModeTesting)
 			{
-				component2.spriteId = component2.GetSpriteIdByName("DoubleStoneBlock_T");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("DoubleStoneBlock_T");
 			}
 			else
 			{
-				component2.spriteId = component2.GetSpriteIdByName("DoubleStoneBlock");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("DoubleStoneBlock");
 			}
-			component.spriteId = component.GetSpriteIdByName("DoubleJelly");
+			innerSprite.spriteId = innerSprite.GetSpriteIdByName("DoubleJelly");
 			// Codes 1 to 12 each add to the goal counters the number of layers they lay down: a
 			// double stone or double jelly counts as 2, a single as 1. Each counter is then pushed
 			// to its on-screen text.
@@ -143,20 +143,20 @@ public partial class GamePlay : MonoBehaviour
 			AddBlockToRocketList(b);
 			break;
 		case 2:
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
-			component.color = new Color(1f, 1f, 1f, 1f);
-			component.gameObject.SetActive(true);
-			component.gameObject.SetActive(true);
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
+			innerSprite.color = new Color(1f, 1f, 1f, 1f);
+			innerSprite.gameObject.SetActive(true);
+			innerSprite.gameObject.SetActive(true);
 			if ((bool)EpisodeScreenManager.instance && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode || UserProfile._SpecialModeTesting)
 			{
-				component2.spriteId = component2.GetSpriteIdByName("DoubleStoneBlock_T");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("DoubleStoneBlock_T");
 			}
 			else
 			{
-				component2.spriteId = component2.GetSpriteIdByName("DoubleStoneBlock");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("DoubleStoneBlock");
 			}
-			component.spriteId = component.GetSpriteIdByName("Jelly");
+			innerSprite.spriteId = innerSprite.GetSpriteIdByName("Jelly");
 			jellyCounter++;
 			stoneCounter += 2;
 			updateJellyTxt();
@@ -165,15 +165,15 @@ public partial class GamePlay : MonoBehaviour
 			AddBlockToRocketList(b);
 			break;
 		case 3:
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
 			if ((bool)EpisodeScreenManager.instance && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode || UserProfile._SpecialModeTesting)
 			{
-				component2.spriteId = component2.GetSpriteIdByName("DoubleStoneBlock_T");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("DoubleStoneBlock_T");
 			}
 			else
 			{
-				component2.spriteId = component2.GetSpriteIdByName("DoubleStoneBlock");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("DoubleStoneBlock");
 			}
 			stoneCounter += 2;
 			updateStoneTxt();
@@ -181,19 +181,19 @@ public partial class GamePlay : MonoBehaviour
 			disableBadge(b._Candy);
 			break;
 		case 4:
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
-			component.color = new Color(1f, 1f, 1f, 1f);
-			component.gameObject.SetActive(true);
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
+			innerSprite.color = new Color(1f, 1f, 1f, 1f);
+			innerSprite.gameObject.SetActive(true);
 			if ((bool)EpisodeScreenManager.instance && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode || UserProfile._SpecialModeTesting)
 			{
-				component2.spriteId = component2.GetSpriteIdByName("SingleStoneBlock_T");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("SingleStoneBlock_T");
 			}
 			else
 			{
-				component2.spriteId = component2.GetSpriteIdByName("SingleStoneBlock");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("SingleStoneBlock");
 			}
-			component.spriteId = component.GetSpriteIdByName("DoubleJelly");
+			innerSprite.spriteId = innerSprite.GetSpriteIdByName("DoubleJelly");
 			jellyCounter += 2;
 			stoneCounter++;
 			updateJellyTxt();
@@ -202,19 +202,19 @@ public partial class GamePlay : MonoBehaviour
 			AddBlockToRocketList(b);
 			break;
 		case 5:
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
-			component.color = new Color(1f, 1f, 1f, 1f);
-			component.gameObject.SetActive(true);
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
+			innerSprite.color = new Color(1f, 1f, 1f, 1f);
+			innerSprite.gameObject.SetActive(true);
 			if ((bool)EpisodeScreenManager.instance && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode || UserProfile._SpecialModeTesting)
 			{
-				component2.spriteId = component2.GetSpriteIdByName("SingleStoneBlock_T");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("SingleStoneBlock_T");
 			}
 			else
 			{
-				component2.spriteId = component2.GetSpriteIdByName("SingleStoneBlock");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("SingleStoneBlock");
 			}
-			component.spriteId = component.GetSpriteIdByName("Jelly");
+			innerSprite.spriteId = innerSprite.GetSpriteIdByName("Jelly");
 			jellyCounter++;
 			stoneCounter++;
 			updateJellyTxt();
@@ -223,15 +223,15 @@ public partial class GamePlay : MonoBehaviour
 			AddBlockToRocketList(b);
 			break;
 		case 6:
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
 			if ((bool)EpisodeScreenManager.instance && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode || UserProfile._SpecialModeTesting)
 			{
-				component2.spriteId = component2.GetSpriteIdByName("SingleStoneBlock_T");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("SingleStoneBlock_T");
 			}
 			else
 			{
-				component2.spriteId = component2.GetSpriteIdByName("SingleStoneBlock");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("SingleStoneBlock");
 			}
 			stoneCounter++;
 			updateStoneTxt();
@@ -239,19 +239,19 @@ public partial class GamePlay : MonoBehaviour
 			disableBadge(b._Candy);
 			break;
 		case 7:
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
-			component.color = new Color(1f, 1f, 1f, 1f);
-			component.gameObject.SetActive(true);
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
+			innerSprite.color = new Color(1f, 1f, 1f, 1f);
+			innerSprite.gameObject.SetActive(true);
 			if ((bool)EpisodeScreenManager.instance && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode || UserProfile._SpecialModeTesting)
 			{
-				component2.spriteId = component2.GetSpriteIdByName("DoubleStoneBlock_T");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("DoubleStoneBlock_T");
 			}
 			else
 			{
-				component2.spriteId = component2.GetSpriteIdByName("DoubleStoneBlock");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("DoubleStoneBlock");
 			}
-			component.spriteId = component.GetSpriteIdByName("DoubleJelly");
+			innerSprite.spriteId = innerSprite.GetSpriteIdByName("DoubleJelly");
 			jellyCounter += 2;
 			stoneCounter += 2;
 			updateJellyTxt();
@@ -260,19 +260,19 @@ public partial class GamePlay : MonoBehaviour
 			AddBlockToRocketList(b);
 			break;
 		case 8:
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
-			component.color = new Color(1f, 1f, 1f, 1f);
-			component.gameObject.SetActive(true);
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
+			innerSprite.color = new Color(1f, 1f, 1f, 1f);
+			innerSprite.gameObject.SetActive(true);
 			if ((bool)EpisodeScreenManager.instance && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode || UserProfile._SpecialModeTesting)
 			{
-				component2.spriteId = component2.GetSpriteIdByName("DoubleStoneBlock_T");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("DoubleStoneBlock_T");
 			}
 			else
 			{
-				component2.spriteId = component2.GetSpriteIdByName("DoubleStoneBlock");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("DoubleStoneBlock");
 			}
-			component.spriteId = component.GetSpriteIdByName("Jelly");
+			innerSprite.spriteId = innerSprite.GetSpriteIdByName("Jelly");
 			jellyCounter++;
 			stoneCounter += 2;
 			updateJellyTxt();
@@ -281,15 +281,15 @@ public partial class GamePlay : MonoBehaviour
 			AddBlockToRocketList(b);
 			break;
 		case 9:
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
 			if ((bool)EpisodeScreenManager.instance && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode || UserProfile._SpecialModeTesting)
 			{
-				component2.spriteId = component2.GetSpriteIdByName("DoubleStoneBlock_T");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("DoubleStoneBlock_T");
 			}
 			else
 			{
-				component2.spriteId = component2.GetSpriteIdByName("DoubleStoneBlock");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("DoubleStoneBlock");
 			}
 			stoneCounter += 2;
 			updateStoneTxt();
@@ -297,19 +297,19 @@ public partial class GamePlay : MonoBehaviour
 			disableBadge(b._Candy);
 			break;
 		case 10:
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
-			component.color = new Color(1f, 1f, 1f, 1f);
-			component.gameObject.SetActive(true);
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
+			innerSprite.color = new Color(1f, 1f, 1f, 1f);
+			innerSprite.gameObject.SetActive(true);
 			if ((bool)EpisodeScreenManager.instance && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode || UserProfile._SpecialModeTesting)
 			{
-				component2.spriteId = component2.GetSpriteIdByName("SingleStoneBlock_T");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("SingleStoneBlock_T");
 			}
 			else
 			{
-				component2.spriteId = component2.GetSpriteIdByName("SingleStoneBlock");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("SingleStoneBlock");
 			}
-			component.spriteId = component.GetSpriteIdByName("DoubleJelly");
+			innerSprite.spriteId = innerSprite.GetSpriteIdByName("DoubleJelly");
 			jellyCounter += 2;
 			stoneCounter++;
 			updateJellyTxt();
@@ -318,19 +318,19 @@ public partial class GamePlay : MonoBehaviour
 			AddBlockToRocketList(b);
 			break;
 		case 11:
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
-			component.color = new Color(1f, 1f, 1f, 1f);
-			component.gameObject.SetActive(true);
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
+			innerSprite.color = new Color(1f, 1f, 1f, 1f);
+			innerSprite.gameObject.SetActive(true);
 			if ((bool)EpisodeScreenManager.instance && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode || UserProfile._SpecialModeTesting)
 			{
-				component2.spriteId = component2.GetSpriteIdByName("SingleStoneBlock_T");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("SingleStoneBlock_T");
 			}
 			else
 			{
-				component2.spriteId = component2.GetSpriteIdByName("SingleStoneBlock");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("SingleStoneBlock");
 			}
-			component.spriteId = component.GetSpriteIdByName("Jelly");
+			innerSprite.spriteId = innerSprite.GetSpriteIdByName("Jelly");
 			jellyCounter++;
 			stoneCounter++;
 			updateJellyTxt();
@@ -339,15 +339,15 @@ public partial class GamePlay : MonoBehaviour
 			AddBlockToRocketList(b);
 			break;
 		case 12:
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
 			if ((bool)EpisodeScreenManager.instance && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode || UserProfile._SpecialModeTesting)
 			{
-				component2.spriteId = component2.GetSpriteIdByName("SingleStoneBlock_T");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("SingleStoneBlock_T");
 			}
 			else
 			{
-				component2.spriteId = component2.GetSpriteIdByName("SingleStoneBlock");
+				outerSprite.spriteId = outerSprite.GetSpriteIdByName("SingleStoneBlock");
 			}
 			stoneCounter++;
 			updateStoneTxt();
@@ -356,12 +356,12 @@ public partial class GamePlay : MonoBehaviour
 			break;
 		case 13:
 		{
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.spriteId = component2.GetSpriteIdByName("WiredBlock");
-			component2.gameObject.SetActive(true);
-			component.color = new Color(1f, 1f, 1f, 1f);
-			component.gameObject.SetActive(true);
-			component.spriteId = component.GetSpriteIdByName("DoubleJelly");
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.spriteId = outerSprite.GetSpriteIdByName("WiredBlock");
+			outerSprite.gameObject.SetActive(true);
+			innerSprite.color = new Color(1f, 1f, 1f, 1f);
+			innerSprite.gameObject.SetActive(true);
+			innerSprite.spriteId = innerSprite.GetSpriteIdByName("DoubleJelly");
 			jellyCounter += 2;
 			updateJellyTxt();
 			b._BlockType = 39;
@@ -377,11 +377,11 @@ public partial class GamePlay : MonoBehaviour
 			// The candy's highlight clip is copied onto the wire sprite, adding an Animation
 			// component only if the sprite has none, so that repeated resets do not stack
 			// components.
-			if (component2.gameObject.GetComponent<Animation>() == null)
+			if (outerSprite.gameObject.GetComponent<Animation>() == null)
 			{
 				if (b._Candy != null && b._Candy.GetComponent<Animation>() != null)
 				{
-					Animation animation = component2.gameObject.AddComponent<Animation>();
+					Animation animation = outerSprite.gameObject.AddComponent<Animation>();
 					animation.playAutomatically = false;
 					animation.clip = b._Candy.GetComponent<Animation>().GetClip("CandyHightLight");
 					disableBadge(b._Candy);
@@ -389,27 +389,27 @@ public partial class GamePlay : MonoBehaviour
 			}
 			else if (b._Candy != null && b._Candy.GetComponent<Animation>() != null)
 			{
-				component2.gameObject.GetComponent<Animation>().clip = b._Candy.GetComponent<Animation>().GetClip("CandyHightLight");
+				outerSprite.gameObject.GetComponent<Animation>().clip = b._Candy.GetComponent<Animation>().GetClip("CandyHightLight");
 				disableBadge(b._Candy);
 			}
 			// A hidden particle object named "WireCandyParticle" is made for each wired reset.
 			// Other code can find it by this name under the block.
-			GameObject gameObject12 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/wire_candy_white_new"));
-			gameObject12.transform.SetParent(b._Block);
-			gameObject12.transform.localPosition = new Vector3(0f, 0f, -1f);
-			gameObject12.transform.localScale = Vector3.one;
-			gameObject12.SetActive(false);
-			gameObject12.transform.name = "WireCandyParticle";
+			GameObject wireCandyParticle = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/wire_candy_white_new"));
+			wireCandyParticle.transform.SetParent(b._Block);
+			wireCandyParticle.transform.localPosition = new Vector3(0f, 0f, -1f);
+			wireCandyParticle.transform.localScale = Vector3.one;
+			wireCandyParticle.SetActive(false);
+			wireCandyParticle.transform.name = "WireCandyParticle";
 			break;
 		}
 		case 14:
 		{
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.spriteId = component2.GetSpriteIdByName("WiredBlock");
-			component2.gameObject.SetActive(true);
-			component.color = new Color(1f, 1f, 1f, 1f);
-			component.gameObject.SetActive(true);
-			component.spriteId = component.GetSpriteIdByName("Jelly");
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.spriteId = outerSprite.GetSpriteIdByName("WiredBlock");
+			outerSprite.gameObject.SetActive(true);
+			innerSprite.color = new Color(1f, 1f, 1f, 1f);
+			innerSprite.gameObject.SetActive(true);
+			innerSprite.spriteId = innerSprite.GetSpriteIdByName("Jelly");
 			jellyCounter++;
 			updateJellyTxt();
 			b._BlockType = 40;
@@ -418,11 +418,11 @@ public partial class GamePlay : MonoBehaviour
 			b._Candy.transform.localPosition = new Vector3(localPosition2.x, localPosition2.y, -1f);
 			b._Candy.transform.localScale = new Vector3(0.85f, 0.85f, 1f);
 			b._Candy.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0.5f);
-			if (component2.gameObject.GetComponent<Animation>() == null)
+			if (outerSprite.gameObject.GetComponent<Animation>() == null)
 			{
 				if (b._Candy != null && b._Candy.GetComponent<Animation>() != null)
 				{
-					Animation animation2 = component2.gameObject.AddComponent<Animation>();
+					Animation animation2 = outerSprite.gameObject.AddComponent<Animation>();
 					animation2.playAutomatically = false;
 					animation2.clip = b._Candy.GetComponent<Animation>().GetClip("CandyHightLight");
 					disableBadge(b._Candy);
@@ -430,32 +430,32 @@ public partial class GamePlay : MonoBehaviour
 			}
 			else if (b._Candy != null && b._Candy.GetComponent<Animation>() != null)
 			{
-				component2.gameObject.GetComponent<Animation>().clip = b._Candy.GetComponent<Animation>().GetClip("CandyHightLight");
+				outerSprite.gameObject.GetComponent<Animation>().clip = b._Candy.GetComponent<Animation>().GetClip("CandyHightLight");
 				disableBadge(b._Candy);
 			}
-			GameObject gameObject13 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/wire_candy_white_new"));
-			gameObject13.transform.SetParent(b._Block);
-			gameObject13.transform.localPosition = new Vector3(0f, 0f, -1f);
-			gameObject13.transform.localScale = Vector3.one;
-			gameObject13.SetActive(false);
-			gameObject13.transform.name = "WireCandyParticle";
+			GameObject wireCandyParticle = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/wire_candy_white_new"));
+			wireCandyParticle.transform.SetParent(b._Block);
+			wireCandyParticle.transform.localPosition = new Vector3(0f, 0f, -1f);
+			wireCandyParticle.transform.localScale = Vector3.one;
+			wireCandyParticle.SetActive(false);
+			wireCandyParticle.transform.name = "WireCandyParticle";
 			break;
 		}
 		case 15:
 		{
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.spriteId = component2.GetSpriteIdByName("WiredBlock");
-			component2.gameObject.SetActive(true);
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.spriteId = outerSprite.GetSpriteIdByName("WiredBlock");
+			outerSprite.gameObject.SetActive(true);
 			b._BlockType = 41;
 			Vector3 localPosition = b._Candy.transform.localPosition;
 			b._Candy.transform.localPosition = new Vector3(localPosition.x, localPosition.y, -1f);
 			b._Candy.transform.localScale = new Vector3(0.85f, 0.85f, 1f);
 			b._Candy.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0.5f);
-			if (component2.gameObject.GetComponent<Animation>() == null)
+			if (outerSprite.gameObject.GetComponent<Animation>() == null)
 			{
 				if (b._Candy != null && b._Candy.GetComponent<Animation>() != null)
 				{
-					Animation animation3 = component2.gameObject.AddComponent<Animation>();
+					Animation animation3 = outerSprite.gameObject.AddComponent<Animation>();
 					animation3.playAutomatically = false;
 					animation3.clip = b._Candy.GetComponent<Animation>().GetClip("CandyHightLight");
 					disableBadge(b._Candy);
@@ -463,50 +463,50 @@ public partial class GamePlay : MonoBehaviour
 			}
 			else if (b._Candy != null && b._Candy.GetComponent<Animation>() != null)
 			{
-				component2.gameObject.GetComponent<Animation>().clip = b._Candy.GetComponent<Animation>().GetClip("CandyHightLight");
+				outerSprite.gameObject.GetComponent<Animation>().clip = b._Candy.GetComponent<Animation>().GetClip("CandyHightLight");
 				disableBadge(b._Candy);
 			}
-			GameObject gameObject11 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/wire_candy_white_new"));
-			gameObject11.transform.SetParent(b._Block);
-			gameObject11.transform.localPosition = new Vector3(0f, 0f, -1f);
-			gameObject11.transform.localScale = Vector3.one;
-			gameObject11.SetActive(false);
-			gameObject11.transform.name = "WireCandyParticle";
+			GameObject wireCandyParticle = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/wire_candy_white_new"));
+			wireCandyParticle.transform.SetParent(b._Block);
+			wireCandyParticle.transform.localPosition = new Vector3(0f, 0f, -1f);
+			wireCandyParticle.transform.localScale = Vector3.one;
+			wireCandyParticle.SetActive(false);
+			wireCandyParticle.transform.name = "WireCandyParticle";
 			break;
 		}
 		case 16:
 			// Codes 16 to 19 put plain jelly on the cell with no stone. They set the same types,
 			// 42 to 45, that the jelly subtraction at the top checks for.
-			component.color = new Color(1f, 1f, 1f, 1f);
-			component.gameObject.SetActive(true);
-			component.spriteId = component.GetSpriteIdByName("DoubleJelly");
+			innerSprite.color = new Color(1f, 1f, 1f, 1f);
+			innerSprite.gameObject.SetActive(true);
+			innerSprite.spriteId = innerSprite.GetSpriteIdByName("DoubleJelly");
 			jellyCounter += 2;
 			updateJellyTxt();
 			b._BlockType = 42;
 			AddBlockToRocketList(b);
 			break;
 		case 17:
-			component.color = new Color(1f, 1f, 1f, 1f);
-			component.gameObject.SetActive(true);
-			component.spriteId = component.GetSpriteIdByName("Jelly");
+			innerSprite.color = new Color(1f, 1f, 1f, 1f);
+			innerSprite.gameObject.SetActive(true);
+			innerSprite.spriteId = innerSprite.GetSpriteIdByName("Jelly");
 			jellyCounter++;
 			updateJellyTxt();
 			b._BlockType = 43;
 			AddBlockToRocketList(b);
 			break;
 		case 18:
-			component.color = new Color(1f, 1f, 1f, 1f);
-			component.gameObject.SetActive(true);
-			component.spriteId = component.GetSpriteIdByName("DoubleJelly");
+			innerSprite.color = new Color(1f, 1f, 1f, 1f);
+			innerSprite.gameObject.SetActive(true);
+			innerSprite.spriteId = innerSprite.GetSpriteIdByName("DoubleJelly");
 			jellyCounter += 2;
 			updateJellyTxt();
 			b._BlockType = 44;
 			AddBlockToRocketList(b);
 			break;
 		case 19:
-			component.color = new Color(1f, 1f, 1f, 1f);
-			component.gameObject.SetActive(true);
-			component.spriteId = component.GetSpriteIdByName("Jelly");
+			innerSprite.color = new Color(1f, 1f, 1f, 1f);
+			innerSprite.gameObject.SetActive(true);
+			innerSprite.spriteId = innerSprite.GetSpriteIdByName("Jelly");
 			jellyCounter++;
 			updateJellyTxt();
 			b._BlockType = 45;
@@ -521,8 +521,8 @@ public partial class GamePlay : MonoBehaviour
 			{
 				int index = orderNo.IndexOf(21);
 				orderCounts[index]++;
-				int num = orderCounts[index];
-				objBreakTxt.text = (num - ObjectBreakCounter).ToString();
+				int orderCount = orderCounts[index];
+				objBreakTxt.text = (orderCount - ObjectBreakCounter).ToString();
 			}
 			disableBadge(b._Candy);
 			break;
@@ -530,18 +530,18 @@ public partial class GamePlay : MonoBehaviour
 			// Codes 21 to 26 store the number of layers already removed as a string in the tag,
 			// from "0" up to "5". The plain sprite is hidden and a layer prefab is drawn in its
 			// place, placed at z -0.01 so that it draws just in front.
-			component2.tag = "0";
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
-			component2.spriteId = component2.GetSpriteIdByName("case1");
-			component2.GetComponent<Renderer>().enabled = false;
-			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/sixLayer"));
+			outerSprite.tag = "0";
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
+			outerSprite.spriteId = outerSprite.GetSpriteIdByName("case1");
+			outerSprite.GetComponent<Renderer>().enabled = false;
+			sixLayerObj = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/sixLayer"));
 			// Every layer prefab is given the name "sixLayerObj", whatever its layer count, so a
 			// single lookup by name can find it.
-			gameObject2.name = "sixLayerObj";
-			gameObject2.transform.SetParent(component2.transform);
-			gameObject2.transform.localPosition = new Vector3(0f, 0f, -0.01f);
-			gameObject2.transform.localScale = Vector3.one;
+			sixLayerObj.name = "sixLayerObj";
+			sixLayerObj.transform.SetParent(outerSprite.transform);
+			sixLayerObj.transform.localPosition = new Vector3(0f, 0f, -0.01f);
+			sixLayerObj.transform.localScale = Vector3.one;
 			b._BlockType = 35;
 			// sixLayerCounter goes down on every layered reset, one for each layered cell set up
 			// here.
@@ -549,84 +549,84 @@ public partial class GamePlay : MonoBehaviour
 			disableBadge(b._Candy);
 			break;
 		case 22:
-			component2.tag = "1";
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
-			component2.spriteId = component2.GetSpriteIdByName("case1");
-			component2.GetComponent<Renderer>().enabled = false;
-			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/fiveLayer"));
-			gameObject2.name = "sixLayerObj";
-			gameObject2.transform.SetParent(component2.transform);
-			gameObject2.transform.localPosition = new Vector3(0f, 0f, -0.01f);
-			gameObject2.transform.localScale = Vector3.one;
+			outerSprite.tag = "1";
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
+			outerSprite.spriteId = outerSprite.GetSpriteIdByName("case1");
+			outerSprite.GetComponent<Renderer>().enabled = false;
+			sixLayerObj = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/fiveLayer"));
+			sixLayerObj.name = "sixLayerObj";
+			sixLayerObj.transform.SetParent(outerSprite.transform);
+			sixLayerObj.transform.localPosition = new Vector3(0f, 0f, -0.01f);
+			sixLayerObj.transform.localScale = Vector3.one;
 			b._BlockType = 34;
 			sixLayerCounter--;
 			disableBadge(b._Candy);
 			break;
 		case 23:
-			component2.tag = "2";
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
-			component2.spriteId = component2.GetSpriteIdByName("case1");
-			component2.GetComponent<Renderer>().enabled = false;
-			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/fourLayer"));
-			gameObject2.name = "sixLayerObj";
-			gameObject2.transform.SetParent(component2.transform);
-			gameObject2.transform.localPosition = new Vector3(0f, 0f, -0.01f);
-			gameObject2.transform.localScale = Vector3.one;
+			outerSprite.tag = "2";
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
+			outerSprite.spriteId = outerSprite.GetSpriteIdByName("case1");
+			outerSprite.GetComponent<Renderer>().enabled = false;
+			sixLayerObj = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/fourLayer"));
+			sixLayerObj.name = "sixLayerObj";
+			sixLayerObj.transform.SetParent(outerSprite.transform);
+			sixLayerObj.transform.localPosition = new Vector3(0f, 0f, -0.01f);
+			sixLayerObj.transform.localScale = Vector3.one;
 			b._BlockType = 33;
 			sixLayerCounter--;
 			disableBadge(b._Candy);
 			break;
 		case 24:
-			component2.tag = "3";
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
-			component2.spriteId = component2.GetSpriteIdByName("case1");
-			component2.GetComponent<Renderer>().enabled = false;
-			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/threeLayer"));
-			gameObject2.name = "sixLayerObj";
-			gameObject2.transform.SetParent(component2.transform);
-			gameObject2.transform.localPosition = new Vector3(0f, 0f, -0.01f);
-			gameObject2.transform.localScale = Vector3.one;
+			outerSprite.tag = "3";
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
+			outerSprite.spriteId = outerSprite.GetSpriteIdByName("case1");
+			outerSprite.GetComponent<Renderer>().enabled = false;
+			sixLayerObj = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/threeLayer"));
+			sixLayerObj.name = "sixLayerObj";
+			sixLayerObj.transform.SetParent(outerSprite.transform);
+			sixLayerObj.transform.localPosition = new Vector3(0f, 0f, -0.01f);
+			sixLayerObj.transform.localScale = Vector3.one;
 			b._BlockType = 17;
 			sixLayerCounter--;
 			disableBadge(b._Candy);
 			break;
 		case 25:
-			component2.tag = "4";
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
-			component2.spriteId = component2.GetSpriteIdByName("case1");
-			component2.GetComponent<Renderer>().enabled = false;
-			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/twoLayer"));
-			gameObject2.name = "sixLayerObj";
-			gameObject2.transform.SetParent(component2.transform);
-			gameObject2.transform.localPosition = new Vector3(0f, 0f, -0.01f);
-			gameObject2.transform.localScale = Vector3.one;
+			outerSprite.tag = "4";
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
+			outerSprite.spriteId = outerSprite.GetSpriteIdByName("case1");
+			outerSprite.GetComponent<Renderer>().enabled = false;
+			sixLayerObj = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/twoLayer"));
+			sixLayerObj.name = "sixLayerObj";
+			sixLayerObj.transform.SetParent(outerSprite.transform);
+			sixLayerObj.transform.localPosition = new Vector3(0f, 0f, -0.01f);
+			sixLayerObj.transform.localScale = Vector3.one;
 			b._BlockType = 16;
 			sixLayerCounter--;
 			disableBadge(b._Candy);
 			break;
 		case 26:
-			component2.tag = "5";
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
-			component2.spriteId = component2.GetSpriteIdByName("case1");
-			component2.GetComponent<Renderer>().enabled = false;
-			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/oneLayer"));
-			gameObject2.name = "sixLayerObj";
-			gameObject2.transform.SetParent(component2.transform);
-			gameObject2.transform.localPosition = new Vector3(0f, 0f, -0.01f);
-			gameObject2.transform.localScale = Vector3.one;
+			outerSprite.tag = "5";
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
+			outerSprite.spriteId = outerSprite.GetSpriteIdByName("case1");
+			outerSprite.GetComponent<Renderer>().enabled = false;
+			sixLayerObj = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GamePlay/oneLayer"));
+			sixLayerObj.name = "sixLayerObj";
+			sixLayerObj.transform.SetParent(outerSprite.transform);
+			sixLayerObj.transform.localPosition = new Vector3(0f, 0f, -0.01f);
+			sixLayerObj.transform.localScale = Vector3.one;
 			b._BlockType = 15;
 			sixLayerCounter--;
 			disableBadge(b._Candy);
 			break;
 		case 27:
-			component2.color = new Color(1f, 1f, 1f, 1f);
-			component2.gameObject.SetActive(true);
-			component2.spriteId = component2.GetSpriteIdByName("tray");
+			outerSprite.color = new Color(1f, 1f, 1f, 1f);
+			outerSprite.gameObject.SetActive(true);
+			outerSprite.spriteId = outerSprite.GetSpriteIdByName("tray");
 			// A flower-tray cell adds to totalFlower and to flowerContainer, and gets a text
 			// object named "hide" that starts at "12".
 			totalFlower++;
