@@ -22,11 +22,11 @@ public partial class GamePlay : MonoBehaviour
 		if (flag)
 		{
 			this.downgradedBlocks.Add(Block);
-			// list holds the cells to pass to DestroyAdjecent, and list2 holds a direction code
-			// for each one at the same index. The code is 0 for the hit cell itself, then 1 up, 2
-			// right, 3 down and 4 left.
-			List<BlockManager> list = new List<BlockManager>();
-			List<int> list2 = new List<int>();
+			// adjacentToDestroy holds the cells to pass to DestroyAdjecent, and directionCodes holds
+			// a direction code for each one at the same index. The code is 0 for the hit cell
+			// itself, then 1 up, 2 right, 3 down and 4 left.
+			List<BlockManager> adjacentToDestroy = new List<BlockManager>();
+			List<int> directionCodes = new List<int>();
 			bool flag2 = false;
 			// Only cells whose type is 42 to 47 with a candy on them can queue their own candy for
 			// DestroyAdjecent.
@@ -36,32 +36,32 @@ public partial class GamePlay : MonoBehaviour
 				bool flag4 = Block._Candy.tag == "8";
 				if (flag4)
 				{
-					list.Add(Block);
-					list2.Add(0);
+					adjacentToDestroy.Add(Block);
+					directionCodes.Add(0);
 				}
 				else
 				{
 					bool flag5 = Block._Candy.tag == "18";
 					if (flag5)
 					{
-						list.Add(Block);
-						list2.Add(0);
+						adjacentToDestroy.Add(Block);
+						directionCodes.Add(0);
 					}
 					else
 					{
 						bool flag6 = Block._Candy.tag == "19";
 						if (flag6)
 						{
-							list.Add(Block);
-							list2.Add(0);
+							adjacentToDestroy.Add(Block);
+							directionCodes.Add(0);
 						}
 						else
 						{
 							bool flag7 = Block._Candy.tag == "41";
 							if (flag7)
 							{
-								list.Add(Block);
-								list2.Add(0);
+								adjacentToDestroy.Add(Block);
+								directionCodes.Add(0);
 							}
 						}
 					}
@@ -75,23 +75,23 @@ public partial class GamePlay : MonoBehaviour
 					flag2 = true;
 				}
 			}
-			// flag9 decides whether sticks are hit. It is true for every call that is not from a
+			// hitSticks decides whether sticks are hit. It is true for every call that is not from a
 			// swap, and for a swap call only when checkForAdjacent is set. The recursive neighbour
 			// calls below pass fromSwap true with checkForAdjacent false, so they never hit
 			// sticks.
-			bool flag9 = false;
+			bool hitSticks = false;
 			bool flag10 = fromSwap;
 			if (flag10)
 			{
 				bool flag11 = checkForAdjacent;
 				if (flag11)
 				{
-					flag9 = true;
+					hitSticks = true;
 				}
 			}
 			else
 			{
-				flag9 = true;
+				hitSticks = true;
 			}
 			bool flag12 = checkForAdjacent;
 			if (flag12)
@@ -175,48 +175,48 @@ public partial class GamePlay : MonoBehaviour
 						bool flag23 = blockManager2._Candy.tag == "8" && !MatchIndicator.instance.StickInbetween(Block, blockManager2);
 						if (flag23)
 						{
-							list.Add(blockManager2);
-							list2.Add(item);
+							adjacentToDestroy.Add(blockManager2);
+							directionCodes.Add(item);
 						}
 						else
 						{
 							bool flag24 = blockManager2._Candy.tag == "18";
 							if (flag24)
 							{
-								list.Add(blockManager2);
-								list2.Add(item);
+								adjacentToDestroy.Add(blockManager2);
+								directionCodes.Add(item);
 							}
 							else
 							{
 								bool flag25 = blockManager2._Candy.tag == "19";
 								if (flag25)
 								{
-									list.Add(blockManager2);
-									list2.Add(item);
+									adjacentToDestroy.Add(blockManager2);
+									directionCodes.Add(item);
 								}
 								else
 								{
 									bool flag26 = blockManager2._Candy.tag == "41";
 									if (flag26)
 									{
-										list.Add(blockManager2);
-										list2.Add(item);
+										adjacentToDestroy.Add(blockManager2);
+										directionCodes.Add(item);
 									}
 									else
 									{
 										bool flag27 = blockManager2._Candy.tag == "30";
 										if (flag27)
 										{
-											list.Add(blockManager2);
-											list2.Add(item);
+											adjacentToDestroy.Add(blockManager2);
+											directionCodes.Add(item);
 										}
 										else
 										{
 											bool flag28 = blockManager2._Candy.tag == "38" && !MatchIndicator.instance.StickInbetween(Block, blockManager2);
 											if (flag28)
 											{
-												list.Add(blockManager2);
-												list2.Add(item);
+												adjacentToDestroy.Add(blockManager2);
+												directionCodes.Add(item);
 											}
 										}
 									}
@@ -364,7 +364,7 @@ public partial class GamePlay : MonoBehaviour
 			}
 			bool flag46 = false;
 			// Each stick is hit at most once per pass through downgradedSticks.
-			bool flag47 = flag9 && this.isStickUsed;
+			bool flag47 = hitSticks && this.isStickUsed;
 			if (flag47)
 			{
 				List<StickManager> list4 = new List<StickManager>();
@@ -431,12 +431,12 @@ public partial class GamePlay : MonoBehaviour
 				}
 			}
 			// The queued cells are handed to DestroyAdjecent as coroutines, so they are destroyed
-			// after this method returns. list.IndexOf finds the first entry, so a cell queued
+			// after this method returns. adjacentToDestroy.IndexOf finds the first entry, so a cell queued
 			// twice uses the direction of its first entry.
-			bool flag54 = list.Count > 0;
+			bool flag54 = adjacentToDestroy.Count > 0;
 			if (flag54)
 			{
-				foreach (BlockManager blockManager3 in list)
+				foreach (BlockManager blockManager3 in adjacentToDestroy)
 				{
 					bool flag55 = blockManager3._Candy != null;
 					if (flag55)
@@ -451,7 +451,7 @@ public partial class GamePlay : MonoBehaviour
 							bool flag57 = Block._Candy != null && Block._Candy.name.Substring(6, 1) == blockManager3._Candy.name.Substring(6, 1);
 							if (flag57)
 							{
-								base.StartCoroutine(this.DestroyAdjecent(blockManager3, list2[list.IndexOf(blockManager3)], fromSwap, "1"));
+								base.StartCoroutine(this.DestroyAdjecent(blockManager3, directionCodes[adjacentToDestroy.IndexOf(blockManager3)], fromSwap, "1"));
 							}
 						}
 						else
@@ -463,7 +463,7 @@ public partial class GamePlay : MonoBehaviour
 								bool flag59 = fromSwipe;
 								if (flag59)
 								{
-									base.StartCoroutine(this.DestroyAdjecent(blockManager3, list2[list.IndexOf(blockManager3)], fromSwap, "1"));
+									base.StartCoroutine(this.DestroyAdjecent(blockManager3, directionCodes[adjacentToDestroy.IndexOf(blockManager3)], fromSwap, "1"));
 								}
 							}
 							else
@@ -471,16 +471,16 @@ public partial class GamePlay : MonoBehaviour
 								// When the hit cell has no candy, a random digit from 1 to 7 is
 								// passed instead of the name character. Random.Range with ints
 								// excludes its upper bound of 8.
-								base.StartCoroutine(this.DestroyAdjecent(blockManager3, list2[list.IndexOf(blockManager3)], fromSwap, (Block._Candy != null) ? Block._Candy.name.Substring(6, 1) : UnityEngine.Random.Range(1, 8).ToString()));
+								base.StartCoroutine(this.DestroyAdjecent(blockManager3, directionCodes[adjacentToDestroy.IndexOf(blockManager3)], fromSwap, (Block._Candy != null) ? Block._Candy.name.Substring(6, 1) : UnityEngine.Random.Range(1, 8).ToString()));
 							}
 						}
 					}
 					else
 					{
-						base.StartCoroutine(this.DestroyAdjecent(blockManager3, list2[list.IndexOf(blockManager3)], fromSwap, "1"));
+						base.StartCoroutine(this.DestroyAdjecent(blockManager3, directionCodes[adjacentToDestroy.IndexOf(blockManager3)], fromSwap, "1"));
 					}
 				}
-				list.Clear();
+				adjacentToDestroy.Clear();
 			}
 			// num5 carries the hit count, stored as text in the outer sprite's tag, for the
 			// layered blocks handled in the cases below.
