@@ -61,6 +61,7 @@ public class CounterAndBagTests : IDisposable
 		Assert.Equal(2, gp.HelpCandyBagStage);
 		Assert.Same(bag, gp._BlockList[4][3]._Candy);
 		Assert.Equal("2", bag.transform.Find("hide").GetComponent<TextMesh>().text);
+		Assert.Single(gp._BlockList[2][4]._Block.GetComponents<BoxCollider2D>());
 
 		FeatureTests.Swipe(new[] { 4, 3, 0, -1 });
 		Assert.Same(bag, gp._BlockList[5][2]._Candy);
@@ -102,6 +103,7 @@ public class CounterAndBagTests : IDisposable
 		Assert.Same(bag, gp._BlockList[7][3]._Candy);
 		Assert.Equal(0, gp.colorDiamondCounter);
 		Assert.Equal(0, gp.helpIceBagStage);
+		Assert.Single(gp._BlockList[2][4]._Block.GetComponents<BoxCollider2D>());
 
 		FeatureTests.Swipe(FeatureTests.FindSwap(line => true, true));
 		Assert.Equal(1, gp.colorDiamondCounter);

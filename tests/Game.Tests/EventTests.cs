@@ -19,20 +19,22 @@ public class EventTests
 	}
 
 	/// <summary>The gift event row the live server holds: the wood box on the current level, the others on the next
-	/// (the gold box must lie before the game's last level).</summary>
-	static void PutGiftEvent(int id, TimeSpan endsIn)
+	/// (the gold box must lie before the game's last level). A row without rewards leaves the game's default ones.</summary>
+	static void PutGiftEvent(int id, TimeSpan endsIn, string rewards = "hammer_2;Rainbow_1,PlusOne_1;InfiniteLife_1,BombPlus_1")
 	{
-		LocalTables.Put(GiftTable, new Dictionary<string, AttributeValue> {
+		Dictionary<string, AttributeValue> row = new Dictionary<string, AttributeValue> {
 			{ "Id", new AttributeValue { N = id.ToString() } },
 			{ "StartDate", new AttributeValue { S = ServerTime(TimeSpan.FromHours(-1)) } },
 			{ "EndDate", new AttributeValue { S = ServerTime(endsIn) } },
 			{ "Level_CapLimit_1", new AttributeValue { S = "0_1" } },
 			{ "Level_CapLimit_2", new AttributeValue { S = "1_2" } },
 			{ "Level_CapLimit_3", new AttributeValue { S = "1_2" } },
-			{ "Rewards", new AttributeValue { S = "hammer_2;Rainbow_1,PlusOne_1;InfiniteLife_1,BombPlus_1" } },
 			{ "Duration", new AttributeValue { N = endsIn.TotalHours.ToString(System.Globalization.CultureInfo.InvariantCulture) } },
 			{ "TotalUsers", new AttributeValue { N = "0" } },
-			{ "UserLimit", new AttributeValue { N = "100" } } });
+			{ "UserLimit", new AttributeValue { N = "100" } } };
+		if (rewards != null)
+			row["Rewards"] = new AttributeValue { S = rewards };
+		LocalTables.Put(GiftTable, row);
 	}
 
 	/// <summary>A level tournament row the live server holds, running since an hour.</summary>
@@ -122,6 +124,24 @@ public class EventTests
 			Host.RunUntil(() => Host.TopName == "LevelGiftEventClose", 5f);
 			Assert.Equal(string.Empty, gift.GiftEventLevels);
 			Host.RunRealTime(() => Counter(GiftTable, "Gifts_1_Completed") == 1, 5f);
+		}
+	}
+
+	[Fact]
+	public void AGiftEventWhoseRowNamesNoRewardsIsGivenWithTheDefaultOnesAndItsWoodBoxGivesABombPlus()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			OpenMap(16, () => PutGiftEvent(3, TimeSpan.FromHours(3), null), "LevelGiftEventStart");
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("LevelGiftEventStart/MainContent/btn-ok");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+			// The default wood box holds one BombPlus, given when its level is won.
+			int bombs = UserProfile.instance.GetPowerCount(8);
+			WinLevel();
+			Host.RunUntil(() => Host.TopName == "LevelGiftEventWinner" && InputController.canInput, 5f);
+			Assert.Equal(bombs + 1, UserProfile.instance.GetPowerCount(8));
 		}
 	}
 

@@ -152,6 +152,7 @@ public class FacebookTests
 				new FB.TestFriend("fb-bob", "Bob Ray", "https://pics.example/bob.png", false));
 			FB.AddTestAppRequest("req-1", "fb-ann", "Ann Lee", "A life for you", "send_life");
 			FB.AddTestAppRequest("req-2", "fb-bob", "Bob Ray", "A life please", "ask_life");
+			FB.AddTestAppRequest("req-3", "fb-ann", "Ann Lee", "A life for you", "send_life");
 			LifeController.instance.ReduceLife(2);
 			int lives = LifeController.instance.livesCount;
 			Host.Tap("MainMenu/MainMenu-Content/btn-play");
@@ -161,12 +162,12 @@ public class FacebookTests
 			Transform panel = GameObject.Find("Facebook-Inbox/MainContent/Scroll/MessagesPanel").transform;
 			Func<List<string>> rows = () => panel.Cast<Transform>().Where(o => o.gameObject.activeSelf)
 				.Select(o => o.name + ":" + o.Find("Text-messgae").GetComponent<Text>().text).ToList();
-			Host.RunUntil(() => rows().Count == 2 && InputController.canInput, 5f);
-			Assert.Equal(new[] { "Message_0:Ann Lee sent you a life!", "Message_1:Bob Ray asked you for a life." }, rows());
+			Host.RunUntil(() => rows().Count == 3 && InputController.canInput, 5f);
+			Assert.Equal(new[] { "Message_0:Ann Lee sent you a life!", "Message_1:Bob Ray asked you for a life.", "Message_2:Ann Lee sent you a life!" }, rows());
 
 			Host.Tap("Facebook-Inbox/MainContent/btn-accept");
 			Host.RunUntil(() => rows().Count == 0, 5f);
-			Assert.Equal(lives + 1, LifeController.instance.livesCount);
+			Assert.Equal(lives + 2, LifeController.instance.livesCount);
 			FB.SentAppRequest sent = FB.SentAppRequests.Single();
 			Assert.Equal("send_life", sent.Data);
 			Assert.Equal(new[] { "fb-bob" }, sent.To);
@@ -174,6 +175,16 @@ public class FacebookTests
 
 			Assert.True(GameObject.Find("Facebook-Inbox/MainContent/NoMessage-Panel").activeSelf);
 			Assert.True(GameObject.Find("Facebook-Inbox/MainContent/btn-invite").activeSelf);
+
+			// Closed and opened again, the inbox fetches the requests anew: none is left on Facebook.
+			Host.RunUntil(() => InputController.canInput, 5f);
+			Host.Tap("Facebook-Inbox/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+			Host.Tap("EpisodeScreen/btn-inbox");
+			Host.RunUntil(() => Host.TopName == "Facebook-Inbox" && InputController.canInput, 5f);
+			panel = StackManager.instance.PeekScreen().transform.Find("MainContent/Scroll/MessagesPanel");
+			Assert.Empty(rows());
+			Assert.True(GameObject.Find("Facebook-Inbox/MainContent/NoMessage-Panel").activeSelf);
 		}
 	}
 

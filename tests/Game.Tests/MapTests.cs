@@ -362,6 +362,13 @@ public class MapTests
 				// Its first level is open, the next locked.
 				Host.RunUntil(() => MapLevel("Level-2/disable").gameObject.activeSelf, 3f);
 				Assert.True(MapLevel("Level-1/enable").gameObject.activeSelf);
+
+				// Its treasure box opens the locked episode's popup, which settles in place after a second.
+				Host.RunUntil(() => InputController.canInput, 5f);
+				Host.Tap("EpisodeScreen/EpisodeZoom/Container/Treasure_Box_Animation");
+				Host.RunUntil(() => Host.TopName == "EpisodeLockedReward" && InputController.canInput, 5f);
+				Player.Step(1.5f);
+				Assert.Equal(-1500f, StackManager.instance.PeekScreen().GetComponent<RectTransform>().anchoredPosition3D.z);
 			}
 		}
 		finally

@@ -278,6 +278,34 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void ABannerMissingFromTheBucketStillLetsTheOtherGamesFinishLoading()
+	{
+		// AB's banner is missing from the bucket: its failed download still counts, so the spot ads finish loading.
+		string s3 = Host.NewDataFolder();
+		string bucket = System.IO.Path.Combine(s3, "spotadbanner", "banners&icons");
+		System.IO.Directory.CreateDirectory(bucket);
+		foreach (string file in new[] { "BS-icon-0-1.png", "BS-banner-0-1-big.png", "AB-icon-0-1.png" })
+			System.IO.File.WriteAllBytes(System.IO.Path.Combine(bucket, file), new byte[] { 1, 2, 3 });
+		Environment.SetEnvironmentVariable("GAME_S3_FOLDER", s3);
+		try
+		{
+			using (PhpServer server = new PhpServer())
+			{
+				Host.Boot(null, () => {
+					PutBanner(Constants.ShortGameName, "BS,AB");
+					PutBanner("AB", null, "com.example.ab");
+					PutBanner("BS", null, "com.example.bs");
+				});
+				Host.RunRealTime(() => SpotAdsManager.Instance.IsBannerDownloaded, 10f);
+			}
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_S3_FOLDER", null);
+		}
+	}
+
+	[Fact]
 	public void ThePlayersDynamicOfferFromTheServerShowsOnTheMapWithItsCoinsAndDiscount()
 	{
 		using (PhpServer server = new PhpServer())

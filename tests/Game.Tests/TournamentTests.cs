@@ -240,6 +240,14 @@ public class TournamentTests
 			Host.RunRealTime(() => GameObject.Find("TournamentScreen/MainContent/Container/Content/content/PlayerContainer") != null, 10f);
 			CloseTop();
 
+			// The phone suspends the game for a minute (focus goes, then the app pauses; on return it
+			// resumes, then takes focus): the league's countdown loses that minute once.
+			double left = TournamentTimerController.instance.TournamentRemainingTime;
+			Player.Broadcast("OnApplicationFocus", false);
+			Player.Background(60f);
+			Player.Broadcast("OnApplicationFocus", true);
+			Assert.InRange(left - TournamentTimerController.instance.TournamentRemainingTime, 59, 61);
+
 			// A rival ties the player: at the end both share the second rank, whose rewards are due.
 			PutRival("rival-b", "9", "Blast", start, score);
 			LocalTables.Put("icp_blast_league_rewards", new Dictionary<string, AttributeValue> {
@@ -478,27 +486,11 @@ public class TournamentTests
 	{
 		using (PhpServer server = new PhpServer())
 		{
-			// The running season tournament's row, and a rival in its first slot.
+			// The running season tournament's row, and two rivals in its first slot.
 			OpenMap(2, () => {
-				LocalTables.Put("icp_seasontournaments", new Dictionary<string, AttributeValue> {
-					{ "Tournament_Id", new AttributeValue { S = "5" } },
-					{ "StartDate", new AttributeValue { S = ServerTime(TimeSpan.FromHours(-1)) } },
-					{ "EndDate", new AttributeValue { S = ServerTime(TimeSpan.FromHours(3)) } },
-					{ "UserCount", new AttributeValue { N = "0" } },
-					{ "UserLimit", new AttributeValue { N = "100" } },
-					{ "SloatLimit", new AttributeValue { N = "50" } },
-					{ "Reward_1", new AttributeValue { S = "Coin_300" } },
-					{ "Reward_2", new AttributeValue { S = "Coin_100,hammer_2,Bomb_1" } },
-					{ "Reward_3", new AttributeValue { S = "Coin_50" } },
-					{ "Reward_4", new AttributeValue { S = "Coin_20" } },
-					{ "Reward_5", new AttributeValue { S = "Coin_10" } } });
-				LocalTables.Put("icp_seasontournament_slots", new Dictionary<string, AttributeValue> {
-					{ "Unique_Id", new AttributeValue { S = "rival" } },
-					{ "Tournament_Id", new AttributeValue { S = "5" } },
-					{ "UserName", new AttributeValue { S = "rival" } },
-					{ "SlotNo", new AttributeValue { N = "1" } },
-					{ "Score", new AttributeValue { N = "1000000" } },
-					{ "isClaim", new AttributeValue { N = "0" } } });
+				PutCandyTournament();
+				PutCandyRival("rival", 1000000);
+				PutCandyRival("rival-b", 1);
 			}, null, "CandyTournamentStartScreen");
 			// The map joined it: the player has a slot beside the rival, counted in the tournament.
 			CandyTournamentController candy = CandyTournamentController.Instance;
@@ -512,9 +504,10 @@ public class TournamentTests
 			CloseTop();
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 
-			// A won level's points go into the player's slot.
+			// A won level's points go into the player's slot, and put the player past the second rival.
 			Host.WinLevel();
 			int score = GameProcess.instance.TotalLevelScore;
+			Assert.Equal(2, candy.UserRank);
 			// The play screen's badge of the tournament followed the level's points.
 			Assert.Equal(score.ToString(), Badge("GhostCandyProgressContainer"));
 			Host.RunRealTime(() => CandySlot(UserProfile.uniqueId)["Score"].N == score.ToString(), 10f);
@@ -546,9 +539,65 @@ public class TournamentTests
 		}
 	}
 
+	[Fact]
+	public void ACandyTournamentWhoseEndListsNotThePlayerClosesWithoutAWinnersScreen()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			OpenMap(2, () => {
+				PutCandyTournament();
+				PutCandyRival("rival", 1000000);
+			}, null, "CandyTournamentStartScreen");
+			CandyTournamentController candy = CandyTournamentController.Instance;
+			Host.Tap("CandyTournamentStartScreen/MainContent/btn-close");
+			Host.RunUntil(() => Host.TopName == "UserAvatarSelection", 5f);
+			CloseTop();
+			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
+
+			// The server holds the player's row in another slot by the end: the slot's list lists the
+			// rival alone, so the tournament closes with no rank and no reward.
+			Dictionary<string, AttributeValue> own = CandySlot(UserProfile.uniqueId);
+			own["SlotNo"] = new AttributeValue { N = "2" };
+			LocalTables.Put("icp_seasontournament_slots", own);
+			Player.Background((float)CandyTournamentTimerController.Instance.TournamentRemainingTime + 1f);
+			Host.RunRealTime(() => Host.TopName == "CandyTournamentClosed" || Host.TopName == "CandyTournamentLeaderboard", 10f);
+			Assert.Equal("CandyTournamentClosed", Host.TopName);
+			Assert.False(candy.doShowRewardScreen);
+		}
+	}
+
 	static Dictionary<string, AttributeValue> CandySlot(string uid)
 	{
 		return LocalTables.Items("icp_seasontournament_slots").First(o => o["Unique_Id"].S == uid);
+	}
+
+	/// <summary>The running season tournament's row: started an hour ago, ending in 3 hours, with its rank rewards.</summary>
+	static void PutCandyTournament()
+	{
+		LocalTables.Put("icp_seasontournaments", new Dictionary<string, AttributeValue> {
+			{ "Tournament_Id", new AttributeValue { S = "5" } },
+			{ "StartDate", new AttributeValue { S = ServerTime(TimeSpan.FromHours(-1)) } },
+			{ "EndDate", new AttributeValue { S = ServerTime(TimeSpan.FromHours(3)) } },
+			{ "UserCount", new AttributeValue { N = "0" } },
+			{ "UserLimit", new AttributeValue { N = "100" } },
+			{ "SloatLimit", new AttributeValue { N = "50" } },
+			{ "Reward_1", new AttributeValue { S = "Coin_300" } },
+			{ "Reward_2", new AttributeValue { S = "Coin_100,hammer_2,Bomb_1" } },
+			{ "Reward_3", new AttributeValue { S = "Coin_50" } },
+			{ "Reward_4", new AttributeValue { S = "Coin_20" } },
+			{ "Reward_5", new AttributeValue { S = "Coin_10" } } });
+	}
+
+	/// <summary>A rival's row in the season tournament's first slot.</summary>
+	static void PutCandyRival(string uid, int score)
+	{
+		LocalTables.Put("icp_seasontournament_slots", new Dictionary<string, AttributeValue> {
+			{ "Unique_Id", new AttributeValue { S = uid } },
+			{ "Tournament_Id", new AttributeValue { S = "5" } },
+			{ "UserName", new AttributeValue { S = uid } },
+			{ "SlotNo", new AttributeValue { N = "1" } },
+			{ "Score", new AttributeValue { N = score.ToString() } },
+			{ "isClaim", new AttributeValue { N = "0" } } });
 	}
 
 	/// <summary>

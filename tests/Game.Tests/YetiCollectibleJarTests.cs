@@ -110,6 +110,9 @@ public class YetiCollectibleJarTests : IDisposable
 		FeatureTests.Swipe(new[] { 1, 3, 0, 1 });
 		Assert.Equal(2, gp.helpCollectibleStage);
 		Host.RunUntil(() => InputController.canInput, 5f);
+		// The first step gives back the colliders it took, one each.
+		Assert.Single(gp._BlockList[2][3]._Block.GetComponents<BoxCollider2D>());
+		Assert.Single(gp._BlockList[1][3]._Block.GetComponents<BoxCollider2D>());
 		FeatureTests.Swipe(new[] { 6, 1, 0, 1 });
 		Assert.Equal(3, gp.helpCollectibleStage);
 		Host.RunUntil(() => InputController.canInput, 5f);
