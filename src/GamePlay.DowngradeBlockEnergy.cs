@@ -30,35 +30,30 @@ public partial class GamePlay : MonoBehaviour
 			bool flag2 = false;
 			// Only cells whose type is 42 to 47 with a candy on them can queue their own candy for
 			// DestroyAdjecent.
-			bool flag3 = Block._Candy != null && Block._BlockType > 41 && Block._BlockType < 48;
-			if (flag3)
+			if (Block._Candy != null && Block._BlockType > 41 && Block._BlockType < 48)
 			{
-				bool flag4 = Block._Candy.tag == "8";
-				if (flag4)
+				if (Block._Candy.tag == "8")
 				{
 					adjacentToDestroy.Add(Block);
 					directionCodes.Add(0);
 				}
 				else
 				{
-					bool flag5 = Block._Candy.tag == "18";
-					if (flag5)
+					if (Block._Candy.tag == "18")
 					{
 						adjacentToDestroy.Add(Block);
 						directionCodes.Add(0);
 					}
 					else
 					{
-						bool flag6 = Block._Candy.tag == "19";
-						if (flag6)
+						if (Block._Candy.tag == "19")
 						{
 							adjacentToDestroy.Add(Block);
 							directionCodes.Add(0);
 						}
 						else
 						{
-							bool flag7 = Block._Candy.tag == "41";
-							if (flag7)
+							if (Block._Candy.tag == "41")
 							{
 								adjacentToDestroy.Add(Block);
 								directionCodes.Add(0);
@@ -69,8 +64,7 @@ public partial class GamePlay : MonoBehaviour
 				// For these four tags the whole layer switch further down is skipped, so the
 				// cell's type, counters and score stay unchanged. Neighbours and sticks are still
 				// processed.
-				bool flag8 = Block._Candy.tag == "15" || Block._Candy.tag == "26" || Block._Candy.tag == "30" || Block._Candy.tag == "10";
-				if (flag8)
+				if (Block._Candy.tag == "15" || Block._Candy.tag == "26" || Block._Candy.tag == "30" || Block._Candy.tag == "10")
 				{
 					flag2 = true;
 				}
@@ -80,11 +74,9 @@ public partial class GamePlay : MonoBehaviour
 			// calls below pass fromSwap true with checkForAdjacent false, so they never hit
 			// sticks.
 			bool hitSticks = false;
-			bool flag10 = fromSwap;
-			if (flag10)
+			if (fromSwap)
 			{
-				bool flag11 = checkForAdjacent;
-				if (flag11)
+				if (checkForAdjacent)
 				{
 					hitSticks = true;
 				}
@@ -93,28 +85,23 @@ public partial class GamePlay : MonoBehaviour
 			{
 				hitSticks = true;
 			}
-			bool flag12 = checkForAdjacent;
-			if (flag12)
+			if (checkForAdjacent)
 			{
 				List<BlockManager> list3 = new List<BlockManager>();
 				// Null entries in _AdjacentBlocks are skipped. Blocks that were already downgraded
 				// in this pass are also skipped.
 				foreach (BlockManager blockManager in Block._AdjacentBlocks)
 				{
-					bool flag13 = blockManager != null;
-					if (flag13)
+					if (blockManager != null)
 					{
-						bool flag14 = !this.downgradedBlocks.Contains(blockManager);
-						if (flag14)
+						if (!this.downgradedBlocks.Contains(blockManager))
 						{
 							// The Mathf.Clamp equality means the value lies in the inclusive
 							// range. Types 50 to 52 and 2 to 38 are collected only when no stick
 							// lies between the two cells.
-							bool flag15 = blockManager._BlockType == Mathf.Clamp(blockManager._BlockType, 50, 52) || (blockManager._BlockType > 1 && blockManager._BlockType <= 38);
-							if (flag15)
+							if (blockManager._BlockType == Mathf.Clamp(blockManager._BlockType, 50, 52) || (blockManager._BlockType > 1 && blockManager._BlockType <= 38))
 							{
-								bool flag16 = !MatchIndicator.instance.StickInbetween(Block, blockManager);
-								if (flag16)
+								if (!MatchIndicator.instance.StickInbetween(Block, blockManager))
 								{
 									list3.Add(blockManager);
 									// The continue stops a block that was just added from passing
@@ -125,8 +112,7 @@ public partial class GamePlay : MonoBehaviour
 							// Types above 38, other than 50 to 52, are collected even when a stick
 							// lies between the cells. A type 2 to 38 or 50 to 52 block that is
 							// blocked by a stick falls through here and fails this test.
-							bool flag17 = blockManager._BlockType > 38 && blockManager._BlockType != Mathf.Clamp(blockManager._BlockType, 50, 52);
-							if (flag17)
+							if (blockManager._BlockType > 38 && blockManager._BlockType != Mathf.Clamp(blockManager._BlockType, 50, 52))
 							{
 								list3.Add(blockManager);
 							}
@@ -135,35 +121,30 @@ public partial class GamePlay : MonoBehaviour
 				}
 				foreach (BlockManager blockManager2 in list3)
 				{
-					bool flag18 = blockManager2._Candy != null && blockManager2._BlockType > 41 && blockManager2._BlockType < 48;
-					if (flag18)
+					if (blockManager2._Candy != null && blockManager2._BlockType > 41 && blockManager2._BlockType < 48)
 					{
 						// item stays 0 when the neighbour matches none of the four named
 						// directions.
 						int item = 0;
-						bool flag19 = blockManager2 == Block._UpAdjacentBlock;
-						if (flag19)
+						if (blockManager2 == Block._UpAdjacentBlock)
 						{
 							item = 1;
 						}
 						else
 						{
-							bool flag20 = blockManager2 == Block._RightAdjacentBlock;
-							if (flag20)
+							if (blockManager2 == Block._RightAdjacentBlock)
 							{
 								item = 2;
 							}
 							else
 							{
-								bool flag21 = blockManager2 == Block._DownAdjacentBlock;
-								if (flag21)
+								if (blockManager2 == Block._DownAdjacentBlock)
 								{
 									item = 3;
 								}
 								else
 								{
-									bool flag22 = blockManager2 == Block._LeftAdjacentBlock;
-									if (flag22)
+									if (blockManager2 == Block._LeftAdjacentBlock)
 									{
 										item = 4;
 									}
@@ -172,48 +153,42 @@ public partial class GamePlay : MonoBehaviour
 						}
 						// Only the "8" and "38" tags look at sticks again here. The other tags are
 						// queued whenever the neighbour is in range.
-						bool flag23 = blockManager2._Candy.tag == "8" && !MatchIndicator.instance.StickInbetween(Block, blockManager2);
-						if (flag23)
+						if (blockManager2._Candy.tag == "8" && !MatchIndicator.instance.StickInbetween(Block, blockManager2))
 						{
 							adjacentToDestroy.Add(blockManager2);
 							directionCodes.Add(item);
 						}
 						else
 						{
-							bool flag24 = blockManager2._Candy.tag == "18";
-							if (flag24)
+							if (blockManager2._Candy.tag == "18")
 							{
 								adjacentToDestroy.Add(blockManager2);
 								directionCodes.Add(item);
 							}
 							else
 							{
-								bool flag25 = blockManager2._Candy.tag == "19";
-								if (flag25)
+								if (blockManager2._Candy.tag == "19")
 								{
 									adjacentToDestroy.Add(blockManager2);
 									directionCodes.Add(item);
 								}
 								else
 								{
-									bool flag26 = blockManager2._Candy.tag == "41";
-									if (flag26)
+									if (blockManager2._Candy.tag == "41")
 									{
 										adjacentToDestroy.Add(blockManager2);
 										directionCodes.Add(item);
 									}
 									else
 									{
-										bool flag27 = blockManager2._Candy.tag == "30";
-										if (flag27)
+										if (blockManager2._Candy.tag == "30")
 										{
 											adjacentToDestroy.Add(blockManager2);
 											directionCodes.Add(item);
 										}
 										else
 										{
-											bool flag28 = blockManager2._Candy.tag == "38" && !MatchIndicator.instance.StickInbetween(Block, blockManager2);
-											if (flag28)
+											if (blockManager2._Candy.tag == "38" && !MatchIndicator.instance.StickInbetween(Block, blockManager2))
 											{
 												adjacentToDestroy.Add(blockManager2);
 												directionCodes.Add(item);
@@ -227,13 +202,11 @@ public partial class GamePlay : MonoBehaviour
 					// A "25" neighbour keeps a counter in its "main" text and a start value in
 					// "total". Each hit lowers the counter by one. Both texts must parse as
 					// integers, or int.Parse throws.
-					bool flag29 = blockManager2._Candy != null && blockManager2._Candy.tag == "25" && !MatchIndicator.instance.StickInbetween(Block, blockManager2);
-					if (flag29)
+					if (blockManager2._Candy != null && blockManager2._Candy.tag == "25" && !MatchIndicator.instance.StickInbetween(Block, blockManager2))
 					{
 						bool flag30 = false;
 						Transform transform = blockManager2._Candy.transform.Find("main");
-						bool flag31 = transform != null && blockManager2._BlockType > 41 && blockManager2._BlockType < 48;
-						if (flag31)
+						if (transform != null && blockManager2._BlockType > 41 && blockManager2._BlockType < 48)
 						{
 							Transform transform2 = blockManager2._Candy.transform.Find("total");
 							EasyFontTextMesh component = transform.gameObject.GetComponent<EasyFontTextMesh>();
@@ -242,16 +215,14 @@ public partial class GamePlay : MonoBehaviour
 							int num2 = int.Parse(component2.text);
 							// flag30 is always false at this point, so the decrement runs exactly
 							// once per neighbour.
-							bool flag32 = !flag30;
-							if (flag32)
+							if (!flag30)
 							{
 								flag30 = true;
 								num--;
 								// The integer division happens before the cast, so the halfway
 								// mark is rounded down. With total 7 the pack opens when main
 								// reaches 3, and with total 8 it opens at 4.
-								bool flag33 = num == Mathf.Floor((float)(num2 / 2));
-								if (flag33)
+								if (num == Mathf.Floor((float)(num2 / 2)))
 								{
 									blockManager2._Candy.GetComponent<tk2dSprite>().SetSprite("party-pack-open");
 									// This expects a "spleshObj" child. The new "gift open" prefab
@@ -264,14 +235,12 @@ public partial class GamePlay : MonoBehaviour
 									gameObject.transform.localPosition = new Vector3(0.2f, -0.25f, -0.5f);
 								}
 								component.text = num.ToString();
-								bool flag34 = num == 0;
-								if (flag34)
+								if (num == 0)
 								{
 									transform.gameObject.SetActive(false);
 									// generatePartypack makes the 500 bonus count only once per
 									// pack, even if more hits push the counter below zero.
-									bool flag35 = !this.generatePartypack.Contains(blockManager2._Candy);
-									if (flag35)
+									if (!this.generatePartypack.Contains(blockManager2._Candy))
 									{
 										this.generatePartypack.Add(blockManager2._Candy);
 										int partyPackScore = 500;
@@ -285,18 +254,15 @@ public partial class GamePlay : MonoBehaviour
 					// Neighbours of types 3 to 38 or 48 and above each lose one layer too. The
 					// call passes checkForAdjacent false, so the spread stops one cell out. Types
 					// 39 to 47 are only queued for DestroyAdjecent and are not downgraded here.
-					bool flag36 = !this.downgradedBlocks.Contains(blockManager2);
-					if (flag36)
+					if (!this.downgradedBlocks.Contains(blockManager2))
 					{
-						bool flag37 = blockManager2._BlockType == Mathf.Clamp(blockManager2._BlockType, 3, 38);
-						if (flag37)
+						if (blockManager2._BlockType == Mathf.Clamp(blockManager2._BlockType, 3, 38))
 						{
 							this.DowngradeBlockEnergy(blockManager2, false, true, false);
 						}
 						else
 						{
-							bool flag38 = blockManager2._BlockType >= 48;
-							if (flag38)
+							if (blockManager2._BlockType >= 48)
 							{
 								this.DowngradeBlockEnergy(blockManager2, false, true, false);
 							}
@@ -309,32 +275,27 @@ public partial class GamePlay : MonoBehaviour
 				// Without adjacent checking, a "25" pack on the hit cell itself still counts down,
 				// but only while isFromTwoRainbow is set. The steps match the neighbour branch
 				// above.
-				bool flag39 = this.isFromTwoRainbow;
-				if (flag39)
+				if (this.isFromTwoRainbow)
 				{
 					BlockManager Temp = Block;
-					bool flag40 = Temp._Candy != null && Temp._Candy.tag == "25";
-					if (flag40)
+					if (Temp._Candy != null && Temp._Candy.tag == "25")
 					{
 						bool IsTemp = false;
 						Transform transform3 = Temp._Candy.transform.Find("main");
-						bool flag41 = transform3 != null && Temp._BlockType > 41 && Temp._BlockType < 48;
-						if (flag41)
+						if (transform3 != null && Temp._BlockType > 41 && Temp._BlockType < 48)
 						{
 							Transform transform4 = Temp._Candy.transform.Find("total");
 							EasyFontTextMesh component3 = transform3.gameObject.GetComponent<EasyFontTextMesh>();
 							EasyFontTextMesh component4 = transform4.gameObject.GetComponent<EasyFontTextMesh>();
 							int num3 = int.Parse(component3.text);
 							int num4 = int.Parse(component4.text);
-							bool flag42 = !IsTemp;
-							if (flag42)
+							if (!IsTemp)
 							{
 								IsTemp = true;
 								num3--;
 								// Same halfway rule as above: with total 7 the pack opens when
 								// main reaches 3.
-								bool flag43 = num3 == Mathf.Floor((float)(num4 / 2));
-								if (flag43)
+								if (num3 == Mathf.Floor((float)(num4 / 2)))
 								{
 									Temp._Candy.GetComponent<tk2dSprite>().SetSprite("party-pack-open");
 									UnityEngine.Object.Destroy(Temp._Candy.transform.Find("spleshObj").gameObject);
@@ -344,12 +305,10 @@ public partial class GamePlay : MonoBehaviour
 									gameObject2.transform.localPosition = new Vector3(0.2f, -0.25f, -0.5f);
 								}
 								component3.text = num3.ToString();
-								bool flag44 = num3 == 0;
-								if (flag44)
+								if (num3 == 0)
 								{
 									transform3.gameObject.SetActive(false);
-									bool flag45 = !this.generatePartypack.Contains(Temp._Candy);
-									if (flag45)
+									if (!this.generatePartypack.Contains(Temp._Candy))
 									{
 										this.generatePartypack.Add(Temp._Candy);
 										int partyPackScore = 500;
@@ -364,33 +323,28 @@ public partial class GamePlay : MonoBehaviour
 			}
 			bool flag46 = false;
 			// Each stick is hit at most once per pass through downgradedSticks.
-			bool flag47 = hitSticks && this.isStickUsed;
-			if (flag47)
+			if (hitSticks && this.isStickUsed)
 			{
 				List<StickManager> list4 = new List<StickManager>();
 				foreach (StickManager stickManager in this.groupOfStick)
 				{
-					bool flag48 = !this.downgradedSticks.Contains(stickManager);
-					if (flag48)
+					if (!this.downgradedSticks.Contains(stickManager))
 					{
 						// A stick is hit in three cases. First, when a line list exists, neither
 						// stick end is in it, and this block is one of its ends. Second, when both
 						// stick ends are in the line list, whichever block is being processed.
 						// Third, when there is no line list and this block is one of its ends.
-						bool flag49 = (this.GetEntireLineBlockList.Count > 0 && !this.GetEntireLineBlockList.Contains(stickManager._FirstBlock) && !this.GetEntireLineBlockList.Contains(stickManager._SecondBlock) && (Block == stickManager._FirstBlock || Block == stickManager._SecondBlock)) || (this.GetEntireLineBlockList.Count > 0 && this.GetEntireLineBlockList.Contains(stickManager._FirstBlock) && this.GetEntireLineBlockList.Contains(stickManager._SecondBlock)) || (this.GetEntireLineBlockList.Count <= 0 && (Block == stickManager._FirstBlock || Block == stickManager._SecondBlock));
-						if (flag49)
+						if ((this.GetEntireLineBlockList.Count > 0 && !this.GetEntireLineBlockList.Contains(stickManager._FirstBlock) && !this.GetEntireLineBlockList.Contains(stickManager._SecondBlock) && (Block == stickManager._FirstBlock || Block == stickManager._SecondBlock)) || (this.GetEntireLineBlockList.Count > 0 && this.GetEntireLineBlockList.Contains(stickManager._FirstBlock) && this.GetEntireLineBlockList.Contains(stickManager._SecondBlock)) || (this.GetEntireLineBlockList.Count <= 0 && (Block == stickManager._FirstBlock || Block == stickManager._SecondBlock)))
 						{
 							this.downgradedSticks.Add(stickManager);
-							bool flag50 = stickManager._Breakable;
-							if (flag50)
+							if (stickManager._Breakable)
 							{
 								// A two-layer stick goes from 2 to 1, gets the one-layer sprite
 								// and scores 500. At 1 it drops to 0 and is destroyed for 250. A
 								// non-breakable stick is marked as hit but is not changed.
 								stickManager._BreakCount--;
 								flag46 = true;
-								bool flag51 = stickManager._BreakCount < 1;
-								if (flag51)
+								if (stickManager._BreakCount < 1)
 								{
 									Transform transform5 = ParticleSpawner.ParticlePool.Spawn("breakable stick_wood");
 									// The effect is pulled 0.001 toward the camera on z so it
@@ -406,8 +360,7 @@ public partial class GamePlay : MonoBehaviour
 								}
 								else
 								{
-									bool flag52 = stickManager._BreakCount == 1;
-									if (flag52)
+									if (stickManager._BreakCount == 1)
 									{
 										Transform transform6 = ParticleSpawner.ParticlePool.Spawn("breakable stick");
 										transform6.position = new Vector3(stickManager._Stick.transform.position.x, stickManager._Stick.transform.position.y, stickManager._Stick.transform.position.z - 0.001f);
@@ -420,8 +373,7 @@ public partial class GamePlay : MonoBehaviour
 						}
 					}
 				}
-				bool flag53 = list4.Count > 0;
-				if (flag53)
+				if (list4.Count > 0)
 				{
 					foreach (StickManager item2 in list4)
 					{
@@ -433,35 +385,29 @@ public partial class GamePlay : MonoBehaviour
 			// The queued cells are handed to DestroyAdjecent as coroutines, so they are destroyed
 			// after this method returns. adjacentToDestroy.IndexOf finds the first entry, so a cell queued
 			// twice uses the direction of its first entry.
-			bool flag54 = adjacentToDestroy.Count > 0;
-			if (flag54)
+			if (adjacentToDestroy.Count > 0)
 			{
 				foreach (BlockManager blockManager3 in adjacentToDestroy)
 				{
-					bool flag55 = blockManager3._Candy != null;
-					if (flag55)
+					if (blockManager3._Candy != null)
 					{
-						bool flag56 = blockManager3._Candy.tag == "38";
-						if (flag56)
+						if (blockManager3._Candy.tag == "38")
 						{
 							// A "38" candy is only queued for destruction when the character at
 							// index 6 of its name matches the hit candy's. A hit cell without a
 							// candy never matches. Both names must be at least 7 characters
 							// long, or Substring throws.
-							bool flag57 = Block._Candy != null && Block._Candy.name.Substring(6, 1) == blockManager3._Candy.name.Substring(6, 1);
-							if (flag57)
+							if (Block._Candy != null && Block._Candy.name.Substring(6, 1) == blockManager3._Candy.name.Substring(6, 1))
 							{
 								base.StartCoroutine(this.DestroyAdjecent(blockManager3, directionCodes[adjacentToDestroy.IndexOf(blockManager3)], fromSwap, "1"));
 							}
 						}
 						else
 						{
-							bool flag58 = blockManager3._Candy.tag == "30";
-							if (flag58)
+							if (blockManager3._Candy.tag == "30")
 							{
 								// A "30" candy is destroyed only when the hit came from a swipe.
-								bool flag59 = fromSwipe;
-								if (flag59)
+								if (fromSwipe)
 								{
 									base.StartCoroutine(this.DestroyAdjecent(blockManager3, directionCodes[adjacentToDestroy.IndexOf(blockManager3)], fromSwap, "1"));
 								}
@@ -485,8 +431,7 @@ public partial class GamePlay : MonoBehaviour
 			// num5 carries the hit count, stored as text in the outer sprite's tag, for the
 			// layered blocks handled in the cases below.
 			int num5 = 0;
-			bool flag60 = !flag2;
-			if (flag60)
+			if (!flag2)
 			{
 				// Each case moves the cell one step down its layer chain and plays that layer's
 				// effects. For stone, one stone layer is removed per hit, and stoneCounter drops
@@ -520,8 +465,7 @@ public partial class GamePlay : MonoBehaviour
 				case 6:
 					// Special episodes, or the testing flag, use the "_T" variant of the two-layer
 					// stone sprite.
-					bool flag61 = (EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode) || UserProfile._SpecialModeTesting;
-					if (flag61)
+					if ((EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode) || UserProfile._SpecialModeTesting)
 					{
 						Block._BlockOuterSprite.spriteId = Block._BlockOuterSprite.GetSpriteIdByName("DoubleStoneBlock_T");
 					}
@@ -537,8 +481,7 @@ public partial class GamePlay : MonoBehaviour
 					break;
 				case 7:
 				{
-					bool flag62 = (EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode) || UserProfile._SpecialModeTesting;
-					if (flag62)
+					if ((EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode) || UserProfile._SpecialModeTesting)
 					{
 						Block._BlockOuterSprite.spriteId = Block._BlockOuterSprite.GetSpriteIdByName("DoubleStoneBlock_T");
 					}
@@ -555,8 +498,7 @@ public partial class GamePlay : MonoBehaviour
 				}
 				case 8:
 				{
-					bool flag63 = (EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode) || UserProfile._SpecialModeTesting;
-					if (flag63)
+					if ((EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode) || UserProfile._SpecialModeTesting)
 					{
 						Block._BlockOuterSprite.spriteId = Block._BlockOuterSprite.GetSpriteIdByName("DoubleStoneBlock_T");
 					}
@@ -594,8 +536,7 @@ public partial class GamePlay : MonoBehaviour
 					// A "megaBlastObject" child tells WallNutDestroyCall to handle the mega blast
 					// piece as well. Its tag is later read as the block type to restore.
 					Transform transform7 = Block._Block.transform.Find("megaBlastObject");
-					bool flag64 = transform7 != null;
-					if (flag64)
+					if (transform7 != null)
 					{
 						base.StartCoroutine(this.WallNutDestroyCall(Block, false, false, true));
 					}
@@ -628,8 +569,7 @@ public partial class GamePlay : MonoBehaviour
 				case 14:
 				{
 					Transform transform8 = Block._Block.transform.Find("megaBlastObject");
-					bool flag65 = transform8 != null;
-					if (flag65)
+					if (transform8 != null)
 					{
 						base.StartCoroutine(this.WallNutDestroyCall(Block, true, false, true));
 						// The mega blast object's tag becomes the new block type, so the tag must
@@ -750,12 +690,10 @@ public partial class GamePlay : MonoBehaviour
 					// curruntLayer counts the snow layers left. Hits at 4, 3 and 2 lower it and
 					// swap the crack sprite and alpha: 0.9, then 0.8, then 0.7. A hit at 1 or
 					// below removes the snow and restores formarBlockType.
-					bool flag66 = component5.curruntLayer > 1;
-					if (flag66)
+					if (component5.curruntLayer > 1)
 					{
 						component5.curruntLayer--;
-						bool flag67 = component5.curruntLayer == 3;
-						if (flag67)
+						if (component5.curruntLayer == 3)
 						{
 							Transform transform10 = ParticleSpawner.ParticlePool.Spawn("ice_blast_1_layer");
 							transform10.position = new Vector3(Block._Block.transform.position.x, Block._Block.transform.position.y, -5f);
@@ -772,8 +710,7 @@ public partial class GamePlay : MonoBehaviour
 						}
 						else
 						{
-							bool flag68 = component5.curruntLayer == 2;
-							if (flag68)
+							if (component5.curruntLayer == 2)
 							{
 								Transform transform11 = ParticleSpawner.ParticlePool.Spawn("ice_blast_1_layer");
 								transform11.position = new Vector3(Block._Block.transform.position.x, Block._Block.transform.position.y, -5f);
@@ -789,8 +726,7 @@ public partial class GamePlay : MonoBehaviour
 							}
 							else
 							{
-								bool flag69 = component5.curruntLayer == 1;
-								if (flag69)
+								if (component5.curruntLayer == 1)
 								{
 									Transform transform12 = ParticleSpawner.ParticlePool.Spawn("ice_blast_2_layer");
 									transform12.position = new Vector3(Block._Block.transform.position.x, Block._Block.transform.position.y, -5f);
@@ -822,34 +758,28 @@ public partial class GamePlay : MonoBehaviour
 							base.StartCoroutine(this.PlayClip(YetiAudio.instance.SnowFourthLayerCrackSound, 0f));
 						}
 						this.destroySnowObj(Block, gameObject2, component5);
-						bool flag70 = Block._Candy != null && Block._Candy.tag == "13";
-						if (flag70)
+						if (Block._Candy != null && Block._Candy.tag == "13")
 						{
-							bool flag71 = Block._Candy.transform.Find("pretzelJar") != null;
-							if (flag71)
+							if (Block._Candy.transform.Find("pretzelJar") != null)
 							{
-								bool flag72 = !this.jarContainer.Contains(Block._Candy);
-								if (flag72)
+								if (!this.jarContainer.Contains(Block._Candy))
 								{
 									this.jarContainer.Add(Block._Candy);
 								}
 							}
 							else
 							{
-								bool flag73 = !this.colorBlastContainer.Contains(Block._Candy);
-								if (flag73)
+								if (!this.colorBlastContainer.Contains(Block._Candy))
 								{
 									this.colorBlastContainer.Add(Block._Candy);
 								}
 							}
 						}
-						bool flag74 = !this.affectedBlockTemp.Contains(Block);
-						if (flag74)
+						if (!this.affectedBlockTemp.Contains(Block))
 						{
 							this.affectedBlockTemp.Add(Block);
 						}
-						bool flag75 = !this.affectedColumns.Contains(Block._ColumnID);
-						if (flag75)
+						if (!this.affectedColumns.Contains(Block._ColumnID))
 						{
 							this.affectedColumns.Add(Block._ColumnID);
 						}
@@ -873,8 +803,7 @@ public partial class GamePlay : MonoBehaviour
 					break;
 				case 24:
 				{
-					bool flag76 = (EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode) || UserProfile._SpecialModeTesting;
-					if (flag76)
+					if ((EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode) || UserProfile._SpecialModeTesting)
 					{
 						Block._BlockOuterSprite.spriteId = Block._BlockOuterSprite.GetSpriteIdByName("DoubleStoneBlock_T");
 					}
@@ -891,8 +820,7 @@ public partial class GamePlay : MonoBehaviour
 				}
 				case 25:
 				{
-					bool flag77 = (EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode) || UserProfile._SpecialModeTesting;
-					if (flag77)
+					if ((EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode) || UserProfile._SpecialModeTesting)
 					{
 						Block._BlockOuterSprite.spriteId = Block._BlockOuterSprite.GetSpriteIdByName("DoubleStoneBlock_T");
 					}
@@ -909,8 +837,7 @@ public partial class GamePlay : MonoBehaviour
 				}
 				case 26:
 				{
-					bool flag78 = (EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode) || UserProfile._SpecialModeTesting;
-					if (flag78)
+					if ((EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode) || UserProfile._SpecialModeTesting)
 					{
 						Block._BlockOuterSprite.spriteId = Block._BlockOuterSprite.GetSpriteIdByName("DoubleStoneBlock_T");
 					}
@@ -949,8 +876,7 @@ public partial class GamePlay : MonoBehaviour
 					bool flag79 = false;
 					foreach (List<BlockManager> list5 in this.princessBlocksList)
 					{
-						bool flag80 = list5.Contains(Block);
-						if (flag80)
+						if (list5.Contains(Block))
 						{
 							this.AddScore(750, Block._Block.position, "-1", 0);
 							Transform transform14 = Block._Block.transform.Find("princess");
@@ -961,14 +887,12 @@ public partial class GamePlay : MonoBehaviour
 							break;
 						}
 					}
-					bool flag81 = !flag79;
-					if (flag81)
+					if (!flag79)
 					{
 						this.stoneCounter--;
 						this.updateStoneTxt();
 						Transform transform16 = Block._Block.transform.Find("megaBlastObject");
-						bool flag82 = transform16 != null;
-						if (flag82)
+						if (transform16 != null)
 						{
 							base.StartCoroutine(this.WallNutDestroyCall(Block, false, false, true));
 						}
@@ -1002,26 +926,22 @@ public partial class GamePlay : MonoBehaviour
 					bool flag83 = false;
 					foreach (List<BlockManager> list6 in this.coneBlocksList)
 					{
-						bool flag84 = list6.Contains(Block);
-						if (flag84)
+						if (list6.Contains(Block))
 						{
 							flag83 = true;
 						}
 					}
 					foreach (List<BlockManager> list7 in this.ringggBlocksList)
 					{
-						bool flag85 = list7.Contains(Block);
-						if (flag85)
+						if (list7.Contains(Block))
 						{
 							flag83 = true;
 						}
 					}
-					bool flag86 = !flag83;
-					if (flag86)
+					if (!flag83)
 					{
 						Transform transform17 = Block._Block.transform.Find("megaBlastObject");
-						bool flag87 = transform17 != null;
-						if (flag87)
+						if (transform17 != null)
 						{
 							base.StartCoroutine(this.WallNutDestroyCall(Block, true, false, true));
 							Block._BlockType = int.Parse(transform17.tag);
@@ -1037,8 +957,7 @@ public partial class GamePlay : MonoBehaviour
 						// the glass. In that case stoneCounter is not lowered.
 						foreach (List<BlockManager> list8 in this.princessBlocksList)
 						{
-							bool flag88 = list8.Contains(Block);
-							if (flag88)
+							if (list8.Contains(Block))
 							{
 								list8.Remove(Block);
 								this.AddScore(750, Block._Block.position, "-1", 0);
@@ -1051,8 +970,7 @@ public partial class GamePlay : MonoBehaviour
 								break;
 							}
 						}
-						bool flag89 = !flag83;
-						if (flag89)
+						if (!flag83)
 						{
 							this.stoneCounter--;
 							this.updateStoneTxt();
@@ -1081,8 +999,7 @@ public partial class GamePlay : MonoBehaviour
 					bool flag90 = false;
 					foreach (List<BlockManager> list9 in this.princessBlocksList)
 					{
-						bool flag91 = list9.Contains(Block);
-						if (flag91)
+						if (list9.Contains(Block))
 						{
 							list9.Remove(Block);
 							this.AddScore(750, Block._Block.position, "-1", 0);
@@ -1098,8 +1015,7 @@ public partial class GamePlay : MonoBehaviour
 							break;
 						}
 					}
-					bool flag92 = !flag90;
-					if (flag92)
+					if (!flag90)
 					{
 						num5 = int.Parse(Block._BlockOuterSprite.tag);
 						num5++;
@@ -1178,14 +1094,12 @@ public partial class GamePlay : MonoBehaviour
 					// These cases use Block._Candy without a null check, so wire cells of types 39
 					// to 41 must hold a candy. A candy tagged "0" has its renderer enabled again.
 					// Its z position, scale and colour are reset to their normal values.
-					bool flag93 = Block._Candy.tag == "0";
-					if (flag93)
+					if (Block._Candy.tag == "0")
 					{
 						Block._Candy.GetComponent<Renderer>().enabled = true;
 					}
 					GameObject candy = Block._Candy;
-					bool flag94 = candy.tag == "0";
-					if (flag94)
+					if (candy.tag == "0")
 					{
 						candy.GetComponent<Renderer>().enabled = true;
 					}
@@ -1193,8 +1107,7 @@ public partial class GamePlay : MonoBehaviour
 					candy.transform.localPosition = new Vector3(localPosition.x, localPosition.y, 0f);
 					candy.transform.localScale = new Vector3(1f, 1f, 1f);
 					candy.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 1f);
-					bool flag95 = Block._Candy != null;
-					if (flag95)
+					if (Block._Candy != null)
 					{
 						base.StartCoroutine(this.PlayClip(GamePlaySounds.instance.wireCandyBreak, 0f));
 						Block._Block.Find("WireCandyParticle").gameObject.SetActive(true);
@@ -1206,14 +1119,12 @@ public partial class GamePlay : MonoBehaviour
 					Block._BlockInnerSprite.spriteId = Block._BlockInnerSprite.GetSpriteIdByName("Jelly");
 					Block._BlockType = 43;
 					this.AddScore(1500, Block._Block.position, "-1", 0);
-					bool flag96 = Block._Candy.tag == "0";
-					if (flag96)
+					if (Block._Candy.tag == "0")
 					{
 						Block._Candy.GetComponent<Renderer>().enabled = true;
 					}
 					GameObject candy2 = Block._Candy;
-					bool flag97 = candy2.tag == "0";
-					if (flag97)
+					if (candy2.tag == "0")
 					{
 						candy2.GetComponent<Renderer>().enabled = true;
 					}
@@ -1221,8 +1132,7 @@ public partial class GamePlay : MonoBehaviour
 					candy2.transform.localPosition = new Vector3(localPosition2.x, localPosition2.y, 0f);
 					candy2.transform.localScale = new Vector3(1f, 1f, 1f);
 					candy2.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 1f);
-					bool flag98 = Block._Candy != null;
-					if (flag98)
+					if (Block._Candy != null)
 					{
 						base.StartCoroutine(this.PlayClip(GamePlaySounds.instance.wireCandyBreak, 0f));
 						Block._Block.Find("WireCandyParticle").gameObject.SetActive(true);
@@ -1233,14 +1143,12 @@ public partial class GamePlay : MonoBehaviour
 					Block._BlockOuterSprite.transform.localEulerAngles = Vector3.zero;
 					this.SetBlockType(Block);
 					this.AddScore(1500, Block._Block.position, "-1", 0);
-					bool flag99 = Block._Candy.tag == "0";
-					if (flag99)
+					if (Block._Candy.tag == "0")
 					{
 						Block._Candy.GetComponent<Renderer>().enabled = true;
 					}
 					GameObject candy3 = Block._Candy;
-					bool flag100 = candy3.tag == "0";
-					if (flag100)
+					if (candy3.tag == "0")
 					{
 						candy3.GetComponent<Renderer>().enabled = true;
 					}
@@ -1248,8 +1156,7 @@ public partial class GamePlay : MonoBehaviour
 					candy3.transform.localPosition = new Vector3(localPosition3.x, localPosition3.y, 0f);
 					candy3.transform.localScale = new Vector3(1f, 1f, 1f);
 					candy3.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 1f);
-					bool flag101 = Block._Candy != null;
-					if (flag101)
+					if (Block._Candy != null)
 					{
 						base.StartCoroutine(this.PlayClip(GamePlaySounds.instance.wireCandyBreak, 0f));
 						Block._Block.Find("WireCandyParticle").gameObject.SetActive(true);
@@ -1267,8 +1174,7 @@ public partial class GamePlay : MonoBehaviour
 					bool flag103 = false;
 					foreach (List<BlockManager> list10 in this.bearBlocksList)
 					{
-						bool flag104 = list10.Contains(Block);
-						if (flag104)
+						if (list10.Contains(Block))
 						{
 							this.AddScore(500, Block._Block.position, "-1", 0);
 							Transform transform22 = Block._Block.transform.Find("bears");
@@ -1279,8 +1185,7 @@ public partial class GamePlay : MonoBehaviour
 					}
 					foreach (List<BlockManager> list11 in this.wormsBlocksList)
 					{
-						bool flag105 = list11.Contains(Block);
-						if (flag105)
+						if (list11.Contains(Block))
 						{
 							Transform transform23 = Block._Block.transform.Find("worms");
 							transform23.localPosition = new Vector3(0f, 0f, -0.001f);
@@ -1288,8 +1193,7 @@ public partial class GamePlay : MonoBehaviour
 							break;
 						}
 					}
-					bool flag106 = flag103;
-					if (flag106)
+					if (flag103)
 					{
 						Transform transform24 = ParticleSpawner.ParticlePool.Spawn("big_worm_glass_break");
 						transform24.position = Block._Block.position;
@@ -1298,8 +1202,7 @@ public partial class GamePlay : MonoBehaviour
 						string text = Block._BlockInnerSprite.GetComponent<tk2dSprite>().CurrentSprite.name;
 						text = text.Substring(text.Length - 1);
 						Block._BlockInnerSprite.spriteId = Block._BlockInnerSprite.GetSpriteIdByName("big_worm_wraper_" + text);
-						bool flag107 = Block._BlockInnerSprite.transform.Find("glassObject") != null;
-						if (flag107)
+						if (Block._BlockInnerSprite.transform.Find("glassObject") != null)
 						{
 							UnityEngine.Object.Destroy(Block._BlockInnerSprite.transform.Find("glassObject").gameObject);
 						}
@@ -1308,8 +1211,7 @@ public partial class GamePlay : MonoBehaviour
 					{
 						Block._BlockInnerSprite.spriteId = Block._BlockInnerSprite.GetSpriteIdByName("Jelly");
 					}
-					bool flag108 = !flag102;
-					if (flag108)
+					if (!flag102)
 					{
 						// Bear blocks never lower jellyCounter.
 						this.jellyCounter--;
@@ -1367,8 +1269,7 @@ public partial class GamePlay : MonoBehaviour
 					bool flag102 = false;
 					foreach (List<BlockManager> list12 in this.wormsBlocksList)
 					{
-						bool flag109 = list12.Contains(Block);
-						if (flag109)
+						if (list12.Contains(Block))
 						{
 							Transform transform26 = Block._Block.transform.Find("worms");
 							transform26.localPosition = new Vector3(0f, 0f, -0.001f);
@@ -1376,8 +1277,7 @@ public partial class GamePlay : MonoBehaviour
 							break;
 						}
 					}
-					bool flag110 = flag102;
-					if (flag110)
+					if (flag102)
 					{
 						Transform transform27 = ParticleSpawner.ParticlePool.Spawn("big_worm_glass_break");
 						transform27.position = Block._Block.position;
@@ -1386,8 +1286,7 @@ public partial class GamePlay : MonoBehaviour
 						string text2 = Block._BlockInnerSprite.GetComponent<tk2dSprite>().CurrentSprite.name;
 						text2 = text2.Substring(text2.Length - 1);
 						Block._BlockInnerSprite.spriteId = Block._BlockInnerSprite.GetSpriteIdByName("big_worm_wraper_" + text2);
-						bool flag111 = Block._BlockInnerSprite.transform.Find("glassObject") != null;
-						if (flag111)
+						if (Block._BlockInnerSprite.transform.Find("glassObject") != null)
 						{
 							UnityEngine.Object.Destroy(Block._BlockInnerSprite.transform.Find("glassObject").gameObject);
 						}
@@ -1550,22 +1449,18 @@ public partial class GamePlay : MonoBehaviour
 				// This check runs on the type after the change. A "13" candy on a type 39 to 47
 				// cell goes into the jar list when it has a "pretzelJar" child, and into the
 				// colour blast list otherwise. Each candy is added once.
-				bool flag116 = Block._BlockType > 38 && Block._BlockType < 48 && Block._Candy != null && Block._Candy.tag == "13";
-				if (flag116)
+				if (Block._BlockType > 38 && Block._BlockType < 48 && Block._Candy != null && Block._Candy.tag == "13")
 				{
-					bool flag117 = Block._Candy.transform.Find("pretzelJar") != null;
-					if (flag117)
+					if (Block._Candy.transform.Find("pretzelJar") != null)
 					{
-						bool flag118 = !this.jarContainer.Contains(Block._Candy);
-						if (flag118)
+						if (!this.jarContainer.Contains(Block._Candy))
 						{
 							this.jarContainer.Add(Block._Candy);
 						}
 					}
 					else
 					{
-						bool flag119 = !this.colorBlastContainer.Contains(Block._Candy);
-						if (flag119)
+						if (!this.colorBlastContainer.Contains(Block._Candy))
 						{
 							this.colorBlastContainer.Add(Block._Candy);
 						}
@@ -1573,16 +1468,13 @@ public partial class GamePlay : MonoBehaviour
 				}
 				// Cells now of type 42 to 47 are queued once, together with their column, for
 				// refilling.
-				bool flag113 = Block._BlockType > 41 && Block._BlockType < 48;
-				if (flag113)
+				if (Block._BlockType > 41 && Block._BlockType < 48)
 				{
-					bool flag114 = !this.affectedBlockTemp.Contains(Block);
-					if (flag114)
+					if (!this.affectedBlockTemp.Contains(Block))
 					{
 						this.affectedBlockTemp.Add(Block);
 					}
-					bool flag115 = !this.affectedColumns.Contains(Block._ColumnID);
-					if (flag115)
+					if (!this.affectedColumns.Contains(Block._ColumnID))
 					{
 						this.affectedColumns.Add(Block._ColumnID);
 					}
