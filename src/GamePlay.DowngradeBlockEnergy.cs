@@ -27,7 +27,7 @@ public partial class GamePlay : MonoBehaviour
 			// itself, then 1 up, 2 right, 3 down and 4 left.
 			List<BlockManager> adjacentToDestroy = new List<BlockManager>();
 			List<int> directionCodes = new List<int>();
-			bool flag2 = false;
+			bool skipLayerSwitch = false;
 			// Only cells whose type is 42 to 47 with a candy on them can queue their own candy for
 			// DestroyAdjecent.
 			if (Block._Candy != null && Block._BlockType > 41 && Block._BlockType < 48)
@@ -66,7 +66,7 @@ public partial class GamePlay : MonoBehaviour
 				// processed.
 				if (Block._Candy.tag == "15" || Block._Candy.tag == "26" || Block._Candy.tag == "30" || Block._Candy.tag == "10")
 				{
-					flag2 = true;
+					skipLayerSwitch = true;
 				}
 			}
 			// hitSticks decides whether sticks are hit. It is true for every call that is not from a
@@ -87,7 +87,7 @@ public partial class GamePlay : MonoBehaviour
 			}
 			if (checkForAdjacent)
 			{
-				List<BlockManager> list3 = new List<BlockManager>();
+				List<BlockManager> neighboursToHit = new List<BlockManager>();
 				// Null entries in _AdjacentBlocks are skipped. Blocks that were already downgraded
 				// in this pass are also skipped.
 				foreach (BlockManager blockManager in Block._AdjacentBlocks)
@@ -103,7 +103,7 @@ public partial class GamePlay : MonoBehaviour
 							{
 								if (!MatchIndicator.instance.StickInbetween(Block, blockManager))
 								{
-									list3.Add(blockManager);
+									neighboursToHit.Add(blockManager);
 									// The continue stops a block that was just added from passing
 									// the next test as well, so it is not added twice.
 									continue;
@@ -114,12 +114,12 @@ public partial class GamePlay : MonoBehaviour
 							// blocked by a stick falls through here and fails this test.
 							if (blockManager._BlockType > 38 && blockManager._BlockType != Mathf.Clamp(blockManager._BlockType, 50, 52))
 							{
-								list3.Add(blockManager);
+								neighboursToHit.Add(blockManager);
 							}
 						}
 					}
 				}
-				foreach (BlockManager blockManager2 in list3)
+				foreach (BlockManager blockManager2 in neighboursToHit)
 				{
 					if (blockManager2._Candy != null && blockManager2._BlockType > 41 && blockManager2._BlockType < 48)
 					{
@@ -211,18 +211,18 @@ public partial class GamePlay : MonoBehaviour
 							Transform transform2 = blockManager2._Candy.transform.Find("total");
 							EasyFontTextMesh component = transform.gameObject.GetComponent<EasyFontTextMesh>();
 							EasyFontTextMesh component2 = transform2.gameObject.GetComponent<EasyFontTextMesh>();
-							int num = int.Parse(component.text);
-							int num2 = int.Parse(component2.text);
+							int packMain = int.Parse(component.text);
+							int packTotal = int.Parse(component2.text);
 							// flag30 is always false at this point, so the decrement runs exactly
 							// once per neighbour.
 							if (!flag30)
 							{
 								flag30 = true;
-								num--;
+								packMain--;
 								// The integer division happens before the cast, so the halfway
 								// mark is rounded down. With total 7 the pack opens when main
 								// reaches 3, and with total 8 it opens at 4.
-								if (num == Mathf.Floor((float)(num2 / 2)))
+								if (packMain == Mathf.Floor((float)(packTotal / 2)))
 								{
 									blockManager2._Candy.GetComponent<tk2dSprite>().SetSprite("party-pack-open");
 									// This expects a "spleshObj" child. The new "gift open" prefab
@@ -234,8 +234,8 @@ public partial class GamePlay : MonoBehaviour
 									gameObject.name = "spleshObj";
 									gameObject.transform.localPosition = new Vector3(0.2f, -0.25f, -0.5f);
 								}
-								component.text = num.ToString();
-								if (num == 0)
+								component.text = packMain.ToString();
+								if (packMain == 0)
 								{
 									transform.gameObject.SetActive(false);
 									// generatePartypack makes the 500 bonus count only once per
@@ -287,15 +287,15 @@ public partial class GamePlay : MonoBehaviour
 							Transform transform4 = Temp._Candy.transform.Find("total");
 							EasyFontTextMesh component3 = transform3.gameObject.GetComponent<EasyFontTextMesh>();
 							EasyFontTextMesh component4 = transform4.gameObject.GetComponent<EasyFontTextMesh>();
-							int num3 = int.Parse(component3.text);
-							int num4 = int.Parse(component4.text);
+							int packMain = int.Parse(component3.text);
+							int packTotal = int.Parse(component4.text);
 							if (!IsTemp)
 							{
 								IsTemp = true;
-								num3--;
+								packMain--;
 								// Same halfway rule as above: with total 7 the pack opens when
 								// main reaches 3.
-								if (num3 == Mathf.Floor((float)(num4 / 2)))
+								if (packMain == Mathf.Floor((float)(packTotal / 2)))
 								{
 									Temp._Candy.GetComponent<tk2dSprite>().SetSprite("party-pack-open");
 									UnityEngine.Object.Destroy(Temp._Candy.transform.Find("spleshObj").gameObject);
@@ -304,8 +304,8 @@ public partial class GamePlay : MonoBehaviour
 									gameObject2.name = "spleshObj";
 									gameObject2.transform.localPosition = new Vector3(0.2f, -0.25f, -0.5f);
 								}
-								component3.text = num3.ToString();
-								if (num3 == 0)
+								component3.text = packMain.ToString();
+								if (packMain == 0)
 								{
 									transform3.gameObject.SetActive(false);
 									if (!this.generatePartypack.Contains(Temp._Candy))
@@ -325,7 +325,7 @@ public partial class GamePlay : MonoBehaviour
 			// Each stick is hit at most once per pass through downgradedSticks.
 			if (hitSticks && this.isStickUsed)
 			{
-				List<StickManager> list4 = new List<StickManager>();
+				List<StickManager> sticksToHit = new List<StickManager>();
 				foreach (StickManager stickManager in this.groupOfStick)
 				{
 					if (!this.downgradedSticks.Contains(stickManager))
@@ -355,7 +355,7 @@ public partial class GamePlay : MonoBehaviour
 									// Broken sticks are collected and removed from groupOfStick
 									// after the loop. Removing them inside the foreach would
 									// invalidate the enumerator.
-									list4.Add(stickManager);
+									sticksToHit.Add(stickManager);
 									base.StartCoroutine(this.PlayClip(GamePlaySounds.instance.TwoLayerStickBreakingSound, 0f));
 								}
 								else
@@ -373,13 +373,13 @@ public partial class GamePlay : MonoBehaviour
 						}
 					}
 				}
-				if (list4.Count > 0)
+				if (sticksToHit.Count > 0)
 				{
-					foreach (StickManager item2 in list4)
+					foreach (StickManager item2 in sticksToHit)
 					{
 						this.groupOfStick.Remove(item2);
 					}
-					list4.Clear();
+					sticksToHit.Clear();
 				}
 			}
 			// The queued cells are handed to DestroyAdjecent as coroutines, so they are destroyed
@@ -428,10 +428,10 @@ public partial class GamePlay : MonoBehaviour
 				}
 				adjacentToDestroy.Clear();
 			}
-			// num5 carries the hit count, stored as text in the outer sprite's tag, for the
+			// layerHits carries the hit count, stored as text in the outer sprite's tag, for the
 			// layered blocks handled in the cases below.
-			int num5 = 0;
-			if (!flag2)
+			int layerHits = 0;
+			if (!skipLayerSwitch)
 			{
 				// Each case moves the cell one step down its layer chain and plays that layer's
 				// effects. For stone, one stone layer is removed per hit, and stoneCounter drops
@@ -594,9 +594,9 @@ public partial class GamePlay : MonoBehaviour
 					// tag "2" becomes "3" and that value goes to sixLayerHitAnim. On the last hit
 					// the tag is reset to "Untagged" and sixLayerCounter goes up, so the tag must
 					// hold an integer on every earlier hit.
-					num5 = int.Parse(Block._BlockOuterSprite.tag);
-					num5++;
-					this.sixLayerHitAnim(Block, num5);
+					layerHits = int.Parse(Block._BlockOuterSprite.tag);
+					layerHits++;
+					this.sixLayerHitAnim(Block, layerHits);
 					Block._BlockOuterSprite.tag = "Untagged";
 					Block._BlockOuterSprite.gameObject.SetActive(false);
 					Block._BlockOuterSprite.transform.localEulerAngles = Vector3.zero;
@@ -604,18 +604,18 @@ public partial class GamePlay : MonoBehaviour
 					this.sixLayerCounter++;
 					break;
 				case 16:
-					num5 = int.Parse(Block._BlockOuterSprite.tag);
-					num5++;
-					this.sixLayerHitAnim(Block, num5);
+					layerHits = int.Parse(Block._BlockOuterSprite.tag);
+					layerHits++;
+					this.sixLayerHitAnim(Block, layerHits);
 					Block._BlockType = 15;
-					Block._BlockOuterSprite.tag = num5.ToString();
+					Block._BlockOuterSprite.tag = layerHits.ToString();
 					break;
 				case 17:
-					num5 = int.Parse(Block._BlockOuterSprite.tag);
-					num5++;
-					this.sixLayerHitAnim(Block, num5);
+					layerHits = int.Parse(Block._BlockOuterSprite.tag);
+					layerHits++;
+					this.sixLayerHitAnim(Block, layerHits);
 					Block._BlockType = 16;
-					Block._BlockOuterSprite.tag = num5.ToString();
+					Block._BlockOuterSprite.tag = layerHits.ToString();
 					break;
 				case 18:
 				{
@@ -979,18 +979,18 @@ public partial class GamePlay : MonoBehaviour
 					break;
 				}
 				case 33:
-					num5 = int.Parse(Block._BlockOuterSprite.tag);
-					num5++;
-					this.sixLayerHitAnim(Block, num5);
+					layerHits = int.Parse(Block._BlockOuterSprite.tag);
+					layerHits++;
+					this.sixLayerHitAnim(Block, layerHits);
 					Block._BlockType = 17;
-					Block._BlockOuterSprite.tag = num5.ToString();
+					Block._BlockOuterSprite.tag = layerHits.ToString();
 					break;
 				case 34:
-					num5 = int.Parse(Block._BlockOuterSprite.tag);
-					num5++;
-					this.sixLayerHitAnim(Block, num5);
+					layerHits = int.Parse(Block._BlockOuterSprite.tag);
+					layerHits++;
+					this.sixLayerHitAnim(Block, layerHits);
 					Block._BlockType = 33;
-					Block._BlockOuterSprite.tag = num5.ToString();
+					Block._BlockOuterSprite.tag = layerHits.ToString();
 					break;
 				case 35:
 				{
@@ -1017,11 +1017,11 @@ public partial class GamePlay : MonoBehaviour
 					}
 					if (!flag90)
 					{
-						num5 = int.Parse(Block._BlockOuterSprite.tag);
-						num5++;
-						this.sixLayerHitAnim(Block, num5);
+						layerHits = int.Parse(Block._BlockOuterSprite.tag);
+						layerHits++;
+						this.sixLayerHitAnim(Block, layerHits);
 						Block._BlockType = 34;
-						Block._BlockOuterSprite.tag = num5.ToString();
+						Block._BlockOuterSprite.tag = layerHits.ToString();
 					}
 					break;
 				}
