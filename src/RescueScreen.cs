@@ -27,11 +27,6 @@ public class RescueScreen : MonoBehaviour
 
     private void Start()
     {
-        // Price grows by 3 coins for every rescue already used in this level. Example: 0 uses
-        // costs 12, 1 use costs 15, 3 uses cost 21. OnEnable sets the same price, and Unity
-        // runs OnEnable before Start, so this assignment repeats it on first show.
-        coinsToRescue = 12 + (GamePlay.instance.RescueUseCountInLevel * 3);
-        txtCoinValue.text = coinsToRescue.ToString();
         // Pauses gameplay only while the board is in play; RescueComplete and WatchAdPlay clear
         // the flag again.
         if (GamePlayUI.instance != null && GamePlayUI.instance.isGamePlay)
