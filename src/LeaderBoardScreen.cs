@@ -240,12 +240,8 @@ public class LeaderBoardScreen : MonoBehaviour
         finalChildNumber = currentRank - 1;
 
         // The largest scroll offset of the content. For example, 10 rows of 100 with spacing 10 in
-        // a 600 viewport take the even branch: 10*100 + 9*10 - 600 = 490.
+        // a 600 viewport give 10*100 + 9*10 - 600 = 490.
         totalHeight = numberOfChild * userContainer.GetComponent<RectTransform>().sizeDelta.y + (numberOfChild - 1) * spacing - CurrentScrollRect.GetComponent<RectTransform>().sizeDelta.y;
-        if (numberOfChild % 2 == 0)
-        {
-            totalHeight = numberOfChild * userContainer.GetComponent<RectTransform>().sizeDelta.y + (numberOfChild - 1) * spacing - CurrentScrollRect.GetComponent<RectTransform>().sizeDelta.y;
-        }
 
         float posHeight = (selectedChildNumber - 1) * userContainer.GetComponent<RectTransform>().sizeDelta.y + (selectedChildNumber - 2) * spacing - CurrentScrollRect.GetComponent<RectTransform>().sizeDelta.y;
         if (numberOfChild % 2 == 0)
