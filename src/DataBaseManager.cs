@@ -129,6 +129,18 @@ public partial class DataBaseManager : MonoBehaviour
 						case "Power6":
 							userData.Power6 = item1.Value.ToString().TryParseInt(0);
 							break;
+						case "Power7":
+							userData.Power7 = item1.Value.ToString().TryParseInt(0);
+							break;
+						case "Power8":
+							userData.Power8 = item1.Value.ToString().TryParseInt(0);
+							break;
+						case "Power9":
+							userData.Power9 = item1.Value.ToString().TryParseInt(0);
+							break;
+						case "Power10":
+							userData.Power10 = item1.Value.ToString().TryParseInt(0);
+							break;
 						case "FirstPlayingDay":
 							userData.FirstPlayingDay = item1.Value.ToString();
 							break;

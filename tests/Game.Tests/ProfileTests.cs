@@ -97,6 +97,10 @@ public class ProfileTests
 			server.PutLevel(UserProfile.uniqueId, 2, 2500, 3);
 			server.PutLevel(UserProfile.uniqueId, 3, 1500, 2);
 			server.PutProfile(UserProfile.uniqueId, UserProfile.CurrencyBalance, 1);
+			// The tenth power's use, counted on another device, is in the row too.
+			Dictionary<string, AttributeValue> profile = Row(ProfileTable);
+			profile["Power10"] = new AttributeValue { N = "3" };
+			LocalTables.Put(ProfileTable, profile);
 
 			bool? fetched = null;
 			Action<bool> onFetched = ok => fetched = ok;
@@ -117,6 +121,7 @@ public class ProfileTests
 			Assert.Equal(3, UserProfile.instance.GetLevelData(2).LevelStar);
 			Assert.Equal(1500, UserProfile.instance.GetLevelData(3).LevelScore);
 			Assert.Equal(4, UserProfile.LastUnlokedLevel);
+			Assert.Equal(3, PlayerPrefs.GetInt("TotalPower10Used", 0));
 		}
 	}
 
