@@ -9,9 +9,9 @@ using UnityEngine.UI;
 public class League_EntryClose : MonoBehaviour
 {
     /// <summary>
-    /// Unity calls only OnEnable, with a capital O, so the reset here does not run on enable.
+    /// The closed entry ends the current tournament: its details are reset when the pop-up shows.
     /// </summary>
-    void onEnable()
+    void OnEnable()
     {
         Singleton<LeagueManager>.Instance.ResetCurrentTournamentDetails();
     }

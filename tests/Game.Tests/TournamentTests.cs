@@ -353,11 +353,10 @@ public class TournamentTests
 			LeaveLevel();
 			Host.RunUntil(() => Host.TopName == "League_Over_Star" && InputController.canInput, 5f);
 			Assert.Equal(0, PlayerPrefs.GetInt("League_EntryScore", 0));
+			Assert.Equal(LeaderBoardTournaments.None, LeagueManager.CurrentTournament);
 			Host.Tap("League_Over_Star/MainContent/btn-ok");
 			Host.RunUntil(() => Host.TopName == "EpisodeScreen" && InputController.canInput, 5f);
 			Assert.False(LeagueManager.Instance.doShowEntryCloseScreen);
-			// The running league is kept in a static, which the next boot in this process keeps.
-			LeagueManager.Instance.ResetCurrentTournamentDetails();
 		}
 	}
 
