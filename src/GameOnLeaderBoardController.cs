@@ -260,9 +260,9 @@ public class GameOnLeaderBoardController : MonoBehaviour
                     leaderBoard.score = PlayerPrefs.GetInt("GameOnBlast_LevelScore") ;
                 }
                 GameOnController.instance.GameOnCurrentScore = leaderBoard.score;
-                // A rank of zero or below is stored as 1, so every later lookup by rank - 1 gets a
-                // valid index.
-                GameOnController.instance.GameOnCurrentRank = (leaderBoard.rank > 0 ? leaderBoard.rank : 1);
+                // A rank of zero or below is taken as 1, in the row as in the stored rank, so every
+                // later lookup by rank - 1 gets a valid index.
+                GameOnController.instance.GameOnCurrentRank = leaderBoard.rank = (leaderBoard.rank > 0 ? leaderBoard.rank : 1);
                 GameOnController.instance.UpdatePlayerRankAndScore();
             }
 

@@ -85,8 +85,8 @@ public class GameOnTournamentLeaderboard : MonoBehaviour
                 }
                 // update the tournament rank and score here
                 GameOnController.instance.GameOnCurrentScore = l.score;
-                // A rank of zero or less is shown as 1.
-                GameOnController.instance.GameOnCurrentRank = l.rank > 0 ? l.rank : 1;
+                // A rank of zero or less is shown as 1, in the row too.
+                GameOnController.instance.GameOnCurrentRank = l.rank = l.rank > 0 ? l.rank : 1;
                 GameOnController.instance.UpdatePlayerRankAndScore();
             }
             
