@@ -494,6 +494,10 @@ public class HelpCounterObject : MonoBehaviour {
 		yield return new WaitForSeconds(0.1f);
 		InputController.instance.EnableInput();
 
+		GameObject blackBg = (GameObject) Instantiate(Resources.Load("Prefabs/GamePlay/BlackBgHelp"));
+		blackBg.transform.SetParent(helpRoot.transform);
+		blackBg.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(blackBg.GetComponent<RectTransform>().anchoredPosition.x, blackBg.GetComponent<RectTransform>().anchoredPosition.y, 0f);
+
 		block1 = GamePlay.instance._BlockList[5][4]._Block;
 		block1.localPosition = new Vector3(block1.localPosition.x, block1.localPosition.y, -2);
 		candy = GamePlay.instance._BlockList[5][4]._Candy.transform;
@@ -570,12 +574,7 @@ public class HelpCounterObject : MonoBehaviour {
 		helptextObj.transform.GetComponent<RectTransform>().sizeDelta = new Vector2 (320f, 200f);
 		var helpText = helptextObj.GetComponent<Text>();
 		helpText.gameObject.AddComponent<LocaleText_uGUI>();
-		// Here the dark background is created after the bubble. The lookup by "BlackBgHelp(Clone)"
-		// in Start4 finds it no matter what order the children are in.
 		helpText.setTextWithID("txtIceCreamFillerHelp3");
-		GameObject blackBg = (GameObject) Instantiate(Resources.Load("Prefabs/GamePlay/BlackBgHelp"));
-		blackBg.transform.SetParent(helpRoot.transform);
-		blackBg.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(blackBg.GetComponent<RectTransform>().anchoredPosition.x, blackBg.GetComponent<RectTransform>().anchoredPosition.y, 0f);
 
 		BlackBgHelp.instance.PortraitPosition = new Vector2(-100, 342);
 		BlackBgHelp.instance.LandScapePosition = new Vector2(-360, -50);
