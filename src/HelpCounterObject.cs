@@ -574,7 +574,7 @@ public class HelpCounterObject : MonoBehaviour {
 		helptextObj.transform.GetComponent<RectTransform>().sizeDelta = new Vector2 (320f, 200f);
 		var helpText = helptextObj.GetComponent<Text>();
 		helpText.gameObject.AddComponent<LocaleText_uGUI>();
-		helpText.setTextWithID("txtIceCreamFillerHelp3");
+		helpText.setTextWithID("txtCounterHelp3");
 
 		BlackBgHelp.instance.PortraitPosition = new Vector2(-100, 342);
 		BlackBgHelp.instance.LandScapePosition = new Vector2(-360, -50);
