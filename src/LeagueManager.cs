@@ -718,12 +718,12 @@ public class LeagueManager : Singleton<LeagueManager>
     /// <param name="totalValues">Totalvalues.</param>
     public int GetDegradeRankValue(int totalValues)
     {
-        // Returns the number of top ranks that stay safe from demotion: 40 players at 50 gives 20.
-        // Large boards get at least 2; small boards use the fixed count, 0 for Bronze.
+        // Returns the first rank that is demoted: 40 players at 50 gives 20. Large boards get at
+        // least 2; small boards demote their last fixed count of players, none for Bronze.
         int value = 2;
         if (totalValues < MinimumUsersForDegrade)
         {
-            value = DegradeCountForMinimumUsers;
+            value = totalValues - DegradeCountForMinimumUsers + 1;
         }
         else
         {

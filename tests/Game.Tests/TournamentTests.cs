@@ -41,8 +41,8 @@ public class TournamentTests
 			PutRival("rival-" + i, "9", "Blast", start, 1000000);
 	}
 
-	/// <summary>A rival's slot in the league tournament, in the Bronze league.</summary>
-	static void PutRival(string uid, string tournamentId, string name, string startTime, int score)
+	/// <summary>A rival's slot in the league tournament, in the Bronze league unless another is given.</summary>
+	static void PutRival(string uid, string tournamentId, string name, string startTime, int score, string league = "Bronze")
 	{
 		LocalTables.Put(SlotTable, new Dictionary<string, AttributeValue> {
 			{ "Unique_Id", new AttributeValue { S = uid } },
@@ -50,7 +50,7 @@ public class TournamentTests
 			{ "TournamentName", new AttributeValue { S = name } },
 			{ "UserName", new AttributeValue { S = uid } },
 			{ "StartTime", new AttributeValue { S = startTime } },
-			{ "League", new AttributeValue { S = "Bronze" } },
+			{ "League", new AttributeValue { S = league } },
 			{ "SlotNo", new AttributeValue { N = "1" } },
 			{ "Score", new AttributeValue { N = score.ToString() } },
 			{ "isClaim", new AttributeValue { N = "0" } } });
@@ -338,6 +338,33 @@ public class TournamentTests
 			Host.Tap("TournamentClosedScreen/MainContent/btn-close");
 			Host.RunUntil(() => Host.TopName == "League_Upgrade", 5f);
 			Assert.Equal(LeaderBoardTournaments.None, LeagueManager.CurrentTournament);
+		}
+	}
+
+	[Fact]
+	public void ASilverLeagueOfUnderFifteenPlayersDemotesOnlyItsLastTwo()
+	{
+		using (PhpServer server = new PhpServer())
+		{
+			// Seven rivals far ahead of a Silver player and four behind: the player ends eighth of
+			// twelve, past the seven promoted and before the two demoted.
+			OpenMap(2, () => {
+				PutLeagueTournament("9", "Blast", TimeSpan.FromHours(3), 1);
+				string start = LocalTables.Items(TournamentsTable)[0]["StartDate"].S;
+				for (int i = 0; i < 11; i++)
+					PutRival("rival-" + i, "9", "Blast", start, i < 7 ? 1000000 : 1, "Silver");
+			}, () => {
+				PlayerPrefs.SetInt("TotalLevels", 40);
+				PlayerPrefs.SetInt("League_CurrentLeague", (int)LeagueType.Silver);
+			});
+			CloseLeagueEntry("League_Entry_Blast");
+			Host.WinLevel();
+			CloseEntryPopups();
+			Player.Background((float)TournamentTimerController.instance.TournamentRemainingTime + 1f);
+			Host.RunRealTime(() => PlayerPrefs.HasKey("League_ChangeStatusTo"), 10f);
+			Assert.Equal(0, PlayerPrefs.GetInt("League_ChangeStatusTo", -9));
+			// The running league is kept in a static, which the next boot in this process keeps.
+			TournamentController.instance.ResetTournamentData();
 		}
 	}
 
